@@ -1,0 +1,22 @@
+/// <summary>
+/// Values 6 to 10 are unused, so new values must not be assumed contiguous.
+/// </summary>
+public enum AccountType
+{
+	ANONYMOUS = 0,
+	REGISTERED = 1,
+	SINA_WEIBO = 2,
+	QQ = 3,
+	QQ_WEIBO = 4,
+	ND91 = 5,
+	TYPE1 = 11,
+	TYPE2 = 12,
+	TYPE3 = 13,
+	TYPE4 = 14,
+	TYPE5 = 15,
+	TYPE6 = 16,
+	TYPE7 = 17,
+	TYPE8 = 18,
+	TYPE9 = 19,
+	TYPE10 = 20
+}

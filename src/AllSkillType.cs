@@ -1,0 +1,58 @@
+/// <summary>
+/// None is 0; skill values follow in declaration order.
+/// </summary>
+public enum AllSkillType : byte
+{
+	None,
+	Sk1001,
+	Sk1002,
+	Sk1003,
+	Sk1004,
+	Sk1005,
+	Sk1006,
+	Sk1007,
+	Sk1008,
+	Sk1009,
+	Sk1010,
+	Sk1011,
+	Sk1012,
+	Sk1013,
+	Sk1014,
+	Sk1015,
+	Sk1016,
+	Sk1017,
+	Sk1018,
+	Sk1019,
+	Sk1020,
+	Sk1021,
+	Sk1022,
+	Sk1023,
+	Sk1024,
+	/// <summary>
+	/// Adding before this point shifts every later value.
+	/// </summary>
+	Sk2001,
+	Sk2002,
+	Sk2003,
+	Sk2004,
+	Sk2005,
+	Sk2006,
+	Sk2007,
+	Sk2008,
+	Sk2009,
+	Sk2010,
+	Sk2011,
+	Sk2012,
+	Sk2013,
+	Sk2014,
+	Sk2015,
+	Sk2016,
+	Sk2017,
+	Sk2018,
+	Sk2019,
+	Sk2020,
+	Sk2021,
+	Sk2022,
+	Sk2023,
+	Sk2024
+}

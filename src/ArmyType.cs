@@ -1,0 +1,8 @@
+/// <summary>
+/// Movement class of a unit, by ground or air.
+/// </summary>
+public enum ArmyType : byte
+{
+	Army,
+	Air
+}

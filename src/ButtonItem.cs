@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ButtonItem : MonoBehaviour
+{
+	
+	public Transform background;
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Grid cell passability; Wall blocks movement.
+/// </summary>
+public enum CellState : byte
+{
+	OPEN,
+	CLOSE,
+	Wall
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// 路灯
+/// </summary>
+public class Decorate_01 : Decorate
+{
+    
+}

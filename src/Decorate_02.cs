@@ -1,0 +1,7 @@
+/// <summary>
+/// 骷髅
+/// </summary>
+public class Decorate_02 : Decorate
+{
+    
+}

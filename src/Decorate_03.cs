@@ -1,0 +1,7 @@
+/// <summary>
+/// 雷电
+/// </summary>
+public class Decorate_03 : Decorate
+{
+    
+}

@@ -1,0 +1,7 @@
+/// <summary>
+///雌雄双子像
+/// </summary>
+public class Decorate_04 : Decorate
+{
+    
+}

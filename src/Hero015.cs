@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses RemoteHero behaviour unchanged and is listed under the Remote Hero menu.
+/// </summary>
+[AddComponentMenu("WJ_Script/Human/Hero/Remote Hero/Hero015")]
+public class Hero015 : RemoteHero
+{
+}

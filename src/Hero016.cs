@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses MeleeHero behaviour unchanged and is listed under the Melee Hero menu.
+/// </summary>
+[AddComponentMenu("WJ_Script/Human/Hero/Melee Hero/Hero016")]
+public class Hero016 : MeleeHero
+{
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Unit animation and behaviour state.
+/// </summary>
+public enum HumanAction : byte
+{
+	Run,
+	Attack,
+	Idle,
+	Stop
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LawnItem : MonoBehaviour
+{
+	public tk2dSprite sprite;
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Win condition for local levels.
+/// </summary>
+public enum LocalLevelWinMode : byte
+{
+	Normal,
+	Boss
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// None is 0; the rest mark PvE stages.
+/// </summary>
+public enum PVEOPERATOR : byte
+{
+	None,
+	Begin,
+	Success,
+	Failed
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Yes is 0, allowing placement by default.
+/// </summary>
+public enum PutSoldierState : byte
+{
+	Yes,
+	No
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class ResearchBar : MonoBehaviour
+{
+    //时间条
+    public TimeBar mTimeBar;
+
+    public UISprite icon;
+
+    public void Finish()
+    {
+        mTimeBar.MReduceTime -= ReduceTime;
+        mTimeBar.Finish -= Finish;
+        Map.ResearchFinish();
+    }
+
+    public void ReduceTime(int leftTime)
+    {
+        Map.SetResearchTime(leftTime);
+    }
+}

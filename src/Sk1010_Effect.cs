@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class Sk1010_Effect : Ball
+{
+}

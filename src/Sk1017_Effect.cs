@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class Sk1017_Effect : Ball
+{
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class Sk1019_Effect : Ball
+{
+}

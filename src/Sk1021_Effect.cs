@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Sk1021_Effect : MonoBehaviour
+{
+	public Transform rotateChild;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses the base Skill behaviour unchanged. The class name must match an AllSkillType member.
+/// </summary>
+[AddComponentMenu("WJ_Script/Skill/Sk1022")]
+public class Sk1022 : Skill
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SoldierLevel : MonoBehaviour
+{
+	public UILabel label;
+}

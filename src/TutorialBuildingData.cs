@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// One tutorial purchase: which building and which dialog to show for it.
+/// </summary>
+[Serializable]
+public class TutorialBuildingData
+{
+    public AllBuildingName  name;
+    public TutorialDialogId dialogId;
+}
