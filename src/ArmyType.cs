@@ -4,5 +4,7 @@
 public enum ArmyType : byte
 {
 	Army,
+	Ground = Army,
+	People = Army,
 	Air
 }

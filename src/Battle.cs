@@ -346,7 +346,7 @@ public class Battle : MonoBehaviour
     {
         if (Map.M_BattleMode == BattleMode.Level && TrackingManager.self != null)
         {
-            TrackingManager.self.PVE(PVEOPERATOR.Begin, PlayerPrefs.GetInt("CheckLevel", 0) + 1);
+            TrackingManager.self.PVE(PVEOPERATOR.Begin, PlayerPrefs.GetInt("CheckLevel", 0) + 1, "");
         }
 
         label_Level.text = PlayerPrefs.GetInt("UserLevel").ToString();
@@ -869,7 +869,7 @@ public class Battle : MonoBehaviour
             }
 
             JsonData jd = JsonMapper.ToObject<JsonData>(data);
-            equipName.text = Map.GetSystemLanuage(Map.IsAutoGetLanuage) == LanguageType.Chinese ? (string)jd["name_ch"] : (string)jd["name_en"];
+            equipName.text = Map.GetSystemLanuage(Map.IsAutoGetLanuage) == Language.Chinese ? (string)jd["name_ch"] : (string)jd["name_en"];
 
             CupRoot.SetActiveRecursively(false);
         }

@@ -374,7 +374,7 @@ public class BattleMenu_JALVALIN : MonoBehaviour {
 			id = "Level_Big_" + (curBigMap - 1) + "_1";
 			jsonString = Config.GetString(id);
 			JsonData beforeData = JsonMapper.ToObject<JsonData>(jsonString);
-			string name = Map.GetSystemLanuage(Map.IsAutoGetLanuage) == SystemLanguage.Chinese ? (string)beforeData["name_ch"] : (string)beforeData["name_en"];
+			string name = Map.GetSystemLanuage(Map.IsAutoGetLanuage) == Language.Chinese ? (string)beforeData["name_ch"] : (string)beforeData["name_en"];
 			MapLockTips.text = LanguageSetting.GetLanguageText(TextID.UI10825).Replace("<name>", name);
 		}
 	}
@@ -511,7 +511,7 @@ public class BattleMenu_JALVALIN : MonoBehaviour {
 			
 			string jsonString = Config.GetString(smallId);
 			JsonData jd = JsonMapper.ToObject<JsonData>(jsonString);
-			trans.FindChild("LabelName").GetComponent<UILabel>().text = Map.GetSystemLanuage(Map.IsAutoGetLanuage) == SystemLanguage.Chinese ? (string)jd["name_ch"] : (string)jd["name_en"];	
+			trans.FindChild("LabelName").GetComponent<UILabel>().text = Map.GetSystemLanuage(Map.IsAutoGetLanuage) == Language.Chinese ? (string)jd["name_ch"] : (string)jd["name_en"];	
 		
 			int starNum = 0;
 			// Stars are only looked up for unlocked stages, so GetSmallBattle is not hit for

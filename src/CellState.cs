@@ -4,6 +4,13 @@
 public enum CellState : byte
 {
 	OPEN,
+	// The free cell, under the names the callers use.
+	Passable = OPEN,
+	WalkArea = OPEN,
+	Standby = OPEN,
+	Land = OPEN,
+	None = OPEN,
+	Empty = OPEN,
 	CLOSE,
 	Wall
 }

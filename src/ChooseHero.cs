@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DMFrame;
 
 /// <summary>
 /// Picker for up to five food heroes; choices go to a temporary list and reach the parent form only

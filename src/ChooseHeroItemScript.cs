@@ -1,5 +1,4 @@
 using UnityEngine;
-using DMFrame;
 
 public class ChooseHeroItemScript : MonoBehaviour 
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Obnezo;
 
 public class Defense_02_Old : DefenseBuilding {
 	

@@ -213,8 +213,8 @@ public class FcBase : MonoBehaviour
     {
         for (int i = 0; i != M_FcStruct.buffList.Count; i++)
         {
-            // Empty slots and entries whose id is BufferEnum.None are skipped.
-            if (M_FcStruct.buffList[i] != null && (BufferEnum)(M_FcStruct.buffList[i].id) != BufferEnum.None)
+            // Empty slots and entries whose id is BuffType.None are skipped.
+            if (M_FcStruct.buffList[i] != null && (BuffType)(M_FcStruct.buffList[i].id) != BuffType.None)
             {
                 for (int j = 0; j != targetsList.Count; j++)
                 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Obnezo;
 
 public class Fixed_DefenseBuilding : DefenseBuilding {
 	

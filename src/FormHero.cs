@@ -301,7 +301,7 @@ public class FormHero : MonoBehaviour {
             }
             else
             {
-                item.SetItemInfo();
+                item.SetItemInfo(string.Empty);
             }
         }
         heroGrid.GetComponent<MyGrid>().Reposition();
@@ -372,7 +372,7 @@ public class FormHero : MonoBehaviour {
         for (int i = index; i < maxNum; i++)
         {
             HeroItemScript item = mHeroPosList[i].GetComponent<HeroItemScript>();
-            item.SetItemInfo();
+            item.SetItemInfo(string.Empty);
         }
         //Title 信息
         SetTitle(dataCache.CurHeroNum, maxNum);
@@ -503,7 +503,7 @@ public class FormHero : MonoBehaviour {
         #region 基本信息       
         LitJson.JsonData data = LitJson.JsonMapper.ToObject<LitJson.JsonData>(jsonString);
 
-        label_Name.text = (string)(Map.GetSystemLanuage(Map.IsAutoGetLanuage) == SystemLanguage.ChineseSimplified ? data["chineseName"] : data["englishName"]);
+        label_Name.text = (string)(Map.GetSystemLanuage(Map.IsAutoGetLanuage) == Language.Chinese ? data["chineseName"] : data["englishName"]);
 
         label_level.text = LanguageSetting.GetLanguageText(TextID.UI10503) + ":" + heroInfo.curLevel.ToString();
         label_maxLevel.text = LanguageSetting.GetLanguageText(TextID.UI10504) + ":" + heroInfo.maxLevel.ToString();
@@ -562,7 +562,7 @@ public class FormHero : MonoBehaviour {
             }
             else
             {
-                this.mSkills[i].SetItemInfo();
+                this.mSkills[i].SetItemInfo(string.Empty);
             }
         }
     }
@@ -660,7 +660,7 @@ public class FormHero : MonoBehaviour {
         //替换预设图片到新开的格子上
         GameObject go = mHeroPosList[size - 1];
         HeroItemScript item = go.GetComponent<HeroItemScript>();
-        item.SetItemInfo();
+        item.SetItemInfo(string.Empty);
 
         PlayerInfoForUI dataCache = PlayerInfoForUI.GetSingleton();
         for (int i = size; i < size + dataCache.ExtendCount; i++)
@@ -677,7 +677,7 @@ public class FormHero : MonoBehaviour {
             }
             else
             {
-                item.SetItemInfo();
+                item.SetItemInfo(string.Empty);
             }
         }
         heroGrid.GetComponent<MyGrid>().Reposition();

@@ -138,7 +138,7 @@ public class FormHeroUpdate : MonoBehaviour
 
         JsonData tmpHeroJD = JsonMapper.ToObject<JsonData>(tHeroConfig);
 
-        labelName.text = Map.GetSystemLanuage(Map.IsAutoGetLanuage) == LanguageType.Chinese ? (string)tmpHeroJD["chineseName"] : (string)tmpHeroJD["englishName"];
+        labelName.text = Map.GetSystemLanuage(Map.IsAutoGetLanuage) == Language.Chinese ? (string)tmpHeroJD["chineseName"] : (string)tmpHeroJD["englishName"];
         labelCurLevel.text = LanguageSetting.GetLanguageText(TextID.UI10565) + ":" + tmpInfo.starLevel;
         // type indexes mHeroTypes, so it must be 0, 1 or 2.
         spriteType.spriteName = mHeroTypes[tmpInfo.type];

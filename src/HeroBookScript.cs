@@ -72,7 +72,7 @@ public class HeroBookScript : MonoBehaviour
             return;
         }
 
-        mLblIntro.text = Map.GetSystemLanuage(Map.IsAutoGetLanuage) == LanguageType.Chinese ? (string)mJD["chineseDes"] : (string)mJD["englishDes"];
+        mLblIntro.text = Map.GetSystemLanuage(Map.IsAutoGetLanuage) == Language.Chinese ? (string)mJD["chineseDes"] : (string)mJD["englishDes"];
     }
 
     public void OnBtnCloseClick()
@@ -99,7 +99,7 @@ public class HeroBookScript : MonoBehaviour
         mJD = JsonMapper.ToObject<JsonData>(tHeroConfig);
 
         // 名称
-        this.mLblName.text = Map.GetSystemLanuage(Map.IsAutoGetLanuage) == LanguageType.Chinese ? (string)mJD["chineseName"] : (string)mJD["englishName"];
+        this.mLblName.text = Map.GetSystemLanuage(Map.IsAutoGetLanuage) == Language.Chinese ? (string)mJD["chineseName"] : (string)mJD["englishName"];
 
         //type
         this.mIconType.spriteName = mHeroTypes[(int)mJD["type"]];

@@ -240,7 +240,7 @@ public class HeroItemScript : MonoBehaviour
 
         JsonData tmpHeroJD = JsonMapper.ToObject<JsonData>(tHeroConfig);
 
-        string tmpHeroName = Map.GetSystemLanuage(Map.IsAutoGetLanuage) == LanguageType.Chinese ? (string)tmpHeroJD["chineseName"] : (string)tmpHeroJD["englishName"];
+        string tmpHeroName = Map.GetSystemLanuage(Map.IsAutoGetLanuage) == Language.Chinese ? (string)tmpHeroJD["chineseName"] : (string)tmpHeroJD["englishName"];
 
         CommonNotice.ShowNotice(LanguageSetting.GetLanguageText(TextID.UI10552, needGemsCount, tmpHeroName), string.Empty);
     }

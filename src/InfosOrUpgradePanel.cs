@@ -221,7 +221,7 @@ public class InfosOrUpgradePanel : MonoBehaviour
                 label_UpgradePrice.text = upgradePrice.ToString();
                 label_UpgradeTime.text = WJ_Math.FormatTime( upgradeTime );
 
-                label_UpgradeIcon.spriteName = ( building.M_CoinType == COIN_TYPE.GOLD ? "Icon_Money_Golds" : "Icon_Money_Elixirs" );
+                label_UpgradeIcon.spriteName = ( building.M_CoinType == CoinType.Gold ? "Icon_Money_Golds" : "Icon_Money_Elixirs" );
                 label_UpgradeIcon.MakePixelPerfect();
 
                 leftArea.SetActiveRecursively( true );
@@ -338,7 +338,7 @@ public class InfosOrUpgradePanel : MonoBehaviour
                 label_Damage.text = db.Damage + "+" + ( newDamage - db.Damage ).ToString();
                 /* 攻击力 */
                 label_AttackDamage.text = db.Damage + "+" + ( newDamage - db.Damage ).ToString();
-                label_Target.text = ChineseNotes.self.GetBuildingTargetType( (eTargetType)db.M_TargetType );
+                label_Target.text = ChineseNotes.self.GetBuildingTargetType( (TargetType)db.M_TargetType );
                 label_Speed.text = damageIntervel.ToString() + ChineseNotes.self.Second;
 
                 // Defense_02 swaps the attack and defense rows for the plain description. This is
@@ -366,7 +366,7 @@ public class InfosOrUpgradePanel : MonoBehaviour
                 label_UpgradePrice.text = upgradePrice.ToString();
                 label_UpgradeTime.text = WJ_Math.FormatTime( upgradeTime );
 
-                label_UpgradeIcon.spriteName = ( building.M_CoinType == COIN_TYPE.GOLD ? "Icon_Money_Golds" : "Icon_Money_Elixirs" );
+                label_UpgradeIcon.spriteName = ( building.M_CoinType == CoinType.Gold ? "Icon_Money_Golds" : "Icon_Money_Elixirs" );
                 label_UpgradeIcon.MakePixelPerfect();
 
                 leftArea.SetActiveRecursively( true );
@@ -380,7 +380,7 @@ public class InfosOrUpgradePanel : MonoBehaviour
 
                 /* Content about Defense */
                 label_AttackDamage.text = db.Damage.ToString();
-                label_Target.text = ChineseNotes.self.GetBuildingTargetType( (eTargetType)db.M_TargetType );
+                label_Target.text = ChineseNotes.self.GetBuildingTargetType( (TargetType)db.M_TargetType );
                 label_Speed.text = db.AttackSpeed.ToString() + ChineseNotes.self.Second;
 
                 fill_Life.fillAmount = (float)db.MaxLife / oldHealthAll;
@@ -473,7 +473,7 @@ public class InfosOrUpgradePanel : MonoBehaviour
                 label_UpgradePrice.text = upgradePrice.ToString();
                 label_UpgradeTime.text = WJ_Math.FormatTime( upgradeTime );
 
-                label_UpgradeIcon.spriteName = ( building.M_CoinType == COIN_TYPE.GOLD ? "Icon_Money_Golds" : "Icon_Money_Elixirs" );
+                label_UpgradeIcon.spriteName = ( building.M_CoinType == CoinType.Gold ? "Icon_Money_Golds" : "Icon_Money_Elixirs" );
                 label_UpgradeIcon.MakePixelPerfect();
 
                 leftArea.SetActiveRecursively( true );
@@ -629,7 +629,7 @@ public class InfosOrUpgradePanel : MonoBehaviour
                 label_UpgradePrice.text = upgradePrice.ToString();
                 label_UpgradeTime.text = WJ_Math.FormatTime( upgradeTime );
 
-                label_UpgradeIcon.spriteName = ( building.M_CoinType == COIN_TYPE.GOLD ? "Icon_Money_Golds" : "Icon_Money_Elixirs" );
+                label_UpgradeIcon.spriteName = ( building.M_CoinType == CoinType.Gold ? "Icon_Money_Golds" : "Icon_Money_Elixirs" );
                 label_UpgradeIcon.MakePixelPerfect();
 
                 leftArea.SetActiveRecursively( true );
@@ -750,7 +750,7 @@ public class InfosOrUpgradePanel : MonoBehaviour
                 label_UpgradePrice.text = upgradePrice.ToString();
                 label_UpgradeTime.text = WJ_Math.FormatTime( upgradeTime );
 
-                label_UpgradeIcon.spriteName = ( building.M_CoinType == COIN_TYPE.GOLD ? "Icon_Money_Golds" : "Icon_Money_Elixirs" );
+                label_UpgradeIcon.spriteName = ( building.M_CoinType == CoinType.Gold ? "Icon_Money_Golds" : "Icon_Money_Elixirs" );
                 label_UpgradeIcon.MakePixelPerfect();
 
                 leftArea.SetActiveRecursively( true );

@@ -4,5 +4,6 @@
 public enum LawnState : byte
 {
 	Nothing,
+	Not = Nothing,
 	Exist
 }

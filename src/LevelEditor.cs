@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using LitJson;
 
-using WJBaseData;
 
 /// <summary>
 /// class that used to spawn all of the map's points and manage the buildings, dwellers and soldiers of the level editor.
@@ -43,7 +42,7 @@ public class LevelEditor : MonoBehaviour
 	[HideInInspector]
 	public List<ArmyMan> allEnemyArmyMan = null;
 	
-	public Language mLanguage = null;
+	public Language mLanguage;
 	public AccountInfo mAccountInfo = null;
 
 	//point object

@@ -268,15 +268,15 @@ public class LoadingMenu : MonoBehaviour
 			tIsLoading = (int)j["tIsLoading"];
 			if (tIsLoading == 1)
 			{
-				// For Chinese the tMessage field is shown and for English tChineseMessage; any
+				// For Chinese the tChineseMessage field is shown and for English tMessage; any
 				// other language leaves the label as it was.
 				switch (Map.GetSystemLanuage(Map.IsAutoGetLanuage))
 				{
 				case Language.Chinese:
-					label_Notes.text = (string)j["tMessage"];
+					label_Notes.text = (string)j["tChineseMessage"];
 					break;
 				case Language.English:
-					label_Notes.text = (string)j["tChineseMessage"];
+					label_Notes.text = (string)j["tMessage"];
 					break;
 				}
 				break;

@@ -4,5 +4,7 @@
 public enum LocalLevelWinMode : byte
 {
 	Normal,
-	Boss
+	Gold = Normal,	// the plain level, on the PvE background
+	Boss,
+	BossAndDestroyAllBuilding = Boss	// its life total holds the buildings and the boss
 }

@@ -1124,7 +1124,7 @@ public class Managers : MonoBehaviour
 	/// <param name="mode">Mode.</param>
 	public void BuyBuilding(AllBuildingName mBuildingName, BuyBuildingMode mode)
 	{
-		if (mBuildingName == AllBuildingName.None)
+		if (mBuildingName == AllBuildingName.Null)
 		{
 			Debug.LogWarning("Line 1012 ---< Managers.cs >--- | Error : The buy building's name is not null !");
 			return;
@@ -2035,7 +2035,7 @@ public class Managers : MonoBehaviour
 		if (Map.M_BattleMode == BattleMode.Self) {
 			BackgroundManagers.self.SetBackgroundMap(BackgroundMapMode.Town);
 		} else if (Map.M_BattleMode == BattleMode.Level) {
-			if (Map.M_LocalLevelWinMode == BattleWinMode.Gold) {
+			if (Map.M_LocalLevelWinMode == LocalLevelWinMode.Gold) {
 				BackgroundManagers.self.SetBackgroundMap(BackgroundMapMode.Pve);
 			} else {
 				BackgroundManagers.self.SetBackgroundMap(BackgroundMapMode.Boss);

@@ -276,7 +276,7 @@ public class MeleeHero : ArmyMan
         // AfterInit reads humanShadow, so it must run after the shadow is set up.
         AfterInit();
 
-        if(this.Map.M_BattleMode == BattleMode.Pve || this.Map.M_BattleMode == BattleMode.View)
+        if(Map.M_BattleMode == BattleMode.Pve || Map.M_BattleMode == BattleMode.View)
         {
             this.lifeObj.SetActiveRecursively(true);
         }
@@ -443,7 +443,7 @@ public class MeleeHero : ArmyMan
         }
         AfterInit();
 
-        if(this.Map.M_BattleMode == BattleMode.Pve || this.Map.M_BattleMode == BattleMode.View)
+        if(Map.M_BattleMode == BattleMode.Pve || Map.M_BattleMode == BattleMode.View)
         {
             this.lifeObj.SetActiveRecursively(true);
         }
@@ -885,7 +885,7 @@ public class MeleeHero : ArmyMan
             tempRaw       = this.CampHeroBuilding.CampRaw;
             tempColumn    = this.CampHeroBuilding.CampColumn;
             
-        }while(Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState != BuildingState.Empty);
+        }while(Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState != CellState.Empty);
     }
 
     protected override void GetRandomPos(ref byte tempRaw, ref byte tempColumn)

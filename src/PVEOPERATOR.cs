@@ -6,5 +6,6 @@ public enum PVEOPERATOR : byte
 	None,
 	Begin,
 	Success,
+	Win = Success,
 	Failed
 }

@@ -4,5 +4,6 @@
 public enum ProductionType : byte
 {
 	Gold,
+	Golds = Gold,
 	Elixir
 }

@@ -4,5 +4,6 @@
 public enum PutSoldierState : byte
 {
 	Yes,
+	Empty = Yes,
 	No
 }

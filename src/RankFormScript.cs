@@ -40,7 +40,7 @@ public class RankFormScript : MonoBehaviour {
 	
 	public void Open()
 	{
-		if(Map.GetSystemLanuage(Map.IsAutoGetLanuage) == GameConstants.LAUGUAGE_CH)
+		if(Map.GetSystemLanuage(Map.IsAutoGetLanuage) == Language.Chinese)
 		{
 			topImageText.spriteName = "image_text";
 		}

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using LitJson;
 using System;
-using SmartFoxClientAPI;
 
 public class Shop : MonoBehaviour {
 	

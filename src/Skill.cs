@@ -11,6 +11,8 @@ public class Skill : MonoBehaviour {
 	public enum SkillType : byte
 	{
 		Normal = 0,
+		Instant = Normal,
+		None = Normal,
 		Fly
 	};
 	

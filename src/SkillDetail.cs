@@ -26,9 +26,9 @@ public class SkillDetail : MonoBehaviour {
             return;
 		JsonData jd = JsonMapper.ToObject<JsonData>(skillDataValue);
         mIcon.spriteName = skillID;
-        mName.text = Map.GetSystemLanuage(Map.IsAutoGetLanuage) == GameConstants.LAUGUAGE_CH ? (string)jd["chineseName"] : (string)jd["englishName"];
+        mName.text = Map.GetSystemLanuage(Map.IsAutoGetLanuage) == Language.Chinese ? (string)jd["chineseName"] : (string)jd["englishName"];
         mCoolDown.text = LanguageSetting.GetLanguageText(TextID.UI10512, jd["cd"]);
-        string desc = Map.GetSystemLanuage(Map.IsAutoGetLanuage) == GameConstants.LAUGUAGE_CH ? (string)jd["chineseDes"] : (string)jd["englishDes"];
+        string desc = Map.GetSystemLanuage(Map.IsAutoGetLanuage) == Language.Chinese ? (string)jd["chineseDes"] : (string)jd["englishDes"];
         mIcon.spriteName = skillID;
         // Placeholders look like <key> or <key:...>. With a colon, the part before it is a
         // fraction stored as a string and shown as a percent, e.g. "0.25" gives "25%". Without

@@ -1558,7 +1558,7 @@ public class SkillTest : MonoBehaviour
     /// </summary>
     public void BuyBuilding(AllBuildingName mBuildingName)
     {
-        if (mBuildingName == AllBuildingName.Nothing)
+        if (mBuildingName == AllBuildingName.Null)
         {
             Debug.LogWarning("Line 1012 ---< Managers.cs >--- | Error : The buy building's name is not null !");
             return;
@@ -1829,7 +1829,7 @@ public class SkillTest : MonoBehaviour
         {
             case BuildMoveDirection.Top:
                 tempRaw = (byte)(raw - space);
-                if (tempRaw >= Map.BorderWidth + offset && (byte)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState == (byte)AllCellState.Empty)
+                if (tempRaw >= Map.BorderWidth + offset && (byte)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState == (byte)CellState.Empty)
                 {
                     raw = tempRaw;
                     column = tempColumn;
@@ -1839,7 +1839,7 @@ public class SkillTest : MonoBehaviour
                 break;
             case BuildMoveDirection.Bottom:
                 tempRaw = (byte)(raw + space);
-                if (tempRaw <= Map.Raws - 1 - Map.BorderWidth - offset && (byte)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState == (byte)AllCellState.Empty)
+                if (tempRaw <= Map.Raws - 1 - Map.BorderWidth - offset && (byte)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState == (byte)CellState.Empty)
                 {
                     raw = tempRaw;
                     column = tempColumn;
@@ -1849,7 +1849,7 @@ public class SkillTest : MonoBehaviour
                 break;
             case BuildMoveDirection.Left:
                 tempColumn = (byte)(column - space);
-                if (tempColumn >= Map.BorderWidth + offset && (byte)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState == (byte)AllCellState.Empty)
+                if (tempColumn >= Map.BorderWidth + offset && (byte)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState == (byte)CellState.Empty)
                 {
                     raw = tempRaw;
                     column = tempColumn;
@@ -1859,7 +1859,7 @@ public class SkillTest : MonoBehaviour
                 break;
             case BuildMoveDirection.Right:
                 tempColumn = (byte)(column + space);
-                if (tempColumn <= Map.Columns - 1 - Map.BorderWidth - offset && (byte)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState == (byte)AllCellState.Empty)
+                if (tempColumn <= Map.Columns - 1 - Map.BorderWidth - offset && (byte)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState == (byte)CellState.Empty)
                 {
                     raw = tempRaw;
                     column = tempColumn;
@@ -1872,7 +1872,7 @@ public class SkillTest : MonoBehaviour
         //Top
         tempColumn = column;
         tempRaw = (byte)(raw - space);
-        if (tempRaw >= Map.BorderWidth + offset && (byte)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState == (byte)AllCellState.Empty)
+        if (tempRaw >= Map.BorderWidth + offset && (byte)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState == (byte)CellState.Empty)
         {
             raw = tempRaw;
             column = tempColumn;
@@ -1881,7 +1881,7 @@ public class SkillTest : MonoBehaviour
         }
         //Bottom
         tempRaw = (byte)(raw + space);
-        if (tempRaw <= Map.Raws - 1 - Map.BorderWidth - offset && (byte)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState == (byte)AllCellState.Empty)
+        if (tempRaw <= Map.Raws - 1 - Map.BorderWidth - offset && (byte)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState == (byte)CellState.Empty)
         {
             raw = tempRaw;
             column = tempColumn;
@@ -1891,7 +1891,7 @@ public class SkillTest : MonoBehaviour
         //Left
         tempRaw = raw;
         tempColumn = (byte)(column - space);
-        if (tempColumn >= Map.BorderWidth + offset && (byte)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState == (byte)AllCellState.Empty)
+        if (tempColumn >= Map.BorderWidth + offset && (byte)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState == (byte)CellState.Empty)
         {
             raw = tempRaw;
             column = tempColumn;
@@ -1900,7 +1900,7 @@ public class SkillTest : MonoBehaviour
         }
         //Right
         tempColumn = (byte)(column + space);
-        if (tempColumn <= Map.Columns - 1 - Map.BorderWidth - offset && (byte)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState == (byte)AllCellState.Empty)
+        if (tempColumn <= Map.Columns - 1 - Map.BorderWidth - offset && (byte)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState == (byte)CellState.Empty)
         {
             raw = tempRaw;
             column = tempColumn;

@@ -1,31 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public  enum AllSoldierNames : byte {
-		Soldiers_01,
-		Soldiers_02,
-		Soldiers_03,
-		Soldiers_04,
-		Soldiers_05,
-		Soldiers_06,
-		Soldiers_07,
-		Soldiers_08,
-		Soldiers_09,
-		Soldiers_10,
-		Soldiers_11,
-		Soldiers_100 = 100,
-		Soldiers_101,
-		Soldiers_102,
-		Soldiers_103,
-		Soldiers_104,
-		Soldiers_105,
-		Soldiers_106,
-		Soldiers_107,
-		Soldiers_108,
-		Soldiers_109,
-		Soldiers_110
-}
-
 public class SoldierPanel : MonoBehaviour
 {
 		private const float DEFAULTSCREENRATE = 1.5f;

@@ -75,6 +75,7 @@ public class StartGame : MonoBehaviour {
 	
 	void Awake(){
 		self = this;
+		DontDestroyOnLoad(root_Tutorial);
 		
 		if(PlayerPrefs.GetString("SaveLocal") == "Yes")
 			this.isSaveLocal = true;

@@ -4,10 +4,6 @@ using System.Collections.Generic;
 using System.Text;
 
 using LitJson;
-using WJExtension;
-using DownloadAssetsVersion;
-using ProtoBuf;
-using Protocol;
 
 
 

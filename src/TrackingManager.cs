@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Tracking;
 
 public class TrackingManager : MonoBehaviour {
 	public static TrackingManager self;

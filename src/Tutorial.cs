@@ -5,11 +5,6 @@ using System;
 
 using LitJson;
 
-using Sfs2X;
-using Sfs2X.Core;
-using Sfs2X.Logging;
-using Sfs2X.Entities;
-using Sfs2X.Entities.Data;
 
 public class Tutorial : MonoBehaviour {
 	

@@ -3,9 +3,6 @@ using System.Text;
 
 
 using LitJson;
-using WJExtension;
-using Pathfinding;
-using Protocol;
 
 
 

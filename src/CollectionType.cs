@@ -1,0 +1,7 @@
+/// <summary>
+/// Pooled collection effects; the member name is the ObjectPools key.
+/// </summary>
+public enum CollectionType : byte
+{
+	Label_Num
+}

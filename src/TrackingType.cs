@@ -1,0 +1,8 @@
+/// <summary>
+/// How a defense building follows its target: a single target, or every direction.
+/// </summary>
+public enum TrackingType : byte
+{
+	Single,
+	All
+}
