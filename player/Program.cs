@@ -10,7 +10,7 @@ namespace Player
               [--online] [--language English|Chinese] [--verbose] [scene]
 commands: click <object> [<handler>] | type <object> <text> | tap <collider> | hold <collider> [<seconds>]
           | key <KeyCode> | wait <seconds> | show <object> | objects [<filter>] | scene
-          | background <seconds> | quit";
+          | pause | resume | quit";
 
 		public static int Main(string[] args)
 		{

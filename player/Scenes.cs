@@ -218,20 +218,50 @@ namespace Player
 			DataSet();
 			Script<PopupEffect>("PopupEffect");
 			Script<LineRange>("LineRange");
-			Script<MainMenu>("MainMenu");
-			Script<ToolsManagers>("ToolsManagers");
+			MainMenu menu = Script<MainMenu>("MainMenu");
+			menu.button_Return = Button(menu.gameObject, menu, "Button_Return");
+			Button(menu.gameObject, menu, "Button_ChangeLanguage");
+			Button(menu.gameObject, menu, "Button_Test");
+			foreach (string handler in new[] { "Button_Account", "Button_Shop", "Button_Attack", "Button_Hero", "Button_HeroBook",
+				"Button_FirstPay", "Button_Cup", "Button_TreasureHunt", "Button_Equip", "Button_Recruit", "Button_Emall" })
+				Button(menu.gameObject, managers, handler);
+			ToolsManagers tools = Script<ToolsManagers>("ToolsManagers");
+			// The building's tool buttons (renamed after the tool they show when a building is selected).
+			List<Transform> toolButtons = new List<Transform>();
+			for (int i = 0; i < 6; i++)
+			{
+				GameObject button = Child(tools.gameObject, "toolButton_" + i);
+				button.tag = "toolsButton";
+				button.AddComponent<BoxCollider>();
+				button.AddComponent<ButtonItemEx>();
+				button.AddComponent<TweenPositionEx>();
+				toolButtons.Add(button.transform);
+			}
+			tools.btnObjPools = toolButtons.ToArray();
 			Script<InfosOrUpgradePanel>("InfosOrUpgradePanel");
 			Script<DragPanel>("DragPanel");
 			Script<ItemManagers>("ItemManagers");
 			Script<ResearchUI>("ResearchUI");
 			Script<SoldiersInfo>("SoldiersInfo");
-			Script<Shop>("Shop");
+			Shop shop = Script<Shop>("Shop");
+			shop.gameObject.active = false;
+			shop.treasureNameList = new[] { AllBuildingName.ba0001, AllBuildingName.ba0002, AllBuildingName.ba0003, AllBuildingName.ba0004,
+				AllBuildingName.ba0005, AllBuildingName.ba0006, AllBuildingName.ba0007, AllBuildingName.ba0008, AllBuildingName.ba0009,
+				AllBuildingName.ba0010, AllBuildingName.ba0011 };
+			shop.resourcesNameList = new[] { AllBuildingName.Resource_01, AllBuildingName.Resource_02, AllBuildingName.Resource_03, AllBuildingName.Resource_04 };
+			shop.decorationsNameList = new[] { AllBuildingName.Decorate_01, AllBuildingName.Decorate_02, AllBuildingName.Decorate_03,
+				AllBuildingName.Decorate_04, AllBuildingName.Decorate_05, AllBuildingName.Decorate_06 };
+			shop.armyNameList = new[] { AllBuildingName.Army_01, AllBuildingName.Army_02, AllBuildingName.Army_03, AllBuildingName.Army_04,
+				AllBuildingName.Army_05, AllBuildingName.WorkerHouse };
+			shop.defensesNameList = new[] { AllBuildingName.Defense_01, AllBuildingName.Defense_02, AllBuildingName.Defense_03,
+				AllBuildingName.Defense_04, AllBuildingName.Defense_05, AllBuildingName.Defense_06 };
+			shop.shieldNameList = new[] { AllBuildingName.Protective01, AllBuildingName.Protective02, AllBuildingName.Protective03 };
 			Script<DiamondTipPanel>("DiamondTipPanel");
 			Script<EmallPanel>("EmallPanel");
 			Script<AttackTipsPanel>("AttackTipsPanel");
 			Script<ShieldTime>("ShieldTime");
-			Script<AccountInfo>("AccountInfo");
-			Script<BattleMenu_JALVALIN>("BattleMenu_JALVALIN");
+			Account(Script<AccountInfo>("AccountInfo"));
+			Script<BattleMenu_JALVALIN>("BattleMenu_JALVALIN").gameObject.active = false;
 			Script<FormHero>("FormHero");
 			Script<FormHeroUpdate>("FormHeroUpdate");
 			Script<ChooseHero>("ChooseHero");
@@ -247,6 +277,29 @@ namespace Player
 			Script<ChineseNotes>("ChineseNotes");
 			Script<BackgroundManagers>("BackgroundManagers");
 			Script<Camera_BigMap>("Camera_BigMap");
+		}
+
+		/// <summary>The account panel: a guest binds an account; a signed-in player sees the account and logs out.</summary>
+		static void Account(AccountInfo account)
+		{
+			account.threePanel = Child(account.gameObject, "threePanel", false);
+			account.registerPanel = Child(account.threePanel, "registerPanel");
+			account.label_UserName_threePanel = Label(account.registerPanel, "label_UserName_threePanel");
+			account.label_Password_threePanel = Label(account.registerPanel, "label_Password_threePanel");
+			account.label_Password_Again_threePanel = Label(account.registerPanel, "label_Password_Again_threePanel");
+			Button(account.registerPanel, account, "Button_OK");
+			account.threePanel_warningObj = Child(account.registerPanel, "threePanel_warningObj");
+			account.label_Warning_UserName_threePanel = Label(account.threePanel_warningObj, "label_Warning_UserName_threePanel");
+			account.label_Warning_Password_threePanel = Label(account.threePanel_warningObj, "label_Warning_Password_threePanel");
+			account.label_Warning_Password_Again_threePanel = Label(account.threePanel_warningObj, "label_Warning_Password_Again_threePanel");
+			account.label_Warning_threePanel = Label(account.registerPanel, "label_Warning_threePanel");
+			account.accountPanel = Child(account.threePanel, "accountPanel");
+			account.label_account_info = Label(account.accountPanel, "label_account_info");
+			account.threePanel_Button_LogOut = Button(account.threePanel, account, "Button_LogOut");
+			account.threePanel_logOutObj = Child(account.threePanel, "threePanel_logOutObj");
+			Button(account.threePanel_logOutObj, account, "Button_OK_LogOut");
+			Button(account.threePanel_logOutObj, account, "Button_Cancel_LogOut");
+			Button(account.threePanel, account, "Button_Back");
 		}
 
 		/// <summary>What each building and soldier looks like at each image level, and the ground it covers.</summary>

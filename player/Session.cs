@@ -85,9 +85,10 @@ namespace Player
 				case "show": Show(arg); break;
 				case "objects": Objects(arg); break;
 				case "scene": Print(UnityEngine.Application.loadedLevelName); break;
-				case "background": Background(Seconds(arg ?? "0")); break;
+				case "pause": Pause(true); break;
+				case "resume": Pause(false); break;
 				case "quit": return false;
-				default: Print("unknown command: " + words[0] + " (click, type, tap, hold, key, wait, show, objects, scene, background, quit)"); break;
+				default: Print("unknown command: " + words[0] + " (click, type, tap, hold, key, wait, show, objects, scene, pause, resume, quit)"); break;
 			}
 			return !Engine.QuitRequested;
 		}
@@ -161,12 +162,10 @@ namespace Player
 			Engine.Frame();
 		}
 
-		/// <summary>The player leaves the game in the background for this long, then comes back.</summary>
-		void Background(float seconds)
+		/// <summary>The player puts the game in the background (pause) or brings it back (resume).</summary>
+		void Pause(bool paused)
 		{
-			foreach (GameObject go in Engine.AllObjects()) go.SendMessage("OnApplicationPause", true, SendMessageOptions.DontRequireReceiver);
-			if (seconds > 0) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(seconds));
-			foreach (GameObject go in Engine.AllObjects()) go.SendMessage("OnApplicationPause", false, SendMessageOptions.DontRequireReceiver);
+			foreach (GameObject go in Engine.AllObjects()) go.SendMessage("OnApplicationPause", paused, SendMessageOptions.DontRequireReceiver);
 			Engine.Frame();
 		}
 
