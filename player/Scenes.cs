@@ -219,12 +219,7 @@ namespace Player
 			Script<PopupEffect>("PopupEffect");
 			Script<LineRange>("LineRange");
 			MainMenu menu = Script<MainMenu>("MainMenu");
-			menu.button_Return = Button(menu.gameObject, menu, "Button_Return");
-			Button(menu.gameObject, menu, "Button_ChangeLanguage");
-			Button(menu.gameObject, menu, "Button_Test");
-			foreach (string handler in new[] { "Button_Account", "Button_Shop", "Button_Attack", "Button_Hero", "Button_HeroBook",
-				"Button_FirstPay", "Button_Cup", "Button_TreasureHunt", "Button_Equip", "Button_Recruit", "Button_Emall" })
-				Button(menu.gameObject, managers, handler);
+			Button(menu.gameObject, managers, "Button_Account");
 			ToolsManagers tools = Script<ToolsManagers>("ToolsManagers");
 			// The building's tool buttons (renamed after the tool they show when a building is selected).
 			List<Transform> toolButtons = new List<Transform>();
@@ -245,9 +240,6 @@ namespace Player
 			Script<SoldiersInfo>("SoldiersInfo");
 			Shop shop = Script<Shop>("Shop");
 			shop.gameObject.active = false;
-			shop.treasureNameList = new[] { AllBuildingName.ba0001, AllBuildingName.ba0002, AllBuildingName.ba0003, AllBuildingName.ba0004,
-				AllBuildingName.ba0005, AllBuildingName.ba0006, AllBuildingName.ba0007, AllBuildingName.ba0008, AllBuildingName.ba0009,
-				AllBuildingName.ba0010, AllBuildingName.ba0011 };
 			shop.resourcesNameList = new[] { AllBuildingName.Resource_01, AllBuildingName.Resource_02, AllBuildingName.Resource_03, AllBuildingName.Resource_04 };
 			shop.decorationsNameList = new[] { AllBuildingName.Decorate_01, AllBuildingName.Decorate_02, AllBuildingName.Decorate_03,
 				AllBuildingName.Decorate_04, AllBuildingName.Decorate_05, AllBuildingName.Decorate_06 };
@@ -255,7 +247,6 @@ namespace Player
 				AllBuildingName.Army_05, AllBuildingName.WorkerHouse };
 			shop.defensesNameList = new[] { AllBuildingName.Defense_01, AllBuildingName.Defense_02, AllBuildingName.Defense_03,
 				AllBuildingName.Defense_04, AllBuildingName.Defense_05, AllBuildingName.Defense_06 };
-			shop.shieldNameList = new[] { AllBuildingName.Protective01, AllBuildingName.Protective02, AllBuildingName.Protective03 };
 			Script<DiamondTipPanel>("DiamondTipPanel");
 			Script<EmallPanel>("EmallPanel");
 			Script<AttackTipsPanel>("AttackTipsPanel");

@@ -1,5 +1,5 @@
-// Stand-in for NGUI 2.x's tweens: UITweener and TweenPosition / TweenScale / TweenRotation / TweenColor /
-// TweenAlpha, which move their value from `from` to `to` over `duration` in the frame loop, and
+// Stand-in for NGUI 2.x's tweens: UITweener and TweenPosition / TweenScale / TweenRotation / TweenColor,
+// which move their value from `from` to `to` over `duration` in the frame loop, and
 // UIButtonTween, which plays the tweens of its target; with the AnimationOrTween enums they use.
 using UnityEngine;
 using AnimationOrTween;
@@ -193,24 +193,6 @@ public abstract class UITweener : MonoBehaviour
 
 	/// <summary>Sets the tweened value at factor (0 = from, 1 = to).</summary>
 	protected abstract void OnUpdate (float factor, bool isFinished);
-
-	/// <summary>The go's tween of type T (added when missing), set to play once forward over duration
-	/// from its start, with no listeners.</summary>
-	public static T Begin<T> (GameObject go, float duration) where T : UITweener
-	{
-		T comp = go.GetComponent<T>();
-		if (comp == null) comp = go.AddComponent<T>();
-		comp.mStarted = false;
-		comp.duration = duration;
-		comp.factor = 0f;
-		comp.mReverse = false;
-		comp.style = Style.Once;
-		comp.eventReceiver = null;
-		comp.callWhenFinished = null;
-		comp.onFinished = null;
-		comp.enabled = true;
-		return comp;
-	}
 }
 
 /// <summary>Tweens the local position.</summary>
@@ -288,19 +270,6 @@ public class TweenColor : UITweener
 		if (renderers.Length > 0) { renderers[0].material.color = c; return; }
 		Light[] lights = GetComponents<Light>();
 		if (lights.Length > 0) lights[0].color = c;
-	}
-}
-
-/// <summary>Tweens the alpha of the widget on the object.</summary>
-public class TweenAlpha : UITweener
-{
-	public float from = 1f;
-	public float to = 1f;
-
-	protected override void OnUpdate (float factor, bool isFinished)
-	{
-		UIWidget[] widgets = GetComponents<UIWidget>();
-		if (widgets.Length > 0) widgets[0].alpha = Mathf.Lerp(from, to, factor);
 	}
 }
 

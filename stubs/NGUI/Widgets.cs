@@ -4,15 +4,13 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>Base of everything NGUI draws: colour, alpha and depth.</summary>
+/// <summary>Base of everything NGUI draws: colour and depth.</summary>
 public abstract class UIWidget : MonoBehaviour
 {
 	[SerializeField] Color mColor = Color.white;
 	[SerializeField] int mDepth;
 
 	public Color color { get { return mColor; } set { mColor = value; } }
-
-	public float alpha { get { return mColor.a; } set { mColor.a = value; } }
 
 	public int depth { get { return mDepth; } set { mDepth = value; } }
 
@@ -182,13 +180,6 @@ public class UIGrid : MonoBehaviour
 [RequireComponent(typeof(UIPanel))]
 public class UIDraggablePanel : MonoBehaviour
 {
-	public delegate void OnDragFinished ();
-
-	/// <summary>How a drag moves the content along each axis (0: not along that axis).</summary>
-	public Vector3 scale = Vector3.one;
-	/// <summary>Called when a drag of the content has ended.</summary>
-	public OnDragFinished onDragFinished;
-
 	UIPanel mPanel;
 	Vector3 mStartPos;
 	bool mStarted = false;

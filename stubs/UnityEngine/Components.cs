@@ -4,13 +4,7 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5f;
-		public float fieldOfView = 60f;
-		public float depth;
-		public int cullingMask = -1;
-		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 
 		/// <summary>The enabled camera tagged MainCamera.</summary>
 		public static Camera main
@@ -44,7 +38,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 	}
 	public class BoxCollider : Collider
 	{
@@ -57,7 +50,6 @@ namespace UnityEngine
 		Material mat;
 		public bool enabled = true;
 		public Material material { get { return mat ?? (mat = new Material()); } set { mat = value; } }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 		public Material[] materials { get { return new Material[] { material }; } set { mat = value.Length > 0 ? value[0] : null; } }
 	}
 	public class MeshRenderer : Renderer { }
@@ -67,23 +59,18 @@ namespace UnityEngine
 		public Mesh sharedMesh;
 	}
 
-	public class Light : Behaviour { public Color color = Color.white; public float intensity = 1f; }
+	public class Light : Behaviour { public Color color = Color.white; }
 
-	public class AudioListener : Behaviour { public static float volume = 1f; }
+	public class AudioListener : Behaviour { }
 
 	/// <summary>Keeps what it is asked to play; no sound is made.</summary>
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
 		public float volume = 1f;
-		public bool loop;
-		public bool mute;
-		public bool playOnAwake = true;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = clip != null; }
 		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
-		public void PlayOneShot(AudioClip clip) { }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 
@@ -93,18 +80,15 @@ namespace UnityEngine
 		public TextAsset() : this("") { }
 		public TextAsset(string text) { content = text; }
 		public string text { get { return content; } }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(content); } }
 	}
 
-	public class Texture : Object { public int width, height; }
+	public class Texture : Object { }
 	public class Texture2D : Texture { }
-	public class Shader : Object { }
-	public class AudioClip : Object { public float length; }
+	public class AudioClip : Object { }
 	public class Material : Object
 	{
 		public Texture mainTexture;
 		public Color color = Color.white;
-		public Shader shader;
 	}
 	public class Mesh : Object
 	{
@@ -120,7 +104,6 @@ namespace UnityEngine
 			while (triangles.Count <= submesh) triangles.Add(new int[0]);
 			triangles[submesh] = indices;
 		}
-		public int[] GetTriangles(int submesh) { return submesh < triangles.Count ? triangles[submesh] : new int[0]; }
 		public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; normals = new Vector3[0]; triangles.Clear(); }
 		public void RecalculateBounds()
 		{
@@ -132,7 +115,7 @@ namespace UnityEngine
 		public void RecalculateNormals()
 		{
 			normals = new Vector3[vertices.Length];
-			for (int i = 0; i < normals.Length; i++) normals[i] = Vector3.back;
+			for (int i = 0; i < normals.Length; i++) normals[i] = new Vector3(0, 0, -1);
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// The engine stand-in's host: Unity's frame loop, lifecycle messages, coroutines, Invoke, Destroy,
+// The engine stand-in's host: Unity's frame loop, lifecycle messages, coroutines, Destroy,
 // Instantiate, scene loading and the placeholders that stand for scene and prefab content. The start
 // (player/) registers scenes and asset folders here and runs frames.
 using System;
@@ -31,7 +31,6 @@ namespace UnityEngine
 		static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		static readonly List<Invocation> invocations = new List<Invocation>();
 		static readonly List<KeyValuePair<Object, float>> doomed = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<string, Object> loadedAssets = new Dictionary<string, Object>();
 		static readonly List<PendingLoad> pendingLoads = new List<PendingLoad>();
@@ -39,14 +38,13 @@ namespace UnityEngine
 		internal static string loadedLevelName = "";
 		internal static int loadedLevel;
 
-		class Invocation { public MonoBehaviour owner; public string method; public float time, repeat; }
 		class PendingLoad { public string name; public bool additive; public AsyncOperation op; }
 
 		/// <summary>Starts a new world: no objects, time at zero, PlayerPrefs read from the save folder.</summary>
 		public static void Reset()
 		{
 			foreach (GameObject go in objects.ToArray()) go.destroyed = true;
-			objects.Clear(); behaviours.Clear(); coroutines.Clear(); invocations.Clear(); doomed.Clear();
+			objects.Clear(); behaviours.Clear(); coroutines.Clear(); doomed.Clear();
 			loadedAssets.Clear(); pendingLoads.Clear(); Errors.Clear(); OpenedURLs.Clear();
 			deferred = null; QuitRequested = false; loadedLevelName = ""; loadedLevel = 0;
 			Time.Reset();
@@ -57,7 +55,7 @@ namespace UnityEngine
 
 		// ---------------------------------------------------------------- frames
 
-		/// <summary>Runs one frame: Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, Destroy, scene loads.</summary>
+		/// <summary>Runs one frame: Start, FixedUpdate, Update, coroutines, LateUpdate, Destroy, scene loads.</summary>
 		public static void Frame()
 		{
 			Time.Advance(Step);
@@ -72,7 +70,6 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in list) if (Runs(b) && b.started) Run(b, ref b.fixedUpdate, "FixedUpdate");
 			foreach (MonoBehaviour b in list) if (Runs(b) && b.started) Run(b, ref b.update, "Update");
 			StepCoroutines();
-			StepInvocations();
 			foreach (MonoBehaviour b in list) if (Runs(b) && b.started) Run(b, ref b.lateUpdate, "LateUpdate");
 			StepDestroys();
 			StepLoads();
@@ -260,7 +257,6 @@ namespace UnityEngine
 				if (b != null)
 				{
 					StopCoroutines(b, r => true);
-					CancelInvoke(b, null);
 					if (b.enableCalled) { b.enableCalled = false; Call(b, "OnDisable", null); }
 					if (b.awoken) Call(b, "OnDestroy", null);
 					behaviours.Remove(b);
@@ -270,7 +266,7 @@ namespace UnityEngine
 			obj.destroyed = true;
 		}
 
-		// ---------------------------------------------------------------- coroutines and Invoke
+		// ---------------------------------------------------------------- coroutines
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
 		{
@@ -337,33 +333,6 @@ namespace UnityEngine
 		internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> which)
 		{
 			foreach (Coroutine c in coroutines.ToArray()) if (c.owner == owner && !c.done && which(c)) Finish(c);
-		}
-
-		internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat)
-		{
-			invocations.Add(new Invocation { owner = owner, method = method, time = Time.time + time, repeat = repeat });
-		}
-
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			invocations.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return invocations.Exists(i => i.owner == (object)owner && (method == null || i.method == method));
-		}
-
-		static void StepInvocations()
-		{
-			foreach (Invocation i in invocations.ToArray())
-			{
-				if (i.owner.destroyed) { invocations.Remove(i); continue; }
-				if (Time.time < i.time || !Runs(i.owner)) continue;
-				if (i.repeat > 0) i.time += i.repeat;
-				else invocations.Remove(i);
-				Call(i.owner, i.method, null);
-			}
 		}
 
 		// ---------------------------------------------------------------- Instantiate

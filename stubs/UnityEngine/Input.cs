@@ -6,15 +6,11 @@ namespace UnityEngine
 {
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
-	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319 }
+	public enum KeyCode { None = 0, Escape = 27 }
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
-		public float deltaTime;
-		public int tapCount;
 		public TouchPhase phase;
 	}
 
@@ -58,16 +54,11 @@ namespace UnityEngine
 		public static Touch GetTouch(int index)
 		{
 			if (current == null || index != 0) throw new System.ArgumentException("Index out of bounds.");
-			return new Touch { fingerId = 0, position = current.position, phase = current.phase, tapCount = 1, deltaTime = Time.deltaTime };
+			return new Touch { position = current.position, phase = current.phase };
 		}
 		public static Vector3 mousePosition { get { return current != null ? (Vector3)current.position : Vector3.zero; } }
-		public static bool GetMouseButtonDown(int button) { return button == 0 && current != null && current.phase == TouchPhase.Began; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && current != null && current.phase == TouchPhase.Ended; }
-		public static bool GetMouseButton(int button) { return button == 0 && current != null; }
 		public static bool GetKeyDown(KeyCode code) { return key == code && code != KeyCode.None; }
-		public static bool GetKey(KeyCode code) { return GetKeyDown(code); }
-		public static bool GetKeyUp(KeyCode code) { return false; }
-		public static bool multiTouchEnabled = true;
 	}
 
 	public struct RaycastHit

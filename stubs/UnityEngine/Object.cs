@@ -16,7 +16,6 @@ namespace UnityEngine
 		internal bool destroyed;
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
-		public int GetInstanceID() { return instanceId; }
 		internal Object CloneAsset() { Object o = (Object)MemberwiseClone(); o.instanceId = ++nextId; return o; }
 
 		// Unity's "fake null": a destroyed object compares equal to null.
@@ -35,26 +34,12 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) { Engine.Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			GameObject go = obj as GameObject ?? (obj is Component ? ((Component)obj).gameObject : null);
 			if (go != null) go.dontDestroy = true;
 		}
 		public static Object Instantiate(Object original) { return Engine.Instantiate(original); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object o = Engine.Instantiate(original);
-			GameObject go = o as GameObject ?? (o is Component ? ((Component)o).gameObject : null);
-			if (go != null) { go.transform.position = position; go.transform.rotation = rotation; }
-			return o;
-		}
-		public static Object FindObjectOfType(Type type)
-		{
-			foreach (Object o in Engine.FindObjects(type)) return o;
-			return null;
-		}
-		public static Object[] FindObjectsOfType(Type type) { return new List<Object>(Engine.FindObjects(type)).ToArray(); }
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -90,7 +75,6 @@ namespace UnityEngine
 
 		/// <summary>Unity 3.x: the object's own flag; children keep theirs.</summary>
 		public bool active { get { return activeSelf; } set { SetActive(value); } }
-		public bool activeInHierarchy { get { return activeSelf && !destroyed; } }
 		public void SetActive(bool value)
 		{
 			if (activeSelf == value) return;
@@ -102,8 +86,6 @@ namespace UnityEngine
 			SetActive(state);
 			foreach (Transform child in new List<Transform>(trans.children)) child.gameObject.SetActiveRecursively(state);
 		}
-
-		public bool CompareTag(string t) { return tag == t; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(string className)
@@ -136,67 +118,37 @@ namespace UnityEngine
 			Type t = Engine.FindComponentType(type);
 			return t == null ? null : GetComponent(t);
 		}
-		public T[] GetComponents<T>() where T : Component { return Array.ConvertAll(GetComponents(typeof(T)), c => (T)c); }
-		public Component[] GetComponents(Type type)
+		public T[] GetComponents<T>() where T : Component
 		{
-			return components.FindAll(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
+			return components.FindAll(c => !c.destroyed && c is T).ConvertAll(c => (T)c).ToArray();
 		}
-		public T GetComponentInChildren<T>() where T : Component { return (T)GetComponentInChildren(typeof(T)); }
-		public Component GetComponentInChildren(Type type)
+		public T GetComponentInChildren<T>() where T : Component
 		{
-			foreach (Component c in GetComponentsInChildren(type, false)) return c;
-			return null;
+			T[] found = GetComponentsInChildren<T>();
+			return found.Length > 0 ? found[0] : null;
 		}
-		public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
-		{
-			return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)c);
-		}
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
+		public T[] GetComponentsInChildren<T>() where T : Component
 		{
 			List<Component> found = new List<Component>();
-			Collect(this, type, includeInactive, found);
-			return found.ToArray();
+			Collect(this, typeof(T), found);
+			return found.ConvertAll(c => (T)c).ToArray();
 		}
-		static void Collect(GameObject go, Type type, bool includeInactive, List<Component> found)
+		static void Collect(GameObject go, Type type, List<Component> found)
 		{
-			if (!includeInactive && !go.activeSelf) return;
+			if (!go.activeSelf) return;
 			foreach (Component c in go.components) if (!c.destroyed && type.IsInstanceOfType(c)) found.Add(c);
-			foreach (Transform child in go.trans.children) Collect(child.gameObject, type, includeInactive, found);
+			foreach (Transform child in go.trans.children) Collect(child.gameObject, type, found);
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!Engine.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
 		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			bool any = Engine.Send(this, methodName, value);
-			foreach (Transform child in new List<Transform>(trans.children))
-				if (child.gameObject.activeSelf) { child.gameObject.BroadcastMessage(methodName, value, SendMessageOptions.DontRequireReceiver); any = true; }
-			if (!any && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver on " + name);
-		}
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool any = false;
-			for (Transform t = trans; t != null; t = t.parent) any |= Engine.Send(t.gameObject, methodName, value);
-			if (!any && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessageUpwards " + methodName + " has no receiver on " + name);
-		}
-
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
 		/// <summary>The active object with this name, or path of names ("a/b").</summary>
 		public static GameObject Find(string name)
@@ -222,12 +174,6 @@ namespace UnityEngine
 			foreach (GameObject go in Engine.SceneObjects()) if (go.activeSelf && go.tag == tag) return go;
 			return null;
 		}
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> found = new List<GameObject>();
-			foreach (GameObject go in Engine.SceneObjects()) if (go.activeSelf && go.tag == tag) found.Add(go);
-			return found.ToArray();
-		}
 	}
 
 	public class Component : Object
@@ -237,34 +183,17 @@ namespace UnityEngine
 		public Transform transform { get { return go.transform; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public override string name { get { return go != null ? go.name : base.name; } set { if (go != null) go.name = value; else base.name = value; } }
-		public bool CompareTag(string t) { return go.tag == t; }
 
 		public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public Component GetComponent(string type) { return go.GetComponent(type); }
 		public T[] GetComponents<T>() where T : Component { return go.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return go.GetComponents(type); }
 		public T GetComponentInChildren<T>() where T : Component { return go.GetComponentInChildren<T>(); }
-		public Component GetComponentInChildren(Type type) { return go.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return go.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return go.GetComponentsInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type type) { return go.GetComponentsInChildren(type); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return go.GetComponentsInChildren(type, includeInactive); }
-
-		public void SendMessage(string methodName) { go.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
-		public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
-		public void BroadcastMessage(string methodName) { go.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object value) { go.BroadcastMessage(methodName, value); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { go.BroadcastMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { go.BroadcastMessage(methodName, options); }
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.SendMessageUpwards(methodName, value, options); }
 
 		public Renderer renderer { get { return go.renderer; } }
 		public Collider collider { get { return go.collider; } }
 		public Camera camera { get { return go.camera; } }
-		public AudioSource audio { get { return go.audio; } }
 	}
 
 	public class Behaviour : Component
@@ -290,9 +219,6 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
@@ -305,11 +231,8 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout = true;
 		internal bool awoken, started, enableCalled;
 		internal Action update, lateUpdate, fixedUpdate;
-
-		public static void print(object message) { Debug.Log(message); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -321,17 +244,7 @@ namespace UnityEngine
 			IEnumerator e = m.Invoke(this, args) as IEnumerator;
 			return e == null ? null : Engine.StartCoroutine(this, e, methodName);
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.methodName == methodName); }
-		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.stack.Count > 0 && c.stack.ToArray()[c.stack.Count - 1] == routine); }
-		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
 		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
-
-		public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.Invoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-		public bool IsInvoking() { return Engine.IsInvoking(this, null); }
 	}
 }

@@ -13,8 +13,6 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float timeScale = 1f;
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time; } }
-		public static float fixedDeltaTime { get { return Engine.Step; } }
 		public static int frameCount { get; private set; }
 
 		internal static void Reset() { time = 0; deltaTime = 0; timeScale = 1f; realtimeSinceStartup = 0; frameCount = 0; }
@@ -31,18 +29,11 @@ namespace UnityEngine
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
-		public int priority { get; set; }
 	}
 
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, OSXWebPlayer, OSXDashboardPlayer, WindowsWebPlayer, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
-	public enum SystemLanguage
-	{
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-		Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
-		Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
-		Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
-	}
+	public enum SystemLanguage { Chinese = 6, English = 10 }
 
 	public static class Application
 	{
@@ -51,17 +42,13 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static bool isEditor { get { return false; } }
 		public static bool isWebPlayer { get { return false; } }
-		public static bool isPlaying { get { return true; } }
 		public static string dataPath { get { return Engine.SaveFolder; } }
 		public static string persistentDataPath { get { return Engine.SaveFolder; } }
 		public static string loadedLevelName { get { return Engine.loadedLevelName; } }
 		public static int loadedLevel { get { return Engine.loadedLevel; } }
-		public static bool runInBackground;
-		public static int targetFrameRate;
 
 		public static void LoadLevel(string name) { Engine.RequestLoad(name, false); }
 		public static void LoadLevel(int index) { Engine.RequestLoad(new List<string>(Engine.Scenes.Keys)[index], false); }
-		public static void LoadLevelAdditive(string name) { Engine.RequestLoad(name, true); }
 		public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestLoad(name, false); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Engine.RequestLoad(name, true); }
 		public static void OpenURL(string url)
@@ -118,7 +105,6 @@ namespace UnityEngine
 
 		public static void SetString(string key, string value) { Set(key, "s" + value); }
 		public static void SetInt(string key, int value) { Set(key, "i" + value); }
-		public static void SetFloat(string key, float value) { Set(key, "f" + value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue)
 		{
@@ -131,15 +117,7 @@ namespace UnityEngine
 			string v;
 			return values.TryGetValue(key, out v) && v[0] == 'i' ? int.Parse(v.Substring(1)) : defaultValue;
 		}
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue)
-		{
-			string v;
-			return values.TryGetValue(key, out v) && v[0] == 'f' ? float.Parse(v.Substring(1), System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
-		}
-		public static bool HasKey(string key) { return values.ContainsKey(key); }
 		public static void DeleteKey(string key) { if (values.Remove(key)) Save(); }
-		public static void DeleteAll() { values.Clear(); Save(); }
 	}
 
 	public static class Resources
@@ -160,7 +138,6 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
 		static void Write(LogType type, string text)
 		{
 			if (type == LogType.Error || type == LogType.Exception) Engine.Errors.Add(text);
@@ -175,10 +152,6 @@ namespace UnityEngine
 		public static void LogError(object message) { Write(LogType.Error, message + ""); }
 		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception e) { Write(LogType.Exception, e.ToString()); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void Break() { }
 	}
 
 	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
@@ -201,7 +174,6 @@ namespace UnityEngine
 					return BitConverter.ToString(sha.ComputeHash(Encoding.UTF8.GetBytes(Path.GetFullPath(Engine.SaveFolder)))).Replace("-", "").ToLowerInvariant();
 			}
 		}
-		public static string deviceModel { get { return "Standalone"; } }
 	}
 
 	public static class Security
@@ -220,5 +192,4 @@ namespace UnityEngine
 		public RequireComponent(Type type) { types = new[] { type }; }
 		public RequireComponent(Type type, Type type2) { types = new[] { type, type2 }; }
 	}
-	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 }

@@ -115,24 +115,18 @@ public class tk2dSpriteAnimation : MonoBehaviour
 
 /// <summary>
 /// A sprite that plays clips of its anim: each frame shows its sprite in turn, at the clip's fps, in
-/// the frame loop. A Once clip stops when its frames have run and calls animationCompleteDelegate.
+/// the frame loop. A Once clip stops when its frames have run.
 /// </summary>
 public class tk2dAnimatedSprite : tk2dSprite
 {
-	public delegate void AnimationCompleteDelegate (tk2dAnimatedSprite sprite, int clipId);
-
 	public tk2dSpriteAnimation anim;
 	/// <summary>The clip Play() plays: the last one played, or the one set beforehand.</summary>
 	public int clipId = 0;
 	public bool playAutomatically = false;
-	public AnimationCompleteDelegate animationCompleteDelegate;
 
 	tk2dSpriteAnimationClip currentClip;
 	float clipTime;
 	bool playing;
-	bool paused;
-
-	public bool Playing { get { return playing; } }
 
 	void Start ()
 	{
@@ -175,7 +169,6 @@ public class tk2dAnimatedSprite : tk2dSprite
 		currentClip = clip;
 		clipTime = 0f;
 		playing = true;
-		paused = false;
 		ShowFrame(0);
 	}
 
@@ -184,19 +177,9 @@ public class tk2dAnimatedSprite : tk2dSprite
 		playing = false;
 	}
 
-	public void Pause ()
-	{
-		paused = true;
-	}
-
-	public void Resume ()
-	{
-		paused = false;
-	}
-
 	void Update ()
 	{
-		if (!playing || paused || currentClip == null) return;
+		if (!playing || currentClip == null) return;
 
 		clipTime += Time.deltaTime * currentClip.fps;
 		int count = currentClip.frames.Length;
@@ -211,7 +194,6 @@ public class tk2dAnimatedSprite : tk2dSprite
 			}
 			ShowFrame(count - 1);
 			playing = false;
-			if (animationCompleteDelegate != null) animationCompleteDelegate(this, clipId);
 		}
 		else if (count > 0)
 		{
