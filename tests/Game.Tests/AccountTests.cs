@@ -15,6 +15,13 @@ namespace Game.Tests
 			return game;
 		}
 
+		/// <summary>Fills the register panel and presses OK.</summary>
+		static void Register(Play game, string name, string password)
+		{
+			game.Do("click Button_Register", "type label_UserName_threePanel " + name, "type label_Password_threePanel " + password,
+				"type label_Password_Again_threePanel " + password, "click Button_OK", "wait 1");
+		}
+
 		[Fact]
 		public void AServerVersionAboveTheBuildsShowsTheUpgradePanelAndTheGameStaysThere()
 		{
@@ -94,8 +101,8 @@ namespace Game.Tests
 			using (Play game = AtStartGame(online: true))
 			{
 				save = game.SaveFolder;
-				game.Do("click Button_SignIn_FirstPanel", "click Button_Register", "type label_UserName_threePanel alice1",
-					"type label_Password_threePanel secret1", "type label_Password_Again_threePanel secret1", "click Button_OK", "wait 1");
+				game.Do("click Button_SignIn_FirstPanel");
+				Register(game, "alice1", "secret1");
 				Assert.Contains("text=\"alice1\"", game.Show("label_UserName"));
 				game.Do("type label_Password secret1", "click Button_SignIn_SecondPanel");
 				Assert.True(game.WaitFor(() => game.Scene == "MainLogic"), game.Errors);
@@ -121,10 +128,9 @@ namespace Game.Tests
 			using (Play game = AtStartGame(online: true))
 			{
 				save = game.SaveFolder;
-				game.Do("click Button_SignIn_FirstPanel", "click Button_Register", "type label_UserName_threePanel alice1",
-					"type label_Password_threePanel secret1", "type label_Password_Again_threePanel secret1", "click Button_OK", "wait 1");
-				game.Do("click Button_Register", "type label_UserName_threePanel alice1",
-					"type label_Password_threePanel other12", "type label_Password_Again_threePanel other12", "click Button_OK", "wait 1");
+				game.Do("click Button_SignIn_FirstPanel");
+				Register(game, "alice1", "secret1");
+				Register(game, "alice1", "other12");
 				Assert.Contains("text=\"User name already exists\"", game.Show("label_Warning_threePanel"));
 				game.Do("click Button_Back", "type label_UserName alice1", "type label_Password other12", "click Button_SignIn_SecondPanel", "wait 1");
 				Assert.Contains("text=\"Sign-in failed\"", game.Show("label_Warning_secondPanel"));
