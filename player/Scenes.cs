@@ -88,6 +88,17 @@ namespace Player
 			camera.tag = "MainCamera";
 		}
 
+		/// <summary>NGUI's root with its camera (Camera.main) and, behind the panels, the "Map" backdrop that
+		/// takes the touches meant for the map; the panels go under the camera.</summary>
+		static GameObject UIRoot()
+		{
+			Camera camera = Script<Camera>(Script<UIRoot>("UI Root").gameObject, "Camera");
+			camera.tag = "MainCamera";
+			camera.orthographicSize = 1f;
+			Child(camera.gameObject, "Map").AddComponent<BoxCollider>();
+			return camera.gameObject;
+		}
+
 		// ---------------------------------------------------------------- First
 
 		static void FirstScene(Options o)
@@ -213,14 +224,15 @@ namespace Player
 		{
 			Camera map = Script<Camera>("camera_bigmap");
 			Managers managers = Script<Managers>("Managers");
+			GameObject ui = UIRoot();
 			managers.camera_bigmap = map;
 			managers.IsBattleMode = false;
 			DataSet();
-			Script<PopupEffect>("PopupEffect");
+			Script<PopupEffect>(ui, "PopupEffect");
 			Script<LineRange>("LineRange");
-			MainMenu menu = Script<MainMenu>("MainMenu");
+			MainMenu menu = Script<MainMenu>(ui, "MainMenu");
 			Button(menu.gameObject, managers, "Button_Account");
-			ToolsManagers tools = Script<ToolsManagers>("ToolsManagers");
+			ToolsManagers tools = Script<ToolsManagers>(ui, "ToolsManagers");
 			// The building's tool buttons (renamed after the tool they show when a building is selected).
 			List<Transform> toolButtons = new List<Transform>();
 			for (int i = 0; i < 6; i++)
@@ -233,12 +245,12 @@ namespace Player
 				toolButtons.Add(button.transform);
 			}
 			tools.btnObjPools = toolButtons.ToArray();
-			Script<InfosOrUpgradePanel>("InfosOrUpgradePanel");
-			Script<DragPanel>("DragPanel");
-			Script<ItemManagers>("ItemManagers");
-			Script<ResearchUI>("ResearchUI");
-			Script<SoldiersInfo>("SoldiersInfo");
-			Shop shop = Script<Shop>("Shop");
+			Script<InfosOrUpgradePanel>(ui, "InfosOrUpgradePanel");
+			Script<DragPanel>(ui, "DragPanel");
+			Script<ItemManagers>(ui, "ItemManagers");
+			Script<ResearchUI>(ui, "ResearchUI");
+			Script<SoldiersInfo>(ui, "SoldiersInfo");
+			Shop shop = Script<Shop>(ui, "Shop");
 			shop.gameObject.active = false;
 			shop.resourcesNameList = new[] { AllBuildingName.Resource_01, AllBuildingName.Resource_02, AllBuildingName.Resource_03, AllBuildingName.Resource_04 };
 			shop.decorationsNameList = new[] { AllBuildingName.Decorate_01, AllBuildingName.Decorate_02, AllBuildingName.Decorate_03,
@@ -247,24 +259,24 @@ namespace Player
 				AllBuildingName.Army_05, AllBuildingName.WorkerHouse };
 			shop.defensesNameList = new[] { AllBuildingName.Defense_01, AllBuildingName.Defense_02, AllBuildingName.Defense_03,
 				AllBuildingName.Defense_04, AllBuildingName.Defense_05, AllBuildingName.Defense_06 };
-			Script<DiamondTipPanel>("DiamondTipPanel");
-			Script<EmallPanel>("EmallPanel");
-			Script<AttackTipsPanel>("AttackTipsPanel");
-			Script<ShieldTime>("ShieldTime");
-			Account(Script<AccountInfo>("AccountInfo"));
-			Script<BattleMenu_JALVALIN>("BattleMenu_JALVALIN").gameObject.active = false;
-			Script<FormHero>("FormHero");
-			Script<FormHeroUpdate>("FormHeroUpdate");
-			Script<ChooseHero>("ChooseHero");
-			Script<HeroRecreation>("HeroRecreation");
-			Script<EquipmentStrengthen>("EquipmentStrengthen");
-			Script<TreasureHunt>("TreasureHunt");
-			Script<FirstPayForm>("FirstPayForm");
-			Script<RankFormScript>("RankFormScript");
-			Script<Recharge>("Recharge");
-			Script<HeroRecover>("HeroRecover");
-			Script<CommonNotice>("CommonNotice");
-			Script<BroadcastText>("BroadcastText");
+			Script<DiamondTipPanel>(ui, "DiamondTipPanel");
+			Script<EmallPanel>(ui, "EmallPanel");
+			Script<AttackTipsPanel>(ui, "AttackTipsPanel");
+			Script<ShieldTime>(ui, "ShieldTime");
+			Account(Script<AccountInfo>(ui, "AccountInfo"));
+			Script<BattleMenu_JALVALIN>(ui, "BattleMenu_JALVALIN").gameObject.active = false;
+			Script<FormHero>(ui, "FormHero");
+			Script<FormHeroUpdate>(ui, "FormHeroUpdate");
+			Script<ChooseHero>(ui, "ChooseHero");
+			Script<HeroRecreation>(ui, "HeroRecreation");
+			Script<EquipmentStrengthen>(ui, "EquipmentStrengthen");
+			Script<TreasureHunt>(ui, "TreasureHunt");
+			Script<FirstPayForm>(ui, "FirstPayForm");
+			Script<RankFormScript>(ui, "RankFormScript");
+			Script<Recharge>(ui, "Recharge");
+			Script<HeroRecover>(ui, "HeroRecover");
+			Script<CommonNotice>(ui, "CommonNotice");
+			Script<BroadcastText>(ui, "BroadcastText");
 			Script<ChineseNotes>("ChineseNotes");
 			Script<BackgroundManagers>("BackgroundManagers");
 			Script<Camera_BigMap>("Camera_BigMap");

@@ -79,21 +79,24 @@ namespace Player
 				case "click": Click(arg, words.Length > 2 ? words[2] : null); break;
 				case "type": TypeText(arg, words.Length > 2 ? words[2] : ""); break;
 				case "tap": Touch(arg, 0); break;
-				case "hold": Touch(arg, (int)Math.Round(Seconds(words.Length > 2 ? words[2] : "1") / Engine.Step)); break;
+				case "hold": Touch(arg, (int)Math.Round(Number(words.Length > 2 ? words[2] : "1") / Engine.Step)); break;
+				case "drag": Drag(words); break;
+				case "pinch": Gesture(delegate { UnityEngine.Input.Pinch(Number(arg), 10); }); break;
 				case "key": PressKey(arg); break;
-				case "wait": Engine.Run(Seconds(arg ?? "1")); break;
+				case "wait": Engine.Run(Number(arg ?? "1")); break;
 				case "show": Show(arg); break;
 				case "objects": Objects(arg); break;
 				case "scene": Print(UnityEngine.Application.loadedLevelName); break;
 				case "pause": Pause(true); break;
 				case "resume": Pause(false); break;
 				case "quit": return false;
-				default: Print("unknown command: " + words[0] + " (click, type, tap, hold, key, wait, show, objects, scene, pause, resume, quit)"); break;
+				default: Print("unknown command: " + words[0] + " (click, type, tap, hold, drag, pinch, key, wait, show, objects, scene, pause, resume, quit)"); break;
 			}
 			return !Engine.QuitRequested;
 		}
 
-		static float Seconds(string s)
+		/// <summary>A typed number (seconds, pixels, a factor); 1 when it is not one.</summary>
+		static float Number(string s)
 		{
 			float f;
 			return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f) ? f : 1f;
@@ -148,7 +151,31 @@ namespace Player
 		{
 			GameObject go = Find(name);
 			if (go == null) return;
-			UnityEngine.Input.Touch(go, heldFrames);
+			Gesture(delegate { UnityEngine.Input.Touch(go, heldFrames); });
+		}
+
+		/// <summary>`drag <object> <to-object>` slides a finger from the one onto the other; `drag <object> <dx> <dy>`
+		/// slides it that many pixels.</summary>
+		void Drag(string[] words)
+		{
+			GameObject go = Find(words.Length > 1 ? words[1] : null);
+			if (go == null) return;
+			Vector2 from = UnityEngine.Input.ScreenPoint(go);
+			if (words.Length > 3)
+			{
+				Vector2 to = from + new Vector2(Number(words[2]), Number(words[3]));
+				Gesture(delegate { UnityEngine.Input.Drag(go, to, go, 10); });
+				return;
+			}
+			GameObject end = Find(words.Length > 2 ? words[2] : null);
+			if (end == null) return;
+			Gesture(delegate { UnityEngine.Input.Drag(go, UnityEngine.Input.ScreenPoint(end), end, 10); });
+		}
+
+		/// <summary>Queues a gesture's frames and runs them, and one frame more.</summary>
+		void Gesture(Action queue)
+		{
+			queue();
 			while (UnityEngine.Input.Pending > 0) Engine.Frame();
 			Engine.Frame();
 		}

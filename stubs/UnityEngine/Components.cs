@@ -32,7 +32,7 @@ namespace UnityEngine
 			Vector3 c = transform.position;
 			return new Vector3((w.x - c.x) / UnitsPerPixel + Screen.width / 2f, (w.y - c.y) / UnitsPerPixel + Screen.height / 2f, w.z - c.z);
 		}
-		public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(p), Vector3.forward); }
+		public Ray ScreenPointToRay(Vector3 p) { Ray ray = new Ray(ScreenToWorldPoint(p), Vector3.forward); ray.camera = this; return ray; }
 	}
 
 	public class Collider : Component

@@ -1,5 +1,7 @@
-// Stand-in for Unity's Input and Physics: the start's tap, hold and key commands make one touch (and the
-// matching mouse button) or key press; Physics.Raycast hits the collider that the touch is on.
+// Stand-in for Unity's Input and Physics: the start's touch commands (tap, hold, drag, pinch) and key presses
+// become frames of fingers (the first finger is also the mouse) that the scripts read. Physics.Raycast hits the
+// collider under the first finger as the ray's camera sees it: NGUI's camera (Camera.main) sees what stands
+// under a UIRoot, and behind that the "Map" backdrop; the map's camera sees everything else.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,11 +18,11 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		class Gesture { public GameObject target; public Vector2 position; public TouchPhase phase; }
+		class Finger { public GameObject target; public Vector2 position; public TouchPhase phase; }
 
-		static readonly Queue<Gesture> queued = new Queue<Gesture>();
+		static readonly Queue<Finger[]> queued = new Queue<Finger[]>();
 		static readonly Queue<KeyCode> keys = new Queue<KeyCode>();
-		static Gesture current;
+		static Finger[] current;
 		static KeyCode key;
 
 		internal static void Reset() { queued.Clear(); keys.Clear(); current = null; key = KeyCode.None; }
@@ -31,15 +33,74 @@ namespace UnityEngine
 			key = keys.Count > 0 ? keys.Dequeue() : KeyCode.None;
 		}
 
-		/// <summary>A finger down on the target's collider, held for the given frames, then lifted.</summary>
+		static void Frame(params Finger[] fingers) { queued.Enqueue(fingers); }
+
+		static Finger At(GameObject target, Vector2 position, TouchPhase phase)
+		{
+			return new Finger { target = target, position = position, phase = phase };
+		}
+
+		/// <summary>Whether NGUI's camera draws the object: it stands under a UIRoot.</summary>
+		internal static bool IsUI(GameObject go)
+		{
+			for (Transform t = go.transform; t != null; t = t.parent)
+				if (t.gameObject.GetComponent("UIRoot") != null) return true;
+			return false;
+		}
+
+		/// <summary>The camera that shows the map: an enabled camera other than Camera.main.</summary>
+		static Camera MapCamera()
+		{
+			Camera main = Camera.main;
+			foreach (Object o in Engine.FindObjects(typeof(Camera)))
+			{
+				Camera c = (Camera)o;
+				if (c != main && c.enabled && c.gameObject.activeSelf) return c;
+			}
+			return main;
+		}
+
+		/// <summary>Where the object shows on the screen, through the camera that draws it.</summary>
+		public static Vector2 ScreenPoint(GameObject target)
+		{
+			Camera cam = target == null ? null : IsUI(target) ? Camera.main : MapCamera();
+			if (cam == null) return new Vector2(Screen.width / 2f, Screen.height / 2f);
+			return cam.WorldToScreenPoint(target.transform.position);
+		}
+
+		/// <summary>A finger down on the target, held for the given frames, then lifted.</summary>
 		public static void Touch(GameObject target, int heldFrames)
 		{
-			Vector2 pos = new Vector2(Screen.width / 2f, Screen.height / 2f);
-			Camera cam = Camera.main;
-			if (cam != null && target != null) pos = cam.WorldToScreenPoint(target.transform.position);
-			queued.Enqueue(new Gesture { target = target, position = pos, phase = TouchPhase.Began });
-			for (int i = 0; i < heldFrames; i++) queued.Enqueue(new Gesture { target = target, position = pos, phase = TouchPhase.Stationary });
-			queued.Enqueue(new Gesture { target = target, position = pos, phase = TouchPhase.Ended });
+			Vector2 pos = ScreenPoint(target);
+			Frame(At(target, pos, TouchPhase.Began));
+			for (int i = 0; i < heldFrames; i++) Frame(At(target, pos, TouchPhase.Stationary));
+			Frame(At(target, pos, TouchPhase.Ended));
+		}
+
+		/// <summary>A finger down on the target that slides in the given frames to a screen point and lifts
+		/// there; on the way it is over `over` (the object at the end, or the target itself).</summary>
+		public static void Drag(GameObject target, Vector2 to, GameObject over, int frames)
+		{
+			Vector2 from = ScreenPoint(target);
+			Frame(At(target, from, TouchPhase.Began));
+			for (int i = 1; i <= frames; i++) Frame(At(over, Vector2.Lerp(from, to, (float)i / frames), TouchPhase.Moved));
+			Frame(At(over, to, TouchPhase.Ended));
+		}
+
+		/// <summary>Two fingers on the middle of the screen that spread to factor times their distance
+		/// (a factor below 1 pinches them together) in the given frames.</summary>
+		public static void Pinch(float factor, int frames)
+		{
+			Vector2 mid = new Vector2(Screen.width / 2f, Screen.height / 2f);
+			Vector2 half = new Vector2(Screen.height / 8f, 0);
+			Frame(At(null, mid - half, TouchPhase.Began), At(null, mid + half, TouchPhase.Began));
+			for (int i = 1; i <= frames; i++)
+			{
+				Vector2 h = half * Mathf.Lerp(1f, factor, (float)i / frames);
+				Frame(At(null, mid - h, TouchPhase.Moved), At(null, mid + h, TouchPhase.Moved));
+			}
+			Vector2 end = half * factor;
+			Frame(At(null, mid - end, TouchPhase.Ended), At(null, mid + end, TouchPhase.Ended));
 		}
 
 		/// <summary>A key pressed for one frame.</summary>
@@ -48,16 +109,17 @@ namespace UnityEngine
 		/// <summary>Frames of input still to come.</summary>
 		public static int Pending { get { return queued.Count + keys.Count; } }
 
-		internal static GameObject Target { get { return current != null ? current.target : null; } }
+		internal static bool Touching { get { return current != null; } }
+		internal static GameObject Target { get { return current != null ? current[0].target : null; } }
 
-		public static int touchCount { get { return current != null ? 1 : 0; } }
+		public static int touchCount { get { return current != null ? current.Length : 0; } }
 		public static Touch GetTouch(int index)
 		{
-			if (current == null || index != 0) throw new System.ArgumentException("Index out of bounds.");
-			return new Touch { position = current.position, phase = current.phase };
+			if (current == null || index < 0 || index >= current.Length) throw new System.ArgumentException("Index out of bounds.");
+			return new Touch { position = current[index].position, phase = current[index].phase };
 		}
-		public static Vector3 mousePosition { get { return current != null ? (Vector3)current.position : Vector3.zero; } }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && current != null && current.phase == TouchPhase.Ended; }
+		public static Vector3 mousePosition { get { return current != null ? (Vector3)current[0].position : Vector3.zero; } }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && current != null && current[0].phase == TouchPhase.Ended; }
 		public static bool GetKeyDown(KeyCode code) { return key == code && code != KeyCode.None; }
 	}
 
@@ -71,21 +133,35 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		/// <summary>Hits the collider under the current touch, when its object is active and the collider enabled.</summary>
+		/// <summary>Hits the collider under the first finger as the ray's camera sees it (see the top of this
+		/// file), when its object is active and the collider enabled.</summary>
 		public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask)
 		{
 			hit = new RaycastHit();
+			if (!Input.Touching) return false;
 			GameObject target = Input.Target;
-			if (target == null || !target.activeSelf) return false;
-			Collider c = target.GetComponent<Collider>();
+			bool fromUI = ray.camera != null && ray.camera == Camera.main;
+			GameObject seen;
+			if (fromUI) seen = target != null && Input.IsUI(target) ? target : Backdrop();
+			else seen = target != null && !Input.IsUI(target) ? target : null;
+			if (seen == null || !seen.activeSelf) return false;
+			Collider c = seen.GetComponent<Collider>();
 			if (c == null || !c.enabled) return false;
 			hit.collider = c;
-			hit.point = target.transform.position;
+			hit.point = seen.transform.position;
 			hit.distance = Vector3.Distance(ray.origin, hit.point);
 			return true;
 		}
 		public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { return Raycast(ray, out hit, distance, -1); }
 		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, float.PositiveInfinity, -1); }
 		public static bool Raycast(Ray ray, float distance) { RaycastHit hit; return Raycast(ray, out hit, distance, -1); }
+
+		/// <summary>The map's backdrop collider behind NGUI's panels: the active UI object named "Map".</summary>
+		static GameObject Backdrop()
+		{
+			foreach (GameObject go in Engine.SceneObjects())
+				if (go.name == "Map" && go.activeSelf && Input.IsUI(go)) return go;
+			return null;
+		}
 	}
 }

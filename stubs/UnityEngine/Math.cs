@@ -8,6 +8,7 @@ namespace UnityEngine
 	{
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
+		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 		public static Vector2 right { get { return new Vector2(1, 0); } }
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 		public float sqrMagnitude { get { return x * x + y * y; } }
@@ -204,7 +205,9 @@ namespace UnityEngine
 	public struct Ray
 	{
 		Vector3 o, d;
-		public Ray(Vector3 origin, Vector3 direction) { o = origin; d = direction.normalized; }
+		/// <summary>The camera the ray comes from (Camera.ScreenPointToRay), which decides what it can hit.</summary>
+		internal Camera camera;
+		public Ray(Vector3 origin, Vector3 direction) { o = origin; d = direction.normalized; camera = null; }
 		public Vector3 origin { get { return o; } set { o = value; } }
 		public Vector3 direction { get { return d; } set { d = value.normalized; } }
 	}
