@@ -8,7 +8,7 @@ namespace Player
 	/// values the code needs and does not default, and the buttons a person clicks (UIButtonMessage to the
 	/// script's handler). What a scene would also hold (panels, labels, art) is filled by the engine's
 	/// placeholders.</summary>
-	public static class Scenes
+	public static partial class Scenes
 	{
 		public static void Register(Session session)
 		{
