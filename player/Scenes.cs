@@ -126,6 +126,7 @@ namespace Player
 
 			MusicManagers music = Script<MusicManagers>("MusicManagers");
 			music.gameObject.AddComponent<AudioSource>();
+			VillageSounds(music);
 			Script<TrackingManager>("TrackingManager");
 
 			DebugManager debug = Script<DebugManager>("DebugManager");
@@ -280,7 +281,7 @@ namespace Player
 			Script<ChineseNotes>("ChineseNotes");
 			Script<BackgroundManagers>("BackgroundManagers");
 			Script<Camera_BigMap>("Camera_BigMap");
-			Village(managers, ui);
+			Village(managers, menu, tools, shop);
 		}
 
 		/// <summary>The account panel: a guest binds an account; a signed-in player sees the account and logs out.</summary>
