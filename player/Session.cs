@@ -212,11 +212,13 @@ namespace Player
 			{
 				if (c is Transform) continue;
 				string state = "";
-				foreach (string member in new[] { "text", "spriteName", "isChecked", "sliderValue", "fillAmount", "selection" })
+				foreach (string member in new[] { "text", "spriteName", "isChecked", "sliderValue", "fillAmount", "selection", "orthographicSize" })
 				{
 					object v = GetMember(c, member);
 					if (v != null) state += " " + member + "=" + (v is string ? "\"" + v + "\"" : Convert.ToString(v, CultureInfo.InvariantCulture));
 				}
+				// Where a camera looks.
+				if (c is Camera) state += " position=" + c.transform.position;
 				parts.Add(c.GetType().Name + state);
 			}
 			return string.Join(", ", parts);
