@@ -1,0 +1,336 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The village's building jobs (scene MainLogic) from the start, on a returning player's village kept by
+	/// the server, and the rules they rest on.</summary>
+	public class BuildingTests
+	{
+		static long Now() { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
+
+		/// <summary>A building of the village as the server keeps it.</summary>
+		static JsonObject Building(string objectId, string name, string flag, int level, int raw, int column, string extra = "")
+		{
+			JsonObject b = new JsonObject();
+			b["objectId"] = objectId;
+			b["name"] = name;
+			b["flag"] = flag;
+			b["data"] = "{\"Raw\":\"" + raw + "\",\"Column\":\"" + column + "\",\"Level\":\"" + level
+				+ "\",\"IsFinish\":true,\"IsUpgrade\":false" + extra + "}";
+			b["upgradeTime"] = 0;
+			b["startTime"] = Now();
+			b["collectTime"] = Now();
+			return b;
+		}
+
+		static JsonObject Town(int level = 1)
+		{
+			return Building("town", "Town_,Town", "Town_" + level, level, 46, 46, ",\"IsConstructioning\":false,\"GoldStorage\":\"0\",\"ElixirStorage\":\"0\"");
+		}
+
+		static JsonObject Hut()
+		{
+			return Building("hut", "WorkerHouse_,WorkerHouse", "WorkerHouse", 1, 46, 56, ",\"TargetId\":\"null\"");
+		}
+
+		static JsonObject Collector(int level = 1)
+		{
+			return Building("collector", "Resource_,Resource_01", "Resource_01_" + level, level, 56, 46, ",\"IsConstructioning\":false,\"Storage\":\"0\"");
+		}
+
+		/// <summary>A guest who played before (the server's freshman is 0) comes back to the village the server keeps:
+		/// the test's buildings and changes (a Town and a builder's hut unless it says otherwise), as the tutorial's
+		/// upload and later play leave it.</summary>
+		static Play Village(Action<JsonObject> change = null, params JsonObject[] buildings)
+		{
+			string save;
+			using (Play first = new Play(online: true))
+			{
+				save = first.SaveFolder;
+				Assert.True(first.WaitFor(() => first.Scene == "StartGame"), first.Errors);
+				first.Do("wait 1", "click Button_GetGuestUserName");
+				Assert.True(first.WaitFor(() => first.Scene == "MainLogic"), first.Errors);
+			}
+			string file = Path.Combine(save, "server", "user_guest1.json");
+			JsonObject user = (JsonObject)JsonNode.Parse(File.ReadAllText(file));
+			user["freshman"] = 0;
+			user["nickname"] = "Chief";
+			JsonArray list = new JsonArray();
+			foreach (JsonObject b in buildings.Length > 0 ? buildings : new[] { Town(), Hut() }) list.Add(b);
+			user["buildings"] = list;
+			if (change != null) change(user);
+			File.WriteAllText(file, user.ToJsonString());
+
+			Play game = new Play(online: true, saveFolder: save);
+			Assert.True(game.WaitFor(() => game.Scene == "StartGame"), game.Errors);
+			game.Do("wait 1", "click Button_GetGuestUserName");
+			Assert.True(game.WaitFor(() => game.Show("label_PlayerName").Contains("Chief") && game.Show("Town_0") != ""), game.Errors);
+			game.Do("wait 1");
+			return game;
+		}
+
+		/// <summary>The server's copy of the village's building of this objectId, or null when it has none.</summary>
+		static JsonObject Saved(Play game, string objectId)
+		{
+			JsonObject user = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(game.SaveFolder, "server", "user_guest1.json")));
+			foreach (JsonNode b in (JsonArray)user["buildings"])
+				if ((string)b["objectId"] == objectId) return (JsonObject)b;
+			return null;
+		}
+
+		/// <summary>The server's buildings of this name ("Wall_,Defense_02").</summary>
+		static int SavedCount(Play game, string name)
+		{
+			string text = File.ReadAllText(Path.Combine(game.SaveFolder, "server", "user_guest1.json"));
+			return Regex.Matches(text, Regex.Escape("\"" + name + "\"")).Count;
+		}
+
+		static JsonObject SavedData(Play game, string objectId)
+		{
+			return (JsonObject)JsonNode.Parse((string)Saved(game, objectId)["data"]);
+		}
+
+		static string Text(Play game, string label)
+		{
+			Match m = Regex.Match(game.Show(label), "text=\"([^\"]*)\"");
+			return m.Success ? m.Groups[1].Value : null;
+		}
+
+		static float Camera(Play game, string member)
+		{
+			string state = game.Show("camera_bigmap");
+			if (member == "x") return float.Parse(Regex.Match(state, @"position=\(([-0-9.]+),").Groups[1].Value, CultureInfo.InvariantCulture);
+			return float.Parse(Regex.Match(state, "orthographicSize=([-0-9.]+)").Groups[1].Value, CultureInfo.InvariantCulture);
+		}
+
+		[Fact]
+		public void OneFingerPansTheMapAndTwoZoomIt()
+		{
+			using (Play game = Village())
+			{
+				Assert.Equal(0f, Camera(game, "x"));
+				Assert.Equal(5.5f, Camera(game, "size"));
+				game.Do("drag Map 100 0");
+				Assert.True(Camera(game, "x") < -1f, game.Show("camera_bigmap"));
+				game.Do("pinch 0.5");
+				Assert.Equal(11f, Camera(game, "size"));
+				game.Do("pinch 1.5");
+				Assert.True(Camera(game, "size") < 11f, game.Show("camera_bigmap"));
+				Assert.True(game.Errors == "", game.Errors);
+			}
+		}
+
+		[Fact]
+		public void ABuildingFromTheShopIsPaidBuiltByABuilderAndSaved()
+		{
+			using (Play game = Village())
+			{
+				game.Do("click Button_Shop", "click Button_Resources", "wait 1", "tap Shop_Resource_02",
+					"drag Resource_02_image(Clone)/Resource_0 60 0", "tap Resource_0/Button(Clone)/button_ok");
+				Assert.Equal("2350", Text(game, "label_TotalElixirs"));
+				Assert.Equal("0/1", Text(game, "label_BuilderCount"));
+				Assert.Equal(1, SavedCount(game, "Resource_,Resource_02"));
+				Assert.Contains("\"IsFinish\":false", File.ReadAllText(Path.Combine(game.SaveFolder, "server", "user_guest1.json")).Replace("\\", ""));
+				game.Do("wait 11");
+				Assert.Equal("1/1", Text(game, "label_BuilderCount"));
+				Assert.DoesNotContain("\"IsFinish\":false", File.ReadAllText(Path.Combine(game.SaveFolder, "server", "user_guest1.json")).Replace("\\", ""));
+				Assert.True(game.Errors == "", game.Errors);
+			}
+		}
+
+		[Fact]
+		public void TooLittleGoldIsMadeUpWithGemsAndWithNoIdleBuilderThePlacingIsRefused()
+		{
+			using (Play game = Village(user => user["gold"] = 100))
+			{
+				game.Do("click Button_Shop", "click Button_Resources", "wait 1", "tap Shop_Resource_01");
+				Assert.Contains("[FFFF00]50[-]", Text(game, "label_Text_DiamondTip"));
+				Assert.Equal("1", Text(game, "label_NeedGems"));
+				game.Do("click Button_BuyGems", "tap Resource_0/Button(Clone)/button_ok");
+				Assert.Equal("499", Text(game, "label_TotalGems"));
+				Assert.Equal("0", Text(game, "label_TotalGolds"));
+				Assert.Equal(1, SavedCount(game, "Resource_,Resource_01"));
+
+				game.Do("click Button_Shop", "click Button_Resources", "wait 1", "tap Shop_Resource_02", "tap Resource_1/Button(Clone)/button_ok");
+				Assert.Equal("No idle builder", Text(game, "label_Broadcast"));
+				Assert.Equal("2500", Text(game, "label_TotalElixirs"));
+				Assert.Equal("", game.Show("Resource_1"));
+				Assert.Equal(0, SavedCount(game, "Resource_,Resource_02"));
+				Assert.True(game.Errors == "", game.Errors);
+			}
+		}
+
+		[Fact]
+		public void WallsGoOnBeingPlacedTillTheCancelAndASecondBuildersHutCostsGems()
+		{
+			using (Play game = Village())
+			{
+				game.Do("click Button_Shop", "click Button_Defenses", "wait 1", "tap Shop_Defense_02", "tap Wall_0/Button(Clone)/button_ok",
+					"tap Wall_1/Button(Clone)/button_ok", "tap Wall_2/Button(Clone)/button_cancel");
+				Assert.Equal("", game.Show("Wall_2"));
+				Assert.Equal("1400", Text(game, "label_TotalGolds"));
+				Assert.Equal(2, SavedCount(game, "Wall_,Defense_02"));
+
+				game.Do("click BuyBuilder", "wait 1");
+				Assert.Equal("250", Text(game, "Shop_WorkerHouse/label_Price"));
+				game.Do("tap Shop_WorkerHouse", "tap WorkerHouse_1/Button(Clone)/button_ok");
+				Assert.Equal("250", Text(game, "label_TotalGems"));
+				Assert.Equal("2/2", Text(game, "label_BuilderCount"));
+				Assert.Equal(2, SavedCount(game, "WorkerHouse_,WorkerHouse"));
+				Assert.True(game.Errors == "", game.Errors);
+			}
+		}
+
+		[Fact]
+		public void ADraggedBuildingIsSavedAtItsNewCellAndATakenCellIsRefused()
+		{
+			using (Play game = Village())
+			{
+				game.Do("tap Town_image(Clone)/Town_0", "drag Town_image(Clone)/Town_0 200 0");
+				JsonObject moved = SavedData(game, "town");
+				Assert.NotEqual("46,46", moved["Raw"] + "," + moved["Column"]);
+
+				game.Do("tap Town_image(Clone)/Town_0", "drag Town_image(Clone)/Town_0 WorkerHouse_image(Clone)/WorkerHouse_0",
+					"tap Town_image(Clone)/Town_0");
+				JsonObject after = SavedData(game, "town");
+				Assert.Equal(moved["Raw"] + "," + moved["Column"], after["Raw"] + "," + after["Column"]);
+				Assert.True(game.Errors == "", game.Errors);
+			}
+		}
+
+		[Fact]
+		public void AnUpgradeIsPaidTimedAndSavedAndTheLevelRisesWhenItsTimeIsUp()
+		{
+			using (Play game = Village(null, Town(), Hut(), Collector()))
+			{
+				game.Do("tap Resource_01_image(Clone)/Resource_0", "tap Upgrade", "click Button_Upgrade");
+				Assert.Equal("Requires Town Hall level 2", Text(game, "label_Broadcast"));
+
+				game.Do("tap Town_image(Clone)/Town_0", "tap Upgrade");
+				Assert.Equal("1000", Text(game, "label_UpgradePrice"));
+				game.Do("click Button_Upgrade");
+				Assert.Equal("500", Text(game, "label_TotalGolds"));
+				Assert.Equal("0/1", Text(game, "label_BuilderCount"));
+				Assert.Equal("Town_2", (string)Saved(game, "town")["flag"]);
+				Assert.True((bool)SavedData(game, "town")["IsUpgrade"]);
+
+				game.Do("wait 61", "tap Town_image(Clone)/Town_0", "tap Town_image(Clone)/Town_0");
+				Assert.Equal("Level 2", Text(game, "BuildingNameAndLevelInfo(Clone)/label_Level"));
+				Assert.Equal("1/1", Text(game, "label_BuilderCount"));
+				Assert.Equal("2", (string)SavedData(game, "town")["Level"]);
+				Assert.False((bool)SavedData(game, "town")["IsUpgrade"]);
+				Assert.True(game.Errors == "", game.Errors);
+			}
+		}
+
+		[Fact]
+		public void WallsRiseAtOnceFinishNowCostsGemsAndACancelReturnsHalf()
+		{
+			JsonObject wall = Building("wall", "Wall_,Defense_02", "Defense_02_1", 1, 40, 40);
+			using (Play game = Village(user => user["gold"] = 5000, Town(2), Hut(), Collector(), wall))
+			{
+				game.Do("tap Defense_02_image(Clone)/Wall_0", "tap Upgrade", "click Button_Upgrade");
+				Assert.Equal("4900", Text(game, "label_TotalGolds"));
+				Assert.Equal("2", (string)SavedData(game, "wall")["Level"]);
+
+				game.Do("tap Resource_01_image(Clone)/Resource_0", "tap Upgrade", "click Button_Upgrade", "wait 1");
+				Assert.Equal("4600", Text(game, "label_TotalGolds"));
+				game.Do("tap Finish_Now", "wait 1");
+				Assert.Equal("499", Text(game, "label_TotalGems"));
+				Assert.Equal("2", (string)SavedData(game, "collector")["Level"]);
+				Assert.True((bool)SavedData(game, "collector")["IsFinish"]);
+
+				game.Do("tap Town_image(Clone)/Town_0", "tap Upgrade", "click Button_Upgrade", "wait 1");
+				Assert.Equal("2600", Text(game, "label_TotalGolds"));
+				game.Do("tap Cancel", "click Button_Ok_StopConstruction");
+				Assert.Equal("3600", Text(game, "label_TotalGolds"));
+				Assert.Equal("1/1", Text(game, "label_BuilderCount"));
+				Assert.Equal("2", (string)SavedData(game, "town")["Level"]);
+				Assert.False((bool)SavedData(game, "town")["IsUpgrade"]);
+				Assert.True(game.Errors == "", game.Errors);
+			}
+		}
+
+		[Fact]
+		public void TheInfoPanelShowsTheBuildingsNameLevelAndFigures()
+		{
+			using (Play game = Village())
+			{
+				game.Do("tap Town_image(Clone)/Town_0", "tap Info", "wait 1");
+				Assert.Equal("Town Hall", Text(game, "InfosOrUpgradePanel/label_Title"));
+				Assert.Equal("Lv.1", Text(game, "InfosOrUpgradePanel/label_Level"));
+				Assert.Equal("1000", Text(game, "InfosOrUpgradePanel/label_Life"));
+				Assert.Equal("1500\n/5000", Text(game, "InfosOrUpgradePanel/label_Storage"));
+				game.Do("click InfosOrUpgradePanel/HidePanel", "wait 1");
+				Assert.Equal("", game.Show("InfosOrUpgradePanel"));
+				Assert.True(game.Errors == "", game.Errors);
+			}
+		}
+
+		[Fact]
+		public void CollectingBringsWhatTheCollectorMadeUpToWhatTheStoragesHold()
+		{
+			JsonObject collector = Collector();
+			collector["collectTime"] = Now() - 36000;
+			using (Play game = Village(user => user["elixir"] = 4800, Town(), Hut(), collector))
+			{
+				// The bubble shows with the collector's next drop (one every 18 s at 200 an hour).
+				game.Do("wait 20", "tap Collection_Resource_0");
+				Assert.Contains("5000", Text(game, "label_TotalElixirs"));
+				JsonObject user = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(game.SaveFolder, "server", "user_guest1.json")));
+				Assert.Equal(5000, (int)user["elixir"]);
+				Assert.True(Now() - (long)Saved(game, "collector")["collectTime"] < 60);
+				Assert.True(game.Errors == "", game.Errors);
+			}
+		}
+
+		[Fact]
+		public void ClearingAnObstacleAndSellingADecorationPayAndTakeThemAway()
+		{
+			JsonObject stone = Building("stone", "Stone_,Hinder_01", "Hinder_01", 1, 30, 30);
+			JsonObject flag = Building("flag", "Decorate_,Decorate_01", "Decorate_01_1", 1, 36, 36);
+			using (Play game = Village(null, Town(), Hut(), stone, flag))
+			{
+				game.Do("tap Hinder_01_image(Clone)/Stone_0", "tap Remove");
+				Assert.Equal("100", Text(game, "label_Cost_RemoveObstacle"));
+				game.Do("click Button_Ok_RemoveObstaclePanel", "wait 1");
+				Assert.Equal("1400", Text(game, "label_TotalGolds"));
+				Assert.Equal("", game.Show("Stone_0"));
+				Assert.Null(Saved(game, "stone"));
+
+				game.Do("tap Decorate_01_image(Clone)/Decorate_0", "tap Sell", "click Button_Ok_Sell", "wait 1");
+				Assert.Equal("1420", Text(game, "label_TotalGolds"));
+				Assert.Equal("", game.Show("Decorate_0"));
+				Assert.Null(Saved(game, "flag"));
+				Assert.True(game.Errors == "", game.Errors);
+			}
+		}
+
+		[Fact]
+		public void BuildersAndVillagersWalkTheNamesShowAndTheShieldCountsDown()
+		{
+			using (Play game = Village(user => user["shieldEndTime"] = Now() + 3600))
+			{
+				game.Do("wait 2");
+				Assert.NotEqual("", game.Show("Dweller_0"));
+				string shield = Text(game, "ShieldTime/label");
+				Assert.StartsWith("59m", shield);
+				game.Do("wait 2");
+				Assert.NotEqual(shield, Text(game, "ShieldTime/label"));
+
+				game.Do("tap Town_image(Clone)/Town_0");
+				Assert.Equal("Town Hall", Text(game, "BuildingNameAndLevelInfo(Clone)/label_Name"));
+				Assert.Equal("Level 1", Text(game, "BuildingNameAndLevelInfo(Clone)/label_Level"));
+				game.Do("tap Upgrade", "click Button_Upgrade", "wait 1");
+				Assert.NotEqual("", game.Show("Worker_WorkerHouse_0"));
+				Assert.Equal("town", (string)SavedData(game, "hut")["TargetId"]);
+				Assert.True(game.Errors == "", game.Errors);
+			}
+		}
+	}
+}
