@@ -1,6 +1,8 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -130,8 +132,7 @@ namespace Game.Tests
 		{
 			using (Play game = Village())
 			{
-				game.Do("click Button_Shop", "click Button_Resources", "wait 1", "tap Shop_Resource_02",
-					"drag Resource_02_image(Clone)/Resource_0 60 0", "tap Resource_0/Button(Clone)/button_ok");
+				game.Do("click Button_Shop", "click Button_Resources", "wait 1", "tap Shop_Resource_02", "tap Resource_0/Button(Clone)/button_ok");
 				Assert.Equal("2350", Text(game, "label_TotalElixirs"));
 				Assert.Equal("0/1", Text(game, "label_BuilderCount"));
 				Assert.Equal(1, SavedCount(game, "Resource_,Resource_02"));
@@ -329,6 +330,195 @@ namespace Game.Tests
 				game.Do("tap Upgrade", "click Button_Upgrade", "wait 1");
 				Assert.NotEqual("", game.Show("Worker_WorkerHouse_0"));
 				Assert.Equal("town", (string)SavedData(game, "hut")["TargetId"]);
+				Assert.True(game.Errors == "", game.Errors);
+			}
+		}
+
+		// ---------------------------------------------------------------- the rules the jobs rest on
+
+		static object Component(Play game, string obj, string type)
+		{
+			object go = game.Invoke("UnityEngine.GameObject", "Find", obj);
+			Assert.True(go != null, "no " + obj);
+			return go.GetType().GetMethod("GetComponent", new[] { typeof(string) }).Invoke(go, new object[] { type });
+		}
+
+		static object Call(object target, string method, params object[] args)
+		{
+			MethodInfo m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+				.First(x => x.Name == method && x.GetParameters().Length == args.Length);
+			return m.Invoke(target, args);
+		}
+
+		static object Get(object target, string member)
+		{
+			PropertyInfo p = target.GetType().GetProperty(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			return p != null ? p.GetValue(target) : target.GetType().GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+		}
+
+		static string Cell(object building) { return Get(building, "Raw") + "," + Get(building, "Column"); }
+
+		/// <summary>A new guest's village in local mode: the tutorial's, kept in Map.txt.</summary>
+		static Play LocalVillage()
+		{
+			Play game = new Play();
+			Assert.True(game.WaitFor(() => game.Scene == "StartGame"), game.Errors);
+			game.Do("wait 1", "click Button_GetGuestUserName");
+			Assert.True(game.WaitFor(() => game.Show("Army_0") != "" && game.Show("Town_0") != ""), game.Errors);
+			game.Do("wait 1");
+			return game;
+		}
+
+		[Fact]
+		public void ABuildingMovesOnTheGridInsideItsBorderAndNotOntoAnother()
+		{
+			using (Play game = LocalVillage())
+			{
+				// The barracks covers 3x3 cells of the 97x97 grid, whose outer 8 rows and columns are border.
+				object barracks = Component(game, "Army_0", "Army_01");
+				Call(barracks, "Move", 0);
+				Assert.Equal("11,11", Cell(barracks));
+				Call(barracks, "Move", 97 * 97 - 1);
+				Assert.Equal("85,85", Cell(barracks));
+				object town = Component(game, "Town_0", "Town");
+				Call(barracks, "Move", (int)(byte)Get(town, "Raw") * 97 + (int)(byte)Get(town, "Column"));
+				Assert.False((bool)Get(barracks, "IsCanSet"));
+			}
+		}
+
+		[Fact]
+		public void AMapTxtLineIsRewrittenInPlaceReadBackAndDroppedOnACancel()
+		{
+			using (Play game = LocalVillage())
+			{
+				string map = Path.Combine(game.SaveFolder, "Map.txt");
+				int lines = File.ReadAllLines(map).Length;
+				object barracks = Component(game, "Army_0", "Army_01");
+				Call(barracks, "ResetLawns", true);
+				foreach (int cell in new[] { 20 * 97 + 20, 20 * 97 + 76, 76 * 97 + 20, 76 * 97 + 76 })
+				{
+					Call(barracks, "Move", cell);
+					if ((bool)Get(barracks, "IsCanSet")) break;
+				}
+				Call(barracks, "SubmitData", "updateMapInfoDataReq", "test");
+				string[] written = File.ReadAllLines(map);
+				Assert.Equal(lines, written.Length);
+				string line = written.Single(l => l.StartsWith("Army_0{"));
+				JsonObject json = (JsonObject)JsonNode.Parse(line.Substring(line.IndexOf('{')));
+				JsonObject data = (JsonObject)JsonNode.Parse((string)json["data"]);
+				Assert.Equal(Cell(barracks), data["Raw"] + "," + data["Column"]);
+
+				// The village's reader builds the same building from the line.
+				object managers = game.Static("Managers", "self");
+				Call(managers, "ReadData", (string)json["name"], (string)json["data"], int.Parse((string)json["leftUpgradeTime"]), (string)json["objectId"]);
+				System.Collections.IList army = (System.Collections.IList)game.Static("Map", "ArmyList");
+				Assert.Equal(Cell(barracks), Cell(army[army.Count - 1]));
+
+				Call(barracks, "SubmitData", "cancelStructureAddReq", "test");
+				Assert.DoesNotContain(File.ReadAllLines(map), l => l.StartsWith("Army_0{"));
+				Assert.Equal(lines - 1, File.ReadAllLines(map).Count(l => l != ""));
+				Assert.True(game.Errors == "", game.Errors);
+			}
+		}
+
+		[Theory]
+		[InlineData(1, "1/1")]
+		[InlineData(2, "1/2")]
+		public void TheTownsLevelSetsHowManyOfABuildingMayStand(int townLevel, string count)
+		{
+			JsonObject flag = Building("flag", "Decorate_,Decorate_01", "Decorate_01_1", 1, 36, 36);
+			using (Play game = Village(null, Town(townLevel), Hut(), flag))
+			{
+				game.Do("click Button_Shop", "click Button_Decorations", "wait 1");
+				Assert.Equal(count, Text(game, "Shop_Decorate_01/label_Count"));
+				game.Do("tap Shop_Decorate_01");
+				if (townLevel == 1)
+				{
+					Assert.Equal("Upgrade the Town Hall to level 2 to build more", Text(game, "label_Broadcast"));
+					Assert.Equal("", game.Show("Decorate_1"));
+				}
+				else
+				{
+					Assert.NotEqual("", game.Show("Decorate_1"));
+				}
+				Assert.True(game.Errors == "", game.Errors);
+			}
+		}
+
+		[Theory]
+		[InlineData(30, 1)]
+		[InlineData(60, 1)]
+		[InlineData(1800, 10)]
+		[InlineData(3600, 20)]
+		[InlineData(86400, 260)]
+		[InlineData(30 * 86400, 1000)]
+		public void TimeLeftIsFinishedForGemsByItsSpan(int seconds, int gems)
+		{
+			Assert.Equal(gems, WJ_Math.CalculateTimeConvertGemsCount(seconds));
+		}
+
+		[Theory]
+		[InlineData(50, 1)]
+		[InlineData(1000, 5)]
+		[InlineData(5000, 14)]
+		[InlineData(10000000, 3000)]
+		public void MissingGoldOrElixirIsBoughtForGemsByItsAmount(int amount, int gems)
+		{
+			Assert.Equal(gems, WJ_Math.CalculateResourceConvertGemsCount(amount));
+		}
+
+		[Theory]
+		[InlineData(0, 0)]
+		[InlineData(1, 250)]
+		[InlineData(4, 1000)]
+		[InlineData(5, 1000)]
+		public void EachBuildersHutCostsMoreGemsThanTheLast(int huts, int gems)
+		{
+			Assert.Equal(gems, WJ_Math.CalculateWorkerHouseGemsCount(huts));
+		}
+
+		[Fact]
+		public void ACollectorFillsWithTimeUpToItsCapacityAndTheStoragesTakeWhatFits()
+		{
+			JsonObject goldStorage = Building("storage", "Resource_,Resource_04", "Resource_04_1", 1, 36, 56,
+				",\"IsConstructioning\":false,\"Storage\":\"0\",\"MaxStorage\":\"2000\"");
+			using (Play game = Village(null, Town(), Hut(), Collector(), goldStorage))
+			{
+				// 200 elixir an hour, 500 at most.
+				object collector = Component(game, "Resource_0", "Resource_01");
+				foreach (int[] c in new[] { new[] { 0, 0 }, new[] { 17, 0 }, new[] { 18, 1 }, new[] { 3600, 200 }, new[] { 36000, 500 } })
+				{
+					Call(collector, "CalculateProductionStorage", c[0]);
+					Assert.Equal(c[1], (int)Get(collector, "Storage"));
+				}
+				// 1500 gold held: the Town takes 3500 more, the gold storage 2000, and 500 do not fit.
+				object gold = Enum.Parse(collector.GetType().Assembly.GetType("ProductionType"), "Gold");
+				Assert.Equal(500, (int)game.Invoke("Map", "StorageAdd", 6000, gold));
+				Assert.Equal(7000, (int)game.Static("Map", "TotalGolds"));
+				Assert.True(game.Errors == "", game.Errors);
+			}
+		}
+
+		[Fact]
+		public void WorkThatEndedWhileAwayIsFinishedOnLoadAndWorkUnderWayGoesOn()
+		{
+			JsonObject town = Town();
+			town["flag"] = "Town_2";
+			town["data"] = ((string)town["data"]).Replace("\"IsFinish\":true,\"IsUpgrade\":false,\"IsConstructioning\":false",
+				"\"IsFinish\":false,\"IsUpgrade\":true,\"IsConstructioning\":true");
+			town["upgradeTime"] = 60;
+			town["startTime"] = Now() - 120;
+			JsonObject collector = Collector();
+			collector["data"] = ((string)collector["data"]).Replace("\"IsFinish\":true,\"IsUpgrade\":false,\"IsConstructioning\":false",
+				"\"IsFinish\":false,\"IsUpgrade\":false,\"IsConstructioning\":true");
+			collector["upgradeTime"] = 10;
+			using (Play game = Village(null, town, Hut(), collector))
+			{
+				Assert.Equal("2", (string)SavedData(game, "town")["Level"]);
+				Assert.True((bool)SavedData(game, "town")["IsFinish"]);
+				Assert.False((bool)SavedData(game, "collector")["IsFinish"]);
+				game.Do("wait 11");
+				Assert.True((bool)SavedData(game, "collector")["IsFinish"]);
 				Assert.True(game.Errors == "", game.Errors);
 			}
 		}
