@@ -45,7 +45,7 @@ namespace UnityEngine
 		internal static bool IsUI(GameObject go)
 		{
 			for (Transform t = go.transform; t != null; t = t.parent)
-				if (t.gameObject.components.Exists(c => !c.destroyed && c.GetType().Name == "UIRoot")) return true;
+				if (t.gameObject.components.Exists(c => !c.destroyed && c is UIRoot)) return true;
 			return false;
 		}
 

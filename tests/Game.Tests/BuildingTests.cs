@@ -145,7 +145,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TooLittleGoldIsMadeUpWithGemsAndWithNoIdleBuilderThePlacingIsRefused()
+		public void TooLittleGoldIsMadeUpWithGemsNoIdleBuilderRefusesAndACancelledConstructionReturnsHalf()
 		{
 			using (Play game = Village(user => user["gold"] = 100))
 			{
@@ -162,6 +162,13 @@ namespace Game.Tests
 				Assert.Equal("2500", Text(game, "label_TotalElixirs"));
 				Assert.Equal("", game.Show("Resource_1"));
 				Assert.Equal(0, SavedCount(game, "Resource_,Resource_02"));
+
+				// The collector under construction is called off: half its price comes back.
+				game.Do("tap Resource_01_image(Clone)/Resource_0", "tap Cancel", "click Button_Ok_StopConstruction", "wait 1");
+				Assert.Equal("75", Text(game, "label_TotalGolds"));
+				Assert.Equal("1/1", Text(game, "label_BuilderCount"));
+				Assert.Equal("", game.Show("Resource_0"));
+				Assert.Equal(0, SavedCount(game, "Resource_,Resource_01"));
 				Assert.True(game.Errors == "", game.Errors);
 			}
 		}
