@@ -281,17 +281,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void CollectingBringsWhatTheCollectorMadeUpToWhatTheStoragesHold()
+		public void CollectingBringsWhatTheCollectorsMadeUpToWhatTheStoragesHold()
 		{
 			JsonObject collector = Collector();
 			collector["collectTime"] = Now() - 36000;
-			using (Play game = Village(user => user["elixir"] = 4800, Town(), Hut(), collector))
+			JsonObject mine = Building("mine", "Resource_,Resource_02", "Resource_02_1", 1, 56, 36, ",\"IsConstructioning\":false,\"Storage\":\"0\"");
+			mine["collectTime"] = Now() - 36000;
+			using (Play game = Village(user => user["elixir"] = 4800, Town(), Hut(), collector, mine))
 			{
-				// The bubble shows with the collector's next drop (one every 18 s at 200 an hour).
+				// Ten hours fill each to its 500; the bubble shows with the next drop (one every 18 s at 200 an hour),
+				// and the Town takes 200 of the elixir.
 				game.Do("wait 20", "tap Collection_Resource_0");
 				Assert.Contains("5000", Text(game, "label_TotalElixirs"));
+				game.Do("tap Resource_02_image(Clone)/Resource_1", "tap Collect");
+				Assert.Equal("2000", Text(game, "label_TotalGolds"));
 				JsonObject user = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(game.SaveFolder, "server", "user_guest1.json")));
 				Assert.Equal(5000, (int)user["elixir"]);
+				Assert.Equal(2000, (int)user["gold"]);
 				Assert.True(Now() - (long)Saved(game, "collector")["collectTime"] < 60);
 				Assert.True(game.Errors == "", game.Errors);
 			}
