@@ -26,6 +26,7 @@ namespace Player
 			Add("StartGame", StartGameScene);
 			Add("Loading", LoadingScene);
 			Add("MainLogic", MainLogicScene);
+			Add("Battle", BattleScene);
 		}
 
 		/// <summary>Objects a scene holds inactive: they and what they hold start switched off.</summary>
@@ -260,11 +261,9 @@ namespace Player
 			shop.defensesNameList = new[] { AllBuildingName.Defense_01, AllBuildingName.Defense_02, AllBuildingName.Defense_03,
 				AllBuildingName.Defense_04, AllBuildingName.Defense_05, AllBuildingName.Defense_06 };
 			Script<DiamondTipPanel>(ui, "DiamondTipPanel");
-			Script<EmallPanel>(ui, "EmallPanel");
-			Script<AttackTipsPanel>(ui, "AttackTipsPanel");
 			Script<ShieldTime>(ui, "ShieldTime");
 			Account(Script<AccountInfo>(ui, "AccountInfo"));
-			Script<BattleMenu_JALVALIN>(ui, "BattleMenu_JALVALIN").gameObject.active = false;
+			AttackMenus(ui, managers, menu);
 			Script<FormHero>(ui, "FormHero");
 			Script<FormHeroUpdate>(ui, "FormHeroUpdate");
 			Script<ChooseHero>(ui, "ChooseHero");
@@ -272,7 +271,6 @@ namespace Player
 			Script<EquipmentStrengthen>(ui, "EquipmentStrengthen");
 			Script<TreasureHunt>(ui, "TreasureHunt");
 			Script<FirstPayForm>(ui, "FirstPayForm");
-			Script<RankFormScript>(ui, "RankFormScript");
 			Script<Recharge>(ui, "Recharge");
 			Script<HeroRecover>(ui, "HeroRecover");
 			Script<CommonNotice>(ui, "CommonNotice");
@@ -332,6 +330,7 @@ namespace Player
 				lawn.lawnRange = LawnOf(name);
 				set.allBuildingLawnRangeList.Add(lawn);
 			}
+			SoldiersDataSet(set);
 		}
 
 		/// <summary>The ground a building covers: the town 4x4, a builder's hut 2x2, walls, traps and

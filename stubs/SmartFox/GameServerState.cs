@@ -65,6 +65,10 @@ namespace GameServerStandIn
 
 		// Attacks on this village, newest first.
 		public List<AttackLogState> attackLog = new List<AttackLogState>();
+		// The village the last search or revenge found, and the trophies its fight wins or loses.
+		public string lastEnemy;
+		public int fightGetCups;
+		public int fightLostCups;
 	}
 
 	// A building, wall, trap, decoration or obstacle on the village map.
@@ -155,5 +159,7 @@ namespace GameServerStandIn
 		public int warTotal;
 		public int cup;
 		public int recordFlag;
+		// The attack's record (Battle.PlayVideo), "null" when there is none.
+		public string recordData;
 	}
 }
