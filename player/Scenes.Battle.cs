@@ -107,6 +107,53 @@ namespace Player
 			Button(battle.panel_Replay_End, battle, "Button_End_Replay");
 		}
 
+		/// <summary>The sound of each soldier's and hero's attack, skill and fall, and of each defence's shot, by name.</summary>
+		static void BattleSounds(MusicManagers music)
+		{
+			List<SoldierSound> soldiers = new List<SoldierSound>();
+			List<HeroSound> heroes = new List<HeroSound>();
+			foreach (AllSoldierNames name in Enum.GetValues(typeof(AllSoldierNames)))
+			{
+				if (name >= AllSoldierNames.Hero001)
+				{
+					HeroSound hero = new HeroSound();
+					hero.name = name;
+					hero.clipName_Attack = name + "_Attack";
+					hero.clipName_Skill = name + "_Skill";
+					hero.clipName_Dead = name + "_Dead";
+					heroes.Add(hero);
+					continue;
+				}
+				SoldierSound soldier = new SoldierSound();
+				soldier.name = name;
+				soldier.clipName_Attack = name + "_Attack";
+				soldier.clipName_Dead = name + "_Dead";
+				soldiers.Add(soldier);
+			}
+			music.mSoldierSoundArray = soldiers.ToArray();
+			music.mHeroSoundArray = heroes.ToArray();
+			List<DefenseBuildingSound> defences = new List<DefenseBuildingSound>();
+			for (AllBuildingName name = AllBuildingName.Defense_01; name <= AllBuildingName.Defense_06; name++)
+			{
+				DefenseBuildingSound defence = new DefenseBuildingSound();
+				defence.name = name;
+				defence.clipName_Attack = name + "_Attack";
+				defences.Add(defence);
+			}
+			music.mDefenseBuildingSoundArray = defences.ToArray();
+		}
+
+		/// <summary>What the battle's prefabs hold that their scripts read: a cannon's sixteen muzzles, one a
+		/// direction it turns to.</summary>
+		static void BattlePrefabs()
+		{
+			Engine.Prefabs["Defense_01"] = delegate(GameObject go) {
+				Transform[] points = new Transform[16];
+				for (int i = 0; i < points.Length; i++) points[i] = go.transform.Find("firePoint_" + i);
+				go.GetComponent<Rotate_DefenseBuilding>().firePoints = points;
+			};
+		}
+
 		// ---------------------------------------------------------------- the village's way to battle
 
 		/// <summary>The village's attack menu (PVE maps and PVP search), the attack log and its tips, the

@@ -15,6 +15,7 @@ namespace Player
 			Options o = session.Options;
 			Engine.Scenes.Clear();
 			Engine.AssetFolders.Clear();
+			Engine.Prefabs.Clear();
 			Engine.AssetFolders["ObjectPools"] = typeof(GameObject);
 			Engine.AssetFolders["CollectionDatas"] = typeof(GameObject);
 			Engine.AssetFolders["Musics"] = typeof(AudioClip);
@@ -27,6 +28,7 @@ namespace Player
 			Add("Loading", LoadingScene);
 			Add("MainLogic", MainLogicScene);
 			Add("Battle", BattleScene);
+			BattlePrefabs();
 		}
 
 		/// <summary>Objects a scene holds inactive: they and what they hold start switched off.</summary>
@@ -127,6 +129,7 @@ namespace Player
 
 			MusicManagers music = Script<MusicManagers>("MusicManagers");
 			music.gameObject.AddComponent<AudioSource>();
+			BattleSounds(music);
 			Script<TrackingManager>("TrackingManager");
 
 			DebugManager debug = Script<DebugManager>("DebugManager");

@@ -22,6 +22,8 @@ namespace UnityEngine
 		public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
 		/// <summary>Top folder under Resources → the kind of asset it holds (prefabs are GameObject).</summary>
 		public static readonly Dictionary<string, Type> AssetFolders = new Dictionary<string, Type>();
+		/// <summary>Prefab name → the code that sets the inspector values its script needs (as a scene's builder does).</summary>
+		public static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>();
 		/// <summary>Where log lines go; errors are also kept in Errors.</summary>
 		public static Action<LogType, string> LogHandler;
 		public static readonly List<string> Errors = new List<string>();
@@ -610,7 +612,13 @@ namespace UnityEngine
 					go.asset = true;
 					go.placeholder = true;
 					Type script = FindComponentType(name);
-					if (script != null && !IsLibraryType(script)) Fill(go.AddComponent(script), null, 0, false);
+					if (script != null && !IsLibraryType(script))
+					{
+						Component c = go.AddComponent(script);
+						Action<GameObject> build;
+						if (Prefabs.TryGetValue(name, out build)) build(go);
+						Fill(c, null, 0, false);
+					}
 					asset = go;
 				}
 				else asset = (Object)Activator.CreateInstance(kind);
