@@ -175,6 +175,13 @@ namespace Player
 			menu.button_Return = Button(menu.gameObject, menu, "Button_Return");
 			hidden.Add(menu.button_Return);
 
+			// Attacking drops the shield: the player confirms it first.
+			ToolsManagers tools = ui.transform.Find("ToolsManagers").GetComponent<ToolsManagers>();
+			tools.tween_ShowCancelShieldPanel = Script<UIButtonTween>(tools.gameObject, "CancelShieldPanel");
+			hidden.Add(tools.tween_ShowCancelShieldPanel.gameObject);
+			Button(tools.tween_ShowCancelShieldPanel.gameObject, tools, "Button_Ok_ShowCancelShieldPanel");
+			Button(tools.tween_ShowCancelShieldPanel.gameObject, tools, "HidePanel");
+
 			BattleMenu_JALVALIN attack = Script<BattleMenu_JALVALIN>(ui, "BattleMenu_JALVALIN");
 			hidden.Add(attack.gameObject);
 			GameObject root = attack.gameObject;

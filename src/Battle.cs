@@ -1200,7 +1200,7 @@ public class Battle : MonoBehaviour
             keyList.Add("data");
             dataList.Add(soldierData);
             typeList.Add(SubmitDataType.String);
-            string recordData = "null";
+            string recordData = recordDataList.Count > 0 ? string.Concat(recordDataList.ToArray()) + "<" + recordTime.ToString("f3") + ">" + recordDataList.Count : "null";
             keyList.Add("recordData");
             dataList.Add(recordData);
             typeList.Add(SubmitDataType.String);

@@ -27,7 +27,7 @@ public class Item_Emall : MonoBehaviour {
 	/// slots.
 	/// </summary>
 	public void Init (EmallPanel.EmallInfo mEmallInfo) {
-		button_Replay.SetActiveRecursively(false);
+		button_Replay.SetActiveRecursively(mEmallInfo.recordFlag == 1);
 
 		label_Name.text = mEmallInfo.name;
 		label_Level.text = mEmallInfo.level.ToString();

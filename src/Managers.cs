@@ -256,7 +256,7 @@ public class Managers : MonoBehaviour
 
 	void Awake()
 	{
-		if (Map.M_BattleMode == BattleMode.Replay) {   //通过播放游戏信息反编译成二进制信息，通过随机种子恢复随机值
+		if (IsBattleMode) {   //通过播放游戏信息反编译成二进制信息，通过随机种子恢复随机值
 			CRandom.InitSeed(Map.RandomSeed);
 		}
 		//读取本地存储参数
@@ -691,6 +691,10 @@ public class Managers : MonoBehaviour
 		tempArmyMan.StartMovement();        //开始进入选择生成地点
 		//生成光柱特效
 		tempArmyMan.PlayPutDownEffect();//不用修改
+		//写入录像
+		if (Battle.self != null && Battle.self.IsNeedRecord) {
+			Battle.self.SetVideoRecord((int)mSoldiersName, tempArmyMan.Level, posIndex);
+		}
 		//放到全局池中
 		Map.AllEnemyArmyMan.Add(tempArmyMan);
 		if (tempArmyMan.MType.Contains("Hero")) {

@@ -347,7 +347,8 @@ namespace GameServerStandIn
 
 		// userName, password, attackedUserName, finishedMessage, cityPercent, selfGetGold, selfGetElixir,
 		// resourceProduceReduce, data (the troops lost), recordData (the attack's record, or "null"), heroReduces,
-		// fightingHeroes, warTotal (stars). The loot moves from the attacked player to the attacker; with a star
+		// fightingHeroes, warTotal (stars). The loot of the storages moves from the attacked player to the attacker
+		// and the collectors' goes to the attacker (what they hold is not kept here); with a star
 		// the attacker wins the trophies the search gave and the attacked player loses them, else the attacker
 		// loses and the attacked player wins. The attack goes into the attacked player's log.
 		void UpdateProgressRateFightReq(ISFSObject request, ISFSObject reply)
@@ -361,10 +362,29 @@ namespace GameServerStandIn
 			}
 			int gold = Math.Min(request.GetInt("selfGetGold"), enemy.gold);
 			int elixir = Math.Min(request.GetInt("selfGetElixir"), enemy.elixir);
+			// What the collectors held ("objectId:amount,"): gold from a mine, elixir from a collector.
+			int collectedGold = 0;
+			int collectedElixir = 0;
+			string produce = request.GetUtfString("resourceProduceReduce");
+			foreach (string entry in (produce ?? string.Empty).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				string[] fields = entry.Split(':');
+				for (int i = 0; fields.Length == 2 && i < enemy.buildings.Count; i++)
+				{
+					if (enemy.buildings[i].objectId == fields[0] && enemy.buildings[i].name.EndsWith(",Resource_02"))
+					{
+						collectedGold += int.Parse(fields[1]);
+					}
+					else if (enemy.buildings[i].objectId == fields[0] && enemy.buildings[i].name.EndsWith(",Resource_01"))
+					{
+						collectedElixir += int.Parse(fields[1]);
+					}
+				}
+			}
 			int stars = request.GetInt("warTotal");
 			int cup = stars >= 1 ? user.fightGetCups : -user.fightLostCups;
-			user.gold += gold;
-			user.elixir += elixir;
+			user.gold += gold + collectedGold;
+			user.elixir += elixir + collectedElixir;
 			user.cup = Math.Max(0, user.cup + cup);
 			enemy.gold -= gold;
 			enemy.elixir -= elixir;
@@ -376,8 +396,8 @@ namespace GameServerStandIn
 			attack.userName = user.userName;
 			attack.nickname = user.nickname;
 			attack.level = user.level;
-			attack.gold = gold;
-			attack.elixir = elixir;
+			attack.gold = gold + collectedGold;
+			attack.elixir = elixir + collectedElixir;
 			attack.time = Now();
 			attack.data = request.GetUtfString("data");
 			attack.warTotal = stars;
