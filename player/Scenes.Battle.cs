@@ -43,14 +43,20 @@ namespace Player
 			Script<SkillParent>("SkillParent");
 			Script<UISkillEffect>(ui, "UISkillEffect");
 
-			Battle battle = Script<Battle>(ui, "Battle");
-			GameObject root = battle.gameObject;
+			// The troop cards wake before the battle, which switches their panel off in a replay.
+			GameObject root = Child(ui, "Battle");
+			GameObject panel = Child(root, "panel");
+			SoldierPanel soldiers = Script<SoldierPanel>(panel, "SoldierPanel");
+			soldiers.soldiersParent = Script<UIPanel>(soldiers.gameObject, "soldiersParent").transform;
+			soldiers.heroRecoverPanel = Child(soldiers.gameObject, "heroRecoverPanel", false);
+			Cards(Script<Idle_SoldierPools>(root, "Idle_SoldierPools").gameObject, 14);
+			Battle battle = root.AddComponent<Battle>();
 			battle.dontTouch = Child(root, "dontTouch", false);
 			battle.dontTouch_Battle = Child(root, "dontTouch_Battle", false);
 			battle.warningPanel = Child(root, "warningPanel", false);
 
 			// The attack: who is attacked, the loot, the clock, the damage and the stars, and the troop cards.
-			battle.panel = Child(root, "panel");
+			battle.panel = panel;
 			battle.topLeftArea = Child(battle.panel, "topLeftArea");
 			battle.label_Name = Label(battle.topLeftArea, "label_Name");
 			battle.label_Level = Label(battle.topLeftArea, "label_Level");
@@ -70,10 +76,6 @@ namespace Player
 			battle.mDamageRoot = Child(battle.panel, "mDamageRoot");
 			battle.label_DamagePercent = Label(battle.mDamageRoot, "label_DamagePercent");
 			battle.allStars = Sprites(battle.mDamageRoot, "star_", 3);
-			SoldierPanel soldiers = Script<SoldierPanel>(battle.panel, "SoldierPanel");
-			soldiers.soldiersParent = Script<UIPanel>(soldiers.gameObject, "soldiersParent").transform;
-			soldiers.heroRecoverPanel = Child(soldiers.gameObject, "heroRecoverPanel", false);
-			Cards(Script<Idle_SoldierPools>(root, "Idle_SoldierPools").gameObject, 14);
 
 			battle.quitTipsPanel = Child(root, "quitTipsPanel", false);
 			Button(battle.quitTipsPanel, battle, "Button_Ok_QuitTips");

@@ -312,6 +312,8 @@ public class Dweller : Human
             IsIgnoreWall = false;
 
             mWayFinding.IsIgnoreWall = true;
+            SetBeginLocation(mWayFinding, Raw, Column);
+            SetEndLocation(mWayFinding, Map.TownList[0].Raw, (byte)(Map.TownList[0].Column + Map.TownList[0].M_BuildingRange));
             if (base.GenericPathing(mWayFinding))
             {
                 IsMovement = true;
