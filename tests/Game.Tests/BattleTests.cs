@@ -1,0 +1,293 @@
+using System;
+using System.IO;
+using LitJson;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Battles from the village: PVE stages, the PVP search, troops put down and fighting, the end and
+	/// its figures, the attack log, revenge and replay, visits and the leaderboard.</summary>
+	public class BattleTests
+	{
+		/// <summary>A building as the server keeps it: its JSON as the client sends it.</summary>
+		static JsonData Building(string objectId, string name, string flag, int raw, int column, string extra = "")
+		{
+			JsonData b = new JsonData();
+			b["objectId"] = objectId;
+			b["name"] = name;
+			b["flag"] = flag;
+			b["data"] = "{\"Raw\":\"" + raw + "\",\"Column\":\"" + column + "\",\"Level\":\"1\",\"IsFinish\":true,\"IsUpgrade\":false" + extra + "}";
+			b["upgradeTime"] = 0;
+			b["startTime"] = 0;
+			b["collectTime"] = 0;
+			return b;
+		}
+
+		static JsonData List(params JsonData[] items)
+		{
+			JsonData list = new JsonData();
+			list.SetJsonType(JsonType.Array);
+			foreach (JsonData item in items) list.Add(item);
+			return list;
+		}
+
+		/// <summary>A player past the tutorial with a town and a camp holding troops (type:count each).</summary>
+		static JsonData Player(string name, string nickname, int gold, int cup, params int[] troops)
+		{
+			JsonData u = new JsonData();
+			u["userName"] = name;
+			u["password"] = "secret1";
+			u["nickname"] = nickname;
+			u["level"] = 1;
+			u["gold"] = gold;
+			u["elixir"] = 600;
+			u["gems"] = 500;
+			u["cup"] = cup;
+			u["freshman"] = 0;
+			u["stageHp"] = 20;
+			u["researchId"] = "None";
+			u["buildings"] = List(Building("town0", "Town_,Town", "Town_1", 48, 48, ",\"IsConstructioning\":false,\"GoldStorage\":\"" + gold + "\",\"ElixirStorage\":\"600\""),
+				Building("army0", "Army_,Army_03", "Army_03_1", 56, 56, ",\"IsConstructioning\":false"),
+				Building("defense0", "Defense_,Defense_01", "Defense_01_1", 48, 43, ",\"IsConstructioning\":false"),
+				Building("resource0", "Resource_,Resource_02", "Resource_02_1", 48, 53, ",\"IsConstructioning\":false,\"Storage\":\"200\""),
+				Building("wall0", "Wall_,Defense_02", "Defense_02_1", 41, 47), Building("wall1", "Wall_,Defense_02", "Defense_02_1", 41, 48));
+			JsonData soldiers = List();
+			for (int i = 0; i + 1 < troops.Length; i += 2)
+			{
+				JsonData s = new JsonData();
+				s["armyObjectId"] = "army0";
+				s["enumId"] = troops[i];
+				s["amount"] = troops[i + 1];
+				soldiers.Add(s);
+			}
+			u["soldiers"] = soldiers;
+			JsonData big = new JsonData();
+			big["id"] = "Level_Big_1_1";
+			big["openLevelId"] = "Level_Big_1_1_1";
+			big["canOpen"] = 0;
+			big["award"] = 0;
+			JsonData big2 = new JsonData();
+			big2["id"] = "Level_Big_2_1";
+			big2["openLevelId"] = "None";
+			big2["canOpen"] = 0;
+			big2["award"] = 0;
+			u["bigLevels"] = List(big, big2);
+			JsonData small = new JsonData();
+			small["id"] = "Level_Big_1_1_1";
+			small["percent"] = 0;
+			small["isFirst"] = 0;
+			u["smallLevels"] = List(small);
+			return u;
+		}
+
+		static string UserFile(string save, string name) { return Path.Combine(save, "server", "user_" + name + ".json"); }
+
+		static JsonData Stored(Play game, string name) { return JsonMapper.ToObject(File.ReadAllText(UserFile(game.SaveFolder, name))); }
+
+		/// <summary>Chief (with troops) and Rival (a village to attack) are stored; Chief signs in, online, and
+		/// the village is loaded. change edits Chief before the start.</summary>
+		static Play SignedIn(string user = "chief", Action<JsonData> change = null, params JsonData[] others)
+		{
+			string save = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(save, "server"));
+			JsonData chief = Player("chief", "Chief", 1500, 100, 0, 10, 1, 5);
+			if (change != null) change(chief);
+			File.WriteAllText(UserFile(save, "chief"), chief.ToJson());
+			File.WriteAllText(UserFile(save, "rival"), Player("rival", "Rival", 800, 100, 0, 8).ToJson());
+			foreach (JsonData other in others) File.WriteAllText(UserFile(save, (string)other["userName"]), other.ToJson());
+			Play game = new Play(online: true, saveFolder: save);
+			Assert.True(game.WaitFor(() => game.Scene == "StartGame"), game.Errors);
+			game.Do("wait 1", "click Button_SignIn_FirstPanel", "type label_UserName " + user, "type label_Password secret1",
+				"click Button_SignIn_SecondPanel");
+			Assert.True(game.WaitFor(() => game.Scene == "MainLogic" && game.Show("label_TotalTrophys") != ""
+				&& (bool)game.Static("Map", "IsLoadFinishMark")), game.Errors);
+			game.Do("wait 1");
+			return game;
+		}
+
+		/// <summary>Attack menu → the first map → its first difficulty → its first stage → fight.</summary>
+		static void ChooseFirstStage(Play game)
+		{
+			game.Do("click Button_Attack", "click Big_0", "click OnBigMapEnter", "click DifficultyLevel_0", "click OnEnterSmallMap",
+				"click ButtonBattle_0", "click OnBattleFight");
+		}
+
+		/// <summary>The battle is loaded: the loading screen is gone and the troop cards are dealt.</summary>
+		static bool InBattle(Play game) { return game.Scene == "Battle" && game.Show("LoadingMenu") == "" && game.Show("Soldier_0") != ""; }
+
+		/// <summary>The first card's troops on one map point, the second's on another, then the fight goes on.</summary>
+		static void Attack(Play game, float seconds)
+		{
+			game.Do("tap Soldier_0", "hold Point_2958 3", "tap Soldier_1", "hold Point_2962 2");
+			game.Do("wait " + seconds);
+		}
+
+		[Fact]
+		public void APveStageIsChosenFromTheAttackMenuAndItsVillageLoads()
+		{
+			using (Play game = SignedIn())
+			{
+				ChooseFirstStage(game);
+				Assert.True(game.WaitFor(() => InBattle(game)), game.Errors);
+				// The stage's village (Resources/Level/Level_Big_1_1_1): its town, cannon, mine, collector and walls.
+				Assert.NotEqual("", game.Show("Defense_0"));
+				Assert.NotEqual("", game.Show("Resource_1"));
+				Assert.NotEqual("", game.Show("Wall_10"));
+				Assert.Equal("", game.Show("topLeftArea"));
+				Assert.True(game.Show("Soldier_0/label_Count").Contains("text=\"x10\""), game.Show("Soldier_0/label_Count"));
+				Assert.True(game.Show("Soldier_1/label_Count").Contains("text=\"x5\""), game.Show("Soldier_1/label_Count"));
+				Assert.True(game.Errors == "", game.Errors);
+			}
+		}
+
+		[Fact]
+		public void WithoutTroopsAStageIsRefusedAndWithoutEnergyItIsBoughtWithGems()
+		{
+			using (Play game = SignedIn(change: u => u["soldiers"] = List()))
+			{
+				ChooseFirstStage(game);
+				game.Do("wait 1");
+				Assert.Equal("MainLogic", game.Scene);
+				Assert.True(game.Show("label_Broadcast(Clone)").Contains("text=\"You have no troops\""), game.Show("label_Broadcast(Clone)"));
+			}
+			using (Play game = SignedIn(change: u => { u["stageHp"] = 0; u["stageHpTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }))
+			{
+				game.Do("click Button_Attack");
+				Assert.True(game.Show("EnergyNum").Contains("text=\"0/20\""), game.Show("EnergyNum"));
+				game.Do("click Big_0", "click OnBigMapEnter", "click DifficultyLevel_0", "click OnEnterSmallMap", "click ButtonBattle_0",
+					"click OnBattleFight");
+				Assert.NotEqual("", game.Show("NoEnergyPanel"));
+				game.Do("click OnNoEnergyOK");
+				Assert.True(game.Show("label_TotalGems").Contains("text=\"490\""), game.Show("label_TotalGems"));
+				Assert.True(game.WaitFor(() => InBattle(game)), game.Errors);
+				JsonData chief = Stored(game, "chief");
+				Assert.Equal(20, (int)chief["stageHp"]);
+				Assert.Equal(1, (int)chief["stageBuyCount"]);
+			}
+		}
+
+		[Fact]
+		public void ALockedMapIsOpenedWithGemsAndADifficultysRewardIsTaken()
+		{
+			using (Play game = SignedIn(change: u => {
+				u["bigLevels"][0]["award"] = 1;
+				u["bigLevels"][1]["openLevelId"] = "Level_Big_2_1_1";
+				u["bigLevels"][1]["canOpen"] = 1;
+			}))
+			{
+				game.Do("click Button_Attack", "click Big_1", "click OnBigMapEnter");
+				Assert.True(game.Show("MapLockGemUnlock").Contains("text=\"Unlock for 200 gems\""), game.Show("MapLockGemUnlock"));
+				game.Do("click OnGemUnlockBattle", "wait 1");
+				Assert.True(game.Show("label_TotalGems").Contains("text=\"300\""), game.Show("label_TotalGems"));
+				Assert.NotEqual("", game.Show("SelectDifficultyPanel"));
+				Assert.Equal(0, (int)Stored(game, "chief")["bigLevels"][1]["canOpen"]);
+
+				game.Do("click OnSelectDificultyBack", "click Big_0", "click OnBigMapEnter", "click OnDifficultyGetReward", "wait 1");
+				Assert.True(game.Show("label_TotalGems").Contains("text=\"305\""), game.Show("label_TotalGems"));
+				Assert.Equal(0, (int)Stored(game, "chief")["bigLevels"][0]["award"]);
+			}
+		}
+
+		[Fact]
+		public void APvpSearchCostsGoldFindsAnotherPlayersVillageAndNextSearchesAgain()
+		{
+			using (Play game = SignedIn(change: u => u["shieldEndTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600))
+			{
+				game.Do("click Button_Attack");
+				Assert.True(game.Show("label_Price").Contains("text=\"50\""), game.Show("label_Price"));
+				// The shield goes if the player attacks: they confirm it.
+				game.Do("click OnBattleSearch");
+				Assert.Equal("MainLogic", game.Scene);
+				game.Do("click CancelShieldPanel/Button_Ok_ShowCancelShieldPanel");
+				Assert.True(game.Show("label_TotalGolds").Contains("text=\"1450\""), game.Show("label_TotalGolds"));
+				Assert.True(game.WaitFor(() => InBattle(game)), game.Errors);
+				Assert.True(game.Show("label_Name").Contains("text=\"Rival\""), game.Show("label_Name"));
+				Assert.True(game.Show("label_Cost").Contains("text=\"50\""), game.Show("label_Cost"));
+				Assert.True(game.Show("label_Trophys_Get").Contains("text=\"30\""), game.Show("label_Trophys_Get"));
+
+				// Next charges again and finds another village (the only other one is Rival's).
+				game.Do("click Button_Next");
+				Assert.True(game.WaitFor(() => InBattle(game) && game.Show("label_Golds_Panel").Contains("text=\"1450\"")), game.Errors);
+				Assert.True(game.Show("label_Name").Contains("text=\"Rival\""), game.Show("label_Name"));
+			}
+		}
+
+		[Fact]
+		public void TroopsPutDownFightTheVillageAndTheEndShowsAndSavesTheFigures()
+		{
+			using (Play game = SignedIn())
+			{
+				game.Do("click Button_Attack", "click OnBattleSearch");
+				Assert.True(game.WaitFor(() => InBattle(game)), game.Errors);
+				// Scouting: 30 s before the attack starts by itself.
+				Assert.True(SecondsLeft(game.Show("panel/label_Time")) <= 30, game.Show("panel/label_Time"));
+				game.Do("tap Soldier_0", "hold Point_2958 1");
+				// Soldiers are down, one each 0.2 s while the finger is held, and the attack clock runs.
+				Assert.NotEqual("", game.Show("Soldiers_01_0"));
+				int left = int.Parse(Text(game, "Soldier_0/label_Count").TrimStart('x'));
+				Assert.True(left > 0 && left < 10, game.Show("Soldier_0/label_Count"));
+				game.Do("wait 2");
+				Assert.True(SecondsLeft(game.Show("panel/label_Time")) > 170, game.Show("panel/label_Time"));
+				Assert.True(Stored(game, "rival")["underAttackUntil"].IsLong || (int)Stored(game, "rival")["underAttackUntil"] > 0);
+				game.Do("hold Point_2958 2", "tap Soldier_1", "hold Point_2962 2");
+				int left0 = int.Parse(Text(game, "Soldier_0/label_Count").TrimStart('x'));
+				int left1 = int.Parse(Text(game, "Soldier_1/label_Count").TrimStart('x'));
+				int down = 15 - left0 - left1;
+				// The cannon fires back and soldiers fall; buildings fall too.
+				Assert.True(game.WaitFor(() => Standing(game) < down && Percent(game) > 0), down + " down, " + Standing(game) + " standing, "
+					+ game.Show("label_DamagePercent"));
+
+				game.Do("click Button_End");
+				Assert.NotEqual("", game.Show("quitTipsPanel"));
+				game.Do("click Button_Ok_QuitTips");
+				Assert.True(game.WaitFor(() => game.Show("panel_Score") != ""), game.Errors);
+				Assert.True(game.Show("label_DamggePercent2").Contains("%"), game.Show("label_DamggePercent2") + game.Show("panel_Score"));
+				int percent = int.Parse(Text(game, "label_DamggePercent2").TrimEnd('%'));
+				int stars = percent / 33;
+				string[] starSprites = { "jiesuan05", "jiesuan03", "jiesuan07" };
+				for (int i = 0; i < 3; i++)
+					Assert.Equal(i < stars, game.Show("star_Score_" + i).Contains(starSprites[i]));
+				int gold = int.Parse(Text(game, "label_Golds"));
+				int cup = stars > 0 ? 30 : -30;
+				Assert.Equal((cup > 0 ? "+" : "") + cup, Text(game, "label_Trophys"));
+				// Every soldier put down is lost and leaves Chief's camp; the loot and trophies moved.
+				JsonData chief = Stored(game, "chief");
+				Assert.Equal(left0, (int)chief["soldiers"][0]["amount"]);
+				Assert.Equal(left1, (int)chief["soldiers"][1]["amount"]);
+				Assert.Equal(100 + cup, (int)chief["cup"]);
+				JsonData rival = Stored(game, "rival");
+				Assert.Equal(100 - cup, (int)rival["cup"]);
+				Assert.Equal(1, rival["attackLog"].Count);
+
+				game.Do("click Button_End");
+				Assert.True(game.WaitFor(() => game.Scene == "MainLogic" && game.Show("label_TotalGolds") != ""), game.Errors);
+				Assert.True(game.WaitFor(() => game.Show("label_TotalGolds").Contains("text=\"" + (int)chief["gold"] + "\"")), game.Show("label_TotalGolds"));
+				Assert.True((int)chief["gold"] > 1500 && gold > 0);
+			}
+		}
+
+		static string Text(Play game, string name)
+		{
+			string shown = game.Show(name);
+			int at = shown.IndexOf("text=\"") + 6;
+			return shown.Substring(at, shown.IndexOf('"', at) - at);
+		}
+
+		/// <summary>The attacking soldiers still standing.</summary>
+		static int Standing(Play game)
+		{
+			return System.Text.RegularExpressions.Regex.Matches(game.Do("objects Soldiers_0"), @"/Soldiers_0\d_\d+\r?$",
+				System.Text.RegularExpressions.RegexOptions.Multiline).Count;
+		}
+
+		static int Percent(Play game) { return int.Parse(Text(game, "mDamageRoot/label_DamagePercent").TrimEnd('%')); }
+
+		/// <summary>"2m46s" as seconds.</summary>
+		static int SecondsLeft(string shown)
+		{
+			string t = shown.Substring(shown.IndexOf("text=\"") + 6).TrimEnd('"');
+			int m = t.Contains("m") ? int.Parse(t.Substring(0, t.IndexOf('m'))) : 0;
+			return m * 60 + int.Parse(t.Substring(t.Contains("m") ? t.IndexOf('m') + 1 : 0).TrimEnd('s'));
+		}
+	}
+}
