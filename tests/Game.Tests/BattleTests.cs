@@ -112,6 +112,9 @@ namespace Game.Tests
 				"click ButtonBattle_0", "click OnBattleFight");
 		}
 
+		/// <summary>The village is loaded: the loading screen is gone and the town stands.</summary>
+		static bool InVillage(Play game) { return game.Scene == "MainLogic" && game.Show("LoadingMenu") == "" && game.Show("Town_0") != ""; }
+
 		/// <summary>The battle is loaded: the loading screen is gone and the troop cards are dealt.</summary>
 		static bool InBattle(Play game) { return game.Scene == "Battle" && game.Show("LoadingMenu") == "" && game.Show("Soldier_0") != ""; }
 
@@ -266,6 +269,78 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>Rival attacked Chief an hour ago and took 300 gold and 40 trophies, with these troops and record.</summary>
+		static void Attacked(JsonData chief)
+		{
+			JsonData attack = new JsonData();
+			attack["id"] = 1;
+			attack["userName"] = "rival";
+			attack["nickname"] = "Rival";
+			attack["level"] = 1;
+			attack["gold"] = 300;
+			attack["elixir"] = 100;
+			attack["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 3600;
+			attack["data"] = "0_3.1|>1";
+			attack["warTotal"] = 2;
+			attack["cup"] = -40;
+			attack["recordData"] = "0_1_2861_0.000|0_1_2861_3.000|0_1_2861_6.000|<20.000>3";
+			attack["recordFlag"] = 1;
+			chief["attackLog"] = List(attack);
+		}
+
+		[Fact]
+		public void AfterAnAttackTheTipsShowAtLoadAndTheLogListsIt()
+		{
+			using (Play game = SignedIn(change: Attacked))
+			{
+				Assert.NotEqual("", game.Show("AttackTipsPanel"));
+				Assert.True(game.Show("Item_Tips_0/label_Name").Contains("text=\"Rival\""), game.Show("Item_Tips_0/label_Name"));
+				Assert.True(game.Show("Item_Tips_0/label_Time").Contains("text=\"1h"), game.Show("Item_Tips_0/label_Time"));
+				Assert.True(game.Show("AttackTipsPanel/label_Trophys").Contains("text=\"-40\""), game.Show("AttackTipsPanel/label_Trophys"));
+				game.Do("click AttackTipsPanel/Button_Exit", "click Button_Emall", "wait 1");
+				Assert.True(game.Show("Item_Emall_0/label_Name").Contains("text=\"Rival\""), game.Show("Item_Emall_0/label_Name"));
+				Assert.True(game.Show("Item_Emall_0/label_Golds").Contains("text=\"300\""), game.Show("Item_Emall_0/label_Golds"));
+				Assert.True(game.Show("Item_Emall_0/soldier_0/label_Count").Contains("text=\"x3\""), game.Show("Item_Emall_0/soldier_0/label_Count"));
+				Assert.NotEqual("", game.Show("Item_Emall_0/Button_Replay"));
+				Assert.Equal("", game.Show("Item_Emall_1"));
+			}
+		}
+
+		[Fact]
+		public void FromTheLogTheAttackerIsAttackedBackAndTheAttackIsReplayed()
+		{
+			using (Play game = SignedIn(change: Attacked))
+			{
+				game.Do("click AttackTipsPanel/Button_Exit", "click Button_Emall", "wait 1", "click Item_Emall_0/Button_Reveng");
+				Assert.True(game.WaitFor(() => InBattle(game)), game.Errors);
+				Assert.True(game.Show("label_Name").Contains("text=\"Rival\""), game.Show("label_Name"));
+				Attack(game, 5);
+				game.Do("click Button_End", "click Button_Ok_QuitTips");
+				Assert.True(game.WaitFor(() => game.Show("panel_Score") != ""), game.Errors);
+				Assert.Equal("chief", (string)Stored(game, "rival")["attackLog"][0]["userName"]);
+				game.Do("click Button_End");
+				Assert.True(game.WaitFor(() => InVillage(game)), game.Errors);
+
+				// The replay puts down the recorded soldiers at their times, faster with each speed-up.
+				game.Do("click Button_Emall", "wait 1", "click Item_Emall_0/Button_Replay");
+				Assert.True(game.WaitFor(() => game.Scene == "Battle" && game.Show("LoadingMenu") == ""), game.Errors);
+				Assert.NotEqual("", game.Show("panel_Replay"));
+				Assert.Equal("", game.Show("panel/SoldierPanel"));
+				Assert.True(game.WaitFor(() => Standing(game) == 1, 5f), game.Errors);
+				game.Do("click Button_SpeedUp");
+				Assert.True(game.Show("label_SpeedUp").Contains("text=\"2x\""), game.Show("label_SpeedUp"));
+				Assert.Equal(2f, (float)game.Static("UnityEngine.Time", "timeScale"));
+				game.Do("wait 1.6");
+				Assert.Equal(2, Standing(game) + Fallen(game));
+				Assert.True(game.WaitFor(() => game.Show("panel_Replay_End") != "", 60f), game.Errors);
+				game.Do("click panel_Replay_End/Button_Replay");
+				Assert.True(game.WaitFor(() => game.Scene == "Battle" && game.Show("LoadingMenu") == "" && game.Show("panel_Replay") != ""), game.Errors);
+				game.Do("click panel_Replay/Button_End_Replay");
+				Assert.True(game.WaitFor(() => InVillage(game)), game.Errors);
+				Assert.Equal(1f, (float)game.Static("UnityEngine.Time", "timeScale"));
+			}
+		}
+
 		static string Text(Play game, string name)
 		{
 			string shown = game.Show(name);
@@ -278,6 +353,18 @@ namespace Game.Tests
 		{
 			return System.Text.RegularExpressions.Regex.Matches(game.Do("objects Soldiers_0"), @"/Soldiers_0\d_\d+\r?$",
 				System.Text.RegularExpressions.RegexOptions.Multiline).Count;
+		}
+
+		/// <summary>The attacking soldiers that fell (their objects stay, switched off).</summary>
+		static int Fallen(Play game)
+		{
+			int fallen = 0;
+			foreach (object go in (System.Collections.IEnumerable)game.Invoke("UnityEngine.Engine", "AllObjects"))
+			{
+				string name = go.ToString();
+				if (System.Text.RegularExpressions.Regex.IsMatch(name, @"^Soldiers_0\d_\d+") && !(bool)go.GetType().GetProperty("active").GetValue(go)) fallen++;
+			}
+			return fallen;
 		}
 
 		static int Percent(Play game) { return int.Parse(Text(game, "mDamageRoot/label_DamagePercent").TrimEnd('%')); }
