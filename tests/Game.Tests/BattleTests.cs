@@ -80,7 +80,8 @@ namespace Game.Tests
 			return u;
 		}
 
-		static string UserFile(string save, string name) { return Path.Combine(save, "server", "user_" + name + ".json"); }
+		/// <summary>The server's file of a player (a name's '_' is written ~005F).</summary>
+		static string UserFile(string save, string name) { return Path.Combine(save, "server", "user_" + name.Replace("_", "~005F") + ".json"); }
 
 		static JsonData Stored(Play game, string name) { return JsonMapper.ToObject(File.ReadAllText(UserFile(game.SaveFolder, name))); }
 
@@ -338,6 +339,39 @@ namespace Game.Tests
 				game.Do("click panel_Replay/Button_End_Replay");
 				Assert.True(game.WaitFor(() => InVillage(game)), game.Errors);
 				Assert.Equal(1f, (float)game.Static("UnityEngine.Time", "timeScale"));
+			}
+		}
+
+		[Fact]
+		public void OtherVillagesAreVisitedFromTheLogTheLeaderboardAndTheTestButtonAndLeftAgain()
+		{
+			JsonData demo = Player("demo_player", "Demo", 900, 5);
+			using (Play game = SignedIn(change: Attacked, others: demo))
+			{
+				game.Do("click AttackTipsPanel/Button_Exit", "click Button_Emall", "wait 1", "click Item_Emall_0/Button_Self", "click Button_Visit");
+				Assert.True(game.WaitFor(() => InVillage(game) && game.Show("label_PlayerName").Contains("Rival")), game.Errors);
+				// View mode: only the way back shows, and the gold is the visited player's.
+				Assert.NotEqual("", game.Show("Button_Return"));
+				Assert.Equal("", game.Show("Button_Attack"));
+				Assert.True(game.Show("label_TotalGolds").Contains("text=\"800\""), game.Show("label_TotalGolds"));
+				game.Do("click Button_Return");
+				Assert.True(game.WaitFor(() => InVillage(game) && game.Show("label_PlayerName").Contains("Chief")), game.Errors);
+				Assert.Equal("", game.Show("Button_Return"));
+
+				// The leaderboard: the most trophies first; a row picked shows the way to visit it.
+				game.Do("click Button_Cup", "wait 1");
+				Assert.True(game.Show("RankItem_10001/mNickName").Contains("text=\"Chief\"")
+					|| game.Show("RankItem_10001/mNickName").Contains("text=\"Rival\""), game.Show("RankItem_10001/mNickName"));
+				Assert.True(game.Show("RankItem_10003/mNickName").Contains("text=\"Demo\""), game.Show("RankItem_10003/mNickName"));
+				Assert.True(game.Show("RankItem_10003/mCupNum").Contains("text=\"5\""), game.Show("RankItem_10003/mCupNum"));
+				game.Do("click RankItem_10003", "click GoVisit");
+				Assert.True(game.WaitFor(() => InVillage(game) && game.Show("label_PlayerName").Contains("Demo")), game.Errors);
+				game.Do("click Button_Return");
+				Assert.True(game.WaitFor(() => InVillage(game) && game.Show("label_PlayerName").Contains("Chief")), game.Errors);
+
+				// The menu's test button visits "demo_player".
+				game.Do("click Button_Test");
+				Assert.True(game.WaitFor(() => InVillage(game) && game.Show("label_PlayerName").Contains("Demo")), game.Errors);
 			}
 		}
 
