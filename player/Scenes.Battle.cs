@@ -146,9 +146,10 @@ namespace Player
 		}
 
 		/// <summary>What the battle's prefabs hold that their scripts read: a cannon's sixteen muzzles, one a
-		/// direction it turns to.</summary>
+		/// direction it turns to, and the attack log's row.</summary>
 		static void BattlePrefabs()
 		{
+			Engine.Prefabs["Item_Emall"] = AttackRow;
 			Engine.Prefabs["Defense_01"] = delegate(GameObject go) {
 				Transform[] points = new Transform[16];
 				for (int i = 0; i < points.Length; i++) points[i] = go.transform.Find("firePoint_" + i);
@@ -282,7 +283,7 @@ namespace Player
 			EmallPanel log = Script<EmallPanel>(ui, "EmallPanel");
 			hidden.Add(log.gameObject);
 			log.dragPanel = Child(log.gameObject, "dragPanel").transform;
-			log.item_Emall = AttackRow();
+			log.item_Emall = (GameObject)Resources.Load("ObjectPools/UI/Item_Emall");
 			log.button_Visit = Button(log.gameObject, log, "Button_Visit");
 			log.dontTouch_Label = Child(log.gameObject, "dontTouch_Label", false);
 			Button(log.gameObject, log, "Button_Exit");
@@ -322,35 +323,44 @@ namespace Player
 			Button(rank.gameObject, rank, "Close");
 		}
 
-		/// <summary>A row of the attack log (the template EmallPanel copies): who attacked, what they took
-		/// and with what, and its buttons. A prefab: it stands apart, active, and out of sight.</summary>
-		static GameObject AttackRow()
+		/// <summary>A row of the attack log (the prefab EmallPanel copies): who attacked, what they took and with
+		/// what, and its buttons.</summary>
+		static void AttackRow(GameObject go)
 		{
-			Item_Emall row = Script<Item_Emall>("item_Emall");
-			GameObject go = row.gameObject;
-			row.label_Name = Label(go, "label_Name");
-			row.label_Level = Label(go, "label_Level");
-			row.label_Golds = Label(go, "label_Golds");
-			row.label_Elixirs = Label(go, "label_Elixirs");
-			row.label_Time = Label(go, "label_Time");
-			row.label_Trophys = Label(go, "label_Trophys");
-			row.label_Result = Label(go, "label_Result");
-			row.allStars = Sprites(go, "star_", 3);
+			Item_Emall row = go.GetComponent<Item_Emall>();
+			row.label_Name = Part<UILabel>(go, "label_Name");
+			row.label_Level = Part<UILabel>(go, "label_Level");
+			row.label_Golds = Part<UILabel>(go, "label_Golds");
+			row.label_Elixirs = Part<UILabel>(go, "label_Elixirs");
+			row.label_Time = Part<UILabel>(go, "label_Time");
+			row.label_Trophys = Part<UILabel>(go, "label_Trophys");
+			row.label_Result = Part<UILabel>(go, "label_Result");
+			row.allStars = new UISprite[] { Part<UISprite>(go, "star_0"), Part<UISprite>(go, "star_1"), Part<UISprite>(go, "star_2") };
 			List<Item_Emall_Soldier> troops = new List<Item_Emall_Soldier>();
 			for (int i = 0; i < 11; i++)
 			{
-				Item_Emall_Soldier troop = Script<Item_Emall_Soldier>(go, "soldier_" + i);
-				troop.background = Script<UISprite>(troop.gameObject, "background");
-				troop.icon = Script<UISprite>(troop.gameObject, "icon");
-				troop.label_Level = Label(troop.gameObject, "label_Level");
-				troop.label_Count = Label(troop.gameObject, "label_Count");
+				Item_Emall_Soldier troop = Part<Item_Emall_Soldier>(go, "soldier_" + i);
+				troop.background = Part<UISprite>(troop.gameObject, "background");
+				troop.icon = Part<UISprite>(troop.gameObject, "icon");
+				troop.label_Level = Part<UILabel>(troop.gameObject, "label_Level");
+				troop.label_Count = Part<UILabel>(troop.gameObject, "label_Count");
 				troops.Add(troop);
 			}
 			row.allItemSoldiersList = troops.ToArray();
-			row.button_Replay = Button(go, row, "Button_Replay");
-			Button(go, row, "Button_Reveng");
-			Button(go, row, "Button_Self");
-			return go;
+			foreach (string handler in new[] { "Button_Replay", "Button_Reveng", "Button_Self" })
+			{
+				UIButtonMessage message = Part<UIButtonMessage>(go, handler);
+				message.target = go;
+				message.functionName = handler;
+				message.gameObject.AddComponent<BoxCollider>();
+			}
+			row.button_Replay = go.transform.Find("Button_Replay").gameObject;
+		}
+
+		/// <summary>A part of a prefab: its child of that name, with a script of that type.</summary>
+		static T Part<T>(GameObject prefab, string name) where T : Component
+		{
+			return prefab.transform.Find(name).gameObject.AddComponent<T>();
 		}
 
 		/// <summary>The troop cards a battle deals out (Idle_SoldierPools' children): a card is tapped to pick its troop.</summary>

@@ -262,6 +262,14 @@ namespace Game.Tests
 				JsonData rival = Stored(game, "rival");
 				Assert.Equal(100 - cup, (int)rival["cup"]);
 				Assert.Equal(1, rival["attackLog"].Count);
+				// The attack's record: each soldier put down, its type, level, map point and time, then the length and count.
+				string record = (string)rival["attackLog"][0]["recordData"];
+				Assert.EndsWith(">" + down, record);
+				string[] entries = record.Substring(0, record.LastIndexOf('<')).TrimEnd('|').Split('|');
+				Assert.Equal(down, entries.Length);
+				Assert.StartsWith("0_1_", entries[0]);
+				Assert.StartsWith("1_1_", entries[down - 1]);
+				Assert.Equal(1, (int)rival["attackLog"][0]["recordFlag"]);
 
 				game.Do("click Button_End");
 				Assert.True(game.WaitFor(() => game.Scene == "MainLogic" && game.Show("label_TotalGolds") != ""), game.Errors);
@@ -409,6 +417,86 @@ namespace Game.Tests
 			string t = shown.Substring(shown.IndexOf("text=\"") + 6).TrimEnd('"');
 			int m = t.Contains("m") ? int.Parse(t.Substring(0, t.IndexOf('m'))) : 0;
 			return m * 60 + int.Parse(t.Substring(t.Contains("m") ? t.IndexOf('m') + 1 : 0).TrimEnd('s'));
+		}
+	}
+
+	/// <summary>The rules a battle's figures rest on, through the game's Battle in a fresh engine world.</summary>
+	public class BattleRuleTests
+	{
+		/// <summary>A Battle with the labels and panels it writes to, awake in the given mode.</summary>
+		static Battle NewBattle(BattleMode mode)
+		{
+			UnityEngine.Engine.SaveFolder = Path.Combine(Path.GetTempPath(), "game-rules-" + Guid.NewGuid().ToString("N"));
+			UnityEngine.Engine.Reset();
+			Map.M_BattleMode = mode;
+			UnityEngine.GameObject go = new UnityEngine.GameObject("Battle");
+			go.active = false;
+			Battle battle = go.AddComponent<Battle>();
+			foreach (System.Reflection.FieldInfo f in typeof(Battle).GetFields())
+			{
+				if (f.FieldType == typeof(UnityEngine.GameObject)) f.SetValue(battle, new UnityEngine.GameObject(f.Name));
+				else if (f.FieldType == typeof(UILabel)) f.SetValue(battle, new UnityEngine.GameObject(f.Name).AddComponent<UILabel>());
+				else if (f.FieldType == typeof(UISprite[]))
+					f.SetValue(battle, new UISprite[] { new UnityEngine.GameObject().AddComponent<UISprite>(),
+						new UnityEngine.GameObject().AddComponent<UISprite>(), new UnityEngine.GameObject().AddComponent<UISprite>() });
+			}
+			go.active = true;
+			return battle;
+		}
+
+		/// <summary>The buildings of the village and their lives, as Battle.Init counts them.</summary>
+		static void Village(Battle battle, params int[] lives)
+		{
+			System.Collections.Generic.Dictionary<string, bool> all = new System.Collections.Generic.Dictionary<string, bool>();
+			int total = 0;
+			for (int i = 0; i < lives.Length; i++)
+			{
+				all["BattleLife_" + (i + 1)] = false;
+				total += lives[i];
+			}
+			typeof(Battle).GetField("totalLifeDic", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(battle, all);
+			typeof(Battle).GetField("totalBuildingLifes", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(battle, total);
+		}
+
+		[Fact]
+		public void ThePercentIsTheLivesOfTheFallenBuildingsAndAStarComesWithEachWhole33()
+		{
+			Battle battle = NewBattle(BattleMode.NetworkUser);
+			Village(battle, 250, 100, 330, 320);
+			battle.RefreshDamage(250, "BattleLife_1");
+			Assert.Equal("25%", battle.label_DamagePercent.text);
+			Assert.Equal("", battle.allStars[0].spriteName ?? "");
+			battle.RefreshDamage(100, "BattleLife_2");
+			Assert.Equal("35%", battle.label_DamagePercent.text);
+			Assert.Equal("star_02", battle.allStars[0].spriteName);
+			Assert.Equal("jiesuan05", battle.allStars_Score[0].spriteName);
+			// A building counts once, however often it is reported fallen; an unknown one not at all.
+			battle.RefreshDamage(100, "BattleLife_2");
+			battle.RefreshDamage(500, "BattleLife_9");
+			Assert.Equal("35%", battle.label_DamagePercent.text);
+			battle.RefreshDamage(330, "BattleLife_3");
+			Assert.Equal("68%", battle.label_DamagePercent.text);
+			Assert.Equal("star_02", battle.allStars[1].spriteName);
+			Assert.NotEqual("star_02", battle.allStars[2].spriteName);
+		}
+
+		[Fact]
+		public void AReplayReadsBackEachRecordedTroopAndTheRecordsLength()
+		{
+			Battle battle = NewBattle(BattleMode.Replay);
+			Map.ReplayBattleInfo = "1_2_2861_0.000|0_1_2900_1.500|<12.500>2";
+			System.Collections.IEnumerator play = battle.PlayVideo();
+			play.MoveNext();
+			Assert.Equal(2, battle.ReplayDataList.Count);
+			Assert.Equal(1, battle.ReplayDataList[0].type);
+			Assert.Equal(2, battle.ReplayDataList[0].level);
+			Assert.Equal(2861, battle.ReplayDataList[0].posIndex);
+			Assert.Equal(0f, battle.ReplayDataList[0].time);
+			Assert.Equal(0, battle.ReplayDataList[1].type);
+			Assert.Equal(2900, battle.ReplayDataList[1].posIndex);
+			Assert.Equal(1.5f, battle.ReplayDataList[1].time);
+			Assert.Equal(12.5f, (float)typeof(Battle).GetField("endTime_Replay", System.Reflection.BindingFlags.Instance
+				| System.Reflection.BindingFlags.NonPublic).GetValue(battle));
 		}
 	}
 }
