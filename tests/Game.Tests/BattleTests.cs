@@ -195,7 +195,8 @@ namespace Game.Tests
 		[Fact]
 		public void APvpSearchCostsGoldFindsAnotherPlayersVillageAndNextSearchesAgain()
 		{
-			using (Play game = SignedIn(change: u => u["shieldEndTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600))
+			using (Play game = SignedIn(change: u => u["shieldEndTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600,
+				others: Player("demo", "Demo", 900, 5)))
 			{
 				game.Do("click Button_Attack");
 				Assert.True(game.Show("label_Price").Contains("text=\"50\""), game.Show("label_Price"));
@@ -205,14 +206,16 @@ namespace Game.Tests
 				game.Do("click CancelShieldPanel/Button_Ok_ShowCancelShieldPanel");
 				Assert.True(game.Show("label_TotalGolds").Contains("text=\"1450\""), game.Show("label_TotalGolds"));
 				Assert.True(game.WaitFor(() => InBattle(game)), game.Errors);
-				Assert.True(game.Show("label_Name").Contains("text=\"Rival\""), game.Show("label_Name"));
+				string first = Text(game, "label_Name");
+				Assert.True(first == "Rival" || first == "Demo", first);
 				Assert.True(game.Show("label_Cost").Contains("text=\"50\""), game.Show("label_Cost"));
-				Assert.True(game.Show("label_Trophys_Get").Contains("text=\"30\""), game.Show("label_Trophys_Get"));
+				// Trophies to win: 30, moved by a tenth of the difference (Rival has as many as Chief, Demo 95 fewer).
+				Assert.Equal(first == "Rival" ? "30" : "21", Text(game, "label_Trophys_Get"));
 
-				// Next charges again and finds another village (the only other one is Rival's).
+				// Next charges again and finds the other village.
 				game.Do("click Button_Next");
 				Assert.True(game.WaitFor(() => InBattle(game) && game.Show("label_Golds_Panel").Contains("text=\"1450\"")), game.Errors);
-				Assert.True(game.Show("label_Name").Contains("text=\"Rival\""), game.Show("label_Name"));
+				Assert.Equal(first == "Rival" ? "Demo" : "Rival", Text(game, "label_Name"));
 			}
 		}
 
@@ -497,6 +500,59 @@ namespace Game.Tests
 			Assert.Equal(1.5f, battle.ReplayDataList[1].time);
 			Assert.Equal(12.5f, (float)typeof(Battle).GetField("endTime_Replay", System.Reflection.BindingFlags.Instance
 				| System.Reflection.BindingFlags.NonPublic).GetValue(battle));
+		}
+
+		/// <summary>A path on a 20x20 map from row 9 column 5 to row 9 column 15, with the given cells walls.</summary>
+		static System.Collections.Generic.List<short> PathPast(System.Func<int, int, bool> wall)
+		{
+			NewBattle(BattleMode.Level);
+			Map.Clear();
+			System.Collections.Generic.List<UnityEngine.Vector3> points = new System.Collections.Generic.List<UnityEngine.Vector3>();
+			for (int i = 0; i < 400; i++) points.Add(UnityEngine.Vector3.zero);
+			Map.InitMapInfo(20, 20, 0, points, points);
+			for (int r = 0; r < 20; r++)
+				for (int c = 0; c < 20; c++)
+					Map.SetSingleMapsInfo(r, c, wall(r, c) ? CellState.Wall : CellState.OPEN);
+			WayFinding finding = new WayFinding(20, 20, BuildingType.All, (Human)null);
+			finding.SetBeginLocation(9, 5);
+			finding.SetEndLocation(9, 15);
+			Assert.True(finding.BeginAutoPathing());
+			return finding.MyPath;
+		}
+
+		[Fact]
+		public void APathGoesRoundAWallWithAGapAndThroughAWallWithout()
+		{
+			// A wall at column 10 from row 3 to row 16: the way round its end is shorter than breaking through.
+			System.Collections.Generic.List<short> path = PathPast((r, c) => c == 10 && r >= 3 && r <= 16);
+			Assert.Equal(9 * 20 + 15, path[0]);
+			Assert.Equal(9 * 20 + 5, path[path.Count - 1]);
+			Assert.DoesNotContain(path, i => i % 20 == 10 && i / 20 >= 3 && i / 20 <= 16);
+			Assert.Contains(path, i => i % 20 == 10);
+			// The whole column walled: the way leads through one wall cell, the one soldiers must break.
+			path = PathPast((r, c) => c == 10);
+			Assert.Single(path, i => i % 20 == 10);
+			Assert.True(path.Count < 14, path.Count + " steps");
+		}
+
+		[Fact]
+		public void InALocalBattleTheLostTroopsLeaveBarracksTxt()
+		{
+			Battle battle = NewBattle(BattleMode.Level);
+			UnityEngine.GameObject managers = new UnityEngine.GameObject("Managers");
+			managers.active = false;
+			Managers.self = managers.AddComponent<Managers>();
+			string barracks = Path.Combine(UnityEngine.Application.dataPath, "Barracks.txt");
+			File.WriteAllLines(barracks, new[] { "{\"type\":0,\"objectId\":\"army0\"}", "{\"type\":1,\"objectId\":\"army0\"}",
+				"{\"type\":0,\"objectId\":\"army0\"}", "{\"type\":0,\"objectId\":\"army1\"}", "{\"type\":1,\"objectId\":\"army0\"}" });
+			System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+			typeof(Battle).GetField("soldiersList", hidden).SetValue(battle, new System.Collections.Generic.List<AllSoldierNames> {
+				AllSoldierNames.Soldiers_01, AllSoldierNames.Soldiers_02 });
+			typeof(Battle).GetField("soldiersCount", hidden).SetValue(battle, new System.Collections.Generic.List<int> { 2, 1 });
+			System.Collections.IEnumerator submit = (System.Collections.IEnumerator)typeof(Battle).GetMethod("SubmitData", hidden).Invoke(battle, null);
+			while (submit.MoveNext()) { }
+			Managers.self = null;
+			Assert.Equal(new[] { "{\"type\":0,\"objectId\":\"army1\"}", "{\"type\":1,\"objectId\":\"army0\"}" }, File.ReadAllLines(barracks));
 		}
 	}
 }
