@@ -31,7 +31,9 @@ namespace Player
 			worker.clipName_Attack = "Worker_Attack";
 			worker.clipName_Dead = "Worker_Dead";
 			worker.volume = 1;
-			music.mSoldierSoundArray = new[] { worker };
+			List<SoldierSound> sounds = new List<SoldierSound>(music.mSoldierSoundArray ?? new SoldierSound[0]);
+			sounds.Add(worker);
+			music.mSoldierSoundArray = sounds.ToArray();
 		}
 
 		/// <summary>A panel ToolsManagers opens and closes with its button tween: it starts hidden, and the end of
@@ -107,32 +109,23 @@ namespace Player
 			Button(remove, tools, "Button_Ok_RemoveObstaclePanel");
 		}
 
-		/// <summary>The messages the village flashes (what was refused and why): a few labels that fade out and go
-		/// back to the pool (Label_Broadcast.Recycle).</summary>
+		/// <summary>The messages the village flashes (what was refused and why): copies of a label prefab that fade
+		/// out and then wait in Idle_Label's pool (Label_Broadcast.Recycle) for the next message.</summary>
 		static void Broadcasts(BroadcastText broadcast)
 		{
 			broadcast.labelsParent = broadcast.transform;
 			broadcast.originScale = Vector3.one;
-			Idle_Label pool = Script<Idle_Label>(broadcast.gameObject, "Idle_Label");
-			for (int i = 0; i < 3; i++)
-			{
-				GameObject label = BroadcastLabel(pool.gameObject);
-				hidden.Add(label);
-				broadcast.label_Broadcast = label;
-			}
-		}
-
-		static GameObject BroadcastLabel(GameObject parent)
-		{
-			UILabel label = Label(parent, "label_Broadcast");
-			label.gameObject.AddComponent<Label_Broadcast>();
-			TweenColorEx fade = label.gameObject.AddComponent<TweenColorEx>();
+			GameObject label = Prefab("UI/label_Broadcast");
+			broadcast.label_Broadcast = label;
+			if (label.GetComponents<Label_Broadcast>().Length > 0) return;
+			label.AddComponent<UILabel>();
+			label.AddComponent<Label_Broadcast>();
+			TweenColorEx fade = label.AddComponent<TweenColorEx>();
 			fade.duration = 2f;
 			fade.enabled = false;
-			UIButtonTween tween = label.gameObject.AddComponent<UIButtonTween>();
-			tween.eventReceiver = label.gameObject;
+			UIButtonTween tween = label.AddComponent<UIButtonTween>();
+			tween.eventReceiver = label;
 			tween.callWhenFinished = "Recycle";
-			return label.gameObject;
 		}
 
 		/// <summary>The shop's building side: the category buttons, and the items a category is laid out in
@@ -206,8 +199,8 @@ namespace Player
 			// What the collectors make, and the bubble a tap collects from.
 			Prefab("Buildings/Resource_01").GetComponent<ResourceBuilding>().mProductionType = ProductionType.Elixir;
 			Prefab("Buildings/Resource_02").GetComponent<ResourceBuilding>().mProductionType = ProductionType.Gold;
-			PrefabCollider("UI/Collection_Elixir", null, "collection");
-			PrefabCollider("UI/Collection_Gold", null, "collection");
+			PrefabCollider("Effects/Collection_Elixir", null, "collection");
+			PrefabCollider("Effects/Collection_Gold", null, "collection");
 
 			// The place / cancel buttons over a building being placed: Managers.CheckHitMap takes the building
 			// from the collider's grandparent.

@@ -15,6 +15,7 @@ namespace Player
 			Options o = session.Options;
 			Engine.Scenes.Clear();
 			Engine.AssetFolders.Clear();
+			Engine.Prefabs.Clear();
 			Engine.AssetFolders["ObjectPools"] = typeof(GameObject);
 			Engine.AssetFolders["CollectionDatas"] = typeof(GameObject);
 			Engine.AssetFolders["Musics"] = typeof(AudioClip);
@@ -26,6 +27,8 @@ namespace Player
 			Add("StartGame", StartGameScene);
 			Add("Loading", LoadingScene);
 			Add("MainLogic", MainLogicScene);
+			Add("Battle", BattleScene);
+			BattlePrefabs();
 		}
 
 		/// <summary>Objects a scene holds inactive: they and what they hold start switched off.</summary>
@@ -126,6 +129,7 @@ namespace Player
 
 			MusicManagers music = Script<MusicManagers>("MusicManagers");
 			music.gameObject.AddComponent<AudioSource>();
+			BattleSounds(music);
 			VillageSounds(music);
 			Script<TrackingManager>("TrackingManager");
 
@@ -261,11 +265,9 @@ namespace Player
 			shop.defensesNameList = new[] { AllBuildingName.Defense_01, AllBuildingName.Defense_02, AllBuildingName.Defense_03,
 				AllBuildingName.Defense_04, AllBuildingName.Defense_05, AllBuildingName.Defense_06 };
 			Script<DiamondTipPanel>(ui, "DiamondTipPanel");
-			Script<EmallPanel>(ui, "EmallPanel");
-			Script<AttackTipsPanel>(ui, "AttackTipsPanel");
 			Script<ShieldTime>(ui, "ShieldTime");
 			Account(Script<AccountInfo>(ui, "AccountInfo"));
-			Script<BattleMenu_JALVALIN>(ui, "BattleMenu_JALVALIN").gameObject.active = false;
+			AttackMenus(ui, managers, menu);
 			Script<FormHero>(ui, "FormHero");
 			Script<FormHeroUpdate>(ui, "FormHeroUpdate");
 			Script<ChooseHero>(ui, "ChooseHero");
@@ -273,7 +275,6 @@ namespace Player
 			Script<EquipmentStrengthen>(ui, "EquipmentStrengthen");
 			Script<TreasureHunt>(ui, "TreasureHunt");
 			Script<FirstPayForm>(ui, "FirstPayForm");
-			Script<RankFormScript>(ui, "RankFormScript");
 			Script<Recharge>(ui, "Recharge");
 			Script<HeroRecover>(ui, "HeroRecover");
 			Script<CommonNotice>(ui, "CommonNotice");
@@ -334,6 +335,7 @@ namespace Player
 				lawn.lawnRange = LawnOf(name);
 				set.allBuildingLawnRangeList.Add(lawn);
 			}
+			SoldiersDataSet(set);
 		}
 
 		/// <summary>The ground a building covers: the town 4x4, a builder's hut 2x2, walls, traps and

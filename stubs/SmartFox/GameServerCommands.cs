@@ -61,6 +61,7 @@ namespace GameServerStandIn
 			commands.Add("changeFreshmanReq", ChangeFreshmanReq);
 			commands.Add("heartBeatsReq", HeartBeatsReq);
 			AddBuildingCommands();
+			AddBattleCommands();
 		}
 
 		#region New users

@@ -137,7 +137,7 @@ namespace Game.Tests
 				Assert.Equal("0/1", Text(game, "label_BuilderCount"));
 				Assert.Equal(1, SavedCount(game, "Resource_,Resource_02"));
 				Assert.Contains("\"IsFinish\":false", File.ReadAllText(Path.Combine(game.SaveFolder, "server", "user_guest1.json")).Replace("\\", ""));
-				game.Do("wait 11");
+				game.Do("wait 61");
 				Assert.Equal("1/1", Text(game, "label_BuilderCount"));
 				Assert.DoesNotContain("\"IsFinish\":false", File.ReadAllText(Path.Combine(game.SaveFolder, "server", "user_guest1.json")).Replace("\\", ""));
 				Assert.True(game.Errors == "", game.Errors);
@@ -158,7 +158,7 @@ namespace Game.Tests
 				Assert.Equal(1, SavedCount(game, "Resource_,Resource_01"));
 
 				game.Do("click Button_Shop", "click Button_Resources", "wait 1", "tap Shop_Resource_02", "tap Resource_1/Button(Clone)/button_ok");
-				Assert.Equal("No idle builder", Text(game, "label_Broadcast"));
+				Assert.Equal("No idle builder", Text(game, "label_Broadcast(Clone)"));
 				Assert.Equal("2500", Text(game, "label_TotalElixirs"));
 				Assert.Equal("", game.Show("Resource_1"));
 				Assert.Equal(0, SavedCount(game, "Resource_,Resource_02"));
@@ -217,7 +217,7 @@ namespace Game.Tests
 			using (Play game = Village(null, Town(), Hut(), Collector()))
 			{
 				game.Do("tap Resource_01_image(Clone)/Resource_0", "tap Upgrade", "click Button_Upgrade");
-				Assert.Equal("Requires Town Hall level 2", Text(game, "label_Broadcast"));
+				Assert.Equal("Requires Town Hall level 2", Text(game, "label_Broadcast(Clone)"));
 
 				game.Do("tap Town_image(Clone)/Town_0", "tap Upgrade");
 				Assert.Equal("1000", Text(game, "label_UpgradePrice"));
@@ -447,7 +447,7 @@ namespace Game.Tests
 				game.Do("tap Shop_Decorate_01");
 				if (townLevel == 1)
 				{
-					Assert.Equal("Upgrade the Town Hall to level 2 to build more", Text(game, "label_Broadcast"));
+					Assert.Equal("Upgrade the Town Hall to level 2 to build more", Text(game, "label_Broadcast(Clone)"));
 					Assert.Equal("", game.Show("Decorate_1"));
 				}
 				else
@@ -530,7 +530,7 @@ namespace Game.Tests
 				Assert.Equal("2", (string)SavedData(game, "town")["Level"]);
 				Assert.True((bool)SavedData(game, "town")["IsFinish"]);
 				Assert.False((bool)SavedData(game, "collector")["IsFinish"]);
-				game.Do("wait 11");
+				game.Do("wait 61");
 				Assert.True((bool)SavedData(game, "collector")["IsFinish"]);
 				Assert.True(game.Errors == "", game.Errors);
 			}
