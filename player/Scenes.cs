@@ -280,6 +280,7 @@ namespace Player
 			Script<ChineseNotes>("ChineseNotes");
 			Script<BackgroundManagers>("BackgroundManagers");
 			Script<Camera_BigMap>("Camera_BigMap");
+			Army(ui, managers, tools);
 		}
 
 		/// <summary>The account panel: a guest binds an account; a signed-in player sees the account and logs out.</summary>

@@ -11,6 +11,7 @@ public class ResearchBar : MonoBehaviour
     {
         mTimeBar.MReduceTime -= ReduceTime;
         mTimeBar.Finish -= Finish;
+        ResearchUI.ResearchFinish(Map.CurReserachSoldierId);
         Map.ResearchFinish();
     }
 

@@ -29,6 +29,8 @@ namespace GameServerStandIn
 		int versionId;
 		string upgradeUrl;
 		Dictionary<string, Command> commands = new Dictionary<string, Command>();
+		// Answers the client expects under another name than "<name>Resp".
+		Dictionary<string, string> replyNames = new Dictionary<string, string>();
 		List<GameSession> sessions = new List<GameSession>();
 
 		GameServer(string address, int port, string folder, int versionId, string upgradeUrl)
@@ -168,7 +170,8 @@ namespace GameServerStandIn
 			}
 
 			Hashtable args = new Hashtable();
-			args["cmd"] = ReplyName(cmd);
+			string name;
+			args["cmd"] = replyNames.TryGetValue(cmd, out name) ? name : ReplyName(cmd);
 			args["params"] = reply;
 			session.client.QueueEvent(new SFSEvent(SFSEvent.EXTENSION_RESPONSE, args));
 		}

@@ -40,11 +40,12 @@ namespace UnityEngine
 			return new Finger { target = target, position = position, phase = phase };
 		}
 
-		/// <summary>Whether NGUI's camera draws the object: it stands under a UIRoot.</summary>
+		/// <summary>Whether NGUI's camera draws the object: it stands under a UIRoot (one it has, not a
+		/// placeholder's blank).</summary>
 		internal static bool IsUI(GameObject go)
 		{
 			for (Transform t = go.transform; t != null; t = t.parent)
-				if (t.gameObject.GetComponent("UIRoot") != null) return true;
+				if (t.gameObject.components.Exists(c => !c.destroyed && c.GetType().Name == "UIRoot")) return true;
 			return false;
 		}
 

@@ -1,0 +1,256 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Player
+{
+	/// <summary>The village's army: the panels the building tools open (train troops, soldier info,
+	/// research, the gem tips, a hero's quick revive), and the tool buttons of the army buildings.</summary>
+	public static partial class Scenes
+	{
+		/// <summary>Prefab inspector values: the tool buttons of the barracks (Army_01), the laboratory
+		/// (Army_02) and the army camp (Army_03), before and while they are built or upgraded.</summary>
+		static void ArmyBuildings()
+		{
+			Tools<Army_01>("Army_01", ButtonName.Info, ButtonName.Upgrade, ButtonName.Train_Troops);
+			Tools<Army_02>("Army_02", ButtonName.Info, ButtonName.Upgrade, ButtonName.Research);
+			Tools<Army_03>("Army_03", ButtonName.Info, ButtonName.Upgrade);
+		}
+
+		static void Tools<T>(string name, params ButtonName[] buttons) where T : Building
+		{
+			T building = ((GameObject)Resources.Load("ObjectPools/Buildings/" + name)).GetComponent<T>();
+			building.btnTypeList = new List<ButtonName>(buttons);
+			building.btnTypeList_afterUpgrade = new List<ButtonName> { ButtonName.Info, ButtonName.Cancel, ButtonName.Finish_Now };
+		}
+
+		/// <summary>What each soldier and hero looks like (BuildingsDataSet's soldier entries): how far it
+		/// looks for a target, where its life bar sits, its shadow.</summary>
+		static void SoldierDataSet()
+		{
+			BuildingsDataSet set = GameObject.Find("BuildingsDataSet").GetComponent<BuildingsDataSet>();
+			foreach (AllSoldierNames name in System.Enum.GetValues(typeof(AllSoldierNames)))
+			{
+				if (name == AllSoldierNames.Worker) continue;
+				SoldierData data = new SoldierData();
+				data.name = name;
+				data.searchRange = 10;
+				data.lifeBarSize = Vector3.one;
+				data.shadowScale = Vector3.one;
+				data.ImagePosArray = new SoldierImagePosData[0];
+				set.allSoldierDataList.Add(data);
+			}
+		}
+
+		/// <summary>The messages that rise and fade over the village (a refusal, a reward): BroadcastText
+		/// shows each on a label from Idle_Label's pool, or a new one from its label prefab, which goes
+		/// back to the pool when its fade ends.</summary>
+		static void Broadcasts(GameObject ui)
+		{
+			BroadcastText broadcast = ui.transform.Find("BroadcastText").GetComponent<BroadcastText>();
+			broadcast.labelsParent = Script<Idle_Label>(broadcast.gameObject, "Idle_Label").transform;
+			broadcast.originScale = Vector3.one;
+			GameObject label = (GameObject)Resources.Load("ObjectPools/UI/label_Broadcast");
+			if (label.GetComponents<Label_Broadcast>().Length == 0)
+			{
+				label.AddComponent<UILabel>();
+				label.AddComponent<TweenColorEx>().duration = 2f;
+				UIButtonTween tween = label.AddComponent<UIButtonTween>();
+				tween.eventReceiver = label;
+				tween.callWhenFinished = "Recycle";
+				label.AddComponent<Label_Broadcast>();
+			}
+			broadcast.label_Broadcast = label;
+		}
+
+		/// <summary>The panels ToolsManagers opens for the army; the scene's ItemManagers, ResearchUI and
+		/// SoldiersInfo go into theirs.</summary>
+		static void Army(GameObject ui, Managers managers, ToolsManagers tools)
+		{
+			ArmyBuildings();
+			SoldierDataSet();
+			Broadcasts(ui);
+			// Where trained soldiers walk (TrainQueue and the camps find it by its tag).
+			managers.armyManParent = Child(managers.gameObject, "armyManParent").transform;
+			managers.armyManParent.tag = "ArmyManParent";
+			tools.background = Child(tools.gameObject, "background", false);
+			TrainPanel(ui, tools);
+			SoldierInfoPanel(ui, tools);
+			ResearchPanel(ui, tools);
+
+			tools.tween_diamondTipPanel = Panel(tools.gameObject, "diamondTipPanel", tools);
+			GameObject tip = tools.tween_diamondTipPanel.gameObject;
+			tools.label_Title_DiamondTip = Label(tip, "label_Title_DiamondTip");
+			tools.label_Text_DiamondTip = Label(tip, "label_Text_DiamondTip");
+			tools.label_NeedGems = Label(tip, "label_NeedGems");
+			Button(tip, tools, "Button_BuyGems");
+			Button(tip, tools, "HidePanel");
+			hidden.Add(tip);
+			tools.tween_diamondTipPanel2 = Panel(tools.gameObject, "diamondTipPanel2", tools);
+			Button(tools.tween_diamondTipPanel2.gameObject, tools, "Button_EnterShop");
+			Button(tools.tween_diamondTipPanel2.gameObject, tools, "HidePanel");
+			hidden.Add(tools.tween_diamondTipPanel2.gameObject);
+
+			tools.tween_HeroRecoverPanel = Panel(tools.gameObject, "heroRecoverPanel", tools);
+			GameObject recover = tools.tween_HeroRecoverPanel.gameObject;
+			tools.label_Text_HeroRecover = Label(recover, "label_Text_HeroRecover");
+			tools.label_Cost_HeroRecover = Label(recover, "label_Cost_HeroRecover");
+			Button(recover, tools, "Button_BuyGems_HeroRecover");
+			Button(recover, tools, "HidePanel");
+			hidden.Add(recover);
+		}
+
+		/// <summary>A panel ToolsManagers shows and hides with its button tween: it grows in, shrinks
+		/// away and then tells ToolsManagers (EndPlay), which switches it off.</summary>
+		static UIButtonTween Panel(GameObject parent, string name, ToolsManagers tools)
+		{
+			return Tween(Child(parent, name), tools);
+		}
+
+		static UIButtonTween Tween(GameObject go, ToolsManagers tools)
+		{
+			TweenScale scale = go.AddComponent<TweenScale>();
+			scale.from = Vector3.one * 0.1f;
+			scale.duration = 0.2f;
+			scale.enabled = false;
+			UIButtonTween tween = go.AddComponent<UIButtonTween>();
+			tween.tweenTarget = go;
+			tween.eventReceiver = tools.gameObject;
+			tween.callWhenFinished = "EndPlay";
+			return tween;
+		}
+
+		/// <summary>The train panel: ItemManagers holds an item for each soldier (tap to train one, hold
+		/// to train more, its info button shows the soldier), and beside it the queue (each kind with its
+		/// delete button), the stopped soldier, the totals and the finish-now button. ItemManagers is
+		/// awake from the start (the village switches it off once loaded) and the rest shows with the
+		/// panel.</summary>
+		static void TrainPanel(GameObject ui, ToolsManagers tools)
+		{
+			ItemManagers items = ui.transform.Find("ItemManagers").GetComponent<ItemManagers>();
+			items.transform.parent = tools.transform;
+			tools.itemManagers = items;
+			tools.tween_trainTroopsPanel = Tween(items.gameObject, tools);
+			for (int i = 0; i < 6; i++)
+			{
+				Item_Soldiers item = Script<Item_Soldiers>(items.gameObject, "Item_Soldiers_" + i);
+				item.gameObject.AddComponent<BoxCollider>();
+				item.gameObject.AddComponent<UIButtonTween>().tweenTarget = item.gameObject;
+				item.label_Num = Label(item.gameObject, "label_Num");
+				item.label_Price = Label(item.gameObject, "label_Price");
+				item.label_Level = Label(item.gameObject, "label_Level");
+				item.icon = Script<UISprite>(item.gameObject, "icon");
+				item.background = Script<UISprite>(item.gameObject, "background");
+				item.elixirIcon = Script<UISprite>(item.gameObject, "elixirIcon");
+				item.button_Info = Child(item.gameObject, "button_Info");
+				item.button_Info.AddComponent<BoxCollider>();
+				item.button_Info.AddComponent<Item_Button_Info>().toolsManagers = tools;
+				UIButtonMessage info = item.button_Info.AddComponent<UIButtonMessage>();
+				info.target = item.button_Info;
+				info.functionName = "ResquestShowInfos";
+				item.button_Info_BG = Script<UISprite>(item.button_Info, "button_Info_BG");
+			}
+
+			GameObject queue = Child(tools.gameObject, "trainQueue");
+			items.originParent = Child(queue, "originParent").transform;
+			items.tempParent = Child(queue, "tempParent").transform;
+			items.originPointTrans = Child(queue, "originPointTrans").transform;
+			items.originParent_Finish_Soldier = Child(queue, "originParent_Finish_Soldier").transform;
+			items.tempParent_Finish_Soldier = Child(queue, "tempParent_Finish_Soldier").transform;
+			items.finish_Soldier = QueueSlot(items.originParent_Finish_Soldier.gameObject, "finish_Soldier");
+			items.construction_SoldierPools = new Construction_Soldier[6];
+			for (int i = 0; i < items.construction_SoldierPools.Length; i++)
+				items.construction_SoldierPools[i] = QueueSlot(items.originParent.gameObject, items.defaultName);
+			items.label_TotalTime = Label(queue, "label_TotalTime");
+			items.label_TrainTotalSpace = Label(queue, "label_TrainTotalSpace");
+			items.label_GoldPrice = Label(queue, "label_GoldPrice");
+			Button(queue, tools, "Button_Finish");
+			Button(queue, tools, "CloseTrainPanel");
+		}
+
+		/// <summary>A soldier kind in the train queue: its count, icon and delete button (a collider the
+		/// queue renames Button_Delete_&lt;kind&gt;, or Button_Stop for the soldier waiting for room).</summary>
+		static Construction_Soldier QueueSlot(GameObject parent, string name)
+		{
+			Construction_Soldier slot = Script<Construction_Soldier>(parent, name);
+			slot.label_Name = Label(slot.gameObject, "label_Name");
+			slot.label_Num = Label(slot.gameObject, "label_Num");
+			slot.icon = Script<UISprite>(slot.gameObject, "icon");
+			slot.button_delete = Child(slot.gameObject, "button_delete");
+			slot.button_delete.AddComponent<BoxCollider>();
+			hidden.Add(slot.gameObject);
+			return slot;
+		}
+
+		/// <summary>The soldier's figures over the train panel; its back button returns to the train panel.</summary>
+		static void SoldierInfoPanel(GameObject ui, ToolsManagers tools)
+		{
+			tools.tween_soldiersInfoPanel = Panel(tools.gameObject, "soldiersInfoPanel", tools);
+			GameObject panel = tools.tween_soldiersInfoPanel.gameObject;
+			Transform info = ui.transform.Find("SoldiersInfo");
+			info.parent = panel.transform;
+			GameObject back = Button(panel, tools, "BackSoldiersInfoPanel");
+			hidden.Add(back);
+			panel.active = false;
+		}
+
+		/// <summary>The laboratory's research panel (ResearchUI on the panel itself): six soldier items, a
+		/// soldier's detail with the research button, and the research under way with its finish-now.</summary>
+		static void ResearchPanel(GameObject ui, ToolsManagers tools)
+		{
+			ResearchUI research = ui.transform.Find("ResearchUI").GetComponent<ResearchUI>();
+			research.transform.parent = tools.transform;
+			GameObject panel = research.gameObject;
+			tools.tween_researchPanel = Tween(panel, tools);
+			research.label_buildingLevel = Label(panel, "label_buildingLevel");
+			research.mMainRoot = Child(panel, "mMainRoot");
+			research.mSoldierList = new SoldierItem[6];
+			for (int i = 0; i < research.mSoldierList.Length; i++)
+			{
+				SoldierItem item = Script<SoldierItem>(research.mMainRoot, "SoldierItem_" + i);
+				item.gameObject.AddComponent<BoxCollider>();
+				item.mParentForm = research;
+				item.mIcon = Script<UISprite>(item.gameObject, "mIcon");
+				item.mLevelText = Label(item.gameObject, "mLevelText");
+				item.mTips = Label(item.gameObject, "mTips");
+				item.mLock = Child(item.gameObject, "mLock");
+				item.mMask = Child(item.gameObject, "mMask");
+				item.mCostRoot = Child(item.gameObject, "mCostRoot");
+				item.mCostText = Label(item.mCostRoot, "mCostText");
+				item.mCostIcon = Child(item.mCostRoot, "mCostIcon");
+				research.mSoldierList[i] = item;
+			}
+			research.mIdleRoot = Child(research.mMainRoot, "mIdleRoot");
+			research.mResearchingRoot = Child(research.mMainRoot, "mResearchingRoot");
+			GameObject busy = research.mResearchingRoot;
+			research.mSoldierIcon = Script<UISprite>(busy, "mSoldierIcon");
+			research.mSoldierName = Label(busy, "mSoldierName");
+			research.mOldLevel = Label(busy, "mOldLevel");
+			research.mNewLevel = Label(busy, "mNewLevel");
+			research.mTimeText = Label(busy, "mTimeText");
+			research.mCostText = Label(busy, "mCostText");
+			Button(busy, research, "OnCompletedImmediately");
+			research.mDetailRoot = Child(panel, "mDetailRoot");
+			GameObject detail = research.mDetailRoot;
+			research.mSoldierNameTitle = Label(detail, "mSoldierNameTitle");
+			research.mSoldierImg = Script<UISprite>(detail, "mSoldierImg");
+			research.mDpsBar = Script<UISlider>(detail, "mDpsBar");
+			research.mAddDpsBar = Script<UISlider>(detail, "mAddDpsBar");
+			research.mAddDpsText = Label(detail, "mAddDpsText");
+			research.mHpBar = Script<UISlider>(detail, "mHpBar");
+			research.mAddHpBar = Script<UISlider>(detail, "mAddHpBar");
+			research.mAddHpText = Label(detail, "mAddHpText");
+			research.mCostBar = Script<UISlider>(detail, "mCostBar");
+			research.mAddCostBar = Script<UISlider>(detail, "mAddCostBar");
+			research.mAddCostText = Label(detail, "mAddCostText");
+			research.mTotalTime = Label(detail, "mTotalTime");
+			research.mTotalCost = Label(detail, "mTotalCost");
+			GameObject done = Button(detail, research, "OnBtnDoneClick");
+			research.mConfirmButton = done.AddComponent<UIImageButton>();
+			research.mConfirmBtnBg = Script<UISprite>(done, "mConfirmBtnBg");
+			research.mConfirmButton.target = research.mConfirmBtnBg;
+			Button(detail, research, "Return");
+			Button(panel, tools, "HidePanel");
+			hidden.Add(panel);
+		}
+	}
+}
