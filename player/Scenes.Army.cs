@@ -69,6 +69,11 @@ namespace Player
 			ArmyBuildings();
 			SoldierDataSet();
 			Broadcasts(ui);
+			CommonNotice notice = ui.transform.Find("CommonNotice").GetComponent<CommonNotice>();
+			notice.mLblTitle = Label(notice.gameObject, "mLblTitle");
+			notice.mLblText = Label(notice.gameObject, "mLblText");
+			Button(notice.gameObject, notice, "BtnOKClick");
+			Button(notice.gameObject, notice, "Close");
 			// Where trained soldiers walk (TrainQueue and the camps find it by its tag).
 			managers.armyManParent = Child(managers.gameObject, "armyManParent").transform;
 			managers.armyManParent.tag = "ArmyManParent";
@@ -251,6 +256,246 @@ namespace Player
 			Button(detail, research, "Return");
 			Button(panel, tools, "HidePanel");
 			hidden.Add(panel);
+		}
+
+		// ---------------------------------------------------------------- heroes
+
+		/// <summary>A prefab the lists copy (a placeholder asset under ObjectPools/UI) carrying the script,
+		/// added once.</summary>
+		static T Prefab<T>(string name) where T : Component
+		{
+			GameObject prefab = (GameObject)Resources.Load("ObjectPools/UI/" + name);
+			T[] scripts = prefab.GetComponents<T>();
+			return scripts.Length > 0 ? scripts[0] : prefab.AddComponent<T>();
+		}
+
+		/// <summary>A part of a prefab: its blank child of that name, and the child's component.</summary>
+		static T Part<T>(Component prefab, string name) where T : Component
+		{
+			return prefab.transform.Find(name).GetComponent<T>();
+		}
+
+		/// <summary>A hero in the hero list: its frame, portrait, level, line-up mark and revive countdown.</summary>
+		static GameObject HeroItem()
+		{
+			HeroItemScript item = Prefab<HeroItemScript>("HeroItem");
+			item.gameObject.AddComponent<BoxCollider>();
+			item.sprite_Bg = Part<UISprite>(item, "sprite_Bg");
+			item.sprite_BgLight = item.transform.Find("sprite_BgLight").gameObject;
+			item.sprite_Photo = Part<UISprite>(item, "sprite_Photo");
+			item.sprite_Locked = Part<UISprite>(item, "sprite_Locked");
+			item.label_Level = Part<UILabel>(item, "label_Level");
+			item.label_FightSign = Part<UILabel>(item, "label_FightSign");
+			item.powerBarRoot = item.transform.Find("powerBarRoot").gameObject;
+			item.label_CD_Text = Part<UILabel>(item, "label_CD_Text");
+			return item.gameObject;
+		}
+
+		/// <summary>A piece of equipment in a list: frame, highlight (Bg_light), icon, level and worn mark.</summary>
+		static GameObject EquipmentItem()
+		{
+			EquipmentItemScript item = Prefab<EquipmentItemScript>("EquipmentItem");
+			item.gameObject.AddComponent<BoxCollider>();
+			item.sprite_Bg = Part<UISlicedSprite>(item, "sprite_Bg");
+			item.sprite_BgLight = item.transform.Find("Bg_light").gameObject;
+			item.sprite_Photo = Part<UISprite>(item, "sprite_Photo");
+			item.sprite_Locked = Part<UISprite>(item, "sprite_Locked");
+			item.label_Level = Part<UILabel>(item, "label_Level");
+			item.label_FightSign = Part<UILabel>(item, "label_FightSign");
+			return item.gameObject;
+		}
+
+		/// <summary>The village's hero screens: the village menu's buttons (heroes, hero book, tavern,
+		/// equipment, treasure chest), the hero form with its upgrade form and food picker, the tavern,
+		/// the equipment strengthening and the treasure hunt.</summary>
+		static void Heroes(GameObject ui, Managers managers, MainMenu menu)
+		{
+			foreach (string handler in new[] { "Button_Hero", "Button_HeroBook", "Button_Recruit", "Button_Equip", "Button_TreasureHunt" })
+				Button(menu.gameObject, managers, handler);
+			// Where the skills of the heroes standing in the village are kept.
+			Script<SkillParent>("SkillParent");
+			HeroForm(ui);
+			Recruit(ui.transform.Find("HeroRecreation").GetComponent<HeroRecreation>());
+			Strengthen(ui.transform.Find("EquipmentStrengthen").GetComponent<EquipmentStrengthen>());
+			Treasure(ui.transform.Find("TreasureHunt").GetComponent<TreasureHunt>());
+		}
+
+		/// <summary>The hero form (tagged formHero, where its items find it): the hero list (a grid of
+		/// hero items), the shown hero with its equipment and skills, the equipment pages, and the
+		/// buttons to line a hero up, sort the list, open the upgrade form and revive every hero.</summary>
+		static void HeroForm(GameObject ui)
+		{
+			FormHero form = ui.transform.Find("FormHero").GetComponent<FormHero>();
+			GameObject go = form.gameObject;
+			go.tag = "formHero";
+			form.heroGrid = Child(go, "heroGrid");
+			form.heroItem = HeroItem();
+			form.equipmentGrid = Child(go, "equipmentGrid");
+			EquipmentPageScript page = Prefab<EquipmentPageScript>("EquipmentPage");
+			page.equipmentItem = EquipmentItem();
+			form.equipmentPage = page.gameObject;
+			form.label_Title = Label(go, "label_Title");
+			form.label_Name = Label(go, "label_Name");
+			form.label_level = Label(go, "label_level");
+			form.label_maxLevel = Label(go, "label_maxLevel");
+			form.label_dps = Label(go, "label_dps");
+			form.label_hp = Label(go, "label_hp");
+			form.label_fightSign = Label(go, "label_fightSign");
+			form.mBtnFightText = Label(go, "mBtnFightText");
+			form.label_barVaule = Label(go, "label_barVaule");
+			form.mEquipments = new EquipmentItemScript[3];
+			for (int i = 0; i < 3; i++) form.mEquipments[i] = Script<EquipmentItemScript>(go, "mEquipment_" + i);
+			form.subEquipmentDetailForm = Script<EquipmentDetail>(go, "subEquipmentDetailForm");
+			form.mEquipmentDetailForm = form.subEquipmentDetailForm.gameObject;
+			GameObject detail = form.mEquipmentDetailForm;
+			detail.GetComponent<EquipmentDetail>().mHpText = Label(detail, "mHpText");
+			detail.GetComponent<EquipmentDetail>().mDpsText = Label(detail, "mDpsText");
+			detail.GetComponent<EquipmentDetail>().mName = Label(detail, "mName");
+			detail.GetComponent<EquipmentDetail>().mMaster = Label(detail, "mMaster");
+			foreach (string handler in new[] { "OnEquipBtnClick", "OnSaleBtnClick", "OnCloseClick" })
+				Button(detail, form.subEquipmentDetailForm, handler);
+			SkillDetail skill = Script<SkillDetail>(go, "mSkillDetailForm");
+			form.mSkillDetailForm = skill.gameObject;
+			form.mSkills = new SkillItemScript[4];
+			for (int i = 0; i < 4; i++)
+			{
+				form.mSkills[i] = Script<SkillItemScript>(go, "mSkill_" + i);
+				form.mSkills[i].skillDetailForm = skill;
+			}
+			foreach (string handler in new[] { "HeroToFight", "OnClickSortButton", "OpenUpgradeForm", "Sub_OpenHeroForm", "OnReviverAllHeroClick", "Close" })
+				Button(go, form, handler);
+
+			FormHeroUpdate upgrade = ui.transform.Find("FormHeroUpdate").GetComponent<FormHeroUpdate>();
+			upgrade.transform.parent = go.transform;
+			form.subUpgradeForm = upgrade;
+			upgrade.mParentForm = go;
+			upgrade.mStars = new GameObject[0];
+			upgrade.labelName = Label(upgrade.gameObject, "labelName");
+			upgrade.labelCurLevel = Label(upgrade.gameObject, "labelCurLevel");
+			upgrade.labelBarValue = Label(upgrade.gameObject, "labelBarValue");
+			upgrade.labelAddStarExp = Label(upgrade.gameObject, "labelAddStarExp");
+			upgrade.mFoodList = new ChooseHeroItemScript[5];
+			for (int i = 0; i < 5; i++) upgrade.mFoodList[i] = Script<ChooseHeroItemScript>(upgrade.gameObject, "FoodItem");
+			Button(upgrade.gameObject, upgrade, "OnAddFoodClick");
+			Button(upgrade.gameObject, upgrade, "OnEatFoodClick");
+			HeroUpgradeEffect effect = Script<HeroUpgradeEffect>(go, "mEffectForm");
+			form.mEffectForm = effect.gameObject;
+			upgrade.upgradeEffect = effect;
+			effect.form_hero = go.transform;
+			effect.mGetExpText = Label(effect.gameObject, "mGetExpText");
+			effect.mResult = Child(effect.gameObject, "mResult");
+			effect.mOldStars = new UISprite[0];
+			effect.mNewStars = new UISprite[0];
+			effect.mResultBarText = Label(effect.mResult, "mResultBarText");
+			effect.mNewDPS = Label(effect.mResult, "mNewDPS");
+			effect.mNewHP = Label(effect.mResult, "mNewHP");
+			effect.gameObject.AddComponent<BoxCollider>();
+			effect.gameObject.AddComponent<TouchEffect>().mParentScript = effect;
+
+			ChooseHero choose = ui.transform.Find("ChooseHero").GetComponent<ChooseHero>();
+			upgrade.chooseHero = choose;
+			choose.mParentGrid = Script<UIGrid>(choose.gameObject, "mParentGrid");
+			choose.mChooseHeroPool = Script<YJ_ObjectPool>(choose.gameObject, "mChooseHeroPool");
+			Script<ChooseHeroItemScript>(choose.mChooseHeroPool.gameObject, "ChooseHeroItem").gameObject.AddComponent<BoxCollider>();
+			Button(choose.gameObject, choose, "OnOKClick");
+			Button(choose.gameObject, choose, "OnCloseClick");
+		}
+
+		/// <summary>The tavern (tagged herorecruited): three recruit buttons with their cool-downs, the
+		/// tips panel that asks to pay, the recruiting animation (its icon's scale tween ends it) and the
+		/// recruited hero's figures.</summary>
+		static void Recruit(HeroRecreation recreation)
+		{
+			GameObject go = recreation.gameObject;
+			go.tag = "herorecruited";
+			recreation.CountDowmLable1 = Label(go, "CountDowmLable1");
+			recreation.CountDowmLable2 = Label(go, "CountDowmLable2");
+			recreation.CountDowmLable3 = Label(go, "CountDowmLable3");
+			recreation.RecreationBtn = new Transform[3];
+			for (int i = 0; i < 3; i++)
+			{
+				GameObject button = Button(go, recreation, "OnHeroRecreation" + (i + 1));
+				Script<UISprite>(button, "SpriteMomey");
+				Label(button, "Label");
+				recreation.RecreationBtn[i] = button.transform;
+			}
+			recreation.TipsPanel = Child(go, "TipsPanel");
+			recreation.TipsLable = Label(recreation.TipsPanel, "TipsLable");
+			recreation.TipOKBtn = Button(recreation.TipsPanel, recreation, "OnTipsOK").transform;
+			Label(recreation.TipOKBtn.gameObject, "Label");
+			Button(recreation.TipsPanel, recreation, "OnTipsCancel");
+			recreation.AnimationPanel = Child(go, "AnimationPanel");
+			recreation.IconScale = Script<TweenScale>(recreation.AnimationPanel, "IconScale");
+			recreation.IconScale.eventReceiver = go;
+			recreation.IconScale.callWhenFinished = "OnAnimationFinish";
+			recreation.ResultPanel = Child(go, "ResultPanel");
+			recreation.ResultHeroName = Label(recreation.ResultPanel, "ResultHeroName");
+			recreation.ResultDPS = Label(recreation.ResultPanel, "ResultDPS");
+			recreation.ResultHP = Label(recreation.ResultPanel, "ResultHP");
+			recreation.StarLevel = new UISprite[5];
+			for (int i = 0; i < 5; i++) recreation.StarLevel[i] = Script<UISprite>(recreation.ResultPanel, "Star_" + i);
+			Button(recreation.ResultPanel, recreation, "OnResultClose");
+			Button(recreation.ResultPanel, recreation, "OnOpenAgain");
+			recreation.heroOutline = new GameObject[0];
+			Button(go, recreation, "OnClose");
+			hidden.Add(go);
+		}
+
+		/// <summary>The equipment strengthening (tagged equipmentstrengthenpanel): pages of the player's
+		/// equipment, the chosen piece with its level and cost, one level up (coins, with a gem for a
+		/// sure success) or up to the player's level with its confirm popup.</summary>
+		static void Strengthen(EquipmentStrengthen strengthen)
+		{
+			GameObject go = strengthen.gameObject;
+			go.tag = "equipmentstrengthenpanel";
+			strengthen.equipmentGrid = Child(go, "equipmentGrid");
+			MyEquipmentPage page = Prefab<MyEquipmentPage>("StrengthenPage");
+			page.equipmentItem = EquipmentItem();
+			strengthen.equipmentPage = page.gameObject;
+			strengthen.mPageIcons = new UISprite[0];
+			strengthen.mEquipmentName = Label(go, "mEquipmentName");
+			strengthen.mCurLevel = Label(go, "mCurLevel");
+			strengthen.mAttribute1 = Label(go, "mAttribute1");
+			strengthen.mCostCoin = Label(go, "mCostCoin");
+			strengthen.mButton1 = Button(go, strengthen, "OnButton1");
+			strengthen.mButton2 = Button(go, strengthen, "OnButton2");
+			strengthen.mCheckBox = Script<UICheckbox>(go, "mCheckBox").gameObject;
+			strengthen.mPopupPanel = Child(go, "mPopupPanel");
+			strengthen.mPopupTips = Label(strengthen.mPopupPanel, "mPopupTips");
+			strengthen.mPopupCostCoin = Label(strengthen.mPopupPanel, "mPopupCostCoin");
+			strengthen.mPopupCostGem = Label(strengthen.mPopupPanel, "mPopupCostGem");
+			Button(strengthen.mPopupPanel, strengthen, "OnPopupOKButton");
+			Button(strengthen.mPopupPanel, strengthen, "OnPopupCancel");
+			Button(go, strengthen, "OnClose");
+			hidden.Add(go);
+		}
+
+		/// <summary>The treasure hunt (tagged treasurehuntpanel): the chest button with its free
+		/// cool-down, the tips panel that asks to pay, the chest's animation and the equipment found.</summary>
+		static void Treasure(TreasureHunt hunt)
+		{
+			GameObject go = hunt.gameObject;
+			go.tag = "treasurehuntpanel";
+			hunt.CountDowmLable = Label(go, "CountDowmLable");
+			hunt.HuntBtn = Button(go, hunt, "OnTreasureHunt").transform;
+			Script<UISprite>(hunt.HuntBtn.gameObject, "SpriteMomey");
+			Label(hunt.HuntBtn.gameObject, "Label");
+			hunt.TipsPanel = Child(go, "TipsPanel");
+			hunt.TipsLable = Label(hunt.TipsPanel, "TipsLable");
+			hunt.TipOKBtn = Button(hunt.TipsPanel, hunt, "OnTipsOK").transform;
+			Label(hunt.TipOKBtn.gameObject, "Label");
+			Button(hunt.TipsPanel, hunt, "OnTipsCancel");
+			hunt.AnimationPanel = Child(go, "AnimationPanel");
+			hunt.BoxScale = Script<TweenScale>(hunt.AnimationPanel, "BoxScale");
+			hunt.ResultPanel = Child(go, "ResultPanel");
+			hunt.ResultName = Label(hunt.ResultPanel, "ResultName");
+			hunt.ResultHP = Label(hunt.ResultPanel, "ResultHP");
+			hunt.ResultDPS = Label(hunt.ResultPanel, "ResultDPS");
+			hunt.StarLevel = new UISprite[0];
+			Button(hunt.ResultPanel, hunt, "OnResultClose");
+			Button(hunt.ResultPanel, hunt, "OnOpenAgain");
+			Button(go, hunt, "OnClose");
+			hidden.Add(go);
 		}
 	}
 }

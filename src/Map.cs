@@ -2056,6 +2056,7 @@ public class Map
             mSoldiersLevelDic[id] = (int.Parse(tempStr) + 1).ToString();
             return;
         }
+        mSoldiersLevelDic.Add(id, "2");
     }
 
     private static bool GetResearchBuilding(ref Building tempBuilding)

@@ -61,6 +61,7 @@ namespace GameServerStandIn
 			commands.Add("changeFreshmanReq", ChangeFreshmanReq);
 			commands.Add("heartBeatsReq", HeartBeatsReq);
 			AddArmyCommands();
+			AddHeroCommands();
 		}
 
 		#region New users
