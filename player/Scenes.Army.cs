@@ -453,13 +453,16 @@ namespace Player
 			page.equipmentItem = EquipmentItem();
 			strengthen.equipmentPage = page.gameObject;
 			strengthen.mPageIcons = new UISprite[0];
+			strengthen.mEquipmentShowUI = Script<EquipmentItemScript>(go, "mEquipmentShowUI").gameObject;
 			strengthen.mEquipmentName = Label(go, "mEquipmentName");
 			strengthen.mCurLevel = Label(go, "mCurLevel");
 			strengthen.mAttribute1 = Label(go, "mAttribute1");
 			strengthen.mCostCoin = Label(go, "mCostCoin");
 			strengthen.mButton1 = Button(go, strengthen, "OnButton1");
 			strengthen.mButton2 = Button(go, strengthen, "OnButton2");
-			strengthen.mCheckBox = Script<UICheckbox>(go, "mCheckBox").gameObject;
+			UICheckbox sure = Script<UICheckbox>(go, "mCheckBox");
+			sure.startsChecked = false;
+			strengthen.mCheckBox = sure.gameObject;
 			strengthen.mPopupPanel = Child(go, "mPopupPanel");
 			strengthen.mPopupTips = Label(strengthen.mPopupPanel, "mPopupTips");
 			strengthen.mPopupCostCoin = Label(strengthen.mPopupPanel, "mPopupCostCoin");

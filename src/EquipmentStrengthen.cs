@@ -418,7 +418,7 @@ public class EquipmentStrengthen : MonoBehaviour
 
             BroadcastText.self.ShowBroadCast(LanguageSetting.GetLanguageText(TextID.UI10849), Color.green);
 
-            EquipmentStrengthenInfoSubmit(2, info.level + 1);
+            EquipmentStrengthenInfoSubmit(2, info.level);
         }
         else
         {
