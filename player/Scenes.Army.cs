@@ -312,6 +312,14 @@ namespace Player
 		{
 			foreach (string handler in new[] { "Button_Hero", "Button_HeroBook", "Button_Recruit", "Button_Equip", "Button_TreasureHunt" })
 				Button(menu.gameObject, managers, handler);
+			// The hero standing by its hero house: a collider tagged hero, which a tap selects.
+			GameObject hero = (GameObject)Resources.Load("ObjectPools/Heroes/Hero004");
+			hero.tag = "hero";
+			if (hero.GetComponents<BoxCollider>().Length == 0) hero.AddComponent<BoxCollider>();
+			// The tool buttons of a tapped hero: its info, and while it recovers, the gems to revive it now.
+			HeroRecover recover = ui.transform.Find("HeroRecover").GetComponent<HeroRecover>();
+			recover.heroBtnList = new List<ButtonName> { ButtonName.HeroInfo };
+			recover.heroRecoverBtnList = new List<ButtonName> { ButtonName.HeroInfo, ButtonName.HeroRecover };
 			// Where the skills of the heroes standing in the village are kept.
 			Script<SkillParent>("SkillParent");
 			HeroForm(ui);

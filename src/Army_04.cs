@@ -220,6 +220,11 @@ public class Army_04 : ArmyBuilding
             M_Hero.CampHeroBuilding = this;
             M_Hero.SetBeginPos(Map.MapsInfos[posIndex].Raw, Map.MapsInfos[posIndex].Column);
             M_Hero.StartMovement();
+
+            // 英雄召回状态：阵亡英雄剩余的复活时间
+            HeroInfoForUI heroInfo = PlayerInfoForUI.GetSingleton().GetHeroInfo(uid);
+            HeroRecover.self.RecoverTimeDic[heroName] = heroInfo == null || string.IsNullOrEmpty(heroInfo.reviverTime) ? 0 : (int)(DateTime.Parse(heroInfo.reviverTime) - DateTime.Now).TotalSeconds;
+            HeroRecover.self.Init(tempHeroObj.transform, M_Hero);
         }
     }
     #endregion

@@ -22,8 +22,8 @@ public class HeroRecover : MonoBehaviour
 	public List<ButtonName> heroRecoverBtnList;
 
 	/// <summary>
-	/// One entry per hero; a second Init for the same hero throws on Add until Reset clears the
-	/// entry.
+	/// One entry per hero. The village's hero, shown again by its house, replaces its entry; a second
+	/// Init of a card's timer for the same hero throws on Add until Reset clears the entry.
 	/// </summary>
 	private Dictionary<AllSoldierNames, RecoverTime> recoverDictionary;
 
@@ -80,7 +80,7 @@ public class HeroRecover : MonoBehaviour
 		// stored.
 		rt.Init(mSoldierName, (int)mArmyMan.Level, mArmyMan.LifeBar, GetHeroLeftTime(mSoldierName));
 		
-		recoverDictionary.Add(mSoldierName, rt);
+		recoverDictionary[mSoldierName] = rt;
 	}
 	
 	/// <summary>
