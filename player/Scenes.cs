@@ -26,6 +26,7 @@ namespace Player
 			Add("StartGame", StartGameScene);
 			Add("Loading", LoadingScene);
 			Add("MainLogic", MainLogicScene);
+			Add("HeroBookScene", HeroBookScene);
 		}
 
 		/// <summary>Objects a scene holds inactive: they and what they hold start switched off.</summary>

@@ -4,8 +4,8 @@ using UnityEngine;
 /// Keeps one child of this grid in the middle of the scrolling panel above it, as NGUI's
 /// UICenterOnChild does: when it is shown or asked to (Recenter), the panel springs to the child
 /// nearest its centre, or to targetTransform when one is given, along the axis the list scrolls.
-/// onCenteredObjectChanged reports the centred child each time it changes (null when there is
-/// none).
+/// onCenteredObjectChanged reports the centred child each time it centres one (null when there is
+/// none), so a caller that sets it and then recentres hears of the child already in the middle.
 /// </summary>
 public class MyCenterOnChild : MonoBehaviour
 {
@@ -23,7 +23,6 @@ public class MyCenterOnChild : MonoBehaviour
 	public float springStrength = 8f;
 
 	private UIPanel mPanel;
-	private GameObject mCenteredObject;
 	private bool isSpring;
 	private Vector3 mSpringTarget;
 
@@ -93,14 +92,9 @@ public class MyCenterOnChild : MonoBehaviour
 			}
 		}
 
-		GameObject centered = closest != null ? closest.gameObject : null;
-		if (centered != mCenteredObject)
+		if (onCenteredObjectChanged != null)
 		{
-			mCenteredObject = centered;
-			if (onCenteredObjectChanged != null)
-			{
-				onCenteredObjectChanged(mCenteredObject);
-			}
+			onCenteredObjectChanged(closest != null ? closest.gameObject : null);
 		}
 	}
 
