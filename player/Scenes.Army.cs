@@ -142,7 +142,7 @@ namespace Player
 				item.gameObject.AddComponent<UIButtonTween>().tweenTarget = item.gameObject;
 				item.label_Num = Label(item.gameObject, "label_Num");
 				item.label_Price = Label(item.gameObject, "label_Price");
-				item.label_Level = Label(item.gameObject, "label_Level");
+				item.label_Level = Label(item.gameObject, "label_SoldierLevel");
 				item.icon = Script<UISprite>(item.gameObject, "icon");
 				item.background = Script<UISprite>(item.gameObject, "background");
 				item.elixirIcon = Script<UISprite>(item.gameObject, "elixirIcon");
