@@ -66,7 +66,7 @@ namespace GameServerStandIn
 				}
 				AddSoldiers(user, fields[0], enumId, count);
 			}
-			user.gems = Math.Max(0, user.gems - request.GetInt("gems"));
+			user.gems -= request.GetInt("gems");
 			SaveUser(user);
 			reply.PutInt("result", DONE);
 		}
@@ -207,7 +207,7 @@ namespace GameServerStandIn
 				reply.PutInt("result", ERROR);
 				return;
 			}
-			user.elixir = Math.Max(0, user.elixir - request.GetInt("elixir"));
+			user.elixir -= request.GetInt("elixir");
 			SaveUser(user);
 			reply.PutInt("result", DONE);
 		}
@@ -235,7 +235,7 @@ namespace GameServerStandIn
 				reply.PutInt("result", ERROR);
 				return;
 			}
-			user.gems = Math.Max(0, user.gems - request.GetInt("gems"));
+			user.gems -= request.GetInt("gems");
 			SaveUser(user);
 			reply.PutInt("result", DONE);
 		}

@@ -1,0 +1,208 @@
+using System;
+using System.IO;
+using System.Text.Json.Nodes;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>A returning guest (the tutorial done) whose village the server keeps with a barracks
+	/// (Army_01, the village's Army_0), a laboratory (Army_02, Army_1), an army camp (Army_03, Army_2) and a
+	/// hero house (Army_04, Army_3); edit changes the stored player before the game starts.</summary>
+	internal static class ArmyVillage
+	{
+		public const string Barracks = "Managers/buildingParent/Army_0/Army_01_image(Clone)/Army_0";
+		public const string Laboratory = "Managers/buildingParent/Army_1/Army_02_image(Clone)/Army_1";
+
+		public static Play Start(Action<JsonObject> edit = null)
+		{
+			string save;
+			using (Play first = new Play(online: true))
+			{
+				save = first.SaveFolder;
+				Assert.True(first.WaitFor(() => first.Scene == "StartGame"), first.Errors);
+				first.Do("wait 1", "click Button_GetGuestUserName");
+				Assert.True(first.WaitFor(() => first.Scene == "MainLogic"), first.Errors);
+			}
+			string file = UserFile(save);
+			JsonObject user = JsonNode.Parse(File.ReadAllText(file)).AsObject();
+			user["freshman"] = 0;
+			user["nickname"] = "Chief";
+			JsonArray buildings = new JsonArray();
+			string[] kinds = { "Army_01", "Army_02", "Army_03", "Army_04" };
+			int[,] places = { { 40, 48 }, { 40, 40 }, { 56, 48 }, { 56, 40 } };
+			for (int i = 0; i < kinds.Length; i++)
+			{
+				string data = "{\"Raw\":\"" + places[i, 0] + "\",\"Column\":\"" + places[i, 1] + "\",\"Level\":\"1\",\"IsFinish\":true,\"IsUpgrade\":false"
+					+ (kinds[i] == "Army_04" ? "}" : ",\"IsConstructioning\":false}");
+				buildings.Add(new JsonObject { ["objectId"] = "army0" + (i + 1), ["name"] = "Army_," + kinds[i], ["flag"] = kinds[i] + "_1",
+					["data"] = data, ["upgradeTime"] = 0, ["startTime"] = 0, ["collectTime"] = 0 });
+			}
+			user["buildings"] = buildings;
+			if (edit != null) edit(user);
+			File.WriteAllText(file, user.ToJsonString());
+			return Enter(save);
+		}
+
+		/// <summary>The game started again on the same save: the guest comes back to the village.</summary>
+		public static Play Restart(Play game)
+		{
+			string save = game.SaveFolder;
+			game.Dispose();
+			return Enter(save);
+		}
+
+		static Play Enter(string save)
+		{
+			Play game = new Play(online: true, saveFolder: save);
+			Assert.True(game.WaitFor(() => game.Scene == "StartGame"), game.Errors);
+			game.Do("wait 1", "click Button_GetGuestUserName");
+			Assert.True(game.WaitFor(() => game.Show("label_PlayerName").Contains("Chief") && game.Show(Barracks) != ""), game.Errors);
+			game.Do("wait 2");
+			return game;
+		}
+
+		static string UserFile(string save) { return Path.Combine(save, "server", "user_guest1.json"); }
+
+		/// <summary>The player as the server keeps it.</summary>
+		public static JsonObject User(Play game)
+		{
+			return JsonNode.Parse(File.ReadAllText(UserFile(game.SaveFolder))).AsObject();
+		}
+
+		/// <summary>How many of the active objects have this name.</summary>
+		public static int Count(Play game, string name)
+		{
+			int count = 0;
+			foreach (string line in game.Do("objects " + name).Split('\n'))
+				if (line.Trim().EndsWith("/" + name)) count++;
+			return count;
+		}
+	}
+
+	/// <summary>The army's jobs in the village: training soldiers, their info, research.</summary>
+	public class ArmyTests
+	{
+		[Fact]
+		public void TrainedSoldiersCostElixirTrainInTurnAndLiveInTheCampAfterARestart()
+		{
+			Play game = ArmyVillage.Start();
+			try
+			{
+				game.Do("tap " + ArmyVillage.Barracks, "tap ToolsManagers/Train_Troops", "wait 1");
+				Assert.Contains("text=\"2500\"", game.Show("label_TotalElixirs"));
+				game.Do("tap Item_Soldiers_0", "tap Item_Soldiers_0", "tap Item_Soldiers_1");
+				Assert.Contains("text=\"2400\"", game.Show("label_TotalElixirs"));
+				Assert.Contains("text=\"<3/20>\"", game.Show("label_TrainTotalSpace"));
+				game.Do("wait 11");
+				Assert.Contains("text=\"<2/20>\"", game.Show("label_TrainTotalSpace"));
+				Assert.Equal(1, ArmyVillage.Count(game, "Soldiers_01(Clone)"));
+				game.Do("wait 22");
+				Assert.Contains("text=\"<0/20>\"", game.Show("label_TrainTotalSpace"));
+				Assert.Equal(2, ArmyVillage.Count(game, "Soldiers_01(Clone)"));
+				Assert.Equal(1, ArmyVillage.Count(game, "Soldiers_02(Clone)"));
+				game.Do("wait 3");
+				JsonArray soldiers = ArmyVillage.User(game)["soldiers"].AsArray();
+				Assert.Equal(2, soldiers.Count);
+				foreach (JsonNode kind in soldiers)
+				{
+					Assert.Equal("army03", (string)kind["armyObjectId"]);
+					Assert.Equal((int)kind["enumId"] == 0 ? 2 : 1, (int)kind["amount"]);
+				}
+				Assert.Equal(2400, (int)ArmyVillage.User(game)["elixir"]);
+
+				game = ArmyVillage.Restart(game);
+				Assert.Equal(2, ArmyVillage.Count(game, "Soldiers_01(Clone)"));
+				Assert.Equal(1, ArmyVillage.Count(game, "Soldiers_02(Clone)"));
+				Assert.Contains("text=\"2400\"", game.Show("label_TotalElixirs"));
+				Assert.True(game.Errors == "", game.Errors);
+			}
+			finally { game.Dispose(); }
+		}
+
+		[Fact]
+		public void QueuedSoldiersAreRefundedFinishedWithGemsAndRefusedWithoutElixirOrRoom()
+		{
+			Play game = ArmyVillage.Start();
+			try
+			{
+				game.Do("tap " + ArmyVillage.Barracks, "tap ToolsManagers/Train_Troops", "wait 1");
+				// Four of the 5-space soldier fill the queue (and, once trained, the camp).
+				game.Do("tap Item_Soldiers_4", "tap Item_Soldiers_4", "tap Item_Soldiers_4", "tap Item_Soldiers_4", "tap Item_Soldiers_0");
+				Assert.Contains("text=\"<20/20>\"", game.Show("label_TrainTotalSpace"));
+				Assert.Contains("text=\"500\"", game.Show("label_TotalElixirs"));
+				game.Do("tap Button_Delete_4");
+				Assert.Contains("text=\"<15/20>\"", game.Show("label_TrainTotalSpace"));
+				Assert.Contains("text=\"1000\"", game.Show("label_TotalElixirs"));
+				game.Do("tap Item_Soldiers_4", "click Button_Finish", "wait 2");
+				Assert.Contains("text=\"499\"", game.Show("label_TotalGems"));
+				Assert.Contains("text=\"<0/20>\"", game.Show("label_TrainTotalSpace"));
+				Assert.Equal(4, ArmyVillage.Count(game, "Soldiers_05(Clone)"));
+
+				// The camp is full: the next soldier trains, then waits (Button_Stop gives its elixir back).
+				game.Do("tap Item_Soldiers_0", "wait 11");
+				Assert.Contains("text=\"475\"", game.Show("label_TotalElixirs"));
+				game.Do("tap Button_Stop");
+				Assert.Contains("text=\"500\"", game.Show("label_TotalElixirs"));
+				Assert.Contains("text=\"<0/20>\"", game.Show("label_TrainTotalSpace"));
+
+				game.Do("tap Item_Soldiers_4", "tap Item_Soldiers_4");
+				Assert.Contains("text=\"0\"", game.Show("label_TotalElixirs"));
+				Assert.Contains("text=\"Not enough elixir\"", game.Show("label_Broadcast(Clone)"));
+				game.Do("wait 3");
+				JsonObject user = ArmyVillage.User(game);
+				Assert.Equal(0, (int)user["elixir"]);
+				Assert.Equal(499, (int)user["gems"]);
+				Assert.True(game.Errors == "", game.Errors);
+			}
+			finally { game.Dispose(); }
+		}
+
+		[Fact]
+		public void ASoldiersInfoShowsItsFigures()
+		{
+			using (Play game = ArmyVillage.Start())
+			{
+				game.Do("tap " + ArmyVillage.Barracks, "tap ToolsManagers/Train_Troops", "wait 1", "click Button_Info_1");
+				Assert.Contains("text=\"Soldier 02\"", game.Show("SoldiersInfo/label_Title"));
+				Assert.Contains("text=\"60\"", game.Show("SoldiersInfo/label_Life"));
+				Assert.Contains("text=\"12\"", game.Show("SoldiersInfo/label_Damage"));
+				Assert.Contains("text=\"50\"", game.Show("SoldiersInfo/label_Cost"));
+				Assert.Contains("text=\"10s\"", game.Show("SoldiersInfo/label_TrainTimes"));
+				game.Do("click BackSoldiersInfoPanel");
+				Assert.Equal("", game.Show("SoldiersInfo"));
+				Assert.True(game.Errors == "", game.Errors);
+			}
+		}
+
+		[Fact]
+		public void ResearchTakesElixirAndRaisesASoldiersLevelWhenItsTimeIsUpOrWithGems()
+		{
+			Play game = ArmyVillage.Start();
+			try
+			{
+				game.Do("tap " + ArmyVillage.Laboratory, "tap ToolsManagers/Research", "wait 1", "click SoldierItem_0");
+				Assert.Contains("text=\"500\"", game.Show("mTotalCost"));
+				game.Do("click OnBtnDoneClick", "wait 1");
+				Assert.Contains("text=\"2000\"", game.Show("label_TotalElixirs"));
+				Assert.Contains("text=\"Researching: 1m left\"", game.Show("mTimeText"));
+				Assert.NotEqual("", game.Show("Army_1/ResearchBar(Clone)"));
+				game.Do("wait 61");
+				Assert.Contains("text=\"lv.2\"", game.Show("SoldierItem_0/mLevelText"));
+
+				game.Do("click SoldierItem_1", "click OnBtnDoneClick", "wait 2", "click OnCompletedImmediately", "click BtnOKClick", "wait 1");
+				Assert.Contains("text=\"1500\"", game.Show("label_TotalElixirs"));
+				Assert.Contains("text=\"499\"", game.Show("label_TotalGems"));
+				Assert.Contains("text=\"lv.2\"", game.Show("SoldierItem_1/mLevelText"));
+
+				game = ArmyVillage.Restart(game);
+				game.Do("tap " + ArmyVillage.Barracks, "tap ToolsManagers/Train_Troops", "wait 1");
+				Assert.Contains("text=\"Lv.2\"", game.Show("Item_Soldiers_0/label_SoldierLevel"));
+				Assert.Contains("text=\"Lv.2\"", game.Show("Item_Soldiers_1/label_SoldierLevel"));
+				Assert.Contains("text=\"Lv.1\"", game.Show("Item_Soldiers_2/label_SoldierLevel"));
+				Assert.Contains("text=\"50\"", game.Show("Item_Soldiers_0/label_Price"));
+				Assert.True(game.Errors == "", game.Errors);
+			}
+			finally { game.Dispose(); }
+		}
+	}
+}
