@@ -21,13 +21,18 @@ namespace Game.Tests
 		static JsonObject First(JsonObject user, string list) { return user[list].AsArray()[0].AsObject(); }
 
 		[Fact]
-		public void AHeroGoesIntoTheLineUpAndStandsByItsHouseAfterARestart()
+		public void AHeroGoesIntoTheLineUpTheListsGrowAndAllHeroesReviveAndAfterARestartItStandsByItsHouse()
 		{
-			Play game = ArmyVillage.Start();
+			Play game = ArmyVillage.Start(user => {
+				JsonObject resting = Hero("resting", 1);
+				resting["reviverEndTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 100;
+				user["heroes"].AsArray().Add(resting);
+				user["equipmentSlotNum"] = 45;
+			});
 			try
 			{
 				game.Do("click Button_Hero", "wait 1");
-				Assert.Contains("text=\"Heroes 1/10\"", game.Show("FormHero/label_Title"));
+				Assert.Contains("text=\"Heroes 2/10\"", game.Show("FormHero/label_Title"));
 				Assert.Contains("text=\"Hero 004\"", game.Show("FormHero/label_Name"));
 				Assert.Contains("text=\"To battle (0/1)\"", game.Show("FormHero/mBtnFightText"));
 				game.Do("click FormHero/HeroToFight", "click FormHero/OnClickSortButton");
@@ -38,14 +43,26 @@ namespace Game.Tests
 
 				// One slot more than the player has: buying it gives five more.
 				game.Do("click Button_Hero", "wait 1", "click FormHero/heroGrid/110", "click BtnOKClick", "wait 1");
-				Assert.Contains("text=\"Heroes 1/15\"", game.Show("FormHero/label_Title"));
+				Assert.Contains("text=\"Heroes 2/15\"", game.Show("FormHero/label_Title"));
 				Assert.Contains("text=\"450\"", game.Show("label_TotalGems"));
+				// 45 equipment slots: the sixth page holds only the locked one.
+				game.Do("click FormHero/equipmentGrid/105/EquipmentItem(Clone)", "click BtnOKClick", "wait 1");
+				Assert.Contains("text=\"150\"", game.Show("label_TotalGems"));
+				Assert.Contains("spriteName=\"hero_frame_1\"", game.Show("FormHero/heroGrid/101/sprite_Bg"));
+				Assert.NotEqual("", game.Show("FormHero/heroGrid/101/powerBarRoot"));
+				game.Do("click FormHero/OnReviverAllHeroClick", "click BtnOKClick", "wait 1");
+				Assert.Contains("text=\"149\"", game.Show("label_TotalGems"));
+				Assert.Equal("", game.Show("FormHero/heroGrid/101/powerBarRoot"));
 				game.Do("click FormHero/Close", "wait 1");
+				JsonObject user = ArmyVillage.User(game);
+				Assert.Equal(15, (int)user["heroSlotNum"]);
+				Assert.Equal(50, (int)user["equipmentSlotNum"]);
+				Assert.Equal(0, (long)user["heroes"].AsArray()[1]["reviverEndTime"]);
 
 				game = ArmyVillage.Restart(game);
 				Assert.NotEqual("", game.Show("Hero004(Clone)"));
 				game.Do("click Button_Hero", "wait 1");
-				Assert.Contains("text=\"Heroes 1/15\"", game.Show("FormHero/label_Title"));
+				Assert.Contains("text=\"Heroes 2/15\"", game.Show("FormHero/label_Title"));
 				Assert.Contains("text=\"Rest (1/1)\"", game.Show("FormHero/mBtnFightText"));
 				Assert.True(game.Errors == "", game.Errors);
 			}
