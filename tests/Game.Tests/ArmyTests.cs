@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text.Json.Nodes;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -203,6 +204,64 @@ namespace Game.Tests
 				Assert.True(game.Errors == "", game.Errors);
 			}
 			finally { game.Dispose(); }
+		}
+
+		[Fact]
+		public void AQueueFinishesAtLoadWhatItsTimeAllowedAndWaitsWhenTheCampIsFull()
+		{
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			// Three 10-second soldiers with 25 seconds trained: two are done, the third has 5 left.
+			Play game = ArmyVillage.Start(user => user["trainQueues"] = new JsonArray(new JsonObject {
+				["flag"] = "army01", ["queueOperator"] = "Y", ["data"] = "[{\"type\":0,\"count\":3}]", ["finishOperator"] = "N",
+				["finishData"] = "null", ["pausedSeconds"] = 25, ["recordTime"] = now, ["paused"] = true }));
+			try
+			{
+				Assert.Equal(2, ArmyVillage.Count(game, "Soldiers_01(Clone)"));
+				game.Do("tap " + ArmyVillage.Barracks, "tap ToolsManagers/Train_Troops", "wait 1");
+				Assert.Contains("text=\"<1/20>\"", game.Show("label_TrainTotalSpace"));
+				game.Do("wait 5");
+				Assert.Equal(3, ArmyVillage.Count(game, "Soldiers_01(Clone)"));
+				Assert.True(game.Errors == "", game.Errors);
+			}
+			finally { game.Dispose(); }
+
+			// A full camp (20 of 20) and a trained soldier waiting for room: it stays in the queue, stopped.
+			game = ArmyVillage.Start(user => {
+				user["soldiers"] = new JsonArray(new JsonObject { ["armyObjectId"] = "army03", ["enumId"] = 0, ["amount"] = 20 });
+				user["trainQueues"] = new JsonArray(new JsonObject {
+					["flag"] = "army01", ["queueOperator"] = "N", ["data"] = "null", ["finishOperator"] = "Y",
+					["finishData"] = "[{\"type\":1}]", ["pausedSeconds"] = 0, ["recordTime"] = now, ["paused"] = true });
+			});
+			try
+			{
+				Assert.Equal(20, ArmyVillage.Count(game, "Soldiers_01(Clone)"));
+				Assert.Equal(0, ArmyVillage.Count(game, "Soldiers_02(Clone)"));
+				game.Do("tap " + ArmyVillage.Barracks, "tap ToolsManagers/Train_Troops", "wait 1");
+				Assert.Contains("text=\"<1/20>\"", game.Show("label_TrainTotalSpace"));
+				Assert.NotEqual("", game.Show("Soldier_Stop/Button_Stop"));
+				Assert.True(game.Errors == "", game.Errors);
+			}
+			finally { game.Dispose(); }
+		}
+
+		[Fact]
+		public void ResearchLevelsComeFromTheServerAndAFinishedResearchRaisesTheSoldierByOne()
+		{
+			Engine.SaveFolder = Path.Combine(Path.GetTempPath(), "game-rules-" + Guid.NewGuid().ToString("N"));
+			Engine.Reset();
+			Map.Clear();
+			Map.InitResearchData("{\"curResearchId\":\"Soldiers_02\",\"researchTime\":0,\"levelKey\":\"Soldiers_01,\",\"levelValue\":\"3,\"}", "Battle");
+			Assert.Equal(3, Map.GetSingleSoldiersLevel("Soldiers_01"));
+			Assert.Equal(1, Map.GetSingleSoldiersLevel("Soldiers_02"));
+			Assert.Equal("Soldiers_02", Map.CurReserachSoldierId);
+			// A soldier the server listed no level for is at level 1, so its research makes it 2.
+			Map.ResearchFinish();
+			Assert.Equal(2, Map.GetSingleSoldiersLevel("Soldiers_02"));
+			Assert.Equal("None", Map.CurReserachSoldierId);
+			Map.InitResearchData("{\"curResearchId\":\"Soldiers_01\",\"researchTime\":0,\"levelKey\":\"\",\"levelValue\":\"\"}", "Battle");
+			Map.ResearchFinish();
+			Assert.Equal(4, Map.GetSingleSoldiersLevel("Soldiers_01"));
+			Map.Clear();
 		}
 	}
 }

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Text.Json.Nodes;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -230,6 +233,146 @@ namespace Game.Tests
 				Assert.True(game.WaitFor(() => game.Scene == "MainLogic" && game.Show("label_PlayerName").Contains("Chief")), game.Errors);
 				Assert.True(game.Errors == "", game.Errors);
 			}
+		}
+
+		/// <summary>A fresh engine world with the config rows given (id, then the row's other fields).</summary>
+		static void Rows(params string[] rows)
+		{
+			Engine.SaveFolder = Path.Combine(Path.GetTempPath(), "game-rules-" + Guid.NewGuid().ToString("N"));
+			Engine.Reset();
+			Config.Clear();
+			foreach (string row in rows)
+				Config.SetString(row.Substring(0, row.IndexOf('|')), "{" + row.Substring(row.IndexOf('|') + 1) + "}");
+		}
+
+		static string HeroRow(int star)
+		{
+			return "Hero004_" + star + "|\"type\":0,\"topLevel\":3,\"perDamage\":" + (10 * star) + ",\"lvupPerDamage\":\"2.5\",\"health\":100,"
+				+ "\"lvupHealth\":10,\"star_exp_Lvp\":" + (100 * star) + ",\"eat_exp_Lvp\":" + (50 * star);
+		}
+
+		static HeroInfoForUI NewHero(string uid, int star)
+		{
+			HeroInfoForUI hero = new HeroInfoForUI();
+			hero.uid = uid;
+			hero.name = "Hero004";
+			hero.starLevel = star;
+			hero.curLevel = 1;
+			hero.maxLevel = 3;
+			hero.onFight = "NONE";
+			hero.UpdateProp();
+			return hero;
+		}
+
+		[Fact]
+		public void StarExpRaisesStarsUpToFiveAndLevelExpLevelsUpToTheTop()
+		{
+			Rows(HeroRow(1), HeroRow(2), HeroRow(3), HeroRow(4), HeroRow(5), "HeroLevel_1|\"exp\":100", "HeroLevel_2|\"exp\":200");
+			HeroInfoForUI hero = NewHero("h", 1);
+			Assert.Equal(100, hero.upStarExp);
+			Assert.False(hero.AddStarExp(0));
+			// 100 for the second star, 200 for the third, 30 over.
+			Assert.True(hero.AddStarExp(330));
+			Assert.Equal(3, hero.starLevel);
+			Assert.Equal(30, hero.starExp);
+			Assert.Equal(300, hero.upStarExp);
+			Assert.Equal(30, hero.dps);
+			Assert.True(hero.AddStarExp(5000));
+			Assert.Equal(5, hero.starLevel);
+			Assert.False(hero.AddStarExp(10));
+
+			Assert.Equal(100, hero.upLevelExp);
+			Assert.True(hero.AddLevelExp(150));
+			Assert.Equal(2, hero.curLevel);
+			Assert.Equal(50, hero.levelExp);
+			Assert.Equal(52, hero.dps);
+			Assert.Equal(110, hero.hp);
+			Assert.True(hero.AddLevelExp(1000));
+			Assert.Equal(3, hero.curLevel);
+			Assert.Equal(200, hero.levelExp);
+			Assert.False(hero.AddLevelExp(10));
+		}
+
+		[Fact]
+		public void AFedHeroGivesItsStarExpAndItsRowsShareAFifthMoreToItsOwnKindButNothingFromTheLineUp()
+		{
+			Rows(HeroRow(1), HeroRow(2), HeroRow(3), "Hero001_2|\"type\":1,\"perDamage\":10,\"lvupPerDamage\":\"1\",\"health\":100,\"lvupHealth\":10,\"star_exp_Lvp\":100,\"eat_exp_Lvp\":40");
+			PlayerInfoForUI player = PlayerInfoForUI.GetSingleton();
+			player.ClearDotaPlayerInfo();
+			try
+			{
+				HeroInfoForUI main = NewHero("main", 1);
+				HeroInfoForUI same = NewHero("same", 2);
+				same.starExp = 10;
+				HeroInfoForUI other = NewHero("other", 2);
+				other.name = "Hero001";
+				HeroInfoForUI fighting = NewHero("fighting", 3);
+				fighting.onFight = "army04";
+				foreach (HeroInfoForUI hero in new[] { main, same, other, fighting }) player.heroInfoMap.Add(hero.uid, hero);
+
+				Assert.Equal(132, player.getDevourHeroExp("main", "same"));
+				Assert.Equal(40, player.getDevourHeroExp("main", "other"));
+				Assert.Equal(0, player.getDevourHeroExp("main", "fighting"));
+				Assert.Equal(172, player.DevourHero("main", new List<string> { "same", "other", "fighting" }));
+				Assert.Single(player.heroInfoMap);
+				Assert.Equal(2, main.starLevel);
+				Assert.Equal(72, main.starExp);
+			}
+			finally { player.ClearDotaPlayerInfo(); }
+		}
+
+		[Fact]
+		public void StrengtheningCostsTheLevelsCoinsTimesTheEquipmentsFactorAndASaleGivesBackItsPriceAndLevels()
+		{
+			Rows("Eq001|\"quality\":1,\"level\":2,\"price\":100,\"health\":20,\"health_Lvp\":5,\"damage\":10,\"damage_Lvp\":\"2.5\",\"factor_coin\":\"1.5\"",
+				"EqCost_1|\"count\":100,\"factor\":50", "EqCost_2|\"count\":200,\"factor\":40", "EqCost_3|\"count\":300,\"factor\":25");
+			EquipmentInfoForUI sword = new EquipmentInfoForUI();
+			sword.name = "Eq001";
+			sword.level = 1;
+			sword.InitEquipmentInfo();
+			Assert.Equal(2, sword.levelLimit);
+			Assert.Equal(150, sword.GetLevelUpEquipmentCoin(1, 2));
+			Assert.Equal(450, sword.GetLevelUpEquipmentCoin(1, 3));
+			// Without the sure-success gems the coins are scaled by 100 / the level's success rate.
+			Assert.Equal(300 + 750, sword.GetLevelUpEquipmentCoin(1, 3, true));
+			Assert.Equal(2, sword.GetEquipmentTargetLevel(400, 4, false));
+			Assert.Equal(100, sword.GetSellPrice());
+			sword.LevelUpEquipment(3);
+			Assert.Equal(30, sword.addProp["hp"]);
+			Assert.Equal(14, sword.addProp["dps"]);
+			Assert.Equal(400, sword.GetSellPrice());
+		}
+
+		[Fact]
+		public void ATavernRecruitIsFreeWhenItsCoolDownIsOverAndTheFirstKindOnlyWhileFreeOnesAreLeft()
+		{
+			Rows("RC1|\"freeNum\":5,\"cost\":1000,\"coinType\":1");
+			HeroRecreation tavern = new GameObject("tavern").AddComponent<HeroRecreation>();
+			string now = DateTime.Now.ToString();
+			Action<int, int, int, int> cooling = (cd1, cd2, cd3, freeTimes) => {
+				for (int i = 1; i <= 3; i++) PlayerPrefs.SetString("HeroRecruiedCDBegin_" + i, now);
+				PlayerPrefs.SetInt("HeroRecruiedCD_1", cd1);
+				PlayerPrefs.SetInt("HeroRecruiedCD_2", cd2);
+				PlayerPrefs.SetInt("HeroRecruiedCD_3", cd3);
+				PlayerPrefs.SetInt("HeroRecruiedFreeTimes", freeTimes);
+			};
+			cooling(600, 600, 600, 3);
+			Assert.False(tavern.GetHasFreeRecreatio());
+			cooling(0, 600, 600, 3);
+			Assert.True(tavern.GetHasFreeRecreatio());
+			cooling(0, 600, 600, 0);
+			Assert.False(tavern.GetHasFreeRecreatio());
+			cooling(600, 600, -5, 0);
+			Assert.True(tavern.GetHasFreeRecreatio());
+
+			// The server's cool-downs and the free recruits used today start the count at the village's load.
+			PlayerInfoForUI.GetSingleton().InitDotaUserData("{\"userData\":[{\"heroSlotNum\":10,\"equipmentSlotNum\":20,\"freeHuntCD\":0,"
+				+ "\"recruitHeroCD1\":300,\"recruitHeroCD2\":0,\"recruitHeroCD3\":7,\"type1FreeTimes\":2,\"firstPayState\":0}],\"heroData\":\"null\",\"equipData\":\"null\"}");
+			Assert.Equal(3, PlayerPrefs.GetInt("HeroRecruiedFreeTimes"));
+			Assert.Equal(300, PlayerPrefs.GetInt("HeroRecruiedCD_1"));
+			Assert.True(tavern.GetHasFreeRecreatio());
+			Assert.True(new GameObject("chest").AddComponent<TreasureHunt>().GetHasFreeTreasure());
+			PlayerInfoForUI.GetSingleton().ClearDotaPlayerInfo();
 		}
 	}
 }
