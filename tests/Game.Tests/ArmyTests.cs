@@ -146,12 +146,19 @@ namespace Game.Tests
 				Assert.Contains("text=\"500\"", game.Show("label_TotalElixirs"));
 				Assert.Contains("text=\"<0/20>\"", game.Show("label_TrainTotalSpace"));
 
-				game.Do("tap Item_Soldiers_4", "tap Item_Soldiers_4");
-				Assert.Contains("text=\"0\"", game.Show("label_TotalElixirs"));
+				// Holding an item trains one after a second, then one more every fifth of a second.
+				game.Do("hold Item_Soldiers_0 2");
+				string space = game.Show("label_TrainTotalSpace");
+				space = space.Substring(space.IndexOf("<") + 1);
+				int held = int.Parse(space.Substring(0, space.IndexOf("/")));
+				Assert.InRange(held, 5, 8);
+				Assert.Contains("text=\"" + (500 - 25 * held) + "\"", game.Show("label_TotalElixirs"));
+				game.Do("tap Item_Soldiers_4");
+				Assert.Contains("text=\"" + (500 - 25 * held) + "\"", game.Show("label_TotalElixirs"));
 				Assert.Contains("text=\"Not enough elixir\"", game.Show("label_Broadcast(Clone)"));
 				game.Do("wait 3");
 				JsonObject user = ArmyVillage.User(game);
-				Assert.Equal(0, (int)user["elixir"]);
+				Assert.Equal(500 - 25 * held, (int)user["elixir"]);
 				Assert.Equal(499, (int)user["gems"]);
 				Assert.True(game.Errors == "", game.Errors);
 			}
