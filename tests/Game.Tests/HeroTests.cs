@@ -129,7 +129,7 @@ namespace Game.Tests
 		public void StrengtheningEquipmentCostsCoinsAndAGemForASureLevel()
 		{
 			using (Play game = ArmyVillage.Start(user => {
-				user["level"] = 3;
+				user["level"] = 4;
 				user["equipments"] = new JsonArray(Sword("sword1"));
 			}))
 			{
@@ -142,10 +142,20 @@ namespace Game.Tests
 				Assert.Equal(2, (int)First(ArmyVillage.User(game), "equipments")["lv"]);
 
 				game.Do("click mCheckBox", "click OnButton1", "wait 2");
-				Assert.Contains("text=\"Level :  [FFFF00]3[-]\"", game.Show("mCurLevel"));
+				Assert.Contains("text=\"Level :  [FFFF00]3[-]  [55BE42]->  4[-]\"", game.Show("mCurLevel"));
 				Assert.Contains("text=\"1200\"", game.Show("label_TotalGolds"));
 				Assert.Contains("text=\"499\"", game.Show("label_TotalGems"));
 				Assert.Equal(3, (int)First(ArmyVillage.User(game), "equipments")["lv"]);
+
+				// Up to the player's level (4) at once, with a gem a level for sure success.
+				game.Do("click OnButton2");
+				Assert.Contains("text=\"300\"", game.Show("mPopupCostCoin"));
+				Assert.Contains("text=\"1\"", game.Show("mPopupCostGem"));
+				game.Do("click OnPopupOKButton", "wait 2");
+				Assert.Contains("text=\"Level :  [FFFF00]4[-]\"", game.Show("mCurLevel"));
+				Assert.Contains("text=\"900\"", game.Show("label_TotalGolds"));
+				Assert.Contains("text=\"498\"", game.Show("label_TotalGems"));
+				Assert.Equal(4, (int)First(ArmyVillage.User(game), "equipments")["lv"]);
 				Assert.True(game.Errors == "", game.Errors);
 			}
 		}
