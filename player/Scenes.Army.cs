@@ -124,11 +124,12 @@ namespace Player
 			return tween;
 		}
 
-		/// <summary>The train panel: ItemManagers holds an item for each soldier (tap to train one, hold
-		/// to train more, its info button shows the soldier), and beside it the queue (each kind with its
-		/// delete button), the stopped soldier, the totals and the finish-now button. ItemManagers is
-		/// awake from the start (the village switches it off once loaded) and the rest shows with the
-		/// panel.</summary>
+		/// <summary>The train panel: ItemManagers (which the panel's tween shows and hides; it is awake from
+		/// the start and the village switches it off once loaded) holds an item for each soldier (tap to
+		/// train one, hold to train more, its info button shows the soldier); beside it the queue (each kind
+		/// with its delete button), the soldier waiting for room (its stop button), the totals, the
+		/// finish-now and close buttons. The queue's buttons are touched through ItemManagers, so only while
+		/// the panel is open.</summary>
 		static void TrainPanel(GameObject ui, ToolsManagers tools)
 		{
 			ItemManagers items = ui.transform.Find("ItemManagers").GetComponent<ItemManagers>();
