@@ -191,18 +191,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ARecoveringHeroIsRevivedAtOnceWithGems()
+		public void ARecoveringHeroCountsDownByItsHouseAndIsRevivedAtOnceWithGems()
 		{
 			using (Play game = ArmyVillage.Start(user => {
 				First(user, "heroes")["onFight"] = "army04";
 				First(user, "heroes")["reviverEndTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 100;
 			}))
 			{
+				Assert.Contains("text=\"1m", game.Show("Hero004(Clone)/RecoverTime(Clone)/label"));
 				game.Do("tap Hero004(Clone)", "wait 1", "tap ToolsManagers/HeroRecover", "wait 1");
 				Assert.Contains("text=\"Recover [00FF00]Hero 004[-] now?\"", game.Show("label_Text_HeroRecover"));
 				Assert.Contains("text=\"1\"", game.Show("label_Cost_HeroRecover"));
 				game.Do("click Button_BuyGems_HeroRecover", "wait 1");
 				Assert.Contains("text=\"499\"", game.Show("label_TotalGems"));
+				Assert.Contains("text=\"\"", game.Show("Hero004(Clone)/RecoverTime(Clone)/label"));
 				Assert.Equal(0, (long)First(ArmyVillage.User(game), "heroes")["reviverEndTime"]);
 				Assert.True(game.Errors == "", game.Errors);
 			}
