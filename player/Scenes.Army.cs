@@ -8,46 +8,32 @@ namespace Player
 	public static partial class Scenes
 	{
 		/// <summary>Prefab inspector values: the tool buttons of the barracks (Army_01), the laboratory
-		/// (Army_02) and the army camp (Army_03), before and while they are built or upgraded.</summary>
-		static void ArmyBuildings()
+		/// (Army_02) and the army camp (Army_03), before and while they are built or upgraded; the hero
+		/// standing by its hero house is a collider tagged hero, which a tap selects.</summary>
+		static void ArmyPrefabs()
 		{
-			Tools<Army_01>("Army_01", ButtonName.Info, ButtonName.Upgrade, ButtonName.Train_Troops);
-			Tools<Army_02>("Army_02", ButtonName.Info, ButtonName.Upgrade, ButtonName.Research);
-			Tools<Army_03>("Army_03", ButtonName.Info, ButtonName.Upgrade);
+			Engine.Prefabs["Army_01"] = delegate(GameObject go) { Tools(go.GetComponent<Army_01>(), ButtonName.Info, ButtonName.Upgrade, ButtonName.Train_Troops); };
+			Engine.Prefabs["Army_02"] = delegate(GameObject go) { Tools(go.GetComponent<Army_02>(), ButtonName.Info, ButtonName.Upgrade, ButtonName.Research); };
+			Engine.Prefabs["Army_03"] = delegate(GameObject go) { Tools(go.GetComponent<Army_03>(), ButtonName.Info, ButtonName.Upgrade); };
+			Engine.Prefabs["Hero004"] = delegate(GameObject go) {
+				go.tag = "hero";
+				go.AddComponent<BoxCollider>();
+			};
 		}
 
-		static void Tools<T>(string name, params ButtonName[] buttons) where T : Building
+		static void Tools(Building building, params ButtonName[] buttons)
 		{
-			T building = ((GameObject)Resources.Load("ObjectPools/Buildings/" + name)).GetComponent<T>();
 			building.btnTypeList = new List<ButtonName>(buttons);
 			building.btnTypeList_afterUpgrade = new List<ButtonName> { ButtonName.Info, ButtonName.Cancel, ButtonName.Finish_Now };
 		}
 
-		/// <summary>What each soldier and hero looks like (BuildingsDataSet's soldier entries): how far it
-		/// looks for a target, where its life bar sits, its shadow.</summary>
-		static void SoldierDataSet()
-		{
-			BuildingsDataSet set = GameObject.Find("BuildingsDataSet").GetComponent<BuildingsDataSet>();
-			foreach (AllSoldierNames name in System.Enum.GetValues(typeof(AllSoldierNames)))
-			{
-				if (name == AllSoldierNames.Worker) continue;
-				SoldierData data = new SoldierData();
-				data.name = name;
-				data.searchRange = 10;
-				data.lifeBarSize = Vector3.one;
-				data.shadowScale = Vector3.one;
-				data.ImagePosArray = new SoldierImagePosData[0];
-				set.allSoldierDataList.Add(data);
-			}
-		}
-
 		/// <summary>The messages that rise and fade over the village (a refusal, a reward): BroadcastText
-		/// shows each on a label from Idle_Label's pool, or a new one from its label prefab, which goes
-		/// back to the pool when its fade ends.</summary>
+		/// shows each on a label from the scene's Idle_Label pool, or a new one from its label prefab,
+		/// which goes back to the pool when its fade ends.</summary>
 		static void Broadcasts(GameObject ui)
 		{
 			BroadcastText broadcast = ui.transform.Find("BroadcastText").GetComponent<BroadcastText>();
-			broadcast.labelsParent = Script<Idle_Label>(broadcast.gameObject, "Idle_Label").transform;
+			broadcast.labelsParent = ui.transform.Find("Idle_Label");
 			broadcast.originScale = Vector3.one;
 			GameObject label = (GameObject)Resources.Load("ObjectPools/UI/label_Broadcast");
 			if (label.GetComponents<Label_Broadcast>().Length == 0)
@@ -66,8 +52,6 @@ namespace Player
 		/// SoldiersInfo go into theirs.</summary>
 		static void Army(GameObject ui, Managers managers, ToolsManagers tools)
 		{
-			ArmyBuildings();
-			SoldierDataSet();
 			Broadcasts(ui);
 			CommonNotice notice = ui.transform.Find("CommonNotice").GetComponent<CommonNotice>();
 			notice.mLblTitle = Label(notice.gameObject, "mLblTitle");
@@ -75,8 +59,11 @@ namespace Player
 			Button(notice.gameObject, notice, "BtnOKClick");
 			Button(notice.gameObject, notice, "Close");
 			// Where trained soldiers walk (TrainQueue and the camps find it by its tag).
-			managers.armyManParent = Child(managers.gameObject, "armyManParent").transform;
-			managers.armyManParent.tag = "ArmyManParent";
+			if (managers.armyManParent == null)
+			{
+				managers.armyManParent = Child(managers.gameObject, "armyManParent").transform;
+				managers.armyManParent.tag = "ArmyManParent";
+			}
 			tools.background = Child(tools.gameObject, "background", false);
 			TrainPanel(ui, tools);
 			SoldierInfoPanel(ui, tools);
@@ -313,10 +300,6 @@ namespace Player
 		{
 			foreach (string handler in new[] { "Button_Hero", "Button_HeroBook", "Button_Recruit", "Button_Equip", "Button_TreasureHunt" })
 				Button(menu.gameObject, managers, handler);
-			// The hero standing by its hero house: a collider tagged hero, which a tap selects.
-			GameObject hero = (GameObject)Resources.Load("ObjectPools/Heroes/Hero004");
-			hero.tag = "hero";
-			if (hero.GetComponents<BoxCollider>().Length == 0) hero.AddComponent<BoxCollider>();
 			// The tool buttons of a tapped hero: its info, and while it recovers, the gems to revive it now.
 			HeroRecover recover = ui.transform.Find("HeroRecover").GetComponent<HeroRecover>();
 			recover.heroBtnList = new List<ButtonName> { ButtonName.HeroInfo };

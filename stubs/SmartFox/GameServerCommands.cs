@@ -62,6 +62,7 @@ namespace GameServerStandIn
 			commands.Add("heartBeatsReq", HeartBeatsReq);
 			AddArmyCommands();
 			AddHeroCommands();
+			AddBattleCommands();
 		}
 
 		#region New users

@@ -45,7 +45,8 @@ namespace UnityEngine
 		internal static bool IsUI(GameObject go)
 		{
 			for (Transform t = go.transform; t != null; t = t.parent)
-				if (t.gameObject.components.Exists(c => !c.destroyed && c.GetType().Name == "UIRoot")) return true;
+				foreach (Component c in t.gameObject.GetComponents<Component>())
+					if (c.GetType().Name == "UIRoot") return true;
 			return false;
 		}
 
