@@ -1,11 +1,12 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace Player
 {
 	/// <summary>The village's building jobs: the shop's building items, the tool buttons' panels (info and upgrade,
-	/// gem tip, stop construction, sell, remove obstacle), and what the building prefabs hold (their tool lists,
-	/// the place / cancel buttons, the collection bubbles, the name label).</summary>
+	/// stop construction, sell, remove obstacle), and what the building prefabs hold (their tool lists, the place /
+	/// cancel buttons, the collection bubbles, the name label).</summary>
 	public static partial class Scenes
 	{
 		static void Village(Managers managers, MainMenu menu, ToolsManagers tools, Shop shop)
@@ -16,8 +17,6 @@ namespace Player
 			Button(menu.gameObject, menu, "BuyBuilder");
 			ShopBuildings(shop);
 			ToolPanels(tools, ui);
-			Broadcasts(ui.transform.Find("BroadcastText").GetComponent<BroadcastText>());
-			BuildingPrefabs();
 			// The size of the dust a building's upgrade or damage raises, by the ground it covers (LawnRange).
 			BuildingBrokenSet dust = Script<BuildingBrokenSet>("BuildingBrokenSet");
 			dust.allScales = new[] { Vector3.one, Vector3.one * 2f, Vector3.one * 3f, Vector3.one * 4f, Vector3.one * 5f };
@@ -36,22 +35,13 @@ namespace Player
 			music.mSoldierSoundArray = sounds.ToArray();
 		}
 
-		/// <summary>A panel ToolsManagers opens and closes with its button tween: it starts hidden, and the end of
-		/// its closing tells ToolsManagers (EndPlay), which then hides it and shows the tool buttons again. Its
-		/// close button hides it.</summary>
-		static UIButtonTween ToolPanel(GameObject panel, ToolsManagers tools)
+		/// <summary>A tool panel (see Panel) that starts hidden, with its close button.</summary>
+		static GameObject ToolPanel(ToolsManagers tools, string name)
 		{
-			UIButtonTween tween = panel.AddComponent<UIButtonTween>();
-			tween.eventReceiver = tools.gameObject;
-			tween.callWhenFinished = "EndPlay";
-			TweenScale scale = panel.AddComponent<TweenScale>();
-			scale.from = new Vector3(0.1f, 0.1f, 1f);
-			scale.to = Vector3.one;
-			scale.duration = 0.2f;
-			scale.enabled = false;
+			GameObject panel = Panel(tools.gameObject, name, tools).gameObject;
 			Button(panel, tools, "HidePanel");
 			hidden.Add(panel);
-			return tween;
+			return panel;
 		}
 
 		static void ToolPanels(ToolsManagers tools, GameObject ui)
@@ -59,7 +49,9 @@ namespace Player
 			// Info and upgrade: the figures on the left, the upgrade's price, time and button on the right, and for
 			// the Town the buildings its next level allows.
 			InfosOrUpgradePanel info = ui.transform.Find("InfosOrUpgradePanel").GetComponent<InfosOrUpgradePanel>();
-			tools.tween_infosPanel = ToolPanel(info.gameObject, tools);
+			tools.tween_infosPanel = Tween(info.gameObject, tools);
+			Button(info.gameObject, tools, "HidePanel");
+			hidden.Add(info.gameObject);
 			info.leftArea = Child(info.gameObject, "leftArea");
 			info.btn_Upgrade = Button(info.leftArea, tools, "Button_Upgrade");
 			info.label_UpgradePrice = Label(info.leftArea, "label_UpgradePrice");
@@ -78,54 +70,24 @@ namespace Player
 			tile.icon = Script<UISprite>(Child(tile.gameObject, "frame"), "icon");
 			hidden.Add(tile.gameObject);
 
-			// Too little gold or elixir: the gems that pay the rest; not gems enough: to the shop's treasure.
-			GameObject tip = Child(ui, "diamondTipPanel");
-			tools.tween_diamondTipPanel = ToolPanel(tip, tools);
-			tools.label_Title_DiamondTip = Label(tip, "label_Title_DiamondTip");
-			tools.label_Text_DiamondTip = Label(tip, "label_Text_DiamondTip");
-			tools.label_NeedGems = Label(tip, "label_NeedGems");
-			Button(tip, tools, "Button_BuyGems");
-			GameObject tip2 = Child(ui, "diamondTipPanel2");
-			tools.tween_diamondTipPanel2 = ToolPanel(tip2, tools);
-			Button(tip2, tools, "Button_EnterShop");
-
-			GameObject stop = Child(ui, "stopConstructionPanel");
-			tools.tween_StopConstructionPanel = ToolPanel(stop, tools);
+			GameObject stop = ToolPanel(tools, "stopConstructionPanel");
+			tools.tween_StopConstructionPanel = stop.GetComponent<UIButtonTween>();
 			tools.label_Title_StopConstruction = Label(stop, "label_Title_StopConstruction");
 			tools.label_Text_StopConstruction = Label(stop, "label_Text_StopConstruction");
 			Button(stop, tools, "Button_Ok_StopConstruction");
 
-			GameObject sell = Child(ui, "sellPanel");
-			tools.tween_SellPanel = ToolPanel(sell, tools);
+			GameObject sell = ToolPanel(tools, "sellPanel");
+			tools.tween_SellPanel = sell.GetComponent<UIButtonTween>();
 			tools.label_Title_Sell = Label(sell, "label_Title_Sell");
 			tools.label_Text_Sell = Label(sell, "label_Text_Sell");
 			Button(sell, tools, "Button_Ok_Sell");
 
-			GameObject remove = Child(ui, "removeObstaclePanel");
-			tools.tween_RemoveObstaclePanel = ToolPanel(remove, tools);
+			GameObject remove = ToolPanel(tools, "removeObstaclePanel");
+			tools.tween_RemoveObstaclePanel = remove.GetComponent<UIButtonTween>();
 			tools.label_Title_RemoveObstacle = Label(remove, "label_Title_RemoveObstacle");
 			tools.label_Cost_RemoveObstacle = Label(remove, "label_Cost_RemoveObstacle");
 			tools.sprite_Icon_RemoveObstacle = Script<UISprite>(remove, "sprite_Icon_RemoveObstacle");
 			Button(remove, tools, "Button_Ok_RemoveObstaclePanel");
-		}
-
-		/// <summary>The messages the village flashes (what was refused and why): copies of a label prefab that fade
-		/// out and then wait in Idle_Label's pool (Label_Broadcast.Recycle) for the next message.</summary>
-		static void Broadcasts(BroadcastText broadcast)
-		{
-			broadcast.labelsParent = broadcast.transform;
-			broadcast.originScale = Vector3.one;
-			GameObject label = Prefab("UI/label_Broadcast");
-			broadcast.label_Broadcast = label;
-			if (label.GetComponents<Label_Broadcast>().Length > 0) return;
-			label.AddComponent<UILabel>();
-			label.AddComponent<Label_Broadcast>();
-			TweenColorEx fade = label.AddComponent<TweenColorEx>();
-			fade.duration = 2f;
-			fade.enabled = false;
-			UIButtonTween tween = label.AddComponent<UIButtonTween>();
-			tween.eventReceiver = label;
-			tween.callWhenFinished = "Recycle";
 		}
 
 		/// <summary>The shop's building side: the category buttons, and the items a category is laid out in
@@ -155,60 +117,64 @@ namespace Player
 			}
 		}
 
-		/// <summary>A pooled prefab (Resources/ObjectPools/&lt;path&gt;) as loaded, to give it what the prefab holds.</summary>
-		static GameObject Prefab(string path)
+		/// <summary>Adds to what a prefab holds, after what others give it.</summary>
+		static void PrefabValues(string name, Action<GameObject> build)
 		{
-			return (GameObject)Resources.Load("ObjectPools/" + path);
+			Action<GameObject> before;
+			Engine.Prefabs[name] = Engine.Prefabs.TryGetValue(name, out before) ? before + build : build;
 		}
 
-		/// <summary>A collider tagged as the code looks for it: on the prefab itself, or on its child of that name.</summary>
-		static void PrefabCollider(string path, string child, string tag)
+		/// <summary>The tool buttons a selected building shows (Managers.CheckHitUI handles each), and while it is
+		/// being built or upgraded: information, and the work's cancel and finish-now.</summary>
+		static void BuildingTools(string building, params ButtonName[] buttons)
 		{
-			GameObject go = Prefab(path);
-			if (child != null) go = go.transform.Find(child).gameObject;
-			if (go.tag == tag) return;
-			go.tag = tag;
-			go.AddComponent<BoxCollider>();
+			PrefabValues(building, delegate(GameObject go) {
+				Building b = go.GetComponent<Building>();
+				b.btnTypeList = new List<ButtonName>(buttons);
+				b.btnTypeList_afterUpgrade = new List<ButtonName> { ButtonName.Info, ButtonName.Cancel, ButtonName.Finish_Now };
+			});
 		}
 
-		/// <summary>The tool buttons a selected building shows (Managers.CheckHitUI handles each), before and while
-		/// it is being built or upgraded.</summary>
-		static void Tools(string building, ButtonName[] idle, ButtonName[] working)
+		/// <summary>A collider tagged as the code looks for it: on the prefab itself, or on its part of that name.</summary>
+		static void TaggedCollider(string prefab, string part, string tag)
 		{
-			Building b = Prefab("Buildings/" + building).GetComponent<Building>();
-			b.btnTypeList = new List<ButtonName>(idle);
-			b.btnTypeList_afterUpgrade = new List<ButtonName>(working);
+			PrefabValues(prefab, delegate(GameObject go) {
+				if (part != null) go = go.transform.Find(part).gameObject;
+				go.tag = tag;
+				go.AddComponent<BoxCollider>();
+			});
 		}
 
+		/// <summary>What the village's building prefabs hold (the army's barracks, laboratory and camp are the army's).</summary>
 		static void BuildingPrefabs()
 		{
-			ButtonName[] working = { ButtonName.Info, ButtonName.Cancel, ButtonName.Finish_Now };
-			ButtonName[] upgrade = { ButtonName.Info, ButtonName.Upgrade };
-			ButtonName[] collect = { ButtonName.Info, ButtonName.Upgrade, ButtonName.Collect };
-			Tools("Town", upgrade, working);
-			Tools("WorkerHouse", new[] { ButtonName.Info }, working);
-			for (int i = 1; i <= 5; i++) Tools("Army_0" + i, upgrade, working);
-			for (int i = 1; i <= 6; i++) Tools("Defense_0" + i, upgrade, working);
-			Tools("Resource_01", collect, working);
-			Tools("Resource_02", collect, working);
-			Tools("Resource_03", upgrade, working);
-			Tools("Resource_04", upgrade, working);
-			for (int i = 1; i <= 6; i++) Tools("Decorate_0" + i, new[] { ButtonName.Info, ButtonName.Sell }, working);
-			for (int i = 1; i <= 12; i++) Tools("Hinder_" + i.ToString("00"), new[] { ButtonName.Info, ButtonName.Remove }, working);
+			BuildingTools("Town", ButtonName.Info, ButtonName.Upgrade);
+			BuildingTools("WorkerHouse", ButtonName.Info);
+			BuildingTools("Army_04", ButtonName.Info, ButtonName.Upgrade);
+			BuildingTools("Army_05", ButtonName.Info, ButtonName.Upgrade);
+			for (int i = 1; i <= 6; i++) BuildingTools("Defense_0" + i, ButtonName.Info, ButtonName.Upgrade);
+			BuildingTools("Resource_01", ButtonName.Info, ButtonName.Upgrade, ButtonName.Collect);
+			BuildingTools("Resource_02", ButtonName.Info, ButtonName.Upgrade, ButtonName.Collect);
+			BuildingTools("Resource_03", ButtonName.Info, ButtonName.Upgrade);
+			BuildingTools("Resource_04", ButtonName.Info, ButtonName.Upgrade);
+			for (int i = 1; i <= 6; i++) BuildingTools("Decorate_0" + i, ButtonName.Info, ButtonName.Sell);
+			for (int i = 1; i <= 12; i++) BuildingTools("Hinder_" + i.ToString("00"), ButtonName.Info, ButtonName.Remove);
 
 			// What the collectors make, and the bubble a tap collects from.
-			Prefab("Buildings/Resource_01").GetComponent<ResourceBuilding>().mProductionType = ProductionType.Elixir;
-			Prefab("Buildings/Resource_02").GetComponent<ResourceBuilding>().mProductionType = ProductionType.Gold;
-			PrefabCollider("Effects/Collection_Elixir", null, "collection");
-			PrefabCollider("Effects/Collection_Gold", null, "collection");
+			PrefabValues("Resource_01", delegate(GameObject go) { go.GetComponent<ResourceBuilding>().mProductionType = ProductionType.Elixir; });
+			PrefabValues("Resource_02", delegate(GameObject go) { go.GetComponent<ResourceBuilding>().mProductionType = ProductionType.Gold; });
+			TaggedCollider("Collection_Elixir", null, "collection");
+			TaggedCollider("Collection_Gold", null, "collection");
 
 			// The place / cancel buttons over a building being placed: Managers.CheckHitMap takes the building
 			// from the collider's grandparent.
-			PrefabCollider("UI/Button", "button_ok", "button_ok");
-			PrefabCollider("UI/Button", "button_cancel", "button_cancel");
-			BuildingNameAndLevelInfo info = Prefab("UI/BuildingNameAndLevelInfo").GetComponent<BuildingNameAndLevelInfo>();
-			info.levelName_en = "Level";
-			info.levelName_ch = "级";
+			TaggedCollider("Button", "button_ok", "button_ok");
+			TaggedCollider("Button", "button_cancel", "button_cancel");
+			PrefabValues("BuildingNameAndLevelInfo", delegate(GameObject go) {
+				BuildingNameAndLevelInfo info = go.GetComponent<BuildingNameAndLevelInfo>();
+				info.levelName_en = "Level";
+				info.levelName_ch = "级";
+			});
 		}
 	}
 }

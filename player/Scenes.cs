@@ -28,7 +28,10 @@ namespace Player
 			Add("Loading", LoadingScene);
 			Add("MainLogic", MainLogicScene);
 			Add("Battle", BattleScene);
+			Add("HeroBookScene", HeroBookScene);
 			BattlePrefabs();
+			ArmyPrefabs();
+			BuildingPrefabs();
 		}
 
 		/// <summary>Objects a scene holds inactive: they and what they hold start switched off.</summary>
@@ -113,7 +116,7 @@ namespace Player
 			Button(first.upgradePanel, first, "Button_Ok_Upgrade");
 
 			FileDataInit data = Script<FileDataInit>("FileDataInit");
-			data.txtNames = new string[] { "Buildings,id", "Limits,id", "Soldiers,id", "Exp,id", "Recruit,id", "PVE,id", "LoadingTips,id" };
+			data.txtNames = new string[] { "Buildings,id", "Limits,id", "Soldiers,id", "Exp,id", "Recruit,id", "PVE,id", "LoadingTips,id", "Heroes,id" };
 			Script<ObjectPools>("ObjectPools");
 
 			Connection account = Script<Connection>("AccountConnection");
@@ -282,6 +285,8 @@ namespace Player
 			Script<ChineseNotes>("ChineseNotes");
 			Script<BackgroundManagers>("BackgroundManagers");
 			Script<Camera_BigMap>("Camera_BigMap");
+			Army(ui, managers, tools);
+			Heroes(ui, managers, menu);
 			Village(managers, menu, tools, shop);
 		}
 

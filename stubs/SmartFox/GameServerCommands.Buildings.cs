@@ -22,7 +22,6 @@ namespace GameServerStandIn
 			commands.Add("removeObstacleReq", RemoveObstacleReq);
 			commands.Add("collectionResourceReq", CollectionResourceReq);
 			commands.Add("addGoldReq", AddGoldReq);
-			commands.Add("addElixirReq", AddElixirReq);
 		}
 
 		// As addMapInfoReq: a wall or trap placed while more of them follow (Managers.ContinueBuyBuilding).
@@ -119,21 +118,13 @@ namespace GameServerStandIn
 			});
 		}
 
-		// userName, password, gold: what a gold mine's collection brought.
+		// userName, password, gold: what a gold mine's collection brought (an elixir collector's comes with addElixirReq,
+		// the army's command).
 		void AddGoldReq(ISFSObject request, ISFSObject reply)
 		{
 			UserChange(request, reply, delegate(UserState user)
 			{
 				user.gold += request.GetInt("gold");
-			});
-		}
-
-		// userName, password, elixir: what an elixir collector's collection (or a refund of training) brought.
-		void AddElixirReq(ISFSObject request, ISFSObject reply)
-		{
-			UserChange(request, reply, delegate(UserState user)
-			{
-				user.elixir += request.GetInt("elixir");
 			});
 		}
 

@@ -61,6 +61,8 @@ namespace GameServerStandIn
 			commands.Add("changeFreshmanReq", ChangeFreshmanReq);
 			commands.Add("heartBeatsReq", HeartBeatsReq);
 			AddBuildingCommands();
+			AddArmyCommands();
+			AddHeroCommands();
 			AddBattleCommands();
 		}
 
