@@ -110,7 +110,7 @@ namespace Player
 			Button(first.upgradePanel, first, "Button_Ok_Upgrade");
 
 			FileDataInit data = Script<FileDataInit>("FileDataInit");
-			data.txtNames = new string[] { "Buildings,id", "Limits,id", "Soldiers,id", "Exp,id", "Recruit,id", "PVE,id", "LoadingTips,id" };
+			data.txtNames = new string[] { "Buildings,id", "Limits,id", "Soldiers,id", "Exp,id", "Recruit,id", "PVE,id", "LoadingTips,id", "Shop,id" };
 			Script<ObjectPools>("ObjectPools");
 
 			Connection account = Script<Connection>("AccountConnection");
@@ -280,6 +280,7 @@ namespace Player
 			Script<ChineseNotes>("ChineseNotes");
 			Script<BackgroundManagers>("BackgroundManagers");
 			Script<Camera_BigMap>("Camera_BigMap");
+			Purchases(ui, managers, menu, tools);
 		}
 
 		/// <summary>The account panel: a guest binds an account; a signed-in player sees the account and logs out.</summary>

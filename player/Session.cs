@@ -76,7 +76,7 @@ namespace Player
 			string arg = words.Length > 1 ? words[1] : null;
 			switch (words[0])
 			{
-				case "click": Click(arg, words.Length > 2 ? words[2] : null); break;
+				case "click": Click(arg, words.Length > 2 ? words[2] : null, words.Length > 3 ? words[3] : null); break;
 				case "type": TypeText(arg, words.Length > 2 ? words[2] : ""); break;
 				case "tap": Touch(arg, 0); break;
 				case "hold": Touch(arg, (int)Math.Round(Number(words.Length > 2 ? words[2] : "1") / Engine.Step)); break;
@@ -127,12 +127,12 @@ namespace Player
 		}
 
 		/// <summary>What NGUI sends on a click: OnClick to the object (a UIButtonMessage passes on its
-		/// functionName), or the named handler.</summary>
-		void Click(string name, string handler)
+		/// functionName), or the named handler; with a text, what a native plug-in sends (UnitySendMessage).</summary>
+		void Click(string name, string handler, string text)
 		{
 			GameObject go = Find(name);
 			if (go == null) return;
-			go.SendMessage(handler ?? "OnClick", SendMessageOptions.DontRequireReceiver);
+			go.SendMessage(handler ?? "OnClick", text, SendMessageOptions.DontRequireReceiver);
 			Engine.Frame();
 		}
 

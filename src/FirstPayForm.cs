@@ -125,11 +125,11 @@ public class FirstPayForm : MonoBehaviour
 
         keys.Add("userName");
         values.Add(PlayerPrefs.GetString("CurUserName"));
-        types.Add(SubmitDataType.Int);
+        types.Add(SubmitDataType.String);
 
         keys.Add("GUID");
         values.Add(Map.GUID);
-        types.Add(SubmitDataType.Int);
+        types.Add(SubmitDataType.String);
 		
 		// The request flags are set before sending and are expected to be reset when the server
 		// reply is handled.

@@ -3,9 +3,9 @@ using UnityEngine;
 /// <summary>
 /// Buying gems with real money through Google Play billing (GoogleIAB). The shop sets count (the
 /// gems bought), flagId (the treasure item, ba0001…) and isBuying, then calls PayByGoogle. A
-/// finished purchase is handed to the game (Managers.BuyGemsSuccess → Shop.BuyGemsSuccess →
-/// treasureReq), and the server's treasureResp ends it (Connection); a failed or cancelled one
-/// ends here.
+/// finished purchase goes to the server with its receipt (Map.SubmitSuccessByGooglePay →
+/// treasureReq), whose treasureResp adds the gems and consumes the product (Connection); a failed
+/// or cancelled one ends here.
 /// </summary>
 public class Pay
 {
@@ -34,16 +34,7 @@ public class Pay
 	{
 		// The product is consumed once the server has confirmed it (treasureResp).
 		Map.PurchaseID = productId;
-
-		if (Managers.self != null)
-		{
-			Managers.self.BuyGemsSuccess(purchaseJson, signature, productId);
-		}
-		else
-		{
-			Debug.LogWarning("Pay : Managers.self == null, the purchase of " + productId + " is not handed over !");
-			isBuying = false;
-		}
+		Map.SubmitSuccessByGooglePay(productId, purchaseJson, signature, flagId);
 	}
 
 	static void PurchaseFailed(string error)

@@ -60,6 +60,7 @@ namespace GameServerStandIn
 			commands.Add("addObstacleReq", AddObstacleReq);
 			commands.Add("changeFreshmanReq", ChangeFreshmanReq);
 			commands.Add("heartBeatsReq", HeartBeatsReq);
+			AddShopCommands();
 		}
 
 		#region New users
