@@ -199,6 +199,10 @@ namespace Game.Tests
 		{
 			using (Play game = ReturningGuest())
 			{
+				game.Do("click button_Recharge");
+				Assert.NotEqual("", game.Show("Recharge"));
+				game.Do("click Button_Exit");
+				Assert.Equal("", game.Show("Recharge"));
 				game.Do("click button_Recharge", "click Button_Buy", "wait 1");
 				Assert.Equal("", game.Show("Recharge"));
 				Assert.NotEqual("", game.Show("Shop"));
