@@ -9,7 +9,7 @@ namespace GameServerStandIn
 	public partial class GameServer
 	{
 		// The first-purchase gift: the hero and the two items the client's Award_001 row shows (FirstPayForm).
-		static readonly string[] FirstPayHeroes = { "Hero005_3" };
+		static readonly string[] FirstPayHeroes = { "Hero004_3" };
 		static readonly string[] FirstPayEquipments = { "Equipment01_1", "Equipment02_2" };
 
 		void AddShopCommands()

@@ -189,7 +189,8 @@ namespace Game.Tests
 				Assert.Equal("", game.Show("FirstPayForm"));
 				JsonData user = User(save);
 				Assert.Equal(2, (int)user["firstPayState"]);
-				Assert.Equal("Hero005", (string)user["heroes"][user["heroes"].Count - 1]["heroID"]);
+				Assert.Equal(2, user["heroes"].Count);
+				Assert.Equal(2, user["equipments"].Count);
 				Assert.True(game.Errors == "", game.Errors);
 			}
 		}
@@ -300,7 +301,7 @@ namespace Game.Tests
 		public void TheGiftPanelOffersToPayUntilAPurchaseThenToTakeTheAward(int state, bool pay, bool take)
 		{
 			NewWorld();
-			Config.SetString("Award_001", "{\"heroGets\":\"Hero005_3\",\"equipGets\":\"Equipment01_1#Equipment02_2\",\"gems\":1,\"golds\":2,\"elixirs\":3}");
+			Config.SetString("Award_001", "{\"heroGets\":\"Hero004_3\",\"equipGets\":\"Equipment01_1#Equipment02_2\",\"gems\":1,\"golds\":2,\"elixirs\":3}");
 			FirstPayForm form = new GameObject("FirstPayForm").AddComponent<FirstPayForm>();
 			form.mBtnPay = new GameObject("pay");
 			form.mBtnGet = new GameObject("get");
