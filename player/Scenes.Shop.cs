@@ -98,25 +98,6 @@ namespace Player
 			open.tweenTarget = recharge.gameObject;
 			open.ifDisabledOnPlay = AnimationOrTween.EnableCondition.EnableThenPlay;
 
-			Broadcasts(ui.transform.Find("BroadcastText").GetComponent<BroadcastText>());
-		}
-
-		/// <summary>The messages that rise and fade (BroadcastText): a pool of labels that go back to it when faded.</summary>
-		static void Broadcasts(BroadcastText broadcast)
-		{
-			GameObject pool = Script<Idle_Label>(broadcast.gameObject, "Idle_Label").gameObject;
-			broadcast.labelsParent = pool.transform;
-			for (int i = 0; i < 4; i++)
-			{
-				GameObject label = Child(pool, "label_Broadcast_" + i, false);
-				label.AddComponent<UILabel>();
-				label.AddComponent<Label_Broadcast>();
-				label.AddComponent<TweenColorEx>().duration = 2f;
-				UIButtonTween fade = label.AddComponent<UIButtonTween>();
-				fade.resetOnPlay = true;
-				fade.eventReceiver = label;
-				fade.callWhenFinished = "Recycle";
-			}
 		}
 
 		/// <summary>A shop card in its pool: inactive until a tab takes it; its collider takes the taps.</summary>

@@ -100,7 +100,7 @@ namespace Game.Tests
 
 				Assert.True(Number(game, "Treasure_ba0011/label_Price") > gems);
 				game.Do("tap Treasure_ba0011", "tap Button_SureBuy");
-				Assert.Contains("text=\"Not enough gems\"", game.Show("label_Broadcast_0"));
+				Assert.Contains("text=\"Not enough gems\"", game.Show("label_Broadcast(Clone)"));
 				Assert.Equal(gems, Number(game, "label_TotalGems"));
 				Assert.Equal(2500, Number(game, "label_TotalElixirs"));
 				Assert.True(game.Errors == "", game.Errors);
@@ -153,7 +153,7 @@ namespace Game.Tests
 				Assert.Contains("text=\"23h59m\"", game.Show("ShieldTime/label"));
 
 				game.Do("tap Shield_Protective02_1");
-				Assert.Contains("text=\"A shield is already active\"", game.Show("label_Broadcast_0"));
+				Assert.Contains("text=\"A shield is already active\"", game.Show("label_Broadcast(Clone)"));
 				Assert.Equal("", game.Show("DiamondTipPanel"));
 				Assert.Equal(490, Number(game, "label_TotalGems"));
 			}
@@ -183,7 +183,7 @@ namespace Game.Tests
 				game.Do("click Button_FirstPay", "wait 1");
 				Assert.Equal("", game.Show("OnFirstPayClick"));
 				game.Do("click OnGetAwardClick", "wait 1");
-				Assert.Contains("text=\"Reward received\"", game.Show("label_Broadcast_0"));
+				Assert.Contains("text=\"Reward received\"", game.Show("label_Broadcast(Clone)"));
 				Assert.Equal(heroes + 1, (int)Member(player, "CurHeroNum"));
 				Assert.Equal(equipments + 2, (int)Member(player, "CurEquipmentNum"));
 				Assert.Equal("", game.Show("FirstPayForm"));
