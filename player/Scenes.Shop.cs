@@ -9,8 +9,8 @@ namespace Player
 		// ---------------------------------------------------------------- MainLogic: shop, gems, purchases, language
 
 		/// <summary>The shop's treasure and shield tabs with their item pools and the buy panel, the gem tip
-		/// panels, the first-purchase gift, the recharge panel and the language switch, with the menu buttons
-		/// that open them.</summary>
+		/// panels, the first-purchase gift, the recharge panel, the language switch and the share panel, with the
+		/// buttons that open them.</summary>
 		static void Purchases(GameObject ui, Managers managers, MainMenu menu, ToolsManagers tools)
 		{
 			Shop shop = ui.transform.Find("Shop").GetComponent<Shop>();
@@ -98,6 +98,13 @@ namespace Player
 			open.tweenTarget = recharge.gameObject;
 			open.ifDisabledOnPlay = AnimationOrTween.EnableCondition.EnableThenPlay;
 
+			// A locked map may be opened by a share: the share panel's Facebook and WeChat buttons.
+			BattleMenu_JALVALIN attack = ui.transform.Find("BattleMenu_JALVALIN").GetComponent<BattleMenu_JALVALIN>();
+			Button(attack.BigMapLockedPanel, attack, "OnFacebookUnlockBattle");
+			attack.SharePanel = Child(attack.gameObject, "SharePanel");
+			Button(attack.SharePanel, attack, "OnFacebook");
+			Button(attack.SharePanel, attack, "OnWechat");
+			Button(attack.SharePanel, attack, "OnShareClose");
 		}
 
 		/// <summary>A shop card in its pool: inactive until a tab takes it; its collider takes the taps.</summary>

@@ -47,7 +47,8 @@ namespace Game.Tests
 			Play game = new Play(online: online, saveFolder: save);
 			Assert.True(game.WaitFor(() => game.Scene == "StartGame"), game.Errors);
 			game.Do("wait 1", "click Button_GetGuestUserName");
-			Assert.True(game.WaitFor(() => game.Show("label_TotalGolds").Contains("text=\"1500\"")), game.Errors);
+			Assert.True(game.WaitFor(() => game.Scene == "MainLogic" && (bool)game.Static("Map", "IsLoadFinishMark")), game.Errors);
+			game.Do("wait 1");
 			return game;
 		}
 
@@ -156,6 +157,86 @@ namespace Game.Tests
 				Assert.Contains("text=\"A shield is already active\"", game.Show("label_Broadcast(Clone)"));
 				Assert.Equal("", game.Show("DiamondTipPanel"));
 				Assert.Equal(490, Number(game, "label_TotalGems"));
+			}
+		}
+
+		static JsonData Building(string objectId, string name, string flag, int at, string extra)
+		{
+			JsonData building = new JsonData();
+			building["objectId"] = objectId;
+			building["name"] = name;
+			building["flag"] = flag;
+			building["data"] = "{\"Raw\":\"" + at + "\",\"Column\":\"" + at + "\",\"Level\":\"1\",\"IsFinish\":true,\"IsUpgrade\":false,\"IsConstructioning\":false" + extra + "}";
+			building["upgradeTime"] = 0;
+			building["startTime"] = 0;
+			building["collectTime"] = 0;
+			return building;
+		}
+
+		/// <summary>The stored player with a town, a camp of troops, a second map lit but locked, and gold and gems
+		/// as given.</summary>
+		static Func<string, string> ReadyToAttack(int gold, int gems)
+		{
+			return delegate(string json)
+			{
+				JsonData user = JsonMapper.ToObject(json);
+				user["gold"] = gold;
+				user["gems"] = gems;
+				user["bigLevels"][1]["canOpen"] = 1;
+				user["bigLevels"][1]["openLevelId"] = "Level_Big_2_1_1";
+				user["buildings"].Add(Building("town0", "Town_,Town", "Town_1", 48, ",\"GoldStorage\":\"" + gold + "\",\"ElixirStorage\":\"0\""));
+				user["buildings"].Add(Building("army0", "Army_,Army_03", "Army_03_1", 56, ""));
+				user["soldiers"].Add(JsonMapper.ToObject("{\"armyObjectId\":\"army0\",\"enumId\":0,\"amount\":5}"));
+				return user.ToJson();
+			};
+		}
+
+		[Fact]
+		public void TheGemTipPaysWhatIsShortAndWithoutGemsEnoughLeadsToTheGemShop()
+		{
+			using (Play game = ReturningGuest(ReadyToAttack(10, 100)))
+			{
+				// A village to find.
+				JsonData rival = User(game.SaveFolder);
+				rival["userName"] = "rival";
+				File.WriteAllText(Path.Combine(game.SaveFolder, "server", "user_rival.json"), rival.ToJson());
+
+				// Too few gems to open the locked map: the gem shop instead.
+				game.Do("click Button_Attack", "click Big_1", "click OnBigMapEnter", "click OnGemUnlockBattle", "wait 1");
+				Assert.NotEqual("", game.Show("diamondTipPanel2"));
+				game.Do("click Button_EnterShop", "wait 1");
+				Assert.NotEqual("", game.Show("Treasure_ba0001"));
+				Assert.Equal(100, Number(game, "label_TotalGems"));
+				game.Do("click Button_Close", "wait 1", "click OnBigMapLockedBack", "wait 1");
+
+				// Too little gold for a search: gems pay the rest, and the search goes on.
+				Assert.Equal(50, Number(game, "label_Price"));
+				game.Do("click OnBattleSearch", "wait 1");
+				int gems = Number(game, "label_NeedGems");
+				Assert.Equal(WJ_Math.CalculateResourceConvertGemsCount(40), gems);
+				Assert.Contains("text=\"Not enough Gold\"", game.Show("label_Title_DiamondTip"));
+				Assert.Equal("MainLogic", game.Scene);
+				game.Do("click Button_BuyGems");
+				Assert.Equal(100 - gems, Number(game, "label_TotalGems"));
+				Assert.Equal(0, Number(game, "label_TotalGolds"));
+				Assert.True(game.WaitFor(() => game.Scene == "Battle"), game.Errors);
+			}
+		}
+
+		[Fact]
+		public void SharingFromTheSharePanelDoesNothingOffIos()
+		{
+			using (Play game = ReturningGuest(ReadyToAttack(1500, 100)))
+			{
+				game.Do("click Button_Attack", "click Big_1", "click OnBigMapEnter", "click OnFacebookUnlockBattle", "wait 1");
+				Assert.NotEqual("", game.Show("SharePanel"));
+				game.Do("click OnFacebook", "click OnWechat", "wait 1");
+				Assert.NotEqual("", game.Show("SharePanel"));
+				Assert.Equal("MainLogic", game.Scene);
+				Assert.Equal(1, (int)User(game.SaveFolder)["bigLevels"][1]["canOpen"]);
+				game.Do("click OnShareClose", "wait 1");
+				Assert.Equal("", game.Show("SharePanel"));
+				Assert.True(game.Errors == "", game.Errors);
 			}
 		}
 
