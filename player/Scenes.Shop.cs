@@ -8,9 +8,8 @@ namespace Player
 	{
 		// ---------------------------------------------------------------- MainLogic: shop, gems, purchases, language
 
-		/// <summary>The shop's treasure and shield tabs with their item pools and the buy panel, the gem tip
-		/// panels, the first-purchase gift, the recharge panel, the language switch and the share panel, with the
-		/// buttons that open them.</summary>
+		/// <summary>The shop's treasure and shield tabs with their item pools and the buy panel, the first-purchase
+		/// gift, the recharge panel, the language switch and the share panel, with the buttons that open them.</summary>
 		static void Purchases(GameObject ui, Managers managers, MainMenu menu, ToolsManagers tools)
 		{
 			Shop shop = ui.transform.Find("Shop").GetComponent<Shop>();
@@ -52,21 +51,7 @@ namespace Player
 			tip.label_Text = Label(tip.gameObject, "label_Text");
 			tip.label_Price = Label(tip.gameObject, "label_Price");
 
-			// The gem tip when resources are short, the one when gems are short too, and the language question.
-			if (tools.tween_diamondTipPanel == null)
-			{
-				tools.tween_diamondTipPanel = PanelTween(Child(tools.gameObject, "diamondTipPanel", false), tools);
-				GameObject panel = tools.tween_diamondTipPanel.gameObject;
-				tools.label_Title_DiamondTip = Label(panel, "label_Title_DiamondTip");
-				tools.label_Text_DiamondTip = Label(panel, "label_Text_DiamondTip");
-				tools.label_NeedGems = Label(panel, "label_NeedGems");
-				Button(panel, tools, "Button_BuyGems");
-			}
-			if (tools.tween_diamondTipPanel2 == null)
-			{
-				tools.tween_diamondTipPanel2 = PanelTween(Child(tools.gameObject, "diamondTipPanel2", false), tools);
-				Button(tools.tween_diamondTipPanel2.gameObject, tools, "Button_EnterShop");
-			}
+			// The language question.
 			tools.tween_ChangeLanguage = PanelTween(Child(tools.gameObject, "changeLanguagePanel", false), tools);
 			Button(tools.tween_ChangeLanguage.gameObject, tools, "Button_Ok_ChangeLanguage");
 

@@ -28,7 +28,9 @@ namespace Player
 			Add("Loading", LoadingScene);
 			Add("MainLogic", MainLogicScene);
 			Add("Battle", BattleScene);
+			Add("HeroBookScene", HeroBookScene);
 			BattlePrefabs();
+			ArmyPrefabs();
 		}
 
 		/// <summary>Objects a scene holds inactive: they and what they hold start switched off.</summary>
@@ -113,7 +115,7 @@ namespace Player
 			Button(first.upgradePanel, first, "Button_Ok_Upgrade");
 
 			FileDataInit data = Script<FileDataInit>("FileDataInit");
-			data.txtNames = new string[] { "Buildings,id", "Limits,id", "Soldiers,id", "Exp,id", "Recruit,id", "PVE,id", "LoadingTips,id", "Shop,id" };
+			data.txtNames = new string[] { "Buildings,id", "Limits,id", "Soldiers,id", "Exp,id", "Recruit,id", "PVE,id", "LoadingTips,id", "Heroes,id" };
 			Script<ObjectPools>("ObjectPools");
 
 			Connection account = Script<Connection>("AccountConnection");
@@ -281,6 +283,8 @@ namespace Player
 			Script<ChineseNotes>("ChineseNotes");
 			Script<BackgroundManagers>("BackgroundManagers");
 			Script<Camera_BigMap>("Camera_BigMap");
+			Army(ui, managers, tools);
+			Heroes(ui, managers, menu);
 			Purchases(ui, managers, menu, tools);
 		}
 

@@ -60,6 +60,8 @@ namespace GameServerStandIn
 			commands.Add("addObstacleReq", AddObstacleReq);
 			commands.Add("changeFreshmanReq", ChangeFreshmanReq);
 			commands.Add("heartBeatsReq", HeartBeatsReq);
+			AddArmyCommands();
+			AddHeroCommands();
 			AddBattleCommands();
 			AddShopCommands();
 		}
