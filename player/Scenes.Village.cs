@@ -94,13 +94,13 @@ namespace Player
 		/// (Idle_ShopPools keeps them; a tap on an item, renamed Shop_&lt;building&gt;, buys it).</summary>
 		static void ShopBuildings(Shop shop)
 		{
-			shop.titleButton = Child(shop.gameObject, "titleButton");
+			if (shop.titleButton == null) shop.titleButton = Child(shop.gameObject, "titleButton");
 			Button(shop.titleButton, shop, "Button_Resources");
 			Button(shop.titleButton, shop, "Button_Decorations");
 			Button(shop.titleButton, shop, "Button_Army");
 			Button(shop.titleButton, shop, "Button_Defenses");
-			shop.button_Back = Button(shop.gameObject, shop, "Button_Back");
-			shop.button_Close = Button(shop.gameObject, shop, "Button_Close");
+			if (shop.button_Back == null) shop.button_Back = Button(shop.gameObject, shop, "Button_Back");
+			if (shop.button_Close == null) shop.button_Close = Button(shop.gameObject, shop, "Button_Close");
 			shop.shopParent = Child(shop.gameObject, "shopParent").transform;
 			Idle_ShopPools pool = Script<Idle_ShopPools>(shop.transform.parent.gameObject, "Idle_ShopPools");
 			shop.originShopParent = pool.transform;

@@ -288,6 +288,7 @@ namespace Player
 			Army(ui, managers, tools);
 			Heroes(ui, managers, menu);
 			Village(managers, menu, tools, shop);
+			Purchases(ui, managers, menu, tools);
 		}
 
 		/// <summary>The account panel: a guest binds an account; a signed-in player sees the account and logs out.</summary>

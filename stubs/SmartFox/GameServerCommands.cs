@@ -64,6 +64,7 @@ namespace GameServerStandIn
 			AddArmyCommands();
 			AddHeroCommands();
 			AddBattleCommands();
+			AddShopCommands();
 		}
 
 		#region New users
