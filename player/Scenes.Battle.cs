@@ -146,7 +146,7 @@ namespace Player
 		}
 
 		/// <summary>What the battle's prefabs hold that their scripts read: a cannon's sixteen muzzles, one a
-		/// direction it turns to, and the attack log's row.</summary>
+		/// direction it turns to, the attack log's row, how a skill reaches its target and its name shows.</summary>
 		static void BattlePrefabs()
 		{
 			Engine.Prefabs["Item_Emall"] = AttackRow;
@@ -154,6 +154,20 @@ namespace Player
 				Transform[] points = new Transform[16];
 				for (int i = 0; i < points.Length; i++) points[i] = go.transform.Find("firePoint_" + i);
 				go.GetComponent<Rotate_DefenseBuilding>().firePoints = points;
+			};
+			// A skill thrown at its target (its Sk10NN_Effect ball flies there) rather than used where the hero stands.
+			Engine.Prefabs["Sk1010"] = delegate(GameObject go) { go.GetComponent<Skill>().mSkillType = Skill.SkillType.Fly; };
+			// A skill's name rises over the hero who used it (Map.ShowSkillTitle) and goes back to DataText's pool.
+			Engine.Prefabs["TextItem"] = delegate(GameObject go) {
+				TextItem item = go.GetComponent<TextItem>();
+				item.mTweenPos = go.AddComponent<TweenPosition>();
+				item.mTweenPos.enabled = false;
+				item.mTweenPos.eventReceiver = go;
+				item.mTweenPos.callWhenFinished = "PlayEnd";
+				item.mTweenScaleEx = go.AddComponent<TweenScaleEx>();
+				item.mTweenScaleEx.enabled = false;
+				item.mTweenToggle = go.AddComponent<UIButtonTween>();
+				item.mTweenToggle.resetOnPlay = true;
 			};
 		}
 

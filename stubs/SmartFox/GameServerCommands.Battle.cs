@@ -350,7 +350,8 @@ namespace GameServerStandIn
 		// fightingHeroes, warTotal (stars). The loot of the storages moves from the attacked player to the attacker
 		// and the collectors' goes to the attacker (what they hold is not kept here); with a star
 		// the attacker wins the trophies the search gave and the attacked player loses them, else the attacker
-		// loses and the attacked player wins. The attack goes into the attacked player's log.
+		// loses and the attacked player wins. The attack goes into the attacked player's log. How long the
+		// attacker's fallen heroes (heroReduces) take to revive is the real server's table: not kept here.
 		void UpdateProgressRateFightReq(ISFSObject request, ISFSObject reply)
 		{
 			UserState user = LoadUser(request.GetUtfString("userName"));

@@ -281,6 +281,79 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>A hero standing in its own hero house (Army_04) at raw, column: in the line-up.</summary>
+		static void Hero(JsonData user, string house, int raw, int column, string heroID)
+		{
+			user["buildings"].Add(Building(house, "Army_,Army_04", "Army_04_1", raw, column));
+			JsonData hero = new JsonData();
+			hero["uid"] = house + "_hero";
+			hero["heroID"] = heroID;
+			hero["lv"] = 1;
+			hero["starLv"] = 1;
+			hero["exp"] = 0;
+			hero["onFight"] = house;
+			if (!user.ContainsKey("heroes")) user["heroes"] = List();
+			user["heroes"].Add(hero);
+		}
+
+		/// <summary>The skill names risen over the heroes who used them, still showing.</summary>
+		static string Titles(Play game)
+		{
+			string titles = "";
+			foreach (object go in (System.Collections.IEnumerable)game.Invoke("UnityEngine.Engine", "AllObjects"))
+			{
+				string shown = (string)game.Invoke("Player.Session", "Describe", go);
+				if (shown.StartsWith("DebugManager/DataText/TextItem(Clone)/label (active)")) titles += Text(shown) + ";";
+			}
+			return titles;
+		}
+
+		[Fact]
+		public void HeroesPutDownFightWithTheirSkillsAndBuffsAndTheDefendersHeroFightsBack()
+		{
+			JsonData rival = Player("rival", "Rival", 800, 100, 0, 8);
+			Hero(rival, "army4", 56, 40, "Hero004");
+			using (Play game = SignedIn(change: u => { Hero(u, "army4", 56, 40, "Hero004"); Hero(u, "army5", 40, 56, "Hero009"); }, others: rival))
+			{
+				game.Do("click Button_Attack", "click OnBattleSearch");
+				Assert.True(game.WaitFor(() => InBattle(game)), game.Errors);
+				// A card for each hero of the line-up, before the troops; the defender's hero stands by its house.
+				Assert.Contains("spriteName=\"Icon_Hero004\"", game.Show("Soldier_0/mIcon/icon"));
+				Assert.Contains("spriteName=\"Icon_Hero009\"", game.Show("Soldier_1/mIcon/icon"));
+				Assert.Equal("x1", Text(game, "Soldier_1/label_Count"));
+				Assert.NotEqual("", game.Show("Hero004_Defense_0"));
+
+				game.Do("tap Soldier_0", "tap Point_2958", "tap Soldier_1", "tap Point_2962");
+				Assert.NotEqual("", game.Show("Hero004_0"));
+				Assert.NotEqual("", game.Show("Hero009_1"));
+				Assert.Equal("x0", Text(game, "Soldier_1/label_Count"));
+				// What shows while they fight, looked at each half second: the skill names risen over the heroes, the
+				// ranged hero's shots and thrown skill, its buffs, and the defender's hero coming out for them.
+				object guard = ((System.Collections.IList)game.Static("Map", "AllDefenseHero"))[0];
+				string seen = "";
+				for (int i = 0; i < 80 && !(seen.Contains("fell") && seen.Contains("Buff100;") && seen.Contains("nobuff")); i++)
+				{
+					seen += Titles(game) + game.Do("objects _Ball", "objects _Effect") + game.Show("Hero009_1").Replace("Buff1002, Buff1001", "Buff100;");
+					if (seen.Contains("Buff100;") && !game.Show("Hero009_1").Contains("Buff")) seen += "nobuff";
+					if (guard.GetType().GetProperty("TargetEnemy").GetValue(guard) != null) seen += "guarding";
+					if (game.Show("Hero004_0") == "" || game.Show("Hero004_Defense_0") == "") seen += "fell";
+					game.Do("wait 0.5");
+				}
+				// Fire Shot is thrown (its ball flies), Battle Cry gives Rage and Haste that last 5 s, Strike is the
+				// melee heroes' blow; the ranged hero shoots, the guard fights back and a melee hero falls.
+				foreach (string part in new[] { "Fire Shot;", "Sk1010_Effect(Clone)", "Battle Cry;", "Buff100;", "nobuff", "Strike;",
+					"Hero009_Ball(Clone)", "guarding", "fell" })
+					Assert.True(seen.Contains(part), part + " not seen: " + seen);
+
+				// The score lists the fallen hero among the losses.
+				bool attackerFell = game.Show("Hero004_0") == "";
+				game.Do("click Button_End", "click Button_Ok_QuitTips");
+				Assert.True(game.WaitFor(() => game.Show("panel_Score") != ""), game.Errors);
+				Assert.Equal(attackerFell, game.Show("panel_Score/soldiersParent/Soldier_0/mIcon/icon").Contains("Icon_Hero004"));
+				Assert.True(game.Errors == "", game.Errors);
+			}
+		}
+
 		/// <summary>Rival attacked Chief an hour ago and took 300 gold and 40 trophies, with these troops and record.</summary>
 		static void Attacked(JsonData chief)
 		{
@@ -386,9 +459,10 @@ namespace Game.Tests
 			}
 		}
 
-		static string Text(Play game, string name)
+		static string Text(Play game, string name) { return Text(game.Show(name)); }
+
+		static string Text(string shown)
 		{
-			string shown = game.Show(name);
 			int at = shown.IndexOf("text=\"") + 6;
 			return shown.Substring(at, shown.IndexOf('"', at) - at);
 		}
