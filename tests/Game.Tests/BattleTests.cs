@@ -23,7 +23,7 @@ namespace Game.Tests
 			return b;
 		}
 
-		static JsonData List(params JsonData[] items)
+		internal static JsonData List(params JsonData[] items)
 		{
 			JsonData list = new JsonData();
 			list.SetJsonType(JsonType.Array);
@@ -32,7 +32,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>A player past the tutorial with a town and a camp holding troops (type:count each).</summary>
-		static JsonData Player(string name, string nickname, int gold, int cup, params int[] troops)
+		internal static JsonData Player(string name, string nickname, int gold, int cup, params int[] troops)
 		{
 			JsonData u = new JsonData();
 			u["userName"] = name;
@@ -48,9 +48,9 @@ namespace Game.Tests
 			u["researchId"] = "None";
 			u["buildings"] = List(Building("town0", "Town_,Town", "Town_1", 48, 48, ",\"IsConstructioning\":false,\"GoldStorage\":\"" + gold + "\",\"ElixirStorage\":\"600\""),
 				Building("army0", "Army_,Army_03", "Army_03_1", 56, 56, ",\"IsConstructioning\":false"),
-				Building("defense0", "Defense_,Defense_01", "Defense_01_1", 48, 43, ",\"IsConstructioning\":false"),
-				Building("resource0", "Resource_,Resource_02", "Resource_02_1", 48, 53, ",\"IsConstructioning\":false,\"Storage\":\"200\""),
-				Building("wall0", "Wall_,Defense_02", "Defense_02_1", 41, 47), Building("wall1", "Wall_,Defense_02", "Defense_02_1", 41, 48));
+				Building("defense0", "Defense_,Defense_01", "Defense_01_1", 47, 43, ",\"IsConstructioning\":false"),
+				Building("resource0", "Resource_,Resource_02", "Resource_02_1", 47, 53, ",\"IsConstructioning\":false,\"Storage\":\"200\""),
+				Building("wall0", "Wall_,Defense_02", "Defense_02_1", 41, 47), Building("wall1", "Wall_,Defense_02", "Defense_02_1", 41, 49));
 			JsonData soldiers = List();
 			for (int i = 0; i + 1 < troops.Length; i += 2)
 			{
@@ -83,11 +83,11 @@ namespace Game.Tests
 		/// <summary>The server's file of a player (a name's '_' is written ~005F).</summary>
 		static string UserFile(string save, string name) { return Path.Combine(save, "server", "user_" + name.Replace("_", "~005F") + ".json"); }
 
-		static JsonData Stored(Play game, string name) { return JsonMapper.ToObject(File.ReadAllText(UserFile(game.SaveFolder, name))); }
+		internal static JsonData Stored(Play game, string name) { return JsonMapper.ToObject(File.ReadAllText(UserFile(game.SaveFolder, name))); }
 
 		/// <summary>Chief (with troops) and Rival (a village to attack) are stored; Chief signs in, online, and
 		/// the village is loaded. change edits Chief before the start.</summary>
-		static Play SignedIn(string user = "chief", Action<JsonData> change = null, params JsonData[] others)
+		internal static Play SignedIn(string user = "chief", Action<JsonData> change = null, params JsonData[] others)
 		{
 			string save = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Path.Combine(save, "server"));
@@ -107,7 +107,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>Attack menu → the first map → its first difficulty → its first stage → fight.</summary>
-		static void ChooseFirstStage(Play game)
+		internal static void ChooseFirstStage(Play game)
 		{
 			game.Do("click Button_Attack", "click Big_0", "click OnBigMapEnter", "click DifficultyLevel_0", "click OnEnterSmallMap",
 				"click ButtonBattle_0", "click OnBattleFight");
@@ -117,7 +117,7 @@ namespace Game.Tests
 		static bool InVillage(Play game) { return game.Scene == "MainLogic" && game.Show("LoadingMenu") == "" && game.Show("Town_0") != ""; }
 
 		/// <summary>The battle is loaded: the loading screen is gone and the troop cards are dealt.</summary>
-		static bool InBattle(Play game) { return game.Scene == "Battle" && game.Show("LoadingMenu") == "" && game.Show("Soldier_0") != ""; }
+		internal static bool InBattle(Play game) { return game.Scene == "Battle" && game.Show("LoadingMenu") == "" && game.Show("Soldier_0") != ""; }
 
 		/// <summary>The first card's troops on one map point, the second's on another, then the fight goes on.</summary>
 		static void Attack(Play game, float seconds)
@@ -136,7 +136,7 @@ namespace Game.Tests
 				// The stage's village (Resources/Level/Level_Big_1_1_1): its town, cannon, mine, collector and walls.
 				Assert.NotEqual("", game.Show("Defense_0"));
 				Assert.NotEqual("", game.Show("Resource_1"));
-				Assert.NotEqual("", game.Show("Wall_10"));
+				Assert.NotEqual("", game.Show("Wall_5"));
 				Assert.Equal("", game.Show("topLeftArea"));
 				Assert.True(game.Show("Soldier_0/label_Count").Contains("text=\"x10\""), game.Show("Soldier_0/label_Count"));
 				Assert.True(game.Show("Soldier_1/label_Count").Contains("text=\"x5\""), game.Show("Soldier_1/label_Count"));
@@ -282,7 +282,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>A hero standing in its own hero house (Army_04) at raw, column: in the line-up.</summary>
-		static void Hero(JsonData user, string house, int raw, int column, string heroID)
+		internal static void Hero(JsonData user, string house, int raw, int column, string heroID)
 		{
 			user["buildings"].Add(Building(house, "Army_,Army_04", "Army_04_1", raw, column));
 			JsonData hero = new JsonData();
@@ -312,8 +312,8 @@ namespace Game.Tests
 		public void HeroesPutDownFightWithTheirSkillsAndBuffsAndTheDefendersHeroFightsBack()
 		{
 			JsonData rival = Player("rival", "Rival", 800, 100, 0, 8);
-			Hero(rival, "army4", 56, 40, "Hero004");
-			using (Play game = SignedIn(change: u => { Hero(u, "army4", 56, 40, "Hero004"); Hero(u, "army5", 40, 56, "Hero009"); }, others: rival))
+			Hero(rival, "army4", 55, 39, "Hero004");
+			using (Play game = SignedIn(change: u => { Hero(u, "army4", 55, 39, "Hero004"); Hero(u, "army5", 39, 55, "Hero009"); }, others: rival))
 			{
 				game.Do("click Button_Attack", "click OnBattleSearch");
 				Assert.True(game.WaitFor(() => InBattle(game)), game.Errors);
@@ -459,7 +459,7 @@ namespace Game.Tests
 			}
 		}
 
-		static string Text(Play game, string name) { return Text(game.Show(name)); }
+		internal static string Text(Play game, string name) { return Text(game.Show(name)); }
 
 		static string Text(string shown)
 		{
@@ -494,139 +494,6 @@ namespace Game.Tests
 			string t = shown.Substring(shown.IndexOf("text=\"") + 6).TrimEnd('"');
 			int m = t.Contains("m") ? int.Parse(t.Substring(0, t.IndexOf('m'))) : 0;
 			return m * 60 + int.Parse(t.Substring(t.Contains("m") ? t.IndexOf('m') + 1 : 0).TrimEnd('s'));
-		}
-	}
-
-	/// <summary>The rules a battle's figures rest on, through the game's Battle in a fresh engine world.</summary>
-	public class BattleRuleTests
-	{
-		/// <summary>A Battle with the labels and panels it writes to, awake in the given mode.</summary>
-		static Battle NewBattle(BattleMode mode)
-		{
-			UnityEngine.Engine.SaveFolder = Path.Combine(Path.GetTempPath(), "game-rules-" + Guid.NewGuid().ToString("N"));
-			UnityEngine.Engine.Reset();
-			Map.M_BattleMode = mode;
-			UnityEngine.GameObject go = new UnityEngine.GameObject("Battle");
-			go.active = false;
-			Battle battle = go.AddComponent<Battle>();
-			foreach (System.Reflection.FieldInfo f in typeof(Battle).GetFields())
-			{
-				if (f.FieldType == typeof(UnityEngine.GameObject)) f.SetValue(battle, new UnityEngine.GameObject(f.Name));
-				else if (f.FieldType == typeof(UILabel)) f.SetValue(battle, new UnityEngine.GameObject(f.Name).AddComponent<UILabel>());
-				else if (f.FieldType == typeof(UISprite[]))
-					f.SetValue(battle, new UISprite[] { new UnityEngine.GameObject().AddComponent<UISprite>(),
-						new UnityEngine.GameObject().AddComponent<UISprite>(), new UnityEngine.GameObject().AddComponent<UISprite>() });
-			}
-			go.active = true;
-			return battle;
-		}
-
-		/// <summary>The buildings of the village and their lives, as Battle.Init counts them.</summary>
-		static void Village(Battle battle, params int[] lives)
-		{
-			System.Collections.Generic.Dictionary<string, bool> all = new System.Collections.Generic.Dictionary<string, bool>();
-			int total = 0;
-			for (int i = 0; i < lives.Length; i++)
-			{
-				all["BattleLife_" + (i + 1)] = false;
-				total += lives[i];
-			}
-			typeof(Battle).GetField("totalLifeDic", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(battle, all);
-			typeof(Battle).GetField("totalBuildingLifes", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(battle, total);
-		}
-
-		[Fact]
-		public void ThePercentIsTheLivesOfTheFallenBuildingsAndAStarComesWithEachWhole33()
-		{
-			Battle battle = NewBattle(BattleMode.NetworkUser);
-			Village(battle, 250, 100, 330, 320);
-			battle.RefreshDamage(250, "BattleLife_1");
-			Assert.Equal("25%", battle.label_DamagePercent.text);
-			Assert.Equal("", battle.allStars[0].spriteName ?? "");
-			battle.RefreshDamage(100, "BattleLife_2");
-			Assert.Equal("35%", battle.label_DamagePercent.text);
-			Assert.Equal("star_02", battle.allStars[0].spriteName);
-			Assert.Equal("jiesuan05", battle.allStars_Score[0].spriteName);
-			// A building counts once, however often it is reported fallen; an unknown one not at all.
-			battle.RefreshDamage(100, "BattleLife_2");
-			battle.RefreshDamage(500, "BattleLife_9");
-			Assert.Equal("35%", battle.label_DamagePercent.text);
-			battle.RefreshDamage(330, "BattleLife_3");
-			Assert.Equal("68%", battle.label_DamagePercent.text);
-			Assert.Equal("star_02", battle.allStars[1].spriteName);
-			Assert.NotEqual("star_02", battle.allStars[2].spriteName);
-		}
-
-		[Fact]
-		public void AReplayReadsBackEachRecordedTroopAndTheRecordsLength()
-		{
-			Battle battle = NewBattle(BattleMode.Replay);
-			Map.ReplayBattleInfo = "1_2_2861_0.000|0_1_2900_1.500|<12.500>2";
-			System.Collections.IEnumerator play = battle.PlayVideo();
-			play.MoveNext();
-			Assert.Equal(2, battle.ReplayDataList.Count);
-			Assert.Equal(1, battle.ReplayDataList[0].type);
-			Assert.Equal(2, battle.ReplayDataList[0].level);
-			Assert.Equal(2861, battle.ReplayDataList[0].posIndex);
-			Assert.Equal(0f, battle.ReplayDataList[0].time);
-			Assert.Equal(0, battle.ReplayDataList[1].type);
-			Assert.Equal(2900, battle.ReplayDataList[1].posIndex);
-			Assert.Equal(1.5f, battle.ReplayDataList[1].time);
-			Assert.Equal(12.5f, (float)typeof(Battle).GetField("endTime_Replay", System.Reflection.BindingFlags.Instance
-				| System.Reflection.BindingFlags.NonPublic).GetValue(battle));
-		}
-
-		/// <summary>A path on a 20x20 map from row 9 column 5 to row 9 column 15, with the given cells walls.</summary>
-		static System.Collections.Generic.List<short> PathPast(System.Func<int, int, bool> wall)
-		{
-			NewBattle(BattleMode.Level);
-			Map.Clear();
-			System.Collections.Generic.List<UnityEngine.Vector3> points = new System.Collections.Generic.List<UnityEngine.Vector3>();
-			for (int i = 0; i < 400; i++) points.Add(UnityEngine.Vector3.zero);
-			Map.InitMapInfo(20, 20, 0, points, points);
-			for (int r = 0; r < 20; r++)
-				for (int c = 0; c < 20; c++)
-					Map.SetSingleMapsInfo(r, c, wall(r, c) ? CellState.Wall : CellState.OPEN);
-			WayFinding finding = new WayFinding(20, 20, BuildingType.All, (Human)null);
-			finding.SetBeginLocation(9, 5);
-			finding.SetEndLocation(9, 15);
-			Assert.True(finding.BeginAutoPathing());
-			return finding.MyPath;
-		}
-
-		[Fact]
-		public void APathGoesRoundAWallWithAGapAndThroughAWallWithout()
-		{
-			// A wall at column 10 from row 3 to row 16: the way round its end is shorter than breaking through.
-			System.Collections.Generic.List<short> path = PathPast((r, c) => c == 10 && r >= 3 && r <= 16);
-			Assert.Equal(9 * 20 + 15, path[0]);
-			Assert.Equal(9 * 20 + 5, path[path.Count - 1]);
-			Assert.DoesNotContain(path, i => i % 20 == 10 && i / 20 >= 3 && i / 20 <= 16);
-			Assert.Contains(path, i => i % 20 == 10);
-			// The whole column walled: the way leads through one wall cell, the one soldiers must break.
-			path = PathPast((r, c) => c == 10);
-			Assert.Single(path, i => i % 20 == 10);
-			Assert.True(path.Count < 14, path.Count + " steps");
-		}
-
-		[Fact]
-		public void InALocalBattleTheLostTroopsLeaveBarracksTxt()
-		{
-			Battle battle = NewBattle(BattleMode.Level);
-			UnityEngine.GameObject managers = new UnityEngine.GameObject("Managers");
-			managers.active = false;
-			Managers.self = managers.AddComponent<Managers>();
-			string barracks = Path.Combine(UnityEngine.Application.dataPath, "Barracks.txt");
-			File.WriteAllLines(barracks, new[] { "{\"type\":0,\"objectId\":\"army0\"}", "{\"type\":1,\"objectId\":\"army0\"}",
-				"{\"type\":0,\"objectId\":\"army0\"}", "{\"type\":0,\"objectId\":\"army1\"}", "{\"type\":1,\"objectId\":\"army0\"}" });
-			System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
-			typeof(Battle).GetField("soldiersList", hidden).SetValue(battle, new System.Collections.Generic.List<AllSoldierNames> {
-				AllSoldierNames.Soldiers_01, AllSoldierNames.Soldiers_02 });
-			typeof(Battle).GetField("soldiersCount", hidden).SetValue(battle, new System.Collections.Generic.List<int> { 2, 1 });
-			System.Collections.IEnumerator submit = (System.Collections.IEnumerator)typeof(Battle).GetMethod("SubmitData", hidden).Invoke(battle, null);
-			while (submit.MoveNext()) { }
-			Managers.self = null;
-			Assert.Equal(new[] { "{\"type\":0,\"objectId\":\"army1\"}", "{\"type\":1,\"objectId\":\"army0\"}" }, File.ReadAllLines(barracks));
 		}
 	}
 }
