@@ -285,6 +285,7 @@ namespace Player
 			Script<Camera_BigMap>("Camera_BigMap");
 			Army(ui, managers, tools);
 			Heroes(ui, managers, menu);
+			Purchases(ui, managers, menu, tools);
 		}
 
 		/// <summary>The account panel: a guest binds an account; a signed-in player sees the account and logs out.</summary>

@@ -63,6 +63,7 @@ namespace GameServerStandIn
 			AddArmyCommands();
 			AddHeroCommands();
 			AddBattleCommands();
+			AddShopCommands();
 		}
 
 		#region New users
