@@ -34,6 +34,8 @@ namespace UnityEngine
 		static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
+		/// <summary>The coroutines' yields so far, and how many there were when this frame began.</summary>
+		static long yields, frameYields;
 		static readonly List<KeyValuePair<Object, float>> doomed = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<string, Object> loadedAssets = new Dictionary<string, Object>();
 		static readonly List<PendingLoad> pendingLoads = new List<PendingLoad>();
@@ -58,11 +60,13 @@ namespace UnityEngine
 
 		// ---------------------------------------------------------------- frames
 
-		/// <summary>Runs one frame: Start, FixedUpdate, Update, coroutines, LateUpdate, Destroy, scene loads.</summary>
+		/// <summary>Runs one frame: scene loads, Start, FixedUpdate, Update, coroutines, LateUpdate, Destroy.</summary>
 		public static void Frame()
 		{
 			Time.Advance(Step);
+			frameYields = yields;
 			Input.NextFrame();
+			StepLoads();
 			List<MonoBehaviour> list = new List<MonoBehaviour>(behaviours);
 			foreach (MonoBehaviour b in list)
 				if (Runs(b) && !b.started)
@@ -75,7 +79,6 @@ namespace UnityEngine
 			StepCoroutines();
 			foreach (MonoBehaviour b in list) if (Runs(b) && b.started) Run(b, ref b.lateUpdate, "LateUpdate");
 			StepDestroys();
-			StepLoads();
 		}
 
 		/// <summary>Runs frames for this many seconds of game time at timeScale 1.</summary>
@@ -288,16 +291,20 @@ namespace UnityEngine
 			return c;
 		}
 
+		/// <summary>Resumes the coroutines as Unity does: after Update, each in the order of its last yield, and one
+		/// that yielded in this frame's Start or Update in the next frame.</summary>
 		static void StepCoroutines()
 		{
+			long frameStart = frameYields;
 			foreach (Coroutine c in coroutines.ToArray())
 			{
 				if (c.done) continue;
 				if (c.owner.destroyed) { Finish(c); continue; }
-				if (Waiting(c)) continue;
+				if (c.yieldIndex > frameStart || Waiting(c)) continue;
 				Advance(c);
 			}
 			coroutines.RemoveAll(c => c.done);
+			coroutines.Sort((a, b) => a.yieldIndex.CompareTo(b.yieldIndex));
 		}
 
 		static bool Waiting(Coroutine c)
@@ -325,6 +332,7 @@ namespace UnityEngine
 				IEnumerator nested = y as IEnumerator;
 				if (nested != null) { c.stack.Push(nested); continue; }
 				c.waitFor = y;
+				c.yieldIndex = ++yields;
 				if (y is WaitForSeconds) c.resumeTime = Time.time + ((WaitForSeconds)y).seconds;
 				return;
 			}

@@ -226,6 +226,7 @@ namespace UnityEngine
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitFor;
 		internal float resumeTime;
+		internal long yieldIndex;
 		internal bool done;
 	}
 
