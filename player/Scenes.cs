@@ -116,7 +116,7 @@ namespace Player
 			Button(first.upgradePanel, first, "Button_Ok_Upgrade");
 
 			FileDataInit data = Script<FileDataInit>("FileDataInit");
-			data.txtNames = new string[] { "Buildings,id", "Limits,id", "Soldiers,id", "Exp,id", "Recruit,id", "PVE,id", "LoadingTips,id", "Heroes,id" };
+			data.txtNames = new string[] { "Buildings,id", "Limits,id", "Soldiers,id", "Exp,id", "Recruit,id", "PVE,id", "LoadingTips,id", "Heroes,id", "Tutorial,id" };
 			Script<ObjectPools>("ObjectPools");
 
 			Connection account = Script<Connection>("AccountConnection");
@@ -197,20 +197,6 @@ namespace Player
 			// The tutorial overlay that goes on into the village with the player.
 			start.root_Tutorial = new GameObject("root_Tutorial");
 			Tutorial(start.root_Tutorial);
-		}
-
-		static void Tutorial(GameObject root)
-		{
-			DotaTutorial tutorial = Script<DotaTutorial>(root, "DotaTutorial");
-			// The barracks and the camp the tutorial starts the village with (obstacles are added by Init).
-			tutorial.initBuildingList = new List<AllBuildingName> { AllBuildingName.Army_01, AllBuildingName.Army_03 };
-			// The intro dialogs 0..9 and the naming dialog 10.
-			List<GameObject> dialogs = new List<GameObject>();
-			for (int i = 0; i <= 10; i++) dialogs.Add(Child(tutorial.gameObject, "dialog_" + i, false));
-			tutorial.dialogArray = dialogs.ToArray();
-			tutorial.button_Dialog = Button(tutorial.gameObject, tutorial, "Button_Dialog");
-			tutorial.button_OK_Name = Button(tutorial.gameObject, tutorial, "Button_OK_Name");
-			tutorial.label_InputName = Label(dialogs[10], "label_InputName");
 		}
 
 		// ---------------------------------------------------------------- Loading

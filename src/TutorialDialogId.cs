@@ -6,6 +6,8 @@ public enum TutorialDialogId
 {
 	Empty = 0,
 	Dialog_10 = 10,
+	Dialog_11 = 11,
+	Dialog_12 = 12,
 	Dialog_16 = 16,
 	Dialog_18 = 18,
 	Dialog_19 = 19,
