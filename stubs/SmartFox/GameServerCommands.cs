@@ -684,7 +684,8 @@ namespace GameServerStandIn
 		// userName, password, uid, totalData, obstacleData, onFight, nickname: the end of the local tutorial uploads
 		// its whole village (Managers.TutorialFinishAsync). Entries are split by '!', fields by '#':
 		// type#objectId#data#flag#name; every '"' of totalData comes escaped as '\"'. The tutorial's hero stands in
-		// the camp onFight names, and the tutorial is done.
+		// the camp onFight names, and the tutorial is done: freshman 3, where the follow-up tutorials begin (the
+		// client moves it on 3 -> 5 -> 0, and hides the equipment and chest buttons while it is 3).
 		void AddFreeMapsInfoReq(ISFSObject request, ISFSObject reply)
 		{
 			UserState user = LoadUser(request.GetUtfString("userName"));
@@ -707,7 +708,7 @@ namespace GameServerStandIn
 				user.heroes[0].onFight = onFight;
 			}
 			user.nickname = request.GetUtfString("nickname");
-			user.freshman = 0;
+			user.freshman = 3;
 			SaveUser(user);
 			reply.PutInt("result", DONE);
 		}
