@@ -192,7 +192,8 @@ namespace Game.Tests
 				Assert.Contains("text=\"500\"", game.Show("mTotalCost"));
 				game.Do("click OnBtnDoneClick", "wait 1");
 				Assert.Contains("text=\"2000\"", game.Show("label_TotalElixirs"));
-				Assert.Contains("text=\"Researching: 1m left\"", game.Show("mTimeText"));
+				// The label is refreshed every tenth frame: it shows the minute or its last seconds.
+				Assert.Matches("text=\"Researching: (1m|59s) left\"", game.Show("mTimeText"));
 				Assert.NotEqual("", game.Show("Army_1/ResearchBar(Clone)"));
 				game.Do("wait 61");
 				Assert.Contains("text=\"lv.2\"", game.Show("SoldierItem_0/mLevelText"));
