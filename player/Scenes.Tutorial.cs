@@ -25,7 +25,6 @@ namespace Player
 			tutorial.background_Black = Child(go, "background_Black", false);
 			tutorial.background_Gray = Child(go, "background_Gray", false);
 			tutorial.dontTouch_Dialog = Child(go, "dontTouch_Dialog", false);
-			tutorial.dontTouch_Dialog.AddComponent<BoxCollider>();
 			tutorial.loading = Child(go, "loading", false);
 			tutorial.finger = Child(go, "finger", false);
 			tutorial.defaultFingerPos = Child(go, "defaultFingerPos").transform;
