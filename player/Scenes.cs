@@ -15,6 +15,7 @@ namespace Player
 			Options o = session.Options;
 			Engine.Scenes.Clear();
 			Engine.AssetFolders.Clear();
+			Engine.Prefabs.Clear();
 			Engine.AssetFolders["ObjectPools"] = typeof(GameObject);
 			Engine.AssetFolders["CollectionDatas"] = typeof(GameObject);
 			Engine.AssetFolders["Musics"] = typeof(AudioClip);
@@ -26,6 +27,7 @@ namespace Player
 			Add("StartGame", StartGameScene);
 			Add("Loading", LoadingScene);
 			Add("MainLogic", MainLogicScene);
+			Tools();
 		}
 
 		/// <summary>Objects a scene holds inactive: they and what they hold start switched off.</summary>
@@ -101,6 +103,9 @@ namespace Player
 
 		// ---------------------------------------------------------------- First
 
+		/// <summary>The JsonData tables FileDataInit loads, each with the field that keys its rows.</summary>
+		static readonly string[] Tables = { "Buildings,id", "Limits,id", "Soldiers,id", "Exp,id", "Recruit,id", "PVE,id", "LoadingTips,id" };
+
 		static void FirstScene(Options o)
 		{
 			MainCamera();
@@ -110,7 +115,7 @@ namespace Player
 			Button(first.upgradePanel, first, "Button_Ok_Upgrade");
 
 			FileDataInit data = Script<FileDataInit>("FileDataInit");
-			data.txtNames = new string[] { "Buildings,id", "Limits,id", "Soldiers,id", "Exp,id", "Recruit,id", "PVE,id", "LoadingTips,id" };
+			data.txtNames = Tables;
 			Script<ObjectPools>("ObjectPools");
 
 			Connection account = Script<Connection>("AccountConnection");

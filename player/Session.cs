@@ -136,11 +136,13 @@ namespace Player
 			Engine.Frame();
 		}
 
-		/// <summary>Typing into an input: its UIInput's text, else its UILabel's.</summary>
+		/// <summary>Typing into an input: its UIInput's text, else its UILabel's; on a pop-up list, the item picked.</summary>
 		void TypeText(string name, string text)
 		{
 			GameObject go = Find(name);
 			if (go == null) return;
+			foreach (Component c in go.GetComponents<Component>())
+				if (c.GetType().Name == "UIPopupList") { SetMember(c, "selection", text); Engine.Frame(); return; }
 			Component input = go.GetComponent("UIInput") ?? go.GetComponent("UILabel");
 			if (input == null) { Print(name + " takes no text"); return; }
 			SetMember(input, "text", text);
@@ -210,11 +212,16 @@ namespace Player
 			parts.Add(Path(go.transform) + (go.active ? " (active)" : " (inactive)"));
 			foreach (Component c in go.GetComponents<Component>())
 			{
-				if (c is Transform) continue;
+				if (c is Transform)
+				{
+					if (go.transform.localEulerAngles != Vector3.zero) parts.Add("rotation=" + go.transform.localEulerAngles);
+					continue;
+				}
 				string state = "";
-				foreach (string member in new[] { "text", "spriteName", "isChecked", "sliderValue", "fillAmount", "selection" })
+				foreach (string member in new[] { "text", "spriteName", "isChecked", "sliderValue", "fillAmount", "selection", "collection", "CurrentClip" })
 				{
 					object v = GetMember(c, member);
+					if (v != null && !(v is string) && !v.GetType().IsPrimitive) v = v is UnityEngine.Object ? ((UnityEngine.Object)v).name : GetMember(v, "name");
 					if (v != null) state += " " + member + "=" + (v is string ? "\"" + v + "\"" : Convert.ToString(v, CultureInfo.InvariantCulture));
 				}
 				parts.Add(c.GetType().Name + state);

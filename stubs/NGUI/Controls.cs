@@ -101,10 +101,13 @@ public class UICheckbox : MonoBehaviour
 	}
 }
 
-/// <summary>A drop-down list of items; a change of selection sends functionName with it to eventReceiver.</summary>
+/// <summary>A drop-down list of items; a change of selection shows on textLabel and sends functionName with it to
+/// eventReceiver.</summary>
 public class UIPopupList : MonoBehaviour
 {
 	public List<string> items = new List<string>();
+	/// <summary>The label that shows the selection.</summary>
+	public UILabel textLabel;
 	public GameObject eventReceiver;
 	public string functionName = "OnSelectionChange";
 
@@ -121,6 +124,7 @@ public class UIPopupList : MonoBehaviour
 			if (mSelectedItem != value)
 			{
 				mSelectedItem = value;
+				if (textLabel != null) textLabel.text = value;
 
 				if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
 					eventReceiver.SendMessage(functionName, mSelectedItem, SendMessageOptions.DontRequireReceiver);

@@ -22,6 +22,9 @@ namespace UnityEngine
 		public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
 		/// <summary>Top folder under Resources → the kind of asset it holds (prefabs are GameObject).</summary>
 		public static readonly Dictionary<string, Type> AssetFolders = new Dictionary<string, Type>();
+		/// <summary>Prefab name → what the start puts in it that the game's code finds by name or tag (children,
+		/// their tags and colliders); the rest of the prefab stays a placeholder.</summary>
+		public static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>();
 		/// <summary>Where log lines go; errors are also kept in Errors.</summary>
 		public static Action<LogType, string> LogHandler;
 		public static readonly List<string> Errors = new List<string>();
@@ -597,7 +600,10 @@ namespace UnityEngine
 		{
 			Object asset;
 			if (loadedAssets.TryGetValue(path, out asset) && asset) return asset;
-			string file = Path.Combine(ResourcesFolder, path.Replace('\\', '/') + ".txt");
+			// The save folder stands for the project's Assets folder (Application.dataPath), whose
+			// Resources the level editor writes: a text asset there comes before the game's own.
+			string file = Path.Combine(SaveFolder, "Resources", path.Replace('\\', '/') + ".txt");
+			if (!File.Exists(file)) file = Path.Combine(ResourcesFolder, path.Replace('\\', '/') + ".txt");
 			string name = path.Substring(path.LastIndexOfAny(new[] { '/', '\\' }) + 1);
 			Type kind;
 			if (File.Exists(file))
@@ -611,6 +617,12 @@ namespace UnityEngine
 					go.placeholder = true;
 					Type script = FindComponentType(name);
 					if (script != null && !IsLibraryType(script)) Fill(go.AddComponent(script), null, 0, false);
+					Action<GameObject> content;
+					if (Prefabs.TryGetValue(name, out content))
+					{
+						content(go);
+						foreach (Transform t in go.GetComponentsInChildren<Transform>()) t.gameObject.asset = t.gameObject.placeholder = true;
+					}
 					asset = go;
 				}
 				else asset = (Object)Activator.CreateInstance(kind);

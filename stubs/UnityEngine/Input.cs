@@ -44,7 +44,7 @@ namespace UnityEngine
 		internal static bool IsUI(GameObject go)
 		{
 			for (Transform t = go.transform; t != null; t = t.parent)
-				if (t.gameObject.GetComponent("UIRoot") != null) return true;
+				foreach (Component c in t.gameObject.GetComponents<Component>()) if (c.GetType().Name == "UIRoot") return true;
 			return false;
 		}
 

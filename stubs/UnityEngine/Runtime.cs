@@ -122,8 +122,9 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		/// <summary>A TextAsset from Resources/&lt;path&gt;.txt, else a placeholder asset of the kind its
-		/// folder holds (Engine.AssetFolders), else null.</summary>
+		/// <summary>A TextAsset from Resources/&lt;path&gt;.txt (the save folder's Resources first, as the
+		/// editor's Assets/Resources), else a placeholder asset of the kind its folder holds
+		/// (Engine.AssetFolders), else null.</summary>
 		public static Object Load(string path) { return Engine.LoadAsset(path); }
 		public static Object Load(string path, Type type)
 		{

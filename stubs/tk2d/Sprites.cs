@@ -138,6 +138,9 @@ public class tk2dAnimatedSprite : tk2dSprite
 		return anim != null ? anim.GetClipIdByName(name) : -1;
 	}
 
+	/// <summary>The clip playing or last played.</summary>
+	public tk2dSpriteAnimationClip CurrentClip { get { return currentClip; } }
+
 	public bool IsPlaying (string name)
 	{
 		return playing && currentClip != null && currentClip.name == name;
