@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -20,6 +21,9 @@ namespace Player
 			Add("SkillEffectItem", SkillEffectItemScene);
 			Add("tk2dDemoButtonController", tk2dDemoButtonScene);
 			Add("tk2dDemoReloadController", tk2dDemoReloadScene);
+			Add("First_SkillTest", FirstSkillTestScene);
+			Add("Start_SkillTest", StartSkillTestScene);
+			Add("Battle_SkillTest", BattleSkillTestScene);
 			Add("Editor_Script", EditorScene);
 			Add("LevelEditor", LevelEditorScene);
 		}
@@ -35,6 +39,93 @@ namespace Player
 				button.tag = tag;
 				button.AddComponent<BoxCollider>();
 			}
+		}
+
+		// ---------------------------------------------------------------- the skill test
+
+		/// <summary>The skill test's boot: the tables, the pools, and the heroes picked (kept across its scenes).</summary>
+		static void FirstSkillTestScene()
+		{
+			MainCamera();
+			FileDataInit data = Script<FileDataInit>("FileDataInit");
+			data.txtNames = Tables;
+			Script<ObjectPools>("ObjectPools");
+			Script<HeroData_SkillTest>("HeroData_SkillTest");
+			Script<First_SkillTest>("First_SkillTest");
+		}
+
+		/// <summary>How many heroes the skill test offers: every hero (AllSoldierNames from Hero001).</summary>
+		const int SkillTestHeroes = 24;
+
+		/// <summary>Picking the heroes: a row of attackers and a row of defenders, each with its checkbox, star,
+		/// level and skill button; the skill picker; Button_Next.</summary>
+		static void StartSkillTestScene()
+		{
+			GameObject ui = UIRoot();
+			Start_SkillTest start = Script<Start_SkillTest>(ui, "Start_SkillTest");
+			GameObject root = start.gameObject;
+			start.dontTouch = Child(root, "dontTouch", false);
+			List<Button_SkillTest> attack = new List<Button_SkillTest>(), defense = new List<Button_SkillTest>();
+			for (int i = 0; i < SkillTestHeroes; i++)
+			{
+				attack.Add(HeroButton(root, "Attack_" + i, "Button_Skill"));
+				defense.Add(HeroButton(root, "Defense_" + i, "Button_Skill"));
+			}
+			start.attackList = attack.ToArray();
+			start.defenseList = defense.ToArray();
+			start.mInfo_SkillTest = Skills(root, "Button_Close");
+			hidden.Add(start.mInfo_SkillTest.gameObject);
+			Button(root, start, "Button_Next");
+		}
+
+		/// <summary>A hero's button: its name, star and level, a checkbox, and the button that sends handler.</summary>
+		static Button_SkillTest HeroButton(GameObject parent, string name, string handler)
+		{
+			Button_SkillTest hero = Script<Button_SkillTest>(parent, name);
+			hero.label_Name = Label(hero.gameObject, "label_Name");
+			hero.label_StarLevel = Label(hero.gameObject, "label_StarLevel");
+			hero.label_StarLevel.text = "1";
+			hero.label_Level = Label(hero.gameObject, "label_Level");
+			hero.label_Level.text = "1";
+			hero.mCheckBox = Script<UICheckbox>(hero.gameObject, "mCheckBox");
+			hero.mCheckBox.startsChecked = false;
+			hero.mCheckBox.gameObject.AddComponent<BoxCollider>();
+			Button(hero.gameObject, hero, handler);
+			return hero;
+		}
+
+		/// <summary>The fight: the map with the defenders (SkillTest) and a button for each attacker.</summary>
+		static void BattleSkillTestScene()
+		{
+			Camera map = Script<Camera>("camera_bigmap");
+			SkillTest test = Script<SkillTest>("SkillTest");
+			test.camera_bigmap = map;
+			test.IsBattleMode = true;
+			GameObject ui = UIRoot();
+			DataSet();
+			Script<LineRange>("LineRange");
+			Script<BroadcastText>(ui, "BroadcastText");
+			Script<ChineseNotes>("ChineseNotes");
+			// The village's panels it keeps references to, closed.
+			test.mShop = Script<Shop>(ui, "Shop");
+			test.mEmallPanel = Script<EmallPanel>(ui, "EmallPanel");
+			test.mRecharge = Script<Recharge>(ui, "Recharge");
+			test.mHeroRecreation = Script<HeroRecreation>(ui, "HeroRecreation");
+			test.mAttackTipsPanel = Script<AttackTipsPanel>(ui, "AttackTipsPanel");
+			test.mAccountInfo = Script<AccountInfo>(ui, "AccountInfo");
+			foreach (Component panel in new Component[] { test.mShop, test.mEmallPanel, test.mRecharge, test.mHeroRecreation, test.mAttackTipsPanel, test.mAccountInfo })
+				hidden.Add(panel.gameObject);
+			Battle_SkillTest battle = Script<Battle_SkillTest>(ui, "Battle_SkillTest");
+			battle.loadingObj = Child(battle.gameObject, "loadingObj");
+			List<Button_SkillTest> heroes = new List<Button_SkillTest>();
+			for (int i = 0; i < SkillTestHeroes; i++)
+			{
+				Button_SkillTest hero = HeroButton(battle.gameObject, "Hero_" + i, "PutDownHero");
+				hidden.Add(hero.gameObject);
+				heroes.Add(hero);
+			}
+			battle.allButton_SkillTestList = heroes.ToArray();
+			Button(battle.gameObject, battle, "Button_PreviousScene");
 		}
 
 		// ---------------------------------------------------------------- the level editor
@@ -199,6 +290,27 @@ namespace Player
 
 		// ---------------------------------------------------------------- test scenes
 
+		/// <summary>The game's tables in Config as the scene awakes, loaded by the game's own FileDataInit: the
+		/// test scenes that read them were run with the tables at hand (in the code's era Config kept them in
+		/// PlayerPrefs, from an earlier run).</summary>
+		static void TablesAtHand()
+		{
+			FileDataInit data = Script<FileDataInit>("FileDataInit");
+			data.txtNames = Tables;
+			Script<ObjectPools>("ObjectPools");
+			Script<TablesLoader>("TablesLoader");
+		}
+
+		/// <summary>Runs FileDataInit.InitConfigInfo to its end as it awakes (after FileDataInit and ObjectPools).</summary>
+		public class TablesLoader : MonoBehaviour
+		{
+			void Awake()
+			{
+				IEnumerator load = FileDataInit.self.InitConfigInfo();
+				while (load.MoveNext()) { }
+			}
+		}
+
 		/// <summary>The animation viewer: the unit's clips are named &lt;unit&gt;_1_&lt;action&gt;_&lt;direction&gt;,
 		/// and the animation is named after the unit.</summary>
 		static void Test4Scene()
@@ -260,6 +372,7 @@ namespace Player
 		/// <summary>The JALVALIN panels: equipment, chests, hero recruiting and the battle menu, with their buttons.</summary>
 		static void Test_JALVALINScene()
 		{
+			TablesAtHand();
 			GameObject ui = UIRoot();
 			Test_JALVALIN test = Script<Test_JALVALIN>(ui, "Test_JALVALIN");
 			test.m_EquipmentStrengthen = Script<EquipmentStrengthen>(ui, "EquipmentStrengthen").gameObject;

@@ -1,0 +1,232 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The developers' tools from their own starts: the level editor, the skill test, the test
+	/// scenes and the 2D Toolkit demos; and the rules they rest on.</summary>
+	public class ToolTests
+	{
+		/// <summary>A member of a game object (field or property, any visibility).</summary>
+		static object Member(object o, string name)
+		{
+			for (Type t = o.GetType(); t != null; t = t.BaseType)
+			{
+				PropertyInfo p = t.GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (p != null) return p.GetValue(o);
+				FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (f != null) return f.GetValue(o);
+			}
+			throw new ArgumentException("no member " + name);
+		}
+
+		/// <summary>The script of this class on the active object with this name or path.</summary>
+		static object Script(Play game, string obj, string type)
+		{
+			object go = game.Invoke("UnityEngine.GameObject", "Find", obj);
+			Assert.True(go != null, "no object " + obj);
+			return go.GetType().GetMethod("GetComponent", new[] { typeof(string) }).Invoke(go, new object[] { type });
+		}
+
+		/// <summary>The level editor opened on a new level (its start scene, Button_Enter).</summary>
+		static Play Editor(string saveFolder = null)
+		{
+			Play game = new Play(saveFolder: saveFolder, scene: "Editor_Script");
+			game.Do("wait 1", "click Button_Enter");
+			Assert.True(game.WaitFor(() => game.Scene == "LevelEditor" && game.Show("LevelEditor/dontTouch") == ""), game.Errors);
+			return game;
+		}
+
+		/// <summary>Picks a building of the type and number and places it where the editor put it, or
+		/// dragged that many pixels to the right.</summary>
+		static void Place(Play game, string type, string number, string building, int drag = 0)
+		{
+			game.Do("type buildingType_PopList " + type);
+			if (number != null) game.Do("type serialNumber_PopList " + number);
+			game.Do("click Button_OK");
+			string image = building + "/" + number + "_image(Clone)/" + building;
+			if (drag != 0) game.Do("drag " + image + " " + drag + " 0");
+			game.Do("tap Button(Clone)/Button_OK");
+		}
+
+		static string Level(Play game, string id)
+		{
+			return File.ReadAllText(Path.Combine(game.SaveFolder, "Resources", "Level", id + ".txt"));
+		}
+
+		[Fact]
+		public void TheLevelEditorPlacesBuildingsAndAHerosHouseSavesTheLevelAndOpensItAgain()
+		{
+			string save;
+			using (Play game = Editor())
+			{
+				save = game.SaveFolder;
+				Place(game, "Defense", "Defense_01", "Defense_0");
+				Place(game, "Army", "Army_04", "Army_0", drag: 300);
+				// The hero house's hero: Hero002 at level 5 with the skills Sk1001 (the default) and Sk1003.
+				game.Do("tap Army_0/Army_04_image(Clone)/Army_0");
+				Assert.Contains("text=\"None\"", game.Show("label_HaveHero"));
+				game.Do("click Button_ShowHeroMenu", "type label_HeroId Hero002", "type label_HeroLevel 5",
+					"click Button_SetHeroSkill", "click Sk1003", "click Button_LevelEditor_Close", "click Button_SaveHeroInfo");
+				Assert.Contains("text=\"Sk1001,Sk1003,\"", game.Show("label_HeroSkillList"));
+				game.Do("type small_Number_PopList 3", "click Button_ShowSavePanel", "click Button_SaveFile", "wait 1");
+				Assert.Contains("text=\"Saved\"", game.Show("LevelEditorMenu/label_Warning"));
+
+				string[] lines = Level(game, "Level_Big_1_1_3").Split('\n', StringSplitOptions.RemoveEmptyEntries);
+				Assert.Equal(3, lines.Length);
+				Assert.StartsWith("Defense_0{", lines[0]);
+				Assert.Contains("\"name\":\"Army_,Army_04\"", lines[1]);
+				Assert.StartsWith("Hero_", lines[2]);
+				Assert.Contains("\"heroID\":\"Hero002\",\"lv\":5,\"starLv\":1", lines[2]);
+				Assert.Contains("\"skillInfo\":\"Sk1001,Sk1003,\"", lines[2]);
+
+				game.Do("click Button_Back");
+				Assert.True(game.WaitFor(() => game.Scene == "Editor_Script"), game.Errors);
+				game.Do("wait 1", "click mCheck", "type label_big_number 1", "type label_big_difficulty 1", "type label_small_number 3", "click Button_Enter");
+				Assert.True(game.WaitFor(() => game.Scene == "LevelEditor" && game.Show("LevelEditor/dontTouch") == ""), game.Errors);
+				Assert.NotEqual("", game.Show("Defense_0"));
+				Assert.Contains("selection=\"3\"", game.Show("small_Number_PopList"));
+				game.Do("tap Army_0/Army_04_image(Clone)/Army_0");
+				Assert.Contains("text=\"Hero\"", game.Show("label_HaveHero"));
+				game.Do("click Button_ShowHeroMenu");
+				Assert.Contains("text=\"Hero002\"", game.Show("label_HeroId"));
+				Assert.True(game.Errors == "", game.Errors);
+			}
+			Directory.Delete(save, true);
+		}
+
+		[Fact]
+		public void TheEditorsStartWarnsOfALevelThatIsNotThere()
+		{
+			using (Play game = new Play(scene: "Editor_Script"))
+			{
+				game.Do("wait 1", "click mCheck", "type label_big_number 9", "type label_big_difficulty 9", "type label_small_number 9", "click Button_Enter", "wait 1");
+				Assert.Equal("Editor_Script", game.Scene);
+				Assert.Contains("text=\"No such level\"", game.Show("Editor_Script/label_Warning"));
+			}
+		}
+
+		[Fact]
+		public void ADeletedHeroHouseLeavesTheLevelWithItsHeroAndAHeroSavedTwiceIsOneLine()
+		{
+			using (Play game = Editor())
+			{
+				Place(game, "Army", "Army_04", "Army_0");
+				Place(game, "Army", "Army_04", "Army_1", drag: 300);
+				foreach (string house in new[] { "Army_0", "Army_1" })
+					game.Do("tap " + house + "/Army_04_image(Clone)/" + house, "click Button_ShowHeroMenu", "click Button_SaveHeroInfo", "click Button_Close_HeroPanel");
+				game.Do("click Button_ShowSavePanel", "click Button_SaveFile", "wait 1");
+				Assert.Equal(2, Level(game, "Level_Big_1_1_1").Split('\n').Count(l => l.StartsWith("Hero_")));
+
+				game.Do("tap Army_0/Army_04_image(Clone)/Army_0", "click Button_Delete");
+				game.Do("click Button_ShowSavePanel", "click Button_SaveFile", "wait 1");
+				string[] lines = Level(game, "Level_Big_1_1_1").Split('\n', StringSplitOptions.RemoveEmptyEntries);
+				Assert.Equal(2, lines.Length);
+				Assert.StartsWith("Army_1{", lines[0]);
+				string house1 = (string)Member(Script(game, "Army_1", "Army_04"), "ObjectId");
+				Assert.Contains("\"houseObjectId\":\"" + house1 + "\"", lines[1]);
+				Assert.Equal(lines, File.ReadAllText(Path.Combine(game.SaveFolder, "TempLevel.txt")).Split('\n', StringSplitOptions.RemoveEmptyEntries));
+			}
+		}
+
+		[Fact]
+		public void TheEditorsLevelsAndPlacesHaveTheirLimits()
+		{
+			using (Play game = Editor())
+			{
+				object menu = Script(game, "LevelEditorMenu", "LevelEditorMenu");
+				Func<int> levels = () => ((System.Collections.IList)Member(Member(menu, "level_PopList"), "items")).Count;
+				game.Do("type buildingType_PopList Town");
+				Assert.Equal(30, levels());
+				game.Do("type buildingType_PopList Defense");
+				foreach (var limit in new[] { ("Defense_01", 30), ("Defense_02", 9), ("Defense_06", 1) })
+				{
+					game.Do("type serialNumber_PopList " + limit.Item1);
+					Assert.Equal(limit.Item2, levels());
+				}
+				game.Do("type buildingType_PopList Army", "type serialNumber_PopList Army_04");
+				Assert.Equal(1, levels());
+				game.Do("type buildingType_PopList Obstacle");
+				Assert.Equal(1, levels());
+
+				// One town; a building on top of it cannot be set down until it is moved off.
+				Place(game, "Town", null, "Town_0");
+				Place(game, "Town", null, "Town_1");
+				Assert.Equal("", game.Show("Town_1"));
+				Place(game, "Defense", "Defense_01", "Defense_0");
+				Assert.NotEqual("", game.Show("Defense_0/Button(Clone)"));
+				game.Do("drag Defense_0/Defense_01_image(Clone)/Defense_0 300 0", "tap Button(Clone)/Button_OK");
+				Assert.Equal("", game.Show("Defense_0/Button(Clone)"));
+
+				// A level set by hand stays within the type's levels.
+				game.Do("tap Defense_0/Defense_01_image(Clone)/Defense_0", "type label_Level_Reset 99", "click Button_OK_SetBuilding");
+				Assert.Contains("text=\"30\"", game.Show("label_Level_Reset"));
+				game.Do("type label_Level_Reset 0", "click Button_OK_SetBuilding");
+				Assert.Contains("text=\"1\"", game.Show("label_Level_Reset"));
+				Assert.Equal((byte)1, Member(Script(game, "Defense_0", "Defense_01"), "Level"));
+			}
+		}
+
+		[Fact]
+		public void TheSkillTestBootsAndTakesTheHeroesPickedIntoItsFight()
+		{
+			using (Play game = new Play(scene: "First_SkillTest"))
+			{
+				Assert.True(game.WaitFor(() => game.Scene == "Start_SkillTest"), game.Errors);
+				Assert.Equal("Yes", game.Prefs("SaveLocal"));
+				Assert.Contains("text=\"Hero002\"", game.Show("Attack_1/label_Name"));
+				game.Do("click Attack_1/mCheckBox", "type Attack_1/label_StarLevel 2", "type Attack_1/label_Level 3",
+					"click Attack_1/Button_Skill", "click Sk1002", "click Sk1005", "click Button_Close", "click Defense_0/mCheckBox");
+				Assert.Equal("", game.Show("Info_SkillTest"));
+				game.Do("click Button_Next");
+				Assert.True(game.WaitFor(() => game.Show("Battle_SkillTest/Attack_0") != ""), game.Errors);
+				Assert.Contains("text=\"Hero002\"", game.Show("Battle_SkillTest/Attack_0/label_Name"));
+				Assert.Contains("text=\"2\"", game.Show("Battle_SkillTest/Attack_0/label_StarLevel"));
+				Assert.Contains("text=\"3\"", game.Show("Battle_SkillTest/Attack_0/label_Level"));
+				Assert.Equal("Sk1002,Sk1005,", Member(Script(game, "Battle_SkillTest/Attack_0", "Button_SkillTest"), "skillStr"));
+				Assert.Equal("", game.Show("Battle_SkillTest/Attack_1"));
+				object picked = game.Static("HeroData_SkillTest", "self");
+				Assert.Equal("Hero001", Member(((System.Collections.IList)Member(picked, "defenseHeroInfoList"))[0], "name").ToString());
+
+				game.Do("click Button_PreviousScene");
+				Assert.True(game.WaitFor(() => game.Scene == "Start_SkillTest"), game.Errors);
+			}
+		}
+
+		/// <summary>Each test scene and demo from its own start: what a person does, and what then shows.</summary>
+		[Theory]
+		[InlineData("Test4", "type label_Action Attack|type label_Direction Left|click Button_Play", "mAnimation", "CurrentClip=\"Hero001_1_Attack_Left\"")]
+		[InlineData("Test6", "tap mSprite", "mSprite", "collection=\"mCollectionData2\"")]
+		[InlineData("Test_FirstPay", "click Test_FirstPay", "imageFisrtPay", "spriteName=\"image_firstpay_en\"")]
+		[InlineData("Test_0", "click OnBtnFirstPayClick", "imageFisrtPay", "spriteName=\"image_firstpay_en\"")]
+		[InlineData("Test_0", "click OnBtnHeroBookClick", "mSkillDetailPanel", "(active)")]
+		[InlineData("tk2dDemoButtonController", "click SpinLeft|wait 1", "tk2dDemoButtonController", ", 4.2, ")]
+		[InlineData("tk2dDemoButtonController", "click SpinRight|wait 1|click StopSpinning|wait 1", "tk2dDemoButtonController", ", 355.8, ")]
+		[InlineData("tk2dDemoReloadController", "click SpinLeft|wait 1|click Reload|wait 1", "tk2dDemoButtonController", "tk2dDemoButtonController (active), tk2dDemoButtonController")]
+		public void ATestSceneOrDemoDoesWhatItsHandlersSay(string scene, string commands, string obj, string shows)
+		{
+			using (Play game = new Play(scene: scene))
+			{
+				game.Do("wait 1");
+				game.Do(commands.Split('|'));
+				Assert.Contains(shows, game.Show(obj));
+				Assert.True(game.Errors == "", game.Errors);
+			}
+		}
+
+		[Fact]
+		public void Test0sHeroFormButtonLoadsTheTipsWithoutTheTables()
+		{
+			using (Play game = new Play(scene: "Test_0"))
+			{
+				game.Do("wait 1");
+				Assert.Equal("", game.Invoke("Config", "GetString", "Text_UI10001"));
+				game.Do("click OnBtnHeroFormClick");
+				Assert.Contains("\"tMessage\":\"Info\"", (string)game.Invoke("Config", "GetString", "Text_UI10001"));
+			}
+		}
+	}
+}
