@@ -34,7 +34,7 @@ namespace Player
 		{
 			foreach (string tag in new[] { "button_ok", "button_cancel" })
 			{
-				GameObject button = new GameObject(tag == "button_ok" ? "Button_OK" : "Button_Cancel");
+				GameObject button = new GameObject(tag);
 				button.transform.parent = prefab.transform;
 				button.tag = tag;
 				button.AddComponent<BoxCollider>();

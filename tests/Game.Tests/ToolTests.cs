@@ -49,7 +49,7 @@ namespace Game.Tests
 			game.Do("click Button_OK");
 			string image = building + "/" + number + "_image(Clone)/" + building;
 			if (drag != 0) game.Do("drag " + image + " " + drag + " 0");
-			game.Do("tap Button(Clone)/Button_OK");
+			game.Do("tap Button(Clone)/button_ok");
 		}
 
 		static string Level(Play game, string id)
@@ -158,7 +158,7 @@ namespace Game.Tests
 				Assert.Equal("", game.Show("Town_1"));
 				Place(game, "Defense", "Defense_01", "Defense_0");
 				Assert.NotEqual("", game.Show("Defense_0/Button(Clone)"));
-				game.Do("drag Defense_0/Defense_01_image(Clone)/Defense_0 300 0", "tap Button(Clone)/Button_OK");
+				game.Do("drag Defense_0/Defense_01_image(Clone)/Defense_0 300 0", "tap Button(Clone)/button_ok");
 				Assert.Equal("", game.Show("Defense_0/Button(Clone)"));
 
 				// A level set by hand stays within the type's levels.
