@@ -8,7 +8,7 @@ namespace Player
 	{
 		const string Usage = @"usage: player [--save <folder>] [--server <address>] [--port <n>] [--server-version <n>]
               [--online] [--language English|Chinese] [--verbose] [scene]
-commands: click <object> [<handler>] | type <object> <text> | tap <collider> | hold <collider> [<seconds>]
+commands: click <object> [<handler>] | type <object> <text> | tap <collider> [right] | hold <collider> [<seconds>]
           | drag <collider> <to-collider> | drag <collider> <dx> <dy> | pinch <factor> | key <KeyCode> | wait <seconds> | show <object> | objects [<filter>] | scene
           | pause | resume | quit";
 

@@ -388,10 +388,22 @@ namespace Player
 		/// <summary>A skill card that plays the effect of the skill id typed into selectSkill when clicked.</summary>
 		static void SkillEffectItemScene()
 		{
+			TablesAtHand();
 			GameObject ui = UIRoot();
 			SkillEffectItem item = Script<SkillEffectItem>(ui, "SkillEffectItem");
 			item.gameObject.AddComponent<BoxCollider>();
 			item.selectSkill = Label(ui, "selectSkill");
+			item.mSkillRoot = item.transform;
+			item.mSkillIcon = Script<UISprite>(item.gameObject, "mSkillIcon");
+			item.mBackGround = Script<UISprite>(item.gameObject, "mBackGround");
+			item.mSkillName = Label(item.gameObject, "mSkillName");
+			foreach (Component part in new Component[] { item.mSkillIcon, item.mBackGround, item.mSkillName })
+				part.gameObject.AddComponent<TweenColor>().enabled = false;
+			item.mSkillName.gameObject.AddComponent<TweenScale>().enabled = false;
+			// An effect for each skill (Sk1001 plays the first), shown while the card stops.
+			List<GameObject> effects = new List<GameObject>();
+			for (int i = 1; i <= 24; i++) effects.Add(Child(item.gameObject, "effect_" + i, false));
+			item.mEffectList = effects.ToArray();
 		}
 
 		// ---------------------------------------------------------------- 2D Toolkit demos

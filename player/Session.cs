@@ -78,7 +78,7 @@ namespace Player
 			{
 				case "click": Click(arg, words.Length > 2 ? words[2] : null); break;
 				case "type": TypeText(arg, words.Length > 2 ? words[2] : ""); break;
-				case "tap": Touch(arg, 0); break;
+				case "tap": if (words.Length > 2 && words[2] == "right") RightClick(arg); else Touch(arg, 0); break;
 				case "hold": Touch(arg, (int)Math.Round(Number(words.Length > 2 ? words[2] : "1") / Engine.Step)); break;
 				case "drag": Drag(words); break;
 				case "pinch": Gesture(delegate { UnityEngine.Input.Pinch(Number(arg), 10); }); break;
@@ -147,6 +147,12 @@ namespace Player
 			if (input == null) { Print(name + " takes no text"); return; }
 			SetMember(input, "text", text);
 			Engine.Frame();
+		}
+
+		void RightClick(string name)
+		{
+			GameObject go = Find(name);
+			if (go != null) Gesture(delegate { UnityEngine.Input.RightClick(go); });
 		}
 
 		void Touch(string name, int heldFrames)

@@ -18,7 +18,7 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		class Finger { public GameObject target; public Vector2 position; public TouchPhase phase; }
+		class Finger { public GameObject target; public Vector2 position; public TouchPhase phase; public int button; }
 
 		static readonly Queue<Finger[]> queued = new Queue<Finger[]>();
 		static readonly Queue<KeyCode> keys = new Queue<KeyCode>();
@@ -77,6 +77,15 @@ namespace UnityEngine
 			Frame(At(target, pos, TouchPhase.Ended));
 		}
 
+		/// <summary>A click of the mouse's right button on the target (no finger touches).</summary>
+		public static void RightClick(GameObject target)
+		{
+			Finger down = At(target, ScreenPoint(target), TouchPhase.Began), up = At(target, ScreenPoint(target), TouchPhase.Ended);
+			down.button = up.button = 1;
+			Frame(down);
+			Frame(up);
+		}
+
 		/// <summary>A finger down on the target that slides in the given frames to a screen point and lifts
 		/// there; on the way it is over `over` (the object at the end, or the target itself).</summary>
 		public static void Drag(GameObject target, Vector2 to, GameObject over, int frames)
@@ -112,14 +121,14 @@ namespace UnityEngine
 		internal static bool Touching { get { return current != null; } }
 		internal static GameObject Target { get { return current != null ? current[0].target : null; } }
 
-		public static int touchCount { get { return current != null ? current.Length : 0; } }
+		public static int touchCount { get { return current != null && current[0].button == 0 ? current.Length : 0; } }
 		public static Touch GetTouch(int index)
 		{
 			if (current == null || index < 0 || index >= current.Length) throw new System.ArgumentException("Index out of bounds.");
 			return new Touch { position = current[index].position, phase = current[index].phase };
 		}
 		public static Vector3 mousePosition { get { return current != null ? (Vector3)current[0].position : Vector3.zero; } }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && current != null && current[0].phase == TouchPhase.Ended; }
+		public static bool GetMouseButtonUp(int button) { return current != null && current[0].button == button && current[0].phase == TouchPhase.Ended; }
 		public static bool GetKeyDown(KeyCode code) { return key == code && code != KeyCode.None; }
 	}
 

@@ -200,6 +200,7 @@ namespace Game.Tests
 		[Theory]
 		[InlineData("Test4", "type label_Action Attack|type label_Direction Left|click Button_Play", "mAnimation", "CurrentClip=\"Hero001_1_Attack_Left\"")]
 		[InlineData("Test6", "tap mSprite", "mSprite", "collection=\"mCollectionData2\"")]
+		[InlineData("Test6", "tap mSprite|tap mSprite right", "mSprite", "collection=\"mCollectionData1\"")]
 		[InlineData("Test_FirstPay", "click Test_FirstPay", "imageFisrtPay", "spriteName=\"image_firstpay_en\"")]
 		[InlineData("Test_0", "click OnBtnFirstPayClick", "imageFisrtPay", "spriteName=\"image_firstpay_en\"")]
 		[InlineData("Test_0", "click OnBtnHeroBookClick", "mSkillDetailPanel", "(active)")]
