@@ -12,7 +12,6 @@ namespace Player
 	{
 		static void Tools()
 		{
-			Engine.Prefabs["Button"] = BuildingButtons;
 			Add("Test4", Test4Scene);
 			Add("Test6", Test6Scene);
 			Add("Test_0", Test_0Scene);
@@ -26,19 +25,6 @@ namespace Player
 			Add("Battle_SkillTest", BattleSkillTestScene);
 			Add("Editor_Script", EditorScene);
 			Add("LevelEditor", LevelEditorScene);
-		}
-
-		/// <summary>A building's OK and cancel buttons while it is placed (tapped on the map: the map
-		/// managers know them by tag, and the building as their grandparent).</summary>
-		static void BuildingButtons(GameObject prefab)
-		{
-			foreach (string tag in new[] { "button_ok", "button_cancel" })
-			{
-				GameObject button = new GameObject(tag);
-				button.transform.parent = prefab.transform;
-				button.tag = tag;
-				button.AddComponent<BoxCollider>();
-			}
 		}
 
 		// ---------------------------------------------------------------- the skill test
@@ -174,6 +160,15 @@ namespace Player
 			editor.camera_bigmap = map;
 			GameObject ui = UIRoot();
 			DataSet();
+			// The place / cancel buttons over a building being placed: the prefab's colliders, known by their tags.
+			GameObject buttons = (GameObject)Resources.Load("ObjectPools/UI/Button");
+			foreach (string tag in new[] { "button_ok", "button_cancel" })
+			{
+				GameObject button = buttons.transform.Find(tag).gameObject;
+				if (button.tag == tag) continue;
+				button.tag = tag;
+				button.AddComponent<BoxCollider>();
+			}
 			Script<LineRange>("LineRange");
 			Script<PopupEffect>(ui, "PopupEffect");
 			Script<BroadcastText>(ui, "BroadcastText");

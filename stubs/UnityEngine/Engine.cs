@@ -22,8 +22,7 @@ namespace UnityEngine
 		public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
 		/// <summary>Top folder under Resources → the kind of asset it holds (prefabs are GameObject).</summary>
 		public static readonly Dictionary<string, Type> AssetFolders = new Dictionary<string, Type>();
-		/// <summary>Prefab name → what the start puts in it that the game's code finds by name or tag (children,
-		/// their tags and colliders); the rest of the prefab stays a placeholder.</summary>
+		/// <summary>Prefab name → the code that sets the inspector values its script needs (as a scene's builder does).</summary>
 		public static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>();
 		/// <summary>Where log lines go; errors are also kept in Errors.</summary>
 		public static Action<LogType, string> LogHandler;
@@ -616,12 +615,12 @@ namespace UnityEngine
 					go.asset = true;
 					go.placeholder = true;
 					Type script = FindComponentType(name);
-					if (script != null && !IsLibraryType(script)) Fill(go.AddComponent(script), null, 0, false);
-					Action<GameObject> content;
-					if (Prefabs.TryGetValue(name, out content))
+					if (script != null && !IsLibraryType(script))
 					{
-						content(go);
-						foreach (Transform t in go.GetComponentsInChildren<Transform>()) t.gameObject.asset = t.gameObject.placeholder = true;
+						Component c = go.AddComponent(script);
+						Action<GameObject> build;
+						if (Prefabs.TryGetValue(name, out build)) build(go);
+						Fill(c, null, 0, false);
 					}
 					asset = go;
 				}
