@@ -98,6 +98,45 @@ namespace Game.Tests
 			Directory.Delete(save, true);
 		}
 
+		/// <summary>A player past the tutorial, kept by the server, with a camp of troops and the first stage open.</summary>
+		const string Chief = @"{""userName"":""chief"",""password"":""secret1"",""nickname"":""Chief"",""level"":1,""gold"":1500,""elixir"":600,
+""gems"":500,""cup"":100,""freshman"":0,""stageHp"":20,""researchId"":""None"",""soldiers"":[{""armyObjectId"":""army0"",""enumId"":0,""amount"":10}],
+""buildings"":[{""objectId"":""town0"",""name"":""Town_,Town"",""flag"":""Town_1"",""upgradeTime"":0,""startTime"":0,""collectTime"":0,
+""data"":""{\""Raw\"":\""48\"",\""Column\"":\""48\"",\""Level\"":\""1\"",\""IsFinish\"":true,\""IsUpgrade\"":false,\""IsConstructioning\"":false,\""GoldStorage\"":\""1500\"",\""ElixirStorage\"":\""600\""}""},
+{""objectId"":""army0"",""name"":""Army_,Army_03"",""flag"":""Army_03_1"",""upgradeTime"":0,""startTime"":0,""collectTime"":0,
+""data"":""{\""Raw\"":\""56\"",\""Column\"":\""56\"",\""Level\"":\""1\"",\""IsFinish\"":true,\""IsUpgrade\"":false,\""IsConstructioning\"":false}""}],
+""bigLevels"":[{""id"":""Level_Big_1_1"",""openLevelId"":""Level_Big_1_1_1"",""canOpen"":0,""award"":0}],
+""smallLevels"":[{""id"":""Level_Big_1_1_1"",""percent"":0,""isFirst"":0}]}";
+
+		[Fact]
+		public void APveBattleLoadsTheLevelTheEditorSaved()
+		{
+			string save;
+			using (Play editor = Editor())
+			{
+				save = editor.SaveFolder;
+				Place(editor, "Town", null, "Town_0");
+				Place(editor, "Army", "Army_04", "Army_0", drag: 300);
+				editor.Do("click Button_ShowSavePanel", "click Button_SaveFile", "wait 1");
+			}
+			Directory.CreateDirectory(Path.Combine(save, "server"));
+			File.WriteAllText(Path.Combine(save, "server", "user_chief.json"), Chief);
+			using (Play game = new Play(online: true, saveFolder: save))
+			{
+				Assert.True(game.WaitFor(() => game.Scene == "StartGame"), game.Errors);
+				game.Do("wait 1", "click Button_SignIn_FirstPanel", "type label_UserName chief", "type label_Password secret1", "click Button_SignIn_SecondPanel");
+				Assert.True(game.WaitFor(() => game.Scene == "MainLogic" && (bool)game.Static("Map", "IsLoadFinishMark")), game.Errors);
+				game.Do("wait 1", "click Button_Attack", "click Big_0", "click OnBigMapEnter", "click DifficultyLevel_0", "click OnEnterSmallMap",
+					"click ButtonBattle_0", "click OnBattleFight");
+				Assert.True(game.WaitFor(() => game.Scene == "Battle" && game.Show("LoadingMenu") == "" && game.Show("Soldier_0") != ""), game.Errors);
+				// The editor's level: its town and hero house; none of the game's own stage (its cannon and mine).
+				Assert.NotEqual("", game.Show("Town_0"));
+				Assert.NotEqual("", game.Show("Army_0"));
+				Assert.Equal("", game.Show("Defense_0"));
+				Assert.Equal("", game.Show("Resource_0"));
+			}
+		}
+
 		[Fact]
 		public void TheEditorsStartWarnsOfALevelThatIsNotThere()
 		{
