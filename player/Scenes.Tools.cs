@@ -87,20 +87,31 @@ namespace Player
 			SkillTest test = Script<SkillTest>("SkillTest");
 			test.camera_bigmap = map;
 			test.IsBattleMode = true;
+			// Its map points stay: a tap on one puts the hero picked down there.
+			test.isDebug = true;
+			test.point = new GameObject("point");
+			test.point.AddComponent<BoxCollider>();
 			GameObject ui = UIRoot();
+			// The village's panels it keeps references to stand switched off.
+			GameObject village = Child(test.gameObject, "village", false);
+			test.mShop = Script<Shop>(village, "mShop");
+			test.mEmallPanel = Script<EmallPanel>(village, "mEmallPanel");
+			test.mRecharge = Script<Recharge>(village, "mRecharge");
+			test.mHeroRecreation = Script<HeroRecreation>(village, "mHeroRecreation");
+			test.mAttackTipsPanel = Script<AttackTipsPanel>(village, "mAttackTipsPanel");
+			test.mAccountInfo = Script<AccountInfo>(village, "mAccountInfo");
 			DataSet();
+			Script<PopupEffect>(ui, "PopupEffect");
 			Script<LineRange>("LineRange");
 			Script<BroadcastText>(ui, "BroadcastText");
 			Script<ChineseNotes>("ChineseNotes");
-			// The village's panels it keeps references to, closed.
-			test.mShop = Script<Shop>(ui, "Shop");
-			test.mEmallPanel = Script<EmallPanel>(ui, "EmallPanel");
-			test.mRecharge = Script<Recharge>(ui, "Recharge");
-			test.mHeroRecreation = Script<HeroRecreation>(ui, "HeroRecreation");
-			test.mAttackTipsPanel = Script<AttackTipsPanel>(ui, "AttackTipsPanel");
-			test.mAccountInfo = Script<AccountInfo>(ui, "AccountInfo");
-			foreach (Component panel in new Component[] { test.mShop, test.mEmallPanel, test.mRecharge, test.mHeroRecreation, test.mAttackTipsPanel, test.mAccountInfo })
-				hidden.Add(panel.gameObject);
+			Script<SkillParent>("SkillParent");
+			Script<UISkillEffect>(ui, "UISkillEffect");
+			// The words a skill shows over its hero.
+			Script<DataText>("DataText");
+			// The dust of the Town its building raises.
+			BuildingBrokenSet dust = Script<BuildingBrokenSet>("BuildingBrokenSet");
+			dust.allScales = new[] { Vector3.one, Vector3.one * 2f, Vector3.one * 3f, Vector3.one * 4f, Vector3.one * 5f };
 			Battle_SkillTest battle = Script<Battle_SkillTest>(ui, "Battle_SkillTest");
 			battle.loadingObj = Child(battle.gameObject, "loadingObj");
 			List<Button_SkillTest> heroes = new List<Button_SkillTest>();
