@@ -106,7 +106,6 @@ namespace Player
 			Script<BroadcastText>(ui, "BroadcastText");
 			Script<ChineseNotes>("ChineseNotes");
 			Script<SkillParent>("SkillParent");
-			Script<UISkillEffect>(ui, "UISkillEffect");
 			// The words a skill shows over its hero.
 			Script<DataText>("DataText");
 			// The dust of the Town its building raises.

@@ -29,7 +29,9 @@ namespace Player
 			Add("MainLogic", MainLogicScene);
 			Tools();
 			Add("Battle", BattleScene);
+			Add("HeroBookScene", HeroBookScene);
 			BattlePrefabs();
+			ArmyPrefabs();
 		}
 
 		/// <summary>Objects a scene holds inactive: they and what they hold start switched off.</summary>
@@ -106,7 +108,7 @@ namespace Player
 		// ---------------------------------------------------------------- First
 
 		/// <summary>The JsonData tables FileDataInit loads, each with the field that keys its rows.</summary>
-		static readonly string[] Tables = { "Buildings,id", "Limits,id", "Soldiers,id", "Exp,id", "Recruit,id", "PVE,id", "LoadingTips,id" };
+		static readonly string[] Tables = { "Buildings,id", "Limits,id", "Soldiers,id", "Exp,id", "Recruit,id", "PVE,id", "LoadingTips,id", "Heroes,id" };
 
 		static void FirstScene(Options o)
 		{
@@ -285,6 +287,9 @@ namespace Player
 			Script<ChineseNotes>("ChineseNotes");
 			Script<BackgroundManagers>("BackgroundManagers");
 			Script<Camera_BigMap>("Camera_BigMap");
+			Army(ui, managers, tools);
+			Heroes(ui, managers, menu);
+			Purchases(ui, managers, menu, tools);
 		}
 
 		/// <summary>The account panel: a guest binds an account; a signed-in player sees the account and logs out.</summary>

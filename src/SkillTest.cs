@@ -2757,7 +2757,11 @@ public class SkillTest : MonoBehaviour
 
                 yield return null;
 
-                buyBuildingManager.Button_FinishNow();
+                // A Town built at once (no time for its first level) has nothing left to finish.
+                if (!buyBuildingManager.IsConstructionFinish)
+                {
+                    buyBuildingManager.Button_FinishNow();
+                }
                 buyBuildingManager = null;
                 IsBuyBuildingMode = false;
                 IsMoveBuilding = false;

@@ -60,7 +60,10 @@ namespace GameServerStandIn
 			commands.Add("addObstacleReq", AddObstacleReq);
 			commands.Add("changeFreshmanReq", ChangeFreshmanReq);
 			commands.Add("heartBeatsReq", HeartBeatsReq);
+			AddArmyCommands();
+			AddHeroCommands();
 			AddBattleCommands();
+			AddShopCommands();
 		}
 
 		#region New users

@@ -209,29 +209,67 @@ namespace Game.Tests
 			}
 		}
 
-		[Fact]
-		public void TheSkillTestBootsAndTakesTheHeroesPickedIntoItsFight()
+		/// <summary>The skill test from its boot: Hero004 picked to attack (with its star, level and skills) and to
+		/// defend, then the fight's map.</summary>
+		static Play SkillTest(string skills, string star = "1", string level = "1")
 		{
-			using (Play game = new Play(scene: "First_SkillTest"))
+			Play game = new Play(scene: "First_SkillTest");
+			Assert.True(game.WaitFor(() => game.Scene == "Start_SkillTest"), game.Errors);
+			game.Do("click Attack_3/mCheckBox", "type Attack_3/label_StarLevel " + star, "type Attack_3/label_Level " + level, "click Attack_3/Button_Skill");
+			foreach (string skill in skills.Split(',')) game.Do("click " + skill);
+			game.Do("click Button_Close", "click Defense_3/mCheckBox", "click Button_Next");
+			Assert.True(game.WaitFor(() => game.Scene == "Battle_SkillTest" && game.Show("loadingObj") == ""), game.Errors);
+			return game;
+		}
+
+		/// <summary>The attacker put down: its button, then a tap on the map near the defender (map point 30,30).</summary>
+		static void PutDown(Play game)
+		{
+			game.Do("click Attack_0 PutDownHero", "tap Point_" + (32 * 97 + 32));
+		}
+
+		[Fact]
+		public void TheSkillTestsHeroesPickedFightWithTheirSkills()
+		{
+			using (Play game = SkillTest("Sk1001,Sk1004", star: "2", level: "3"))
 			{
-				Assert.True(game.WaitFor(() => game.Scene == "Start_SkillTest"), game.Errors);
 				Assert.Equal("Yes", game.Prefs("SaveLocal"));
-				Assert.Contains("text=\"Hero002\"", game.Show("Attack_1/label_Name"));
-				game.Do("click Attack_1/mCheckBox", "type Attack_1/label_StarLevel 2", "type Attack_1/label_Level 3",
-					"click Attack_1/Button_Skill", "click Sk1002", "click Sk1005", "click Button_Close", "click Defense_0/mCheckBox");
-				Assert.Equal("", game.Show("Info_SkillTest"));
-				game.Do("click Button_Next");
-				Assert.True(game.WaitFor(() => game.Show("Battle_SkillTest/Attack_0") != ""), game.Errors);
-				Assert.Contains("text=\"Hero002\"", game.Show("Battle_SkillTest/Attack_0/label_Name"));
+				Assert.Contains("text=\"Hero004\"", game.Show("Battle_SkillTest/Attack_0/label_Name"));
 				Assert.Contains("text=\"2\"", game.Show("Battle_SkillTest/Attack_0/label_StarLevel"));
 				Assert.Contains("text=\"3\"", game.Show("Battle_SkillTest/Attack_0/label_Level"));
-				Assert.Equal("Sk1002,Sk1005,", Member(Script(game, "Battle_SkillTest/Attack_0", "Button_SkillTest"), "skillStr"));
 				Assert.Equal("", game.Show("Battle_SkillTest/Attack_1"));
-				object picked = game.Static("HeroData_SkillTest", "self");
-				Assert.Equal("Hero001", Member(((System.Collections.IList)Member(picked, "defenseHeroInfoList"))[0], "name").ToString());
+				Assert.NotEqual("", game.Show("Town_0"));
+				object defender = Script(game, "Hero004_Defense_0", "Hero004");
+				Assert.Equal(30, Convert.ToInt32(Member(defender, "Raw")));
+				Assert.Equal(30, Convert.ToInt32(Member(defender, "Column")));
+
+				PutDown(game);
+				Assert.Equal("", game.Show("Battle_SkillTest/Attack_0"));
+				object attacker = Script(game, "Hero004_0", "Hero004");
+				Assert.Equal(2, Convert.ToInt32(Member(attacker, "StarLevel")));
+				Assert.NotEqual("", game.Show("Sk1004<Hero004_0>"));
+				Assert.True(game.WaitFor(() => game.Show("Hero004_Defense_0") == "", 30), game.Errors);
+				Assert.True((int)Member(attacker, "Life") > 0);
 
 				game.Do("click Button_PreviousScene");
 				Assert.True(game.WaitFor(() => game.Scene == "Start_SkillTest"), game.Errors);
+				Assert.True(game.Errors == "", game.Errors);
+			}
+		}
+
+		/// <summary>A hero's skill strikes for its factor of the hero's damage (Hero004: 30): Quake's Fc1004 at 3
+		/// takes 90 with its first blow, where the Strike the hero has of its own (no function) is a plain 30.</summary>
+		[Theory]
+		[InlineData("Sk1001", 30)]
+		[InlineData("Sk1004", 90)]
+		public void ASkillStrikesForItsFactorOfTheHerosDamage(string skill, int firstBlow)
+		{
+			using (Play game = SkillTest(skill))
+			{
+				object defender = Script(game, "Hero004_Defense_0", "Hero004");
+				PutDown(game);
+				Assert.True(game.WaitFor(() => (int)Member(defender, "Life") < 400, 10), game.Errors);
+				Assert.Equal(400 - firstBlow, (int)Member(defender, "Life"));
 			}
 		}
 
