@@ -380,9 +380,20 @@ namespace Player
 			TablesAtHand();
 			GameObject ui = UIRoot();
 			Test_JALVALIN test = Script<Test_JALVALIN>(ui, "Test_JALVALIN");
-			test.m_EquipmentStrengthen = Script<EquipmentStrengthen>(ui, "EquipmentStrengthen").gameObject;
-			test.m_TreasureHunt = Script<TreasureHunt>(ui, "TreasureHunt").gameObject;
-			test.m_HeroRecruited = Script<HeroRecreation>(ui, "HeroRecreation").gameObject;
+			// The village's panels as the village has them (the equipment's items know the hero form).
+			Script<FormHero>(ui, "FormHero");
+			Script<FormHeroUpdate>(ui, "FormHeroUpdate");
+			Script<ChooseHero>(ui, "ChooseHero");
+			HeroForm(ui);
+			EquipmentStrengthen strengthen = Script<EquipmentStrengthen>(ui, "EquipmentStrengthen");
+			Strengthen(strengthen);
+			test.m_EquipmentStrengthen = strengthen.gameObject;
+			TreasureHunt hunt = Script<TreasureHunt>(ui, "TreasureHunt");
+			Treasure(hunt);
+			test.m_TreasureHunt = hunt.gameObject;
+			HeroRecreation recreation = Script<HeroRecreation>(ui, "HeroRecreation");
+			Recruit(recreation);
+			test.m_HeroRecruited = recreation.gameObject;
 			test.m_BattleMenu = Script<BattleMenu_JALVALIN>(ui, "BattleMenu_JALVALIN").gameObject;
 			Label(ui, "LabelNumTest").gameObject.AddComponent<NumberChange>();
 			foreach (string handler in new[] { "OnClickEquipment", "OnClickChests", "OnClickHero", "OnClickNumber", "OnClickBattle" })
@@ -398,6 +409,8 @@ namespace Player
 			SkillEffectItem item = Script<SkillEffectItem>(ui, "SkillEffectItem");
 			item.gameObject.AddComponent<BoxCollider>();
 			item.selectSkill = Label(ui, "selectSkill");
+			// The card rises to its stop in a second, stays half a second and fades out by its second second.
+			item.moveSpeed = 100f;
 			item.mSkillRoot = item.transform;
 			item.mSkillIcon = Script<UISprite>(item.gameObject, "mSkillIcon");
 			item.mBackGround = Script<UISprite>(item.gameObject, "mBackGround");

@@ -296,6 +296,45 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheSkillCardShowsTheSkillTypedAndItsEffect()
+		{
+			using (Play game = new Play(scene: "SkillEffectItem"))
+			{
+				game.Do("wait 1", "type selectSkill Sk1004", "click SkillEffectItem");
+				Assert.Contains("text=\"Quake\"", game.Show("mSkillName"));
+				Assert.Contains("spriteName=\"Sk1004\"", game.Show("mSkillIcon"));
+				Assert.Equal("", game.Show("effect_4"));
+				// Risen to its stop, the card shows the skill's effect (its id's last digits), then goes.
+				game.Do("wait 1.2");
+				Assert.NotEqual("", game.Show("effect_4"));
+				game.Do("wait 1");
+				Assert.Equal("", game.Show("SkillEffectItem"));
+				Assert.True(game.Errors == "", game.Errors);
+			}
+		}
+
+		[Fact]
+		public void TheJalvalinTestOpensItsPanelsOnItsOwnData()
+		{
+			using (Play game = new Play(scene: "Test_JALVALIN"))
+			{
+				game.Do("wait 1");
+				Assert.Contains("text=\"1000\"", game.Show("LabelNumTest"));
+				Assert.Equal("", game.Show("BattleMenu_JALVALIN"));
+				game.Do("click OnClickBattle");
+				Assert.Contains("text=\"0/20\"", game.Show("EnergyNum"));
+				Assert.True((bool)Member(((System.Collections.IDictionary)Member(game.Invoke("PlayerInfoForUI", "GetSingleton"), "pveBattleMap"))["Level_Big_1_1"], "isOpen"));
+				game.Do("click OnClickChests");
+				Assert.Contains("text=\"Free 1\"", game.Show("TreasureHunt/CountDowmLable"));
+				game.Do("click OnClickHero");
+				Assert.Contains("text=\"Free 5/5\"", game.Show("CountDowmLable1"));
+				game.Do("click OnClickEquipment", "click EquipmentStrengthen/equipmentGrid/100/EquipmentItem(Clone)");
+				Assert.Contains("text=\"Bronze Sword\"", game.Show("mEquipmentName"));
+				Assert.True(game.Errors == "", game.Errors);
+			}
+		}
+
+		[Fact]
 		public void Test0sHeroFormButtonLoadsTheTipsWithoutTheTables()
 		{
 			using (Play game = new Play(scene: "Test_0"))
