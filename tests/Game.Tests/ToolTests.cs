@@ -72,6 +72,11 @@ namespace Game.Tests
 				game.Do("click Button_ShowHeroMenu", "type label_HeroId Hero002", "type label_HeroLevel 5",
 					"click Button_SetHeroSkill", "click Sk1003", "click Button_LevelEditor_Close", "click Button_SaveHeroInfo");
 				Assert.Contains("text=\"Sk1001,Sk1003,\"", game.Show("label_HeroSkillList"));
+				// The range troops may not enter shows round the buildings, and hides.
+				game.Do("click Button_ShowRange", "wait 1");
+				Assert.NotEqual("", game.Show("LineRange/lineItem(Clone)"));
+				game.Do("click Button_HideRange", "wait 1");
+				Assert.Equal("", game.Show("LineRange/lineItem(Clone)"));
 				game.Do("type small_Number_PopList 3", "click Button_ShowSavePanel", "click Button_SaveFile", "wait 1");
 				Assert.Contains("text=\"Saved\"", game.Show("LevelEditorMenu/label_Warning"));
 
@@ -93,6 +98,9 @@ namespace Game.Tests
 				Assert.Contains("text=\"Hero\"", game.Show("label_HaveHero"));
 				game.Do("click Button_ShowHeroMenu");
 				Assert.Contains("text=\"Hero002\"", game.Show("label_HeroId"));
+				// The old attack menu, with the attack's price for the town's level.
+				game.Do("click Button_Attack");
+				Assert.Contains("text=\"50\"", game.Show("BattleMenu/label_Price"));
 				Assert.True(game.Errors == "", game.Errors);
 			}
 			Directory.Delete(save, true);
