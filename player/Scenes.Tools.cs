@@ -170,15 +170,6 @@ namespace Player
 			editor.camera_bigmap = map;
 			GameObject ui = UIRoot();
 			DataSet();
-			// The place / cancel buttons over a building being placed: the prefab's colliders, known by their tags.
-			GameObject buttons = (GameObject)Resources.Load("ObjectPools/UI/Button");
-			foreach (string tag in new[] { "button_ok", "button_cancel" })
-			{
-				GameObject button = buttons.transform.Find(tag).gameObject;
-				if (button.tag == tag) continue;
-				button.tag = tag;
-				button.AddComponent<BoxCollider>();
-			}
 			Script<LineRange>("LineRange");
 			Script<PopupEffect>(ui, "PopupEffect");
 			Script<BroadcastText>(ui, "BroadcastText");

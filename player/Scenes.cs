@@ -32,6 +32,7 @@ namespace Player
 			Add("HeroBookScene", HeroBookScene);
 			BattlePrefabs();
 			ArmyPrefabs();
+			BuildingPrefabs();
 		}
 
 		/// <summary>Objects a scene holds inactive: they and what they hold start switched off.</summary>
@@ -136,6 +137,7 @@ namespace Player
 			MusicManagers music = Script<MusicManagers>("MusicManagers");
 			music.gameObject.AddComponent<AudioSource>();
 			BattleSounds(music);
+			VillageSounds(music);
 			Script<TrackingManager>("TrackingManager");
 
 			DebugManager debug = Script<DebugManager>("DebugManager");
@@ -289,6 +291,7 @@ namespace Player
 			Script<Camera_BigMap>("Camera_BigMap");
 			Army(ui, managers, tools);
 			Heroes(ui, managers, menu);
+			Village(managers, menu, tools, shop);
 			Purchases(ui, managers, menu, tools);
 		}
 

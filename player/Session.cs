@@ -224,12 +224,14 @@ namespace Player
 					continue;
 				}
 				string state = "";
-				foreach (string member in new[] { "text", "spriteName", "isChecked", "sliderValue", "fillAmount", "selection", "collection", "CurrentClip" })
+				foreach (string member in new[] { "text", "spriteName", "isChecked", "sliderValue", "fillAmount", "selection", "orthographicSize", "collection", "CurrentClip" })
 				{
 					object v = GetMember(c, member);
 					if (v != null && !(v is string) && !v.GetType().IsPrimitive) v = v is UnityEngine.Object ? ((UnityEngine.Object)v).name : GetMember(v, "name");
 					if (v != null) state += " " + member + "=" + (v is string ? "\"" + v + "\"" : Convert.ToString(v, CultureInfo.InvariantCulture));
 				}
+				// Where a camera looks.
+				if (c is Camera) state += " position=" + c.transform.position;
 				parts.Add(c.GetType().Name + state);
 			}
 			return string.Join(", ", parts);

@@ -239,7 +239,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheSkillTestsHeroesPickedFightWithTheirSkills()
 		{
-			using (Play game = SkillTest("Sk1001,Sk1004", star: "2", level: "3"))
+			using (Play game = SkillTest("Sk1001,Sk1002", star: "2", level: "3"))
 			{
 				Assert.Equal("Yes", game.Prefs("SaveLocal"));
 				Assert.Contains("text=\"Hero004\"", game.Show("Battle_SkillTest/Attack_0/label_Name"));
@@ -255,7 +255,7 @@ namespace Game.Tests
 				Assert.Equal("", game.Show("Battle_SkillTest/Attack_0"));
 				object attacker = Script(game, "Hero004_0", "Hero004");
 				Assert.Equal(2, Convert.ToInt32(Member(attacker, "StarLevel")));
-				Assert.NotEqual("", game.Show("Sk1004<Hero004_0>"));
+				Assert.NotEqual("", game.Show("Sk1002<Hero004_0>"));
 				Assert.True(game.WaitFor(() => game.Show("Hero004_Defense_0") == "", 30), game.Errors);
 				Assert.True((int)Member(attacker, "Life") > 0);
 
@@ -265,11 +265,12 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>A hero's skill strikes for its factor of the hero's damage (Hero004: 30): Quake's Fc1004 at 3
-		/// takes 90 with its first blow, where the Strike the hero has of its own (no function) is a plain 30.</summary>
+		/// <summary>A hero's first blow with its skill (Hero004 hits for 30): Strike's function strikes for 1.5 of the
+		/// damage (45), Fire Shot's flies and strikes for 2 (60), Battle Cry's buff makes the blow half as hard again (45).</summary>
 		[Theory]
-		[InlineData("Sk1001", 30)]
-		[InlineData("Sk1004", 90)]
+		[InlineData("Sk1001", 45)]
+		[InlineData("Sk1010", 60)]
+		[InlineData("Sk1002", 45)]
 		public void ASkillStrikesForItsFactorOfTheHerosDamage(string skill, int firstBlow)
 		{
 			using (Play game = SkillTest(skill))
@@ -278,6 +279,7 @@ namespace Game.Tests
 				PutDown(game);
 				Assert.True(game.WaitFor(() => (int)Member(defender, "Life") < 400, 10), game.Errors);
 				Assert.Equal(400 - firstBlow, (int)Member(defender, "Life"));
+				Assert.True(game.Errors == "", game.Errors);
 			}
 		}
 
@@ -308,13 +310,13 @@ namespace Game.Tests
 		{
 			using (Play game = new Play(scene: "SkillEffectItem"))
 			{
-				game.Do("wait 1", "type selectSkill Sk1004", "click SkillEffectItem");
-				Assert.Contains("text=\"Quake\"", game.Show("mSkillName"));
-				Assert.Contains("spriteName=\"Sk1004\"", game.Show("mSkillIcon"));
-				Assert.Equal("", game.Show("effect_4"));
+				game.Do("wait 1", "type selectSkill Sk1010", "click SkillEffectItem");
+				Assert.Contains("text=\"Fire Shot\"", game.Show("mSkillName"));
+				Assert.Contains("spriteName=\"Sk1010\"", game.Show("mSkillIcon"));
+				Assert.Equal("", game.Show("effect_10"));
 				// Risen to its stop, the card shows the skill's effect (its id's last digits), then goes.
 				game.Do("wait 1.2");
-				Assert.NotEqual("", game.Show("effect_4"));
+				Assert.NotEqual("", game.Show("effect_10"));
 				game.Do("wait 1");
 				Assert.Equal("", game.Show("SkillEffectItem"));
 				Assert.True(game.Errors == "", game.Errors);
