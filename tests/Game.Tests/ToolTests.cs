@@ -125,6 +125,7 @@ namespace Game.Tests
 				save = editor.SaveFolder;
 				Place(editor, "Town", null, "Town_0");
 				Place(editor, "Army", "Army_04", "Army_0", drag: 300);
+				editor.Do("tap Army_0/Army_04_image(Clone)/Army_0", "click Button_ShowHeroMenu", "type label_HeroId Hero004", "click Button_SaveHeroInfo");
 				editor.Do("click Button_ShowSavePanel", "click Button_SaveFile", "wait 1");
 			}
 			Directory.CreateDirectory(Path.Combine(save, "server"));
@@ -137,11 +138,13 @@ namespace Game.Tests
 				game.Do("wait 1", "click Button_Attack", "click Big_0", "click OnBigMapEnter", "click DifficultyLevel_0", "click OnEnterSmallMap",
 					"click ButtonBattle_0", "click OnBattleFight");
 				Assert.True(game.WaitFor(() => game.Scene == "Battle" && game.Show("LoadingMenu") == "" && game.Show("Soldier_0") != ""), game.Errors);
-				// The editor's level: its town and hero house; none of the game's own stage (its cannon and mine).
+				// The editor's level: its town and hero house with its hero; none of the game's own stage (its cannon and mine).
 				Assert.NotEqual("", game.Show("Town_0"));
 				Assert.NotEqual("", game.Show("Army_0"));
 				Assert.Equal("", game.Show("Defense_0"));
 				Assert.Equal("", game.Show("Resource_0"));
+				// Its hero house's hero comes out to defend.
+				Assert.NotEqual("", game.Show("Hero004_Defense_0"));
 			}
 		}
 
