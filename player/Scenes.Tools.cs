@@ -236,7 +236,6 @@ namespace Player
 			menu.button_ShowHeroInfo = Button(menu.setPanel, menu, "Button_ShowHeroMenu");
 			menu.label_HaveHero = Label(menu.setPanel, "label_HaveHero");
 			menu.heroInfoPanel = Child(root, "heroInfoPanel");
-
 			menu.label_HeroId = Label(menu.heroInfoPanel, "label_HeroId");
 			menu.label_HeroLevel = Label(menu.heroInfoPanel, "label_HeroLevel");
 			menu.label_HeroStarLevel = Label(menu.heroInfoPanel, "label_HeroStarLevel");
