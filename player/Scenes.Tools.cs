@@ -315,7 +315,7 @@ namespace Player
 			test.mAnimation = Script<tk2dAnimatedSprite>(test.gameObject, "mAnimation");
 			tk2dSpriteAnimation anim = Script<tk2dSpriteAnimation>(test.gameObject, "Hero001_Animation");
 			List<tk2dSpriteAnimationClip> clips = new List<tk2dSpriteAnimationClip>();
-			foreach (string action in new[] { "Stand", "Run", "Attack" })
+			foreach (string action in new[] { "Run", "Attack", "Stop" })
 				foreach (string direction in new[] { "LeftTop", "Left", "LeftBottom", "Top", "Bottom" })
 				{
 					tk2dSpriteAnimationClip clip = new tk2dSpriteAnimationClip();
