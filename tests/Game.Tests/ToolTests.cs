@@ -32,9 +32,9 @@ namespace Game.Tests
 		}
 
 		/// <summary>The level editor opened on a new level (its start scene, Button_Enter).</summary>
-		static Play Editor(string saveFolder = null)
+		static Play Editor()
 		{
-			Play game = new Play(saveFolder: saveFolder, scene: "Editor_Script");
+			Play game = new Play(scene: "Editor_Script");
 			game.Do("wait 1", "click Button_Enter");
 			Assert.True(game.WaitFor(() => game.Scene == "LevelEditor" && game.Show("LevelEditor/dontTouch") == ""), game.Errors);
 			return game;
@@ -60,10 +60,8 @@ namespace Game.Tests
 		[Fact]
 		public void TheLevelEditorPlacesBuildingsAndAHerosHouseSavesTheLevelAndOpensItAgain()
 		{
-			string save;
 			using (Play game = Editor())
 			{
-				save = game.SaveFolder;
 				Place(game, "Defense", "Defense_01", "Defense_0");
 				Place(game, "Army", "Army_04", "Army_0", drag: 300);
 				// The hero house's hero: Hero002 at level 5 with the skills Sk1001 (the default) and Sk1003.
@@ -103,7 +101,6 @@ namespace Game.Tests
 				Assert.Contains("text=\"50\"", game.Show("BattleMenu/label_Price"));
 				Assert.True(game.Errors == "", game.Errors);
 			}
-			Directory.Delete(save, true);
 		}
 
 		/// <summary>A player past the tutorial, kept by the server, with a camp of troops and the first stage open.</summary>
