@@ -27,6 +27,7 @@ namespace Player
 			Add("StartGame", StartGameScene);
 			Add("Loading", LoadingScene);
 			Add("MainLogic", MainLogicScene);
+			Tools();
 			Add("Battle", BattleScene);
 			Add("HeroBookScene", HeroBookScene);
 			BattlePrefabs();
@@ -107,6 +108,9 @@ namespace Player
 
 		// ---------------------------------------------------------------- First
 
+		/// <summary>The JsonData tables FileDataInit loads, each with the field that keys its rows.</summary>
+		static readonly string[] Tables = { "Buildings,id", "Limits,id", "Soldiers,id", "Exp,id", "Recruit,id", "PVE,id", "LoadingTips,id", "Heroes,id", "Tutorial,id" };
+
 		static void FirstScene(Options o)
 		{
 			MainCamera();
@@ -116,7 +120,7 @@ namespace Player
 			Button(first.upgradePanel, first, "Button_Ok_Upgrade");
 
 			FileDataInit data = Script<FileDataInit>("FileDataInit");
-			data.txtNames = new string[] { "Buildings,id", "Limits,id", "Soldiers,id", "Exp,id", "Recruit,id", "PVE,id", "LoadingTips,id", "Heroes,id", "Tutorial,id" };
+			data.txtNames = Tables;
 			Script<ObjectPools>("ObjectPools");
 
 			Connection account = Script<Connection>("AccountConnection");

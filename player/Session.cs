@@ -78,7 +78,7 @@ namespace Player
 			{
 				case "click": Click(arg, words.Length > 2 ? words[2] : null, words.Length > 3 ? words[3] : null); break;
 				case "type": TypeText(arg, words.Length > 2 ? words[2] : ""); break;
-				case "tap": Touch(arg, 0); break;
+				case "tap": if (words.Length > 2 && words[2] == "right") RightClick(arg); else Touch(arg, 0); break;
 				case "hold": Touch(arg, (int)Math.Round(Number(words.Length > 2 ? words[2] : "1") / Engine.Step)); break;
 				case "drag": Drag(words); break;
 				case "pinch": Gesture(delegate { UnityEngine.Input.Pinch(Number(arg), 10); }); break;
@@ -136,15 +136,23 @@ namespace Player
 			Engine.Frame();
 		}
 
-		/// <summary>Typing into an input: its UIInput's text, else its UILabel's.</summary>
+		/// <summary>Typing into an input: its UIInput's text, else its UILabel's; on a pop-up list, the item picked.</summary>
 		void TypeText(string name, string text)
 		{
 			GameObject go = Find(name);
 			if (go == null) return;
+			foreach (Component c in go.GetComponents<Component>())
+				if (c.GetType().Name == "UIPopupList") { SetMember(c, "selection", text); Engine.Frame(); return; }
 			Component input = go.GetComponent("UIInput") ?? go.GetComponent("UILabel");
 			if (input == null) { Print(name + " takes no text"); return; }
 			SetMember(input, "text", text);
 			Engine.Frame();
+		}
+
+		void RightClick(string name)
+		{
+			GameObject go = Find(name);
+			if (go != null) Gesture(delegate { UnityEngine.Input.RightClick(go); });
 		}
 
 		void Touch(string name, int heldFrames)
@@ -210,11 +218,16 @@ namespace Player
 			parts.Add(Path(go.transform) + (go.active ? " (active)" : " (inactive)"));
 			foreach (Component c in go.GetComponents<Component>())
 			{
-				if (c is Transform) continue;
+				if (c is Transform)
+				{
+					if (go.transform.localEulerAngles != Vector3.zero) parts.Add("rotation=" + go.transform.localEulerAngles);
+					continue;
+				}
 				string state = "";
-				foreach (string member in new[] { "text", "spriteName", "isChecked", "sliderValue", "fillAmount", "selection", "orthographicSize" })
+				foreach (string member in new[] { "text", "spriteName", "isChecked", "sliderValue", "fillAmount", "selection", "orthographicSize", "collection", "CurrentClip" })
 				{
 					object v = GetMember(c, member);
+					if (v != null && !(v is string) && !v.GetType().IsPrimitive) v = v is UnityEngine.Object ? ((UnityEngine.Object)v).name : GetMember(v, "name");
 					if (v != null) state += " " + member + "=" + (v is string ? "\"" + v + "\"" : Convert.ToString(v, CultureInfo.InvariantCulture));
 				}
 				// Where a camera looks.

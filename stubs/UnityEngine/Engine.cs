@@ -608,7 +608,10 @@ namespace UnityEngine
 		{
 			Object asset;
 			if (loadedAssets.TryGetValue(path, out asset) && asset) return asset;
-			string file = Path.Combine(ResourcesFolder, path.Replace('\\', '/') + ".txt");
+			// The save folder stands for the project's Assets folder (Application.dataPath), whose
+			// Resources the level editor writes: a text asset there comes before the game's own.
+			string file = Path.Combine(SaveFolder, "Resources", path.Replace('\\', '/') + ".txt");
+			if (!File.Exists(file)) file = Path.Combine(ResourcesFolder, path.Replace('\\', '/') + ".txt");
 			string name = path.Substring(path.LastIndexOfAny(new[] { '/', '\\' }) + 1);
 			Type kind;
 			if (File.Exists(file))
