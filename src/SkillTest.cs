@@ -2757,11 +2757,7 @@ public class SkillTest : MonoBehaviour
 
                 yield return null;
 
-                // A Town built at once (no time for its first level) has nothing left to finish.
-                if (!buyBuildingManager.IsConstructionFinish)
-                {
-                    buyBuildingManager.Button_FinishNow();
-                }
+                buyBuildingManager.Button_FinishNow();
                 buyBuildingManager = null;
                 IsBuyBuildingMode = false;
                 IsMoveBuilding = false;
