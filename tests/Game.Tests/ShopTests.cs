@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
-using System.Reflection;
-using System.Text.RegularExpressions;
-using LitJson;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -13,73 +11,23 @@ namespace Game.Tests
 	/// the language switch; then the rules they rest on.</summary>
 	public class ShopTests
 	{
-		static string UserFile(string save) { return Path.Combine(save, "server", "user_guest1.json"); }
-
-		/// <summary>The stored player as the server stand-in keeps it.</summary>
-		static JsonData User(string save) { return JsonMapper.ToObject(File.ReadAllText(UserFile(save))); }
-
-		/// <summary>The stored player's JSON with one number field set.</summary>
-		static string Set(string user, string field, int value)
-		{
-			return Regex.Replace(user, "\"" + field + "\"\\s*:\\s*-?\\d+", "\"" + field + "\" : " + value);
-		}
-
-		/// <summary>A guest who has played the tutorial (the server's freshman 0) comes back to the village; edit
-		/// changes the stored player first.</summary>
-		static Play ReturningGuest(Func<string, string> edit = null)
-		{
-			string save;
-			using (Play first = new Play(online: true))
-			{
-				save = first.SaveFolder;
-				Assert.True(first.WaitFor(() => first.Scene == "StartGame"), first.Errors);
-				first.Do("wait 1", "click Button_GetGuestUserName");
-				Assert.True(first.WaitFor(() => first.Scene == "MainLogic"), first.Errors);
-			}
-			string user = Set(File.ReadAllText(UserFile(save)), "freshman", 0);
-			File.WriteAllText(UserFile(save), edit != null ? edit(user) : user);
-			return Again(save);
-		}
-
-		/// <summary>The game started again on the save, the guest back in the village.</summary>
-		static Play Again(string save, bool online = true)
-		{
-			Play game = new Play(online: online, saveFolder: save);
-			Assert.True(game.WaitFor(() => game.Scene == "StartGame"), game.Errors);
-			game.Do("wait 1", "click Button_GetGuestUserName");
-			Assert.True(game.WaitFor(() => game.Scene == "MainLogic" && (bool)game.Static("Map", "IsLoadFinishMark")), game.Errors);
-			game.Do("wait 1");
-			return game;
-		}
+		/// <summary>A guest who has played the tutorial comes back to the village; edit changes the stored player first.</summary>
+		static Play ReturningGuest(Action<JsonObject> edit = null) { return Play.Returning(edit, Loaded, 1); }
 
 		/// <summary>A new guest in the local tutorial village.</summary>
-		static Play LocalGuest()
-		{
-			Play game = new Play();
-			Assert.True(game.WaitFor(() => game.Scene == "StartGame"), game.Errors);
-			game.Do("wait 1", "click Button_GetGuestUserName");
-			Assert.True(game.WaitFor(() => game.Show("label_TotalGolds").Contains("text=\"1500\"")), game.Errors);
-			return game;
-		}
+		static Play LocalGuest() { return Play.Guest(online: false, loaded: g => g.Show("label_TotalGolds").Contains("text=\"1500\"")); }
+
+		static bool Loaded(Play game) { return game.Scene == "MainLogic" && (bool)game.Static("Map", "IsLoadFinishMark"); }
 
 		static int Number(Play game, string label)
 		{
-			string shown = game.Show(label);
-			int at = shown.IndexOf("text=\"") + 6;
-			string text = shown.Substring(at, shown.IndexOf('"', at) - at).Replace("[ff0000]", "").Replace("[-]", "");
-			return int.Parse(text.Split(' ')[0]);
-		}
-
-		static object Member(object o, string name)
-		{
-			PropertyInfo p = o.GetType().GetProperty(name);
-			return p != null ? p.GetValue(o) : o.GetType().GetField(name).GetValue(o);
+			return int.Parse(game.Text(label).Replace("[ff0000]", "").Replace("[-]", "").Split(' ')[0]);
 		}
 
 		[Fact]
 		public void GemsFillTheStoragesUpToTheirRoomAndTooFewGemsAreRefused()
 		{
-			using (Play game = ReturningGuest(user => Set(user, "gems", 19)))
+			using (Play game = ReturningGuest(user => user["gems"] = 19))
 			{
 				game.Do("click BuyGolds", "wait 1");
 				int price = Number(game, "Treasure_ba0006/label_Price");
@@ -96,8 +44,8 @@ namespace Game.Tests
 				Assert.Equal(gems, Number(game, "label_TotalGems"));
 				Assert.Equal(5000, Number(game, "label_TotalGolds"));
 				Assert.Equal("", game.Show("Treasure_ba0008"));
-				Assert.Equal(gems, (int)User(game.SaveFolder)["gems"]);
-				Assert.Equal(5000, (int)User(game.SaveFolder)["gold"]);
+				Assert.Equal(gems, (int)game.User()["gems"]);
+				Assert.Equal(5000, (int)game.User()["gold"]);
 
 				Assert.True(Number(game, "Treasure_ba0011/label_Price") > gems);
 				game.Do("tap Treasure_ba0011", "tap Button_SureBuy");
@@ -125,7 +73,7 @@ namespace Game.Tests
 				// The product was consumed, so it can be bought again.
 				game.Do("tap Treasure_ba0001", "tap Button_SureBuy", "wait 1");
 				Assert.Equal(1500, Number(game, "label_TotalGems"));
-				Assert.Equal(1, (int)User(game.SaveFolder)["firstPayState"]);
+				Assert.Equal(1, (int)game.User()["firstPayState"]);
 				Assert.True(game.Errors == "", game.Errors);
 			}
 		}
@@ -160,34 +108,20 @@ namespace Game.Tests
 			}
 		}
 
-		static JsonData Building(string objectId, string name, string flag, int at, string extra)
-		{
-			JsonData building = new JsonData();
-			building["objectId"] = objectId;
-			building["name"] = name;
-			building["flag"] = flag;
-			building["data"] = "{\"Raw\":\"" + at + "\",\"Column\":\"" + at + "\",\"Level\":\"1\",\"IsFinish\":true,\"IsUpgrade\":false,\"IsConstructioning\":false" + extra + "}";
-			building["upgradeTime"] = 0;
-			building["startTime"] = 0;
-			building["collectTime"] = 0;
-			return building;
-		}
-
 		/// <summary>The stored player with a town, a camp of troops, a second map lit but locked, and gold and gems
 		/// as given.</summary>
-		static Func<string, string> ReadyToAttack(int gold, int gems)
+		static Action<JsonObject> ReadyToAttack(int gold, int gems)
 		{
-			return delegate(string json)
+			return delegate(JsonObject user)
 			{
-				JsonData user = JsonMapper.ToObject(json);
 				user["gold"] = gold;
 				user["gems"] = gems;
 				user["bigLevels"][1]["canOpen"] = 1;
 				user["bigLevels"][1]["openLevelId"] = "Level_Big_2_1_1";
-				user["buildings"].Add(Building("town0", "Town_,Town", "Town_1", 48, ",\"GoldStorage\":\"" + gold + "\",\"ElixirStorage\":\"0\""));
-				user["buildings"].Add(Building("army0", "Army_,Army_03", "Army_03_1", 56, ""));
-				user["soldiers"].Add(JsonMapper.ToObject("{\"armyObjectId\":\"army0\",\"enumId\":0,\"amount\":5}"));
-				return user.ToJson();
+				user["buildings"].AsArray().Add(Fixtures.Building("town0", "Town_,Town", "Town_1", 48, 48,
+					",\"IsConstructioning\":false,\"GoldStorage\":\"" + gold + "\",\"ElixirStorage\":\"0\""));
+				user["buildings"].AsArray().Add(Fixtures.Building("army0", "Army_,Army_03", "Army_03_1", 56, 56, ",\"IsConstructioning\":false"));
+				user["soldiers"].AsArray().Add(new JsonObject { ["armyObjectId"] = "army0", ["enumId"] = 0, ["amount"] = 5 });
 			};
 		}
 
@@ -197,9 +131,9 @@ namespace Game.Tests
 			using (Play game = ReturningGuest(ReadyToAttack(10, 100)))
 			{
 				// A village to find.
-				JsonData rival = User(game.SaveFolder);
+				JsonObject rival = game.User();
 				rival["userName"] = "rival";
-				File.WriteAllText(Path.Combine(game.SaveFolder, "server", "user_rival.json"), rival.ToJson());
+				File.WriteAllText(Play.UserFile(game.SaveFolder, "rival"), rival.ToJsonString());
 
 				// Too few gems to open the locked map: the gem shop instead.
 				game.Do("click Button_Attack", "click Big_1", "click OnBigMapEnter", "click OnGemUnlockBattle", "wait 1");
@@ -233,7 +167,7 @@ namespace Game.Tests
 				game.Do("click OnFacebook", "click OnWechat", "wait 1");
 				Assert.NotEqual("", game.Show("SharePanel"));
 				Assert.Equal("MainLogic", game.Scene);
-				Assert.Equal(1, (int)User(game.SaveFolder)["bigLevels"][1]["canOpen"]);
+				Assert.Equal(1, (int)game.User()["bigLevels"][1]["canOpen"]);
 				game.Do("click OnShareClose", "wait 1");
 				Assert.Equal("", game.Show("SharePanel"));
 				Assert.True(game.Errors == "", game.Errors);
@@ -256,22 +190,22 @@ namespace Game.Tests
 				game.Invoke("GoogleIAB", "SetPurchaseResultForTest", true);
 				game.Do("tap Treasure_ba0001", "tap Button_SureBuy", "wait 1");
 			}
-			using (Play game = Again(save))
+			using (Play game = Play.Guest(save, loaded: Loaded, wait: 1))
 			{
 				object player = game.Invoke("PlayerInfoForUI", "GetSingleton");
-				int heroes = (int)Member(player, "CurHeroNum");
-				int equipments = (int)Member(player, "CurEquipmentNum");
+				int heroes = (int)Play.Member(player, "CurHeroNum");
+				int equipments = (int)Play.Member(player, "CurEquipmentNum");
 				game.Do("click Button_FirstPay", "wait 1");
 				Assert.Equal("", game.Show("OnFirstPayClick"));
 				game.Do("click OnGetAwardClick", "wait 1");
 				Assert.Contains("text=\"Reward received\"", game.Show("label_Broadcast(Clone)"));
-				Assert.Equal(heroes + 1, (int)Member(player, "CurHeroNum"));
-				Assert.Equal(equipments + 2, (int)Member(player, "CurEquipmentNum"));
+				Assert.Equal(heroes + 1, (int)Play.Member(player, "CurHeroNum"));
+				Assert.Equal(equipments + 2, (int)Play.Member(player, "CurEquipmentNum"));
 				Assert.Equal("", game.Show("FirstPayForm"));
-				JsonData user = User(save);
+				JsonObject user = game.User();
 				Assert.Equal(2, (int)user["firstPayState"]);
-				Assert.Equal(2, user["heroes"].Count);
-				Assert.Equal(2, user["equipments"].Count);
+				Assert.Equal(2, user["heroes"].AsArray().Count);
+				Assert.Equal(2, user["equipments"].AsArray().Count);
 				Assert.True(game.Errors == "", game.Errors);
 			}
 		}
@@ -317,7 +251,7 @@ namespace Game.Tests
 				Assert.Contains("text=\"宝藏\"", game.Show("label_Treasure"));
 				Assert.Contains("text=\"无\"", game.Show("ShieldTime/label"));
 				object town = ((IList)game.Static("Map", "TownList"))[0];
-				Assert.Equal("城镇中心", Member(town, "Name"));
+				Assert.Equal("城镇中心", Play.Member(town, "Name"));
 				Assert.Equal(0, game.Invoke("UnityEngine.PlayerPrefs", "GetInt", "Lanuage"));
 				game.Do("click BuyShield", "wait 1");
 				Assert.Contains("text=\"护盾：1天\"", game.Show("Shield_Protective01_0/label_Name"));
@@ -333,8 +267,7 @@ namespace Game.Tests
 
 		static void NewWorld()
 		{
-			Engine.SaveFolder = Path.Combine(Path.GetTempPath(), "game-rules-" + Guid.NewGuid().ToString("N"));
-			Engine.Reset();
+			Fixtures.World();
 			Config.Clear();
 		}
 

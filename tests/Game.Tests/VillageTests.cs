@@ -8,30 +8,10 @@ namespace Game.Tests
 	/// background rule, the server-error popup and the quit dialog.</summary>
 	public class VillageTests
 	{
-		/// <summary>A guest who has played the tutorial before (the server's freshman is 0) comes back.</summary>
-		static Play ReturningGuest()
-		{
-			string save;
-			using (Play first = new Play(online: true))
-			{
-				save = first.SaveFolder;
-				Assert.True(first.WaitFor(() => first.Scene == "StartGame"), first.Errors);
-				first.Do("wait 1", "click Button_GetGuestUserName");
-				Assert.True(first.WaitFor(() => first.Scene == "MainLogic"), first.Errors);
-			}
-			string user = Path.Combine(save, "server", "user_guest1.json");
-			File.WriteAllText(user, File.ReadAllText(user).Replace("\"freshman\" : 1", "\"freshman\" : 0")
-				.Replace("\"nickname\" : \"\"", "\"nickname\" : \"Chief\""));
-			Play game = new Play(online: true, saveFolder: save);
-			Assert.True(game.WaitFor(() => game.Scene == "StartGame"), game.Errors);
-			game.Do("wait 1", "click Button_GetGuestUserName");
-			return game;
-		}
-
 		[Fact]
 		public void WithTheTutorialDoneTheVillageComesFromTheServer()
 		{
-			using (Play game = ReturningGuest())
+			using (Play game = Play.Returning())
 			{
 				Assert.True(game.WaitFor(() => game.Show("loadingTips").Contains("text=\"Tip ")), game.Errors);
 				Assert.Equal("Loading", game.Scene);
@@ -39,7 +19,7 @@ namespace Game.Tests
 				Assert.Equal("No", game.Prefs("SaveLocal"));
 				Assert.Contains("text=\"1\"", game.Show("label_Level"));
 				Assert.True(game.WaitFor(() => game.Show("Town_0") != ""), game.Errors);
-				Assert.True(game.WaitFor(() => File.ReadAllText(Path.Combine(game.SaveFolder, "server", "user_guest1.json")).Contains("Town_,Town")));
+				Assert.True(game.WaitFor(() => File.ReadAllText(Play.UserFile(game.SaveFolder)).Contains("Town_,Town")));
 				Assert.True(game.Errors == "", game.Errors);
 			}
 		}
@@ -47,7 +27,7 @@ namespace Game.Tests
 		[Fact]
 		public void AGuestBindsAnAccountFromTheAccountPanelAndLogsOut()
 		{
-			using (Play game = ReturningGuest())
+			using (Play game = Play.Returning())
 			{
 				Assert.True(game.WaitFor(() => game.Show("label_PlayerName").Contains("Chief")), game.Errors);
 				game.Do("click Button_Account");
@@ -67,7 +47,7 @@ namespace Game.Tests
 		[Fact]
 		public void AMinuteInTheBackgroundGoesBackToTheTitle()
 		{
-			using (Play game = ReturningGuest())
+			using (Play game = Play.Returning())
 			{
 				Assert.True(game.WaitFor(() => game.Show("label_PlayerName").Contains("Chief")), game.Errors);
 				game.Do("pause", "resume", "wait 1");
@@ -83,7 +63,7 @@ namespace Game.Tests
 		[Fact]
 		public void WhenTheServerIsGoneTheErrorPopupsOkGoesBackToTheTitle()
 		{
-			using (Play game = ReturningGuest())
+			using (Play game = Play.Returning())
 			{
 				Assert.True(game.WaitFor(() => game.Show("label_PlayerName").Contains("Chief")), game.Errors);
 				game.StopServer();
