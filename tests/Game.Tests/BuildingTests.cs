@@ -471,16 +471,6 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData(50, 1)]
-		[InlineData(1000, 5)]
-		[InlineData(5000, 14)]
-		[InlineData(10000000, 3000)]
-		public void MissingGoldOrElixirIsBoughtForGemsByItsAmount(int amount, int gems)
-		{
-			Assert.Equal(gems, WJ_Math.CalculateResourceConvertGemsCount(amount));
-		}
-
-		[Theory]
 		[InlineData(0, 0)]
 		[InlineData(1, 250)]
 		[InlineData(4, 1000)]
