@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -18,16 +17,7 @@ namespace Game.Tests
 		/// <summary>A building of the village as the server keeps it.</summary>
 		static JsonObject Building(string objectId, string name, string flag, int level, int raw, int column, string extra = "")
 		{
-			JsonObject b = new JsonObject();
-			b["objectId"] = objectId;
-			b["name"] = name;
-			b["flag"] = flag;
-			b["data"] = "{\"Raw\":\"" + raw + "\",\"Column\":\"" + column + "\",\"Level\":\"" + level
-				+ "\",\"IsFinish\":true,\"IsUpgrade\":false" + extra + "}";
-			b["upgradeTime"] = 0;
-			b["startTime"] = Now();
-			b["collectTime"] = Now();
-			return b;
+			return Fixtures.Building(objectId, name, flag, raw, column, extra, level, Now());
 		}
 
 		static JsonObject Town(int level = 1)
@@ -50,37 +40,16 @@ namespace Game.Tests
 		/// upload and later play leave it.</summary>
 		static Play Village(Action<JsonObject> change = null, params JsonObject[] buildings)
 		{
-			string save;
-			using (Play first = new Play(online: true))
-			{
-				save = first.SaveFolder;
-				Assert.True(first.WaitFor(() => first.Scene == "StartGame"), first.Errors);
-				first.Do("wait 1", "click Button_GetGuestUserName");
-				Assert.True(first.WaitFor(() => first.Scene == "MainLogic"), first.Errors);
-			}
-			string file = Path.Combine(save, "server", "user_guest1.json");
-			JsonObject user = (JsonObject)JsonNode.Parse(File.ReadAllText(file));
-			user["freshman"] = 0;
-			user["nickname"] = "Chief";
-			JsonArray list = new JsonArray();
-			foreach (JsonObject b in buildings.Length > 0 ? buildings : new[] { Town(), Hut() }) list.Add(b);
-			user["buildings"] = list;
-			if (change != null) change(user);
-			File.WriteAllText(file, user.ToJsonString());
-
-			Play game = new Play(online: true, saveFolder: save);
-			Assert.True(game.WaitFor(() => game.Scene == "StartGame"), game.Errors);
-			game.Do("wait 1", "click Button_GetGuestUserName");
-			Assert.True(game.WaitFor(() => game.Show("label_PlayerName").Contains("Chief") && game.Show("Town_0") != ""), game.Errors);
-			game.Do("wait 1");
-			return game;
+			return Play.Returning(user => {
+				user["buildings"] = new JsonArray(buildings.Length > 0 ? buildings : new[] { Town(), Hut() });
+				if (change != null) change(user);
+			}, game => game.Show("label_PlayerName").Contains("Chief") && game.Show("Town_0") != "", 1);
 		}
 
 		/// <summary>The server's copy of the village's building of this objectId, or null when it has none.</summary>
 		static JsonObject Saved(Play game, string objectId)
 		{
-			JsonObject user = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(game.SaveFolder, "server", "user_guest1.json")));
-			foreach (JsonNode b in (JsonArray)user["buildings"])
+			foreach (JsonNode b in game.User()["buildings"].AsArray())
 				if ((string)b["objectId"] == objectId) return (JsonObject)b;
 			return null;
 		}
@@ -88,19 +57,13 @@ namespace Game.Tests
 		/// <summary>The server's buildings of this name ("Wall_,Defense_02").</summary>
 		static int SavedCount(Play game, string name)
 		{
-			string text = File.ReadAllText(Path.Combine(game.SaveFolder, "server", "user_guest1.json"));
+			string text = File.ReadAllText(Play.UserFile(game.SaveFolder));
 			return Regex.Matches(text, Regex.Escape("\"" + name + "\"")).Count;
 		}
 
 		static JsonObject SavedData(Play game, string objectId)
 		{
 			return (JsonObject)JsonNode.Parse((string)Saved(game, objectId)["data"]);
-		}
-
-		static string Text(Play game, string label)
-		{
-			Match m = Regex.Match(game.Show(label), "text=\"([^\"]*)\"");
-			return m.Success ? m.Groups[1].Value : null;
 		}
 
 		static float Camera(Play game, string member)
@@ -133,13 +96,13 @@ namespace Game.Tests
 			using (Play game = Village())
 			{
 				game.Do("click Button_Shop", "click Button_Resources", "wait 1", "tap Shop_Resource_02", "tap Resource_0/Button(Clone)/button_ok");
-				Assert.Equal("2350", Text(game, "label_TotalElixirs"));
-				Assert.Equal("0/1", Text(game, "label_BuilderCount"));
+				Assert.Equal("2350", game.Text("label_TotalElixirs"));
+				Assert.Equal("0/1", game.Text("label_BuilderCount"));
 				Assert.Equal(1, SavedCount(game, "Resource_,Resource_02"));
-				Assert.Contains("\"IsFinish\":false", File.ReadAllText(Path.Combine(game.SaveFolder, "server", "user_guest1.json")).Replace("\\", ""));
+				Assert.Contains("\"IsFinish\":false", File.ReadAllText(Play.UserFile(game.SaveFolder)).Replace("\\", ""));
 				game.Do("wait 61");
-				Assert.Equal("1/1", Text(game, "label_BuilderCount"));
-				Assert.DoesNotContain("\"IsFinish\":false", File.ReadAllText(Path.Combine(game.SaveFolder, "server", "user_guest1.json")).Replace("\\", ""));
+				Assert.Equal("1/1", game.Text("label_BuilderCount"));
+				Assert.DoesNotContain("\"IsFinish\":false", File.ReadAllText(Play.UserFile(game.SaveFolder)).Replace("\\", ""));
 				Assert.True(game.Errors == "", game.Errors);
 			}
 		}
@@ -150,23 +113,23 @@ namespace Game.Tests
 			using (Play game = Village(user => user["gold"] = 100))
 			{
 				game.Do("click Button_Shop", "click Button_Resources", "wait 1", "tap Shop_Resource_01");
-				Assert.Contains("[FFFF00]50[-]", Text(game, "label_Text_DiamondTip"));
-				Assert.Equal("1", Text(game, "label_NeedGems"));
+				Assert.Contains("[FFFF00]50[-]", game.Text("label_Text_DiamondTip"));
+				Assert.Equal("1", game.Text("label_NeedGems"));
 				game.Do("click Button_BuyGems", "tap Resource_0/Button(Clone)/button_ok");
-				Assert.Equal("499", Text(game, "label_TotalGems"));
-				Assert.Equal("0", Text(game, "label_TotalGolds"));
+				Assert.Equal("499", game.Text("label_TotalGems"));
+				Assert.Equal("0", game.Text("label_TotalGolds"));
 				Assert.Equal(1, SavedCount(game, "Resource_,Resource_01"));
 
 				game.Do("click Button_Shop", "click Button_Resources", "wait 1", "tap Shop_Resource_02", "tap Resource_1/Button(Clone)/button_ok");
-				Assert.Equal("No idle builder", Text(game, "label_Broadcast(Clone)"));
-				Assert.Equal("2500", Text(game, "label_TotalElixirs"));
+				Assert.Equal("No idle builder", game.Text("label_Broadcast(Clone)"));
+				Assert.Equal("2500", game.Text("label_TotalElixirs"));
 				Assert.Equal("", game.Show("Resource_1"));
 				Assert.Equal(0, SavedCount(game, "Resource_,Resource_02"));
 
 				// The collector under construction is called off: half its price comes back.
 				game.Do("tap Resource_01_image(Clone)/Resource_0", "tap Cancel", "click Button_Ok_StopConstruction", "wait 1");
-				Assert.Equal("75", Text(game, "label_TotalGolds"));
-				Assert.Equal("1/1", Text(game, "label_BuilderCount"));
+				Assert.Equal("75", game.Text("label_TotalGolds"));
+				Assert.Equal("1/1", game.Text("label_BuilderCount"));
 				Assert.Equal("", game.Show("Resource_0"));
 				Assert.Equal(0, SavedCount(game, "Resource_,Resource_01"));
 				Assert.True(game.Errors == "", game.Errors);
@@ -181,14 +144,14 @@ namespace Game.Tests
 				game.Do("click Button_Shop", "click Button_Defenses", "wait 1", "tap Shop_Defense_02", "tap Wall_0/Button(Clone)/button_ok",
 					"tap Wall_1/Button(Clone)/button_ok", "tap Wall_2/Button(Clone)/button_cancel");
 				Assert.Equal("", game.Show("Wall_2"));
-				Assert.Equal("1400", Text(game, "label_TotalGolds"));
+				Assert.Equal("1400", game.Text("label_TotalGolds"));
 				Assert.Equal(2, SavedCount(game, "Wall_,Defense_02"));
 
 				game.Do("click BuyBuilder", "wait 1");
-				Assert.Equal("250", Text(game, "Shop_WorkerHouse/label_Price"));
+				Assert.Equal("250", game.Text("Shop_WorkerHouse/label_Price"));
 				game.Do("tap Shop_WorkerHouse", "tap WorkerHouse_1/Button(Clone)/button_ok");
-				Assert.Equal("250", Text(game, "label_TotalGems"));
-				Assert.Equal("2/2", Text(game, "label_BuilderCount"));
+				Assert.Equal("250", game.Text("label_TotalGems"));
+				Assert.Equal("2/2", game.Text("label_BuilderCount"));
 				Assert.Equal(2, SavedCount(game, "WorkerHouse_,WorkerHouse"));
 				Assert.True(game.Errors == "", game.Errors);
 			}
@@ -217,19 +180,19 @@ namespace Game.Tests
 			using (Play game = Village(null, Town(), Hut(), Collector()))
 			{
 				game.Do("tap Resource_01_image(Clone)/Resource_0", "tap Upgrade", "click Button_Upgrade");
-				Assert.Equal("Requires Town Hall level 2", Text(game, "label_Broadcast(Clone)"));
+				Assert.Equal("Requires Town Hall level 2", game.Text("label_Broadcast(Clone)"));
 
 				game.Do("tap Town_image(Clone)/Town_0", "tap Upgrade");
-				Assert.Equal("1000", Text(game, "label_UpgradePrice"));
+				Assert.Equal("1000", game.Text("label_UpgradePrice"));
 				game.Do("click Button_Upgrade");
-				Assert.Equal("500", Text(game, "label_TotalGolds"));
-				Assert.Equal("0/1", Text(game, "label_BuilderCount"));
+				Assert.Equal("500", game.Text("label_TotalGolds"));
+				Assert.Equal("0/1", game.Text("label_BuilderCount"));
 				Assert.Equal("Town_2", (string)Saved(game, "town")["flag"]);
 				Assert.True((bool)SavedData(game, "town")["IsUpgrade"]);
 
 				game.Do("wait 61", "tap Town_image(Clone)/Town_0", "tap Town_image(Clone)/Town_0");
-				Assert.Equal("Level 2", Text(game, "BuildingNameAndLevelInfo(Clone)/label_Level"));
-				Assert.Equal("1/1", Text(game, "label_BuilderCount"));
+				Assert.Equal("Level 2", game.Text("BuildingNameAndLevelInfo(Clone)/label_Level"));
+				Assert.Equal("1/1", game.Text("label_BuilderCount"));
 				Assert.Equal("2", (string)SavedData(game, "town")["Level"]);
 				Assert.False((bool)SavedData(game, "town")["IsUpgrade"]);
 				Assert.True(game.Errors == "", game.Errors);
@@ -243,21 +206,21 @@ namespace Game.Tests
 			using (Play game = Village(user => user["gold"] = 5000, Town(2), Hut(), Collector(), wall))
 			{
 				game.Do("tap Defense_02_image(Clone)/Wall_0", "tap Upgrade", "click Button_Upgrade");
-				Assert.Equal("4900", Text(game, "label_TotalGolds"));
+				Assert.Equal("4900", game.Text("label_TotalGolds"));
 				Assert.Equal("2", (string)SavedData(game, "wall")["Level"]);
 
 				game.Do("tap Resource_01_image(Clone)/Resource_0", "tap Upgrade", "click Button_Upgrade", "wait 1");
-				Assert.Equal("4600", Text(game, "label_TotalGolds"));
+				Assert.Equal("4600", game.Text("label_TotalGolds"));
 				game.Do("tap Finish_Now", "wait 1");
-				Assert.Equal("499", Text(game, "label_TotalGems"));
+				Assert.Equal("499", game.Text("label_TotalGems"));
 				Assert.Equal("2", (string)SavedData(game, "collector")["Level"]);
 				Assert.True((bool)SavedData(game, "collector")["IsFinish"]);
 
 				game.Do("tap Town_image(Clone)/Town_0", "tap Upgrade", "click Button_Upgrade", "wait 1");
-				Assert.Equal("2600", Text(game, "label_TotalGolds"));
+				Assert.Equal("2600", game.Text("label_TotalGolds"));
 				game.Do("tap Cancel", "click Button_Ok_StopConstruction");
-				Assert.Equal("3600", Text(game, "label_TotalGolds"));
-				Assert.Equal("1/1", Text(game, "label_BuilderCount"));
+				Assert.Equal("3600", game.Text("label_TotalGolds"));
+				Assert.Equal("1/1", game.Text("label_BuilderCount"));
 				Assert.Equal("2", (string)SavedData(game, "town")["Level"]);
 				Assert.False((bool)SavedData(game, "town")["IsUpgrade"]);
 				Assert.True(game.Errors == "", game.Errors);
@@ -270,10 +233,10 @@ namespace Game.Tests
 			using (Play game = Village())
 			{
 				game.Do("tap Town_image(Clone)/Town_0", "tap Info", "wait 1");
-				Assert.Equal("Town Hall", Text(game, "InfosOrUpgradePanel/label_Title"));
-				Assert.Equal("Lv.1", Text(game, "InfosOrUpgradePanel/label_Level"));
-				Assert.Equal("1000", Text(game, "InfosOrUpgradePanel/label_Life"));
-				Assert.Equal("1500\n/5000", Text(game, "InfosOrUpgradePanel/label_Storage"));
+				Assert.Equal("Town Hall", game.Text("InfosOrUpgradePanel/label_Title"));
+				Assert.Equal("Lv.1", game.Text("InfosOrUpgradePanel/label_Level"));
+				Assert.Equal("1000", game.Text("InfosOrUpgradePanel/label_Life"));
+				Assert.Equal("1500\n/5000", game.Text("InfosOrUpgradePanel/label_Storage"));
 				game.Do("click InfosOrUpgradePanel/HidePanel", "wait 1");
 				Assert.Equal("", game.Show("InfosOrUpgradePanel"));
 				Assert.True(game.Errors == "", game.Errors);
@@ -292,10 +255,10 @@ namespace Game.Tests
 				// Ten hours fill each to its 500; the bubble shows with the next drop (one every 18 s at 200 an hour),
 				// and the Town takes 200 of the elixir.
 				game.Do("wait 20", "tap Collection_Resource_0");
-				Assert.Contains("5000", Text(game, "label_TotalElixirs"));
+				Assert.Contains("5000", game.Text("label_TotalElixirs"));
 				game.Do("tap Resource_02_image(Clone)/Resource_1", "tap Collect");
-				Assert.Equal("2000", Text(game, "label_TotalGolds"));
-				JsonObject user = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(game.SaveFolder, "server", "user_guest1.json")));
+				Assert.Equal("2000", game.Text("label_TotalGolds"));
+				JsonObject user = game.User();
 				Assert.Equal(5000, (int)user["elixir"]);
 				Assert.Equal(2000, (int)user["gold"]);
 				Assert.True(Now() - (long)Saved(game, "collector")["collectTime"] < 60);
@@ -311,14 +274,14 @@ namespace Game.Tests
 			using (Play game = Village(null, Town(), Hut(), stone, flag))
 			{
 				game.Do("tap Hinder_01_image(Clone)/Stone_0", "tap Remove");
-				Assert.Equal("100", Text(game, "label_Cost_RemoveObstacle"));
+				Assert.Equal("100", game.Text("label_Cost_RemoveObstacle"));
 				game.Do("click Button_Ok_RemoveObstaclePanel", "wait 1");
-				Assert.Equal("1400", Text(game, "label_TotalGolds"));
+				Assert.Equal("1400", game.Text("label_TotalGolds"));
 				Assert.Equal("", game.Show("Stone_0"));
 				Assert.Null(Saved(game, "stone"));
 
 				game.Do("tap Decorate_01_image(Clone)/Decorate_0", "tap Sell", "click Button_Ok_Sell", "wait 1");
-				Assert.Equal("1420", Text(game, "label_TotalGolds"));
+				Assert.Equal("1420", game.Text("label_TotalGolds"));
 				Assert.Equal("", game.Show("Decorate_0"));
 				Assert.Null(Saved(game, "flag"));
 				Assert.True(game.Errors == "", game.Errors);
@@ -332,14 +295,14 @@ namespace Game.Tests
 			{
 				game.Do("wait 2");
 				Assert.NotEqual("", game.Show("Dweller_0"));
-				string shield = Text(game, "ShieldTime/label");
+				string shield = game.Text("ShieldTime/label");
 				Assert.StartsWith("59m", shield);
 				game.Do("wait 2");
-				Assert.NotEqual(shield, Text(game, "ShieldTime/label"));
+				Assert.NotEqual(shield, game.Text("ShieldTime/label"));
 
 				game.Do("tap Town_image(Clone)/Town_0");
-				Assert.Equal("Town Hall", Text(game, "BuildingNameAndLevelInfo(Clone)/label_Name"));
-				Assert.Equal("Level 1", Text(game, "BuildingNameAndLevelInfo(Clone)/label_Level"));
+				Assert.Equal("Town Hall", game.Text("BuildingNameAndLevelInfo(Clone)/label_Name"));
+				Assert.Equal("Level 1", game.Text("BuildingNameAndLevelInfo(Clone)/label_Level"));
 				game.Do("tap Upgrade", "click Button_Upgrade", "wait 1");
 				Assert.NotEqual("", game.Show("Worker_WorkerHouse_0"));
 				Assert.Equal("town", (string)SavedData(game, "hut")["TargetId"]);
@@ -349,38 +312,10 @@ namespace Game.Tests
 
 		// ---------------------------------------------------------------- the rules the jobs rest on
 
-		static object Component(Play game, string obj, string type)
-		{
-			object go = game.Invoke("UnityEngine.GameObject", "Find", obj);
-			Assert.True(go != null, "no " + obj);
-			return go.GetType().GetMethod("GetComponent", new[] { typeof(string) }).Invoke(go, new object[] { type });
-		}
-
-		static object Call(object target, string method, params object[] args)
-		{
-			MethodInfo m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-				.First(x => x.Name == method && x.GetParameters().Length == args.Length);
-			return m.Invoke(target, args);
-		}
-
-		static object Get(object target, string member)
-		{
-			PropertyInfo p = target.GetType().GetProperty(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			return p != null ? p.GetValue(target) : target.GetType().GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
-		}
-
-		static string Cell(object building) { return Get(building, "Raw") + "," + Get(building, "Column"); }
+		static string Cell(object building) { return Play.Member(building, "Raw") + "," + Play.Member(building, "Column"); }
 
 		/// <summary>A new guest's village in local mode: the tutorial's, kept in Map.txt.</summary>
-		static Play LocalVillage()
-		{
-			Play game = new Play();
-			Assert.True(game.WaitFor(() => game.Scene == "StartGame"), game.Errors);
-			game.Do("wait 1", "click Button_GetGuestUserName");
-			Assert.True(game.WaitFor(() => game.Show("Army_0") != "" && game.Show("Town_0") != ""), game.Errors);
-			game.Do("wait 1");
-			return game;
-		}
+		static Play LocalVillage() { return Play.Guest(online: false, loaded: game => game.Show("Army_0") != "" && game.Show("Town_0") != "", wait: 1); }
 
 		[Fact]
 		public void ABuildingMovesOnTheGridInsideItsBorderAndNotOntoAnother()
@@ -388,14 +323,14 @@ namespace Game.Tests
 			using (Play game = LocalVillage())
 			{
 				// The barracks covers 3x3 cells of the 97x97 grid, whose outer 8 rows and columns are border.
-				object barracks = Component(game, "Army_0", "Army_01");
-				Call(barracks, "Move", 0);
+				object barracks = game.Script("Army_0", "Army_01");
+				Play.Call(barracks, "Move", 0);
 				Assert.Equal("11,11", Cell(barracks));
-				Call(barracks, "Move", 97 * 97 - 1);
+				Play.Call(barracks, "Move", 97 * 97 - 1);
 				Assert.Equal("85,85", Cell(barracks));
-				object town = Component(game, "Town_0", "Town");
-				Call(barracks, "Move", (int)(byte)Get(town, "Raw") * 97 + (int)(byte)Get(town, "Column"));
-				Assert.False((bool)Get(barracks, "IsCanSet"));
+				object town = game.Script("Town_0", "Town");
+				Play.Call(barracks, "Move", (int)(byte)Play.Member(town, "Raw") * 97 + (int)(byte)Play.Member(town, "Column"));
+				Assert.False((bool)Play.Member(barracks, "IsCanSet"));
 			}
 		}
 
@@ -406,14 +341,14 @@ namespace Game.Tests
 			{
 				string map = Path.Combine(game.SaveFolder, "Map.txt");
 				int lines = File.ReadAllLines(map).Length;
-				object barracks = Component(game, "Army_0", "Army_01");
-				Call(barracks, "ResetLawns", true);
+				object barracks = game.Script("Army_0", "Army_01");
+				Play.Call(barracks, "ResetLawns", true);
 				foreach (int cell in new[] { 20 * 97 + 20, 20 * 97 + 76, 76 * 97 + 20, 76 * 97 + 76 })
 				{
-					Call(barracks, "Move", cell);
-					if ((bool)Get(barracks, "IsCanSet")) break;
+					Play.Call(barracks, "Move", cell);
+					if ((bool)Play.Member(barracks, "IsCanSet")) break;
 				}
-				Call(barracks, "SubmitData", "updateMapInfoDataReq", "test");
+				Play.Call(barracks, "SubmitData", "updateMapInfoDataReq", "test");
 				string[] written = File.ReadAllLines(map);
 				Assert.Equal(lines, written.Length);
 				string line = written.Single(l => l.StartsWith("Army_0{"));
@@ -423,11 +358,11 @@ namespace Game.Tests
 
 				// The village's reader builds the same building from the line.
 				object managers = game.Static("Managers", "self");
-				Call(managers, "ReadData", (string)json["name"], (string)json["data"], int.Parse((string)json["leftUpgradeTime"]), (string)json["objectId"]);
+				Play.Call(managers, "ReadData", (string)json["name"], (string)json["data"], int.Parse((string)json["leftUpgradeTime"]), (string)json["objectId"]);
 				System.Collections.IList army = (System.Collections.IList)game.Static("Map", "ArmyList");
 				Assert.Equal(Cell(barracks), Cell(army[army.Count - 1]));
 
-				Call(barracks, "SubmitData", "cancelStructureAddReq", "test");
+				Play.Call(barracks, "SubmitData", "cancelStructureAddReq", "test");
 				Assert.DoesNotContain(File.ReadAllLines(map), l => l.StartsWith("Army_0{"));
 				Assert.Equal(lines - 1, File.ReadAllLines(map).Count(l => l != ""));
 				Assert.True(game.Errors == "", game.Errors);
@@ -443,11 +378,11 @@ namespace Game.Tests
 			using (Play game = Village(null, Town(townLevel), Hut(), flag))
 			{
 				game.Do("click Button_Shop", "click Button_Decorations", "wait 1");
-				Assert.Equal(count, Text(game, "Shop_Decorate_01/label_Count"));
+				Assert.Equal(count, game.Text("Shop_Decorate_01/label_Count"));
 				game.Do("tap Shop_Decorate_01");
 				if (townLevel == 1)
 				{
-					Assert.Equal("Upgrade the Town Hall to level 2 to build more", Text(game, "label_Broadcast(Clone)"));
+					Assert.Equal("Upgrade the Town Hall to level 2 to build more", game.Text("label_Broadcast(Clone)"));
 					Assert.Equal("", game.Show("Decorate_1"));
 				}
 				else
@@ -488,11 +423,11 @@ namespace Game.Tests
 			using (Play game = Village(null, Town(), Hut(), Collector(), goldStorage))
 			{
 				// 200 elixir an hour, 500 at most.
-				object collector = Component(game, "Resource_0", "Resource_01");
+				object collector = game.Script("Resource_0", "Resource_01");
 				foreach (int[] c in new[] { new[] { 0, 0 }, new[] { 17, 0 }, new[] { 18, 1 }, new[] { 3600, 200 }, new[] { 36000, 500 } })
 				{
-					Call(collector, "CalculateProductionStorage", c[0]);
-					Assert.Equal(c[1], (int)Get(collector, "Storage"));
+					Play.Call(collector, "CalculateProductionStorage", c[0]);
+					Assert.Equal(c[1], (int)Play.Member(collector, "Storage"));
 				}
 				// 1500 gold held: the Town takes 3500 more, the gold storage 2000, and 500 do not fit.
 				object gold = Enum.Parse(collector.GetType().Assembly.GetType("ProductionType"), "Gold");
