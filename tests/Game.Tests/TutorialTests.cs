@@ -10,34 +10,10 @@ namespace Game.Tests
 	/// tutorials the server's freshman value starts, and the rules they rest on.</summary>
 	public class TutorialTests
 	{
-		static string UserFile(string save) { return Path.Combine(save, "server", "user_guest1.json"); }
-
-		static JsonObject User(Play game) { return JsonNode.Parse(File.ReadAllText(UserFile(game.SaveFolder))).AsObject(); }
-
-		static string Text(Play game, string label)
-		{
-			Match m = Regex.Match(game.Show(label), "text=\"([^\"]*)\"");
-			return m.Success ? m.Groups[1].Value : null;
-		}
-
 		static string Step(Play game) { return game.Static("Map", "M_TutorialStep").ToString(); }
 
-		/// <summary>The game started on the save: the guest's button on the title.</summary>
-		static Play Enter(bool online, string save = null)
-		{
-			Play game = new Play(online: online, saveFolder: save);
-			Assert.True(game.WaitFor(() => game.Scene == "StartGame"), game.Errors);
-			game.Do("wait 1", "click Button_GetGuestUserName");
-			return game;
-		}
-
 		/// <summary>A new guest enters the village with the tutorial's first dialog.</summary>
-		static Play NewGuest(bool online = true)
-		{
-			Play game = Enter(online);
-			Assert.True(game.WaitFor(() => game.Show("dialog_0") != ""), game.Errors);
-			return game;
-		}
+		static Play NewGuest(bool online = true) { return Play.Guest(online: online, loaded: game => game.Show("dialog_0") != ""); }
 
 		/// <summary>The intro dialogs, up to the naming dialog.</summary>
 		static void Dialogs(Play game)
@@ -50,20 +26,11 @@ namespace Game.Tests
 		/// leaves it.</summary>
 		static Play Returning(Action<JsonObject> edit)
 		{
-			string save;
-			using (Play first = NewGuest())
-				save = first.SaveFolder;
-			JsonObject user = JsonNode.Parse(File.ReadAllText(UserFile(save))).AsObject();
-			user["nickname"] = "Chief";
-			user["buildings"] = new JsonArray(new JsonObject { ["objectId"] = "town", ["name"] = "Town_,Town", ["flag"] = "Town_1",
-				["data"] = "{\"Raw\":\"46\",\"Column\":\"46\",\"Level\":\"1\",\"IsFinish\":true,\"IsUpgrade\":false,\"IsConstructioning\":false,\"GoldStorage\":\"0\",\"ElixirStorage\":\"0\"}",
-				["upgradeTime"] = 0, ["startTime"] = 0, ["collectTime"] = 0 });
-			edit(user);
-			File.WriteAllText(UserFile(save), user.ToJsonString());
-			Play game = Enter(true, save);
-			Assert.True(game.WaitFor(() => game.Show("Town_0") != "" && (bool)game.Static("Map", "IsLoadFinishMark")), game.Errors);
-			game.Do("wait 3");
-			return game;
+			return Play.Returning(user => {
+				user["buildings"] = new JsonArray(Fixtures.Building("town", "Town_,Town", "Town_1", 46, 46,
+					",\"IsConstructioning\":false,\"GoldStorage\":\"0\",\"ElixirStorage\":\"0\""));
+				edit(user);
+			}, game => game.Show("Town_0") != "" && (bool)game.Static("Map", "IsLoadFinishMark"), 3);
 		}
 
 		/// <summary>A stage the server has opened and the player has not fought (isFirst 0 is a first time).</summary>
@@ -80,34 +47,34 @@ namespace Game.Tests
 				Dialogs(game);
 				Assert.Equal("", game.Show("Button_OK_Name"));
 				game.Do("type label_InputName Bob", "click Button_OK_Name");
-				Assert.Equal("Bob", Text(game, "label_PlayerName"));
+				Assert.Equal("Bob", game.Text("label_PlayerName"));
 
 				// The gold mine and the cannon, each bought, placed, picked and finished.
 				Assert.Equal("BuyBuilding", Step(game));
-				Assert.Equal("Build a gold mine.", Text(game, "label_Tips"));
+				Assert.Equal("Build a gold mine.", game.Text("label_Tips"));
 				foreach (string[] b in new[] { new[] { "Resource_0", "Resource_02" }, new[] { "Defense_0", "Defense_01" } })
 					game.Do("click Button_One", "click Button_Two", "click Button_Three", "wait 1", "tap " + b[0] + "/Button(Clone)/button_ok", "wait 1",
 						"tap " + b[1] + "_image(Clone)/" + b[0], "wait 1", "click ButtonFinish", "wait 1");
-				Assert.Equal("1250", Text(game, "label_TotalGolds"));
-				Assert.Equal("2350", Text(game, "label_TotalElixirs"));
+				Assert.Equal("1250", game.Text("label_TotalGolds"));
+				Assert.Equal("2350", game.Text("label_TotalElixirs"));
 
 				// Ten soldiers trained in the barracks stand in the camp.
 				game.Do("tap Army_01_image(Clone)/Army_0", "wait 1");
 				Assert.Equal("TrainSoldier", Step(game));
 				game.Do("click Button_ShowTrainPanel", "wait 1");
 				for (int i = 0; i < 10; i++) game.Do("tap Item_Soldiers_0");
-				Assert.Equal("10/10", Text(game, "label_TrainSoldierCount"));
+				Assert.Equal("10/10", game.Text("label_TrainSoldierCount"));
 				game.Do("click Button_TrainSoldierFinish", "wait 1", "click Button_TrainSoldierClose", "wait 1");
 				Assert.Equal(10, Regex.Matches(game.Do("objects Soldiers_01"), @"armyManParent/Soldiers_01\(Clone\)$", RegexOptions.Multiline).Count);
 
 				// The tavern's hero, its house, and the hero in the line-up.
 				game.Do("click Button_Tavern", "wait 1", "click Button_GetHero_Tavern", "wait 2");
-				Assert.Equal("Hero 004", Text(game, "ResultHeroName"));
+				Assert.Equal("Hero 004", game.Text("ResultHeroName"));
 				game.Do("click Button_CloseInfo_Tavern", "click Button_Close_Tavern", "wait 1",
 					"click Button_One", "click Button_Two", "click Button_Three", "wait 1", "tap Army_2/Button(Clone)/button_ok", "wait 1");
 				game.Do("click Button_ShowHeroPanel", "wait 1", "click Button_SelectHero", "click Button_HeroBattle", "wait 1");
 				Assert.Contains("spriteName=\"Hero004\"", game.Show("FormHero/heroGrid/100/sprite_Photo"));
-				Assert.Equal("Rest (1/1)", Text(game, "FormHero/mBtnFightText"));
+				Assert.Equal("Rest (1/1)", game.Text("FormHero/mBtnFightText"));
 				game.Do("click Button_Close_Hero", "wait 1");
 
 				// The first level, fought with the hero and the soldiers, won; its gains reach the village.
@@ -117,31 +84,31 @@ namespace Game.Tests
 				Assert.Equal("Attack", Step(game));
 				game.Do("tap Soldier_0", "tap Point_2958", "wait 1", "tap Soldier_1", "hold Point_2958 3");
 				Assert.True(game.WaitFor(() => game.Show("BattleButton_Return") != "", 120), game.Errors);
-				Assert.Equal("Victory", Text(game, "resultText"));
+				Assert.Equal("Victory", game.Text("resultText"));
 				game.Do("click BattleButton_Return");
 				Assert.True(game.WaitFor(() => game.Show("Button_BattleWinTips") != ""), game.Errors);
-				Assert.Equal("1850", Text(game, "label_TotalGolds"));
+				Assert.Equal("1850", game.Text("label_TotalGolds"));
 
 				// The Town's upgrade, finished at once, and the end.
 				game.Do("click Button_BattleWinTips", "wait 1", "tap Town_image(Clone)/Town_0", "wait 1");
 				Assert.Equal("Upgrade", Step(game));
 				game.Do("click Button_TownUpgrade", "wait 1", "click Button_OK_TownUpgrade", "wait 1", "click Button_FinishNow_TownUpgrade", "wait 2");
 				Assert.Equal("None", Step(game));
-				Assert.Equal("850", Text(game, "label_TotalGolds"));
+				Assert.Equal("850", game.Text("label_TotalGolds"));
 				game.Do("click Button_Dialog_End");
 				Assert.True(game.WaitFor(() => game.Show("loading") == "" && game.Show("background_Gray") == ""), game.Errors);
 				Assert.Equal("No", game.Prefs("SaveLocal"));
-				string village = User(game).ToJsonString();
+				string village = game.User().ToJsonString();
 				foreach (string flag in new[] { "Town_2", "Resource_02_1", "Defense_01_1", "Army_01_1", "Army_03_1", "Army_04_1", "Hinder_" })
 					Assert.Contains("\"flag\":\"" + flag, village);
 				Assert.True(game.Errors == "", game.Errors);
 			}
 
 			// The next start: the village the server keeps, without the tutorial.
-			using (Play game = Enter(true, save))
+			using (Play game = Play.Guest(save))
 			{
 				Assert.True(game.WaitFor(() => game.Show("Defense_01_image(Clone)/Defense_0") != ""), game.Errors);
-				Assert.Equal("Bob", Text(game, "label_PlayerName"));
+				Assert.Equal("Bob", game.Text("label_PlayerName"));
 				Assert.NotEqual("", game.Show("Resource_02_image(Clone)/Resource_0"));
 				game.Do("wait 3");
 				Assert.Equal("", game.Show("dialog_0"));
@@ -175,7 +142,7 @@ namespace Game.Tests
 				// Not pressed, the finish comes by itself and the next building is asked for.
 				game.Do("wait 4");
 				Assert.Equal("", game.Show("ButtonFinish"));
-				Assert.Equal("Build a cannon to guard the village.", Text(game, "label_Tips"));
+				Assert.Equal("Build a cannon to guard the village.", game.Text("label_Tips"));
 				Assert.True(game.Errors == "", game.Errors);
 			}
 		}
@@ -190,10 +157,10 @@ namespace Game.Tests
 				string local = File.ReadAllText(Path.Combine(game.SaveFolder, "Map.txt"));
 				object managers = game.Static("Managers", "self");
 				managers.GetType().GetMethod("TutorialFinish").Invoke(managers, null);
-				Assert.True(game.WaitFor(() => User(game)["nickname"].ToString() == "Cy"), game.Errors);
+				Assert.True(game.WaitFor(() => game.User()["nickname"].ToString() == "Cy"), game.Errors);
 				game.Do("wait 2");
 				Assert.Equal("No", game.Prefs("SaveLocal"));
-				JsonObject user = User(game);
+				JsonObject user = game.User();
 				Assert.Equal("Cy", (string)user["nickname"]);
 				Assert.Equal(3, (int)user["freshman"]);
 				JsonArray buildings = user["buildings"].AsArray();
@@ -203,7 +170,7 @@ namespace Game.Tests
 				foreach (JsonNode b in buildings) Assert.DoesNotContain((string)b["objectId"], local);
 
 				game.Do("click Button_Shop", "click Button_Resources", "wait 1", "tap Shop_Resource_01", "tap Resource_0/Button(Clone)/button_ok", "wait 1");
-				Assert.Contains("Resource_,Resource_01", User(game).ToJsonString());
+				Assert.Contains("Resource_,Resource_01", game.User().ToJsonString());
 				Assert.DoesNotContain("Resource_01", File.ReadAllText(Path.Combine(game.SaveFolder, "Map.txt")));
 				Assert.True(game.Errors == "", game.Errors);
 			}
@@ -238,10 +205,10 @@ namespace Game.Tests
 				u["equipments"] = new JsonArray(new JsonObject { ["uid"] = "sword1", ["equipmentID"] = "Eq001", ["lv"] = 1, ["masterUID"] = "" });
 			}))
 			{
-				Assert.Equal("Chief, put equipment on your hero.", Text(game, "label_Tips"));
+				Assert.Equal("Chief, put equipment on your hero.", game.Text("label_Tips"));
 				game.Do("click Button_Open_Equip", "wait 1", "click Button_Click_Equip", "wait 1", "click Button_Select_Equip", "wait 1",
 					"click Button_Close_Equip", "wait 1", "click Button_EquipDialog", "wait 1");
-				JsonObject user = User(game);
+				JsonObject user = game.User();
 				Assert.Equal((string)user["heroes"][0]["uid"], (string)user["equipments"][0]["masterUID"]);
 				Assert.Equal(5, (int)user["freshman"]);
 				Assert.Equal("", game.Show("dontTouch_Dialog"));
@@ -258,11 +225,11 @@ namespace Game.Tests
 				u["bigLevels"][0]["award"] = 1;
 			}))
 			{
-				Assert.Equal("Collect the level's award.", Text(game, "label_Tips"));
+				Assert.Equal("Collect the level's award.", game.Text("label_Tips"));
 				game.Do("click Button_BattleMenu", "wait 1", "click Button_Level_Big_1_Award", "wait 1", "click Button_GetAward", "wait 1",
 					"click Button_Close_Award", "wait 1", "click Button_AwardDialog", "wait 1");
-				Assert.Equal("2000", Text(game, "label_TotalGolds"));
-				JsonObject user = User(game);
+				Assert.Equal("2000", game.Text("label_TotalGolds"));
+				JsonObject user = game.User();
 				Assert.Equal(0, (int)user["bigLevels"][0]["award"]);
 				Assert.Equal(0, (int)user["freshman"]);
 				Assert.Equal("", game.Show("dontTouch_Dialog"));
