@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
@@ -16,59 +15,26 @@ namespace Game.Tests
 
 		public static Play Start(Action<JsonObject> edit = null)
 		{
-			string save;
-			using (Play first = new Play(online: true))
-			{
-				save = first.SaveFolder;
-				Assert.True(first.WaitFor(() => first.Scene == "StartGame"), first.Errors);
-				first.Do("wait 1", "click Button_GetGuestUserName");
-				Assert.True(first.WaitFor(() => first.Scene == "MainLogic"), first.Errors);
-			}
-			string file = UserFile(save);
-			JsonObject user = JsonNode.Parse(File.ReadAllText(file)).AsObject();
-			user["freshman"] = 0;
-			user["nickname"] = "Chief";
-			JsonArray buildings = new JsonArray();
-			string[] kinds = { "Army_01", "Army_02", "Army_03", "Army_04" };
-			int[,] places = { { 40, 48 }, { 40, 40 }, { 56, 48 }, { 56, 40 } };
-			for (int i = 0; i < kinds.Length; i++)
-			{
-				string data = "{\"Raw\":\"" + places[i, 0] + "\",\"Column\":\"" + places[i, 1] + "\",\"Level\":\"1\",\"IsFinish\":true,\"IsUpgrade\":false"
-					+ (kinds[i] == "Army_04" ? "}" : ",\"IsConstructioning\":false}");
-				buildings.Add(new JsonObject { ["objectId"] = "army0" + (i + 1), ["name"] = "Army_," + kinds[i], ["flag"] = kinds[i] + "_1",
-					["data"] = data, ["upgradeTime"] = 0, ["startTime"] = 0, ["collectTime"] = 0 });
-			}
-			user["buildings"] = buildings;
-			if (edit != null) edit(user);
-			File.WriteAllText(file, user.ToJsonString());
-			return Enter(save);
+			return Play.Returning(user => {
+				string[] kinds = { "Army_01", "Army_02", "Army_03", "Army_04" };
+				int[,] places = { { 40, 48 }, { 40, 40 }, { 56, 48 }, { 56, 40 } };
+				JsonArray buildings = new JsonArray();
+				for (int i = 0; i < kinds.Length; i++)
+					buildings.Add(Fixtures.Building("army0" + (i + 1), "Army_," + kinds[i], kinds[i] + "_1", places[i, 0], places[i, 1],
+						kinds[i] == "Army_04" ? "" : ",\"IsConstructioning\":false"));
+				user["buildings"] = buildings;
+				if (edit != null) edit(user);
+			}, Loaded, 2);
 		}
 
 		/// <summary>The game started again on the same save: the guest comes back to the village.</summary>
 		public static Play Restart(Play game)
 		{
-			string save = game.SaveFolder;
 			game.Dispose();
-			return Enter(save);
+			return Play.Guest(game.SaveFolder, loaded: Loaded, wait: 2);
 		}
 
-		static Play Enter(string save)
-		{
-			Play game = new Play(online: true, saveFolder: save);
-			Assert.True(game.WaitFor(() => game.Scene == "StartGame"), game.Errors);
-			game.Do("wait 1", "click Button_GetGuestUserName");
-			Assert.True(game.WaitFor(() => game.Show("label_PlayerName").Contains("Chief") && game.Show(Barracks) != ""), game.Errors);
-			game.Do("wait 2");
-			return game;
-		}
-
-		static string UserFile(string save) { return Path.Combine(save, "server", "user_guest1.json"); }
-
-		/// <summary>The player as the server keeps it.</summary>
-		public static JsonObject User(Play game)
-		{
-			return JsonNode.Parse(File.ReadAllText(UserFile(game.SaveFolder))).AsObject();
-		}
+		static bool Loaded(Play game) { return game.Show("label_PlayerName").Contains("Chief") && game.Show(Barracks) != ""; }
 
 		/// <summary>How many of the active objects have this name.</summary>
 		public static int Count(Play game, string name)
@@ -102,14 +68,14 @@ namespace Game.Tests
 				Assert.Equal(2, ArmyVillage.Count(game, "Soldiers_01(Clone)"));
 				Assert.Equal(1, ArmyVillage.Count(game, "Soldiers_02(Clone)"));
 				game.Do("wait 3");
-				JsonArray soldiers = ArmyVillage.User(game)["soldiers"].AsArray();
+				JsonArray soldiers = game.User()["soldiers"].AsArray();
 				Assert.Equal(2, soldiers.Count);
 				foreach (JsonNode kind in soldiers)
 				{
 					Assert.Equal("army03", (string)kind["armyObjectId"]);
 					Assert.Equal((int)kind["enumId"] == 0 ? 2 : 1, (int)kind["amount"]);
 				}
-				Assert.Equal(2400, (int)ArmyVillage.User(game)["elixir"]);
+				Assert.Equal(2400, (int)game.User()["elixir"]);
 
 				game = ArmyVillage.Restart(game);
 				Assert.Equal(2, ArmyVillage.Count(game, "Soldiers_01(Clone)"));
@@ -157,7 +123,7 @@ namespace Game.Tests
 				Assert.Contains("text=\"" + (500 - 25 * held) + "\"", game.Show("label_TotalElixirs"));
 				Assert.Contains("text=\"Not enough elixir\"", game.Show("label_Broadcast(Clone)"));
 				game.Do("wait 3");
-				JsonObject user = ArmyVillage.User(game);
+				JsonObject user = game.User();
 				Assert.Equal(500 - 25 * held, (int)user["elixir"]);
 				Assert.Equal(499, (int)user["gems"]);
 				Assert.True(game.Errors == "", game.Errors);
@@ -255,8 +221,7 @@ namespace Game.Tests
 		[Fact]
 		public void ResearchLevelsComeFromTheServerAndAFinishedResearchRaisesTheSoldierByOne()
 		{
-			Engine.SaveFolder = Path.Combine(Path.GetTempPath(), "game-rules-" + Guid.NewGuid().ToString("N"));
-			Engine.Reset();
+			Fixtures.World();
 			Map.Clear();
 			Map.InitResearchData("{\"curResearchId\":\"Soldiers_02\",\"researchTime\":0,\"levelKey\":\"Soldiers_01,\",\"levelValue\":\"3,\"}", "Battle");
 			Assert.Equal(3, Map.GetSingleSoldiersLevel("Soldiers_01"));

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
@@ -41,7 +40,7 @@ namespace Game.Tests
 				game.Do("click FormHero/HeroToFight", "click FormHero/OnClickSortButton");
 				Assert.Contains("text=\"Rest (1/1)\"", game.Show("FormHero/mBtnFightText"));
 				game.Do("click FormHero/Close", "wait 2");
-				Assert.Equal("army04", (string)First(ArmyVillage.User(game), "heroes")["onFight"]);
+				Assert.Equal("army04", (string)First(game.User(), "heroes")["onFight"]);
 				Assert.NotEqual("", game.Show("Hero004(Clone)"));
 
 				// One slot more than the player has: buying it gives five more.
@@ -57,7 +56,7 @@ namespace Game.Tests
 				Assert.Contains("text=\"149\"", game.Show("label_TotalGems"));
 				Assert.Equal("", game.Show("FormHero/heroGrid/101/powerBarRoot"));
 				game.Do("click FormHero/Close", "wait 1");
-				JsonObject user = ArmyVillage.User(game);
+				JsonObject user = game.User();
 				Assert.Equal(15, (int)user["heroSlotNum"]);
 				Assert.Equal(50, (int)user["equipmentSlotNum"]);
 				Assert.Equal(0, (long)user["heroes"].AsArray()[1]["reviverEndTime"]);
@@ -81,7 +80,7 @@ namespace Game.Tests
 			}))
 			{
 				game.Do("click Button_Hero", "wait 1", "click FormHero/heroGrid/100", "click FormHero/OpenUpgradeForm", "wait 1");
-				string main = (string)First(ArmyVillage.User(game), "heroes")["uid"];
+				string main = (string)First(game.User(), "heroes")["uid"];
 				Assert.Contains("text=\"Star level:3\"", game.Show("labelCurLevel"));
 				Assert.Contains("text=\"0/300\"", game.Show("labelBarValue"));
 				game.Do("click OnAddFoodClick", "click mParentGrid/100", "click mParentGrid/101", "click OnOKClick");
@@ -92,7 +91,7 @@ namespace Game.Tests
 				Assert.Contains("text=\"241/300\"", game.Show("labelBarValue"));
 				Assert.Contains("text=\"Heroes 1/10\"", game.Show("FormHero/label_Title"));
 				game.Do("wait 1");
-				JsonArray heroes = ArmyVillage.User(game)["heroes"].AsArray();
+				JsonArray heroes = game.User()["heroes"].AsArray();
 				Assert.Single(heroes);
 				Assert.Equal(main, (string)heroes[0]["uid"]);
 				Assert.True(game.Errors == "", game.Errors);
@@ -111,16 +110,16 @@ namespace Game.Tests
 				game.Do("click OnEquipBtnClick", "wait 1");
 				Assert.Contains("text=\"Damage per second: [E9E329]50[-][00ff00] + 10[-]\"", game.Show("FormHero/label_dps"));
 				Assert.Contains("text=\"Health       [E9E329]600[-][00ff00] + 20[-]\"", game.Show("FormHero/label_hp"));
-				JsonObject user = ArmyVillage.User(game);
+				JsonObject user = game.User();
 				Assert.Equal((string)First(user, "heroes")["uid"], (string)First(user, "equipments")["masterUID"]);
 
 				game.Do("click FormHero/equipmentGrid/100/EquipmentItem(Clone)", "click OnEquipBtnClick", "wait 1");
 				Assert.Contains("text=\"Damage per second: [E9E329]50[-]\"", game.Show("FormHero/label_dps"));
-				Assert.Equal("", (string)First(ArmyVillage.User(game), "equipments")["masterUID"]);
+				Assert.Equal("", (string)First(game.User(), "equipments")["masterUID"]);
 
 				game.Do("click FormHero/equipmentGrid/100/EquipmentItem(Clone)", "click OnSaleBtnClick", "wait 1");
 				Assert.Contains("text=\"1600\"", game.Show("label_TotalGolds"));
-				Assert.Empty(ArmyVillage.User(game)["equipments"].AsArray());
+				Assert.Empty(game.User()["equipments"].AsArray());
 				Assert.True(game.Errors == "", game.Errors);
 			}
 		}
@@ -139,13 +138,13 @@ namespace Game.Tests
 				game.Do("click OnButton1", "wait 2");
 				Assert.Contains("text=\"Level :  [FFFF00]2[-]  [55BE42]->  3[-]\"", game.Show("mCurLevel"));
 				Assert.Contains("text=\"1400\"", game.Show("label_TotalGolds"));
-				Assert.Equal(2, (int)First(ArmyVillage.User(game), "equipments")["lv"]);
+				Assert.Equal(2, (int)First(game.User(), "equipments")["lv"]);
 
 				game.Do("click mCheckBox", "click OnButton1", "wait 2");
 				Assert.Contains("text=\"Level :  [FFFF00]3[-]  [55BE42]->  4[-]\"", game.Show("mCurLevel"));
 				Assert.Contains("text=\"1200\"", game.Show("label_TotalGolds"));
 				Assert.Contains("text=\"499\"", game.Show("label_TotalGems"));
-				Assert.Equal(3, (int)First(ArmyVillage.User(game), "equipments")["lv"]);
+				Assert.Equal(3, (int)First(game.User(), "equipments")["lv"]);
 
 				// Up to the player's level (4) at once, with a gem a level for sure success.
 				game.Do("click OnButton2");
@@ -155,7 +154,7 @@ namespace Game.Tests
 				Assert.Contains("text=\"Level :  [FFFF00]4[-]\"", game.Show("mCurLevel"));
 				Assert.Contains("text=\"900\"", game.Show("label_TotalGolds"));
 				Assert.Contains("text=\"498\"", game.Show("label_TotalGems"));
-				Assert.Equal(4, (int)First(ArmyVillage.User(game), "equipments")["lv"]);
+				Assert.Equal(4, (int)First(game.User(), "equipments")["lv"]);
 				Assert.True(game.Errors == "", game.Errors);
 			}
 		}
@@ -175,7 +174,7 @@ namespace Game.Tests
 				Assert.Contains("text=\"Recruit a hero for 50 gems?\"", game.Show("HeroRecreation/TipsPanel/TipsLable"));
 				game.Do("click HeroRecreation/TipsPanel/OnTipsOK", "wait 3", "click OnResultClose", "click HeroRecreation/OnClose", "wait 1");
 				Assert.Contains("text=\"450\"", game.Show("label_TotalGems"));
-				JsonArray heroes = ArmyVillage.User(game)["heroes"].AsArray();
+				JsonArray heroes = game.User()["heroes"].AsArray();
 				Assert.Equal(3, heroes.Count);
 				Assert.Equal(2, (int)heroes[1]["starLv"]);
 				game.Do("click Button_Hero", "wait 1");
@@ -205,7 +204,7 @@ namespace Game.Tests
 				game.Do("click Button_BuyGems_HeroRecover", "wait 1");
 				Assert.Contains("text=\"499\"", game.Show("label_TotalGems"));
 				Assert.Contains("text=\"\"", game.Show("Hero004(Clone)/RecoverTime(Clone)/label"));
-				Assert.Equal(0, (long)First(ArmyVillage.User(game), "heroes")["reviverEndTime"]);
+				Assert.Equal(0, (long)First(game.User(), "heroes")["reviverEndTime"]);
 				Assert.True(game.Errors == "", game.Errors);
 			}
 		}
@@ -221,7 +220,7 @@ namespace Game.Tests
 				Assert.Contains("text=\"Iron Sword\"", game.Show("ResultName"));
 				Assert.Contains("text=\"23h59m\"", game.Show("TreasureHunt/CountDowmLable"));
 				game.Do("click TreasureHunt/ResultPanel/OnResultClose", "click TreasureHunt/OnClose", "wait 1");
-				Assert.Equal("Eq001", (string)First(ArmyVillage.User(game), "equipments")["equipmentID"]);
+				Assert.Equal("Eq001", (string)First(game.User(), "equipments")["equipmentID"]);
 				game.Do("click Button_Hero", "wait 1", "click FormHero/equipmentGrid/100/EquipmentItem(Clone)");
 				Assert.Contains("text=\"Iron Sword\"", game.Show("subEquipmentDetailForm/mName"));
 				Assert.True(game.Errors == "", game.Errors);
@@ -250,8 +249,7 @@ namespace Game.Tests
 		/// <summary>A fresh engine world with the config rows given (id, then the row's other fields).</summary>
 		static void Rows(params string[] rows)
 		{
-			Engine.SaveFolder = Path.Combine(Path.GetTempPath(), "game-rules-" + Guid.NewGuid().ToString("N"));
-			Engine.Reset();
+			Fixtures.World();
 			Config.Clear();
 			foreach (string row in rows)
 				Config.SetString(row.Substring(0, row.IndexOf('|')), "{" + row.Substring(row.IndexOf('|') + 1) + "}");
