@@ -1,8 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
-using System.Reflection;
-using LitJson;
+using System.Text.Json.Nodes;
 using Xunit;
 
 namespace Game.Tests
@@ -11,28 +10,6 @@ namespace Game.Tests
 	/// from the start whose troops, skills and buildings are looked at and called directly.</summary>
 	public class BattleRuleTests
 	{
-		/// <summary>A member of an object of a Play's world (its own load context), public or not.</summary>
-		static object Get(object o, string member)
-		{
-			const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-			for (Type t = o.GetType(); t != null; t = t.BaseType)
-			{
-				PropertyInfo p = t.GetProperty(member, all | BindingFlags.DeclaredOnly);
-				if (p != null) return p.GetValue(o);
-				FieldInfo f = t.GetField(member, all | BindingFlags.DeclaredOnly);
-				if (f != null) return f.GetValue(o);
-			}
-			throw new ArgumentException("no member " + member);
-		}
-
-		static object Call(object o, string method, params object[] args)
-		{
-			for (Type t = o.GetType(); t != null; t = t.BaseType)
-				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (m.Name == method && m.GetParameters().Length == args.Length) return m.Invoke(o, args);
-			throw new ArgumentException("no method " + method);
-		}
-
 		/// <summary>The first of a Map list (AllEnemyArmyMan, WallsList, ...) whose name starts so.</summary>
 		static object Find(Play game, string list, string name)
 		{
@@ -44,10 +21,10 @@ namespace Game.Tests
 		/// <summary>Chief's camp with these troops (type, count, ...), and the first PVE stage's village
 		/// (Resources/Level/Level_Big_1_1_1: town 48,48, cannon 47,43, gold mine 47,53, elixir collector 43,47,
 		/// walls along row 41 on every other column from 43 to 53) loaded to attack.</summary>
-		static Play InStage(Action<JsonData> change, params int[] troops)
+		static Play InStage(Action<JsonObject> change, params int[] troops)
 		{
 			Play game = BattleTests.SignedIn(change: u => {
-				u["soldiers"] = BattleTests.Player("chief", "Chief", 0, 0, troops)["soldiers"];
+				u["soldiers"] = BattleTests.Soldiers(troops);
 				if (change != null) change(u);
 			});
 			BattleTests.ChooseFirstStage(game);
@@ -68,7 +45,7 @@ namespace Game.Tests
 				string[] targets = { "Town_0 ", "Resource_", "Wall_", "Defense_0 " };
 				for (int i = 0; i < 4; i++)
 				{
-					object target = Get(Find(game, "AllEnemyArmyMan", soldiers[i]), "TargetBuilding");
+					object target = Play.Member(Find(game, "AllEnemyArmyMan", soldiers[i]), "TargetBuilding");
 					Assert.True(target != null && target.ToString().StartsWith(targets[i]), soldiers[i] + " goes for " + target);
 				}
 			}
@@ -84,14 +61,14 @@ namespace Game.Tests
 				game.Do("tap Soldier_0", "tap Point_5674", "wait 0.2");
 				object hero = Find(game, "AllEnemyArmyMan", "Hero009");
 				object skill = null;
-				foreach (object s in (IEnumerable)Get(hero, "mSkillList"))
+				foreach (object s in (IEnumerable)Play.Member(hero, "mSkillList"))
 					if (s.ToString().StartsWith("Sk1010")) skill = s;
-				Call(skill, "UseTheSkill", false, null, hero, null, Find(game, "WallsList", "Wall_2 "), 1f, "");
+				Play.Call(skill, "UseTheSkill", false, null, hero, null, Find(game, "WallsList", "Wall_2 "), 1f, "");
 				int[] lives = new int[6];
-				for (int i = 0; i < 6; i++) lives[i] = Convert.ToInt32(Get(Find(game, "WallsList", "Wall_" + i + " "), "Life"));
+				for (int i = 0; i < 6; i++) lives[i] = Convert.ToInt32(Play.Member(Find(game, "WallsList", "Wall_" + i + " "), "Life"));
 				Assert.Equal(new[] { 300, 250, 250, 250, 300, 300 }, lives);
-				Assert.Equal(350, Convert.ToInt32(Get(Find(game, "BuildingList", "Resource_1 "), "Life")));
-				Assert.Equal(1000, Convert.ToInt32(Get(Find(game, "BuildingList", "Town_0 "), "Life")));
+				Assert.Equal(350, Convert.ToInt32(Play.Member(Find(game, "BuildingList", "Resource_1 "), "Life")));
+				Assert.Equal(1000, Convert.ToInt32(Play.Member(Find(game, "BuildingList", "Town_0 "), "Life")));
 			}
 		}
 
@@ -110,23 +87,23 @@ namespace Game.Tests
 					buff.GetField("id").SetValue(data, Enum.Parse(buff.GetField("id").FieldType, b[0]));
 					buff.GetField("damageFactor").SetValue(data, float.Parse(b[1], System.Globalization.CultureInfo.InvariantCulture));
 					buff.GetField("duration").SetValue(data, float.Parse(b[2]));
-					Call(soldier, "AddBuff", data, 1);
+					Play.Call(soldier, "AddBuff", data, 1);
 				}
-				Assert.Equal(1.2f, (float)Call(soldier, "GetAttackFactor"), 3);
-				Assert.Equal(1.6f, (float)Call(soldier, "GetSpeedFactor"), 3);
+				Assert.Equal(1.2f, (float)Play.Call(soldier, "GetAttackFactor"), 3);
+				Assert.Equal(1.6f, (float)Play.Call(soldier, "GetSpeedFactor"), 3);
 				game.Do("wait 1.1");
-				Assert.Equal(0.8f, (float)Call(soldier, "GetAttackFactor"), 3);
-				Assert.Equal(0.8f, (float)Call(soldier, "GetSpeedFactor"), 3);
+				Assert.Equal(0.8f, (float)Play.Call(soldier, "GetAttackFactor"), 3);
+				Assert.Equal(0.8f, (float)Play.Call(soldier, "GetSpeedFactor"), 3);
 				game.Do("wait 1");
-				Assert.Equal(1f, (float)Call(soldier, "GetAttackFactor"), 3);
-				Assert.Equal(1f, (float)Call(soldier, "GetSpeedFactor"), 3);
+				Assert.Equal(1f, (float)Play.Call(soldier, "GetAttackFactor"), 3);
+				Assert.Equal(1f, (float)Play.Call(soldier, "GetSpeedFactor"), 3);
 			}
 		}
 
 		/// <summary>Calls a building's EnemyAttacks, as a blow that takes this much of its life.</summary>
 		static void Hit(Play game, string list, string building, int damage)
 		{
-			Call(Find(game, list, building + " "), "EnemyAttacks", damage);
+			Play.Call(Find(game, list, building + " "), "EnemyAttacks", damage);
 		}
 
 		[Fact]
@@ -138,30 +115,29 @@ namespace Game.Tests
 			{
 				game.Do("click Button_Attack", "click OnBattleSearch");
 				Assert.True(game.WaitFor(() => BattleTests.InBattle(game)), game.Errors);
-				Assert.Equal("1050", BattleTests.Text(game, "label_Golds_Get"));
-				Assert.Equal("600", BattleTests.Text(game, "label_Elixirs_Get"));
+				Assert.Equal("1050", game.Text("label_Golds_Get"));
+				Assert.Equal("600", game.Text("label_Elixirs_Get"));
 				// A blow of a tenth of the town's 1000 life takes a tenth of its stores; the one that brings it
 				// down takes what is left.
 				Hit(game, "TownList", "Town_0", 100);
-				Assert.Equal("970", BattleTests.Text(game, "label_Golds_Get"));
-				Assert.Equal("540", BattleTests.Text(game, "label_Elixirs_Get"));
-				Assert.Equal("1580", BattleTests.Text(game, "label_Golds_Panel"));
-				Assert.Equal("660", BattleTests.Text(game, "label_Elixirs_Panel"));
+				Assert.Equal("970", game.Text("label_Golds_Get"));
+				Assert.Equal("540", game.Text("label_Elixirs_Get"));
+				Assert.Equal("1580", game.Text("label_Golds_Panel"));
+				Assert.Equal("660", game.Text("label_Elixirs_Panel"));
 				Hit(game, "TownList", "Town_0", 900);
-				Assert.Equal("250", BattleTests.Text(game, "label_Golds_Get"));
-				Assert.Equal("0", BattleTests.Text(game, "label_Elixirs_Get"));
+				Assert.Equal("250", game.Text("label_Golds_Get"));
+				Assert.Equal("0", game.Text("label_Elixirs_Get"));
 				// A quarter of the mine's 400 life: 62.5 of its 250, rounded to even.
 				Hit(game, "BuildingList", "Resource_0", 100);
-				Assert.Equal("188", BattleTests.Text(game, "label_Golds_Get"));
-				Assert.Equal("2362", BattleTests.Text(game, "label_Golds_Panel"));
+				Assert.Equal("188", game.Text("label_Golds_Get"));
+				Assert.Equal("2362", game.Text("label_Golds_Panel"));
 			}
 		}
 
 		/// <summary>A Battle with the labels and panels it writes to, awake in the given mode.</summary>
 		static Battle NewBattle(BattleMode mode)
 		{
-			UnityEngine.Engine.SaveFolder = Path.Combine(Path.GetTempPath(), "game-rules-" + Guid.NewGuid().ToString("N"));
-			UnityEngine.Engine.Reset();
+			Fixtures.World();
 			Map.M_BattleMode = mode;
 			UnityEngine.GameObject go = new UnityEngine.GameObject("Battle");
 			go.active = false;

@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using LitJson;
+using System.Text.Json.Nodes;
 using Xunit;
 
 namespace Game.Tests
@@ -9,93 +9,43 @@ namespace Game.Tests
 	/// its figures, the attack log, revenge and replay, visits and the leaderboard.</summary>
 	public class BattleTests
 	{
-		/// <summary>A building as the server keeps it: its JSON as the client sends it.</summary>
-		static JsonData Building(string objectId, string name, string flag, int raw, int column, string extra = "")
-		{
-			JsonData b = new JsonData();
-			b["objectId"] = objectId;
-			b["name"] = name;
-			b["flag"] = flag;
-			b["data"] = "{\"Raw\":\"" + raw + "\",\"Column\":\"" + column + "\",\"Level\":\"1\",\"IsFinish\":true,\"IsUpgrade\":false" + extra + "}";
-			b["upgradeTime"] = 0;
-			b["startTime"] = 0;
-			b["collectTime"] = 0;
-			return b;
-		}
-
-		internal static JsonData List(params JsonData[] items)
-		{
-			JsonData list = new JsonData();
-			list.SetJsonType(JsonType.Array);
-			foreach (JsonData item in items) list.Add(item);
-			return list;
-		}
-
 		/// <summary>A player past the tutorial with a town and a camp holding troops (type:count each).</summary>
-		internal static JsonData Player(string name, string nickname, int gold, int cup, params int[] troops)
+		internal static JsonObject Player(string name, string nickname, int gold, int cup, params int[] troops)
 		{
-			JsonData u = new JsonData();
-			u["userName"] = name;
-			u["password"] = "secret1";
-			u["nickname"] = nickname;
-			u["level"] = 1;
-			u["gold"] = gold;
-			u["elixir"] = 600;
-			u["gems"] = 500;
-			u["cup"] = cup;
-			u["freshman"] = 0;
-			u["stageHp"] = 20;
-			u["researchId"] = "None";
-			u["buildings"] = List(Building("town0", "Town_,Town", "Town_1", 48, 48, ",\"IsConstructioning\":false,\"GoldStorage\":\"" + gold + "\",\"ElixirStorage\":\"600\""),
-				Building("army0", "Army_,Army_03", "Army_03_1", 56, 56, ",\"IsConstructioning\":false"),
-				Building("defense0", "Defense_,Defense_01", "Defense_01_1", 47, 43, ",\"IsConstructioning\":false"),
-				Building("resource0", "Resource_,Resource_02", "Resource_02_1", 47, 53, ",\"IsConstructioning\":false,\"Storage\":\"200\""),
-				Building("wall0", "Wall_,Defense_02", "Defense_02_1", 41, 47), Building("wall1", "Wall_,Defense_02", "Defense_02_1", 41, 49));
-			JsonData soldiers = List();
-			for (int i = 0; i + 1 < troops.Length; i += 2)
-			{
-				JsonData s = new JsonData();
-				s["armyObjectId"] = "army0";
-				s["enumId"] = troops[i];
-				s["amount"] = troops[i + 1];
-				soldiers.Add(s);
-			}
-			u["soldiers"] = soldiers;
-			JsonData big = new JsonData();
-			big["id"] = "Level_Big_1_1";
-			big["openLevelId"] = "Level_Big_1_1_1";
-			big["canOpen"] = 0;
-			big["award"] = 0;
-			JsonData big2 = new JsonData();
-			big2["id"] = "Level_Big_2_1";
-			big2["openLevelId"] = "None";
-			big2["canOpen"] = 0;
-			big2["award"] = 0;
-			u["bigLevels"] = List(big, big2);
-			JsonData small = new JsonData();
-			small["id"] = "Level_Big_1_1_1";
-			small["percent"] = 0;
-			small["isFirst"] = 0;
-			u["smallLevels"] = List(small);
-			return u;
+			return new JsonObject { ["userName"] = name, ["password"] = "secret1", ["nickname"] = nickname, ["level"] = 1, ["gold"] = gold,
+				["elixir"] = 600, ["gems"] = 500, ["cup"] = cup, ["freshman"] = 0, ["stageHp"] = 20, ["researchId"] = "None",
+				["buildings"] = new JsonArray(
+					Fixtures.Building("town0", "Town_,Town", "Town_1", 48, 48, ",\"IsConstructioning\":false,\"GoldStorage\":\"" + gold + "\",\"ElixirStorage\":\"600\""),
+					Fixtures.Building("army0", "Army_,Army_03", "Army_03_1", 56, 56, ",\"IsConstructioning\":false"),
+					Fixtures.Building("defense0", "Defense_,Defense_01", "Defense_01_1", 47, 43, ",\"IsConstructioning\":false"),
+					Fixtures.Building("resource0", "Resource_,Resource_02", "Resource_02_1", 47, 53, ",\"IsConstructioning\":false,\"Storage\":\"200\""),
+					Fixtures.Building("wall0", "Wall_,Defense_02", "Defense_02_1", 41, 47), Fixtures.Building("wall1", "Wall_,Defense_02", "Defense_02_1", 41, 49)),
+				["soldiers"] = Soldiers(troops),
+				["bigLevels"] = new JsonArray(new JsonObject { ["id"] = "Level_Big_1_1", ["openLevelId"] = "Level_Big_1_1_1", ["canOpen"] = 0, ["award"] = 0 },
+					new JsonObject { ["id"] = "Level_Big_2_1", ["openLevelId"] = "None", ["canOpen"] = 0, ["award"] = 0 }),
+				["smallLevels"] = new JsonArray(new JsonObject { ["id"] = "Level_Big_1_1_1", ["percent"] = 0, ["isFirst"] = 0 }) };
 		}
 
-		/// <summary>The server's file of a player (a name's '_' is written ~005F).</summary>
-		static string UserFile(string save, string name) { return Path.Combine(save, "server", "user_" + name.Replace("_", "~005F") + ".json"); }
-
-		internal static JsonData Stored(Play game, string name) { return JsonMapper.ToObject(File.ReadAllText(UserFile(game.SaveFolder, name))); }
+		/// <summary>A camp's troops (type:count each), in army0.</summary>
+		internal static JsonArray Soldiers(params int[] troops)
+		{
+			JsonArray soldiers = new JsonArray();
+			for (int i = 0; i + 1 < troops.Length; i += 2)
+				soldiers.Add(new JsonObject { ["armyObjectId"] = "army0", ["enumId"] = troops[i], ["amount"] = troops[i + 1] });
+			return soldiers;
+		}
 
 		/// <summary>Chief (with troops) and Rival (a village to attack) are stored; Chief signs in, online, and
 		/// the village is loaded. change edits Chief before the start.</summary>
-		internal static Play SignedIn(string user = "chief", Action<JsonData> change = null, params JsonData[] others)
+		internal static Play SignedIn(string user = "chief", Action<JsonObject> change = null, string save = null, params JsonObject[] others)
 		{
-			string save = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+			save = save ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Path.Combine(save, "server"));
-			JsonData chief = Player("chief", "Chief", 1500, 100, 0, 10, 1, 5);
+			JsonObject chief = Player("chief", "Chief", 1500, 100, 0, 10, 1, 5);
 			if (change != null) change(chief);
-			File.WriteAllText(UserFile(save, "chief"), chief.ToJson());
-			File.WriteAllText(UserFile(save, "rival"), Player("rival", "Rival", 800, 100, 0, 8).ToJson());
-			foreach (JsonData other in others) File.WriteAllText(UserFile(save, (string)other["userName"]), other.ToJson());
+			File.WriteAllText(Play.UserFile(save, "chief"), chief.ToJsonString());
+			File.WriteAllText(Play.UserFile(save, "rival"), Player("rival", "Rival", 800, 100, 0, 8).ToJsonString());
+			foreach (JsonObject other in others) File.WriteAllText(Play.UserFile(save, (string)other["userName"]), other.ToJsonString());
 			Play game = new Play(online: true, saveFolder: save);
 			Assert.True(game.WaitFor(() => game.Scene == "StartGame"), game.Errors);
 			game.Do("wait 1", "click Button_SignIn_FirstPanel", "type label_UserName " + user, "type label_Password secret1",
@@ -147,7 +97,7 @@ namespace Game.Tests
 		[Fact]
 		public void WithoutTroopsAStageIsRefusedAndWithoutEnergyItIsBoughtWithGems()
 		{
-			using (Play game = SignedIn(change: u => u["soldiers"] = List()))
+			using (Play game = SignedIn(change: u => u["soldiers"] = new JsonArray()))
 			{
 				ChooseFirstStage(game);
 				game.Do("wait 1");
@@ -164,7 +114,7 @@ namespace Game.Tests
 				game.Do("click OnNoEnergyOK");
 				Assert.True(game.Show("label_TotalGems").Contains("text=\"490\""), game.Show("label_TotalGems"));
 				Assert.True(game.WaitFor(() => InBattle(game)), game.Errors);
-				JsonData chief = Stored(game, "chief");
+				JsonObject chief = game.User("chief");
 				Assert.Equal(20, (int)chief["stageHp"]);
 				Assert.Equal(1, (int)chief["stageBuyCount"]);
 			}
@@ -184,11 +134,11 @@ namespace Game.Tests
 				game.Do("click OnGemUnlockBattle", "wait 1");
 				Assert.True(game.Show("label_TotalGems").Contains("text=\"300\""), game.Show("label_TotalGems"));
 				Assert.NotEqual("", game.Show("SelectDifficultyPanel"));
-				Assert.Equal(0, (int)Stored(game, "chief")["bigLevels"][1]["canOpen"]);
+				Assert.Equal(0, (int)game.User("chief")["bigLevels"][1]["canOpen"]);
 
 				game.Do("click OnSelectDificultyBack", "click Big_0", "click OnBigMapEnter", "click OnDifficultyGetReward", "wait 1");
 				Assert.True(game.Show("label_TotalGems").Contains("text=\"305\""), game.Show("label_TotalGems"));
-				Assert.Equal(0, (int)Stored(game, "chief")["bigLevels"][0]["award"]);
+				Assert.Equal(0, (int)game.User("chief")["bigLevels"][0]["award"]);
 			}
 		}
 
@@ -206,16 +156,16 @@ namespace Game.Tests
 				game.Do("click CancelShieldPanel/Button_Ok_ShowCancelShieldPanel");
 				Assert.True(game.Show("label_TotalGolds").Contains("text=\"1450\""), game.Show("label_TotalGolds"));
 				Assert.True(game.WaitFor(() => InBattle(game)), game.Errors);
-				string first = Text(game, "label_Name");
+				string first = game.Text("label_Name");
 				Assert.True(first == "Rival" || first == "Demo", first);
 				Assert.True(game.Show("label_Cost").Contains("text=\"50\""), game.Show("label_Cost"));
 				// Trophies to win: 30, moved by a tenth of the difference (Rival has as many as Chief, Demo 95 fewer).
-				Assert.Equal(first == "Rival" ? "30" : "21", Text(game, "label_Trophys_Get"));
+				Assert.Equal(first == "Rival" ? "30" : "21", game.Text("label_Trophys_Get"));
 
 				// Next charges again and finds the other village.
 				game.Do("click Button_Next");
 				Assert.True(game.WaitFor(() => InBattle(game) && game.Show("label_Golds_Panel").Contains("text=\"1450\"")), game.Errors);
-				Assert.Equal(first == "Rival" ? "Demo" : "Rival", Text(game, "label_Name"));
+				Assert.Equal(first == "Rival" ? "Demo" : "Rival", game.Text("label_Name"));
 			}
 		}
 
@@ -231,14 +181,14 @@ namespace Game.Tests
 				game.Do("tap Soldier_0", "hold Point_2958 1");
 				// Soldiers are down, one each 0.2 s while the finger is held, and the attack clock runs.
 				Assert.NotEqual("", game.Show("Soldiers_01_0"));
-				int left = int.Parse(Text(game, "Soldier_0/label_Count").TrimStart('x'));
+				int left = int.Parse(game.Text("Soldier_0/label_Count").TrimStart('x'));
 				Assert.True(left > 0 && left < 10, game.Show("Soldier_0/label_Count"));
 				game.Do("wait 2");
 				Assert.True(SecondsLeft(game.Show("panel/label_Time")) > 170, game.Show("panel/label_Time"));
-				Assert.True(Stored(game, "rival")["underAttackUntil"].IsLong || (int)Stored(game, "rival")["underAttackUntil"] > 0);
+				Assert.True((long)game.User("rival")["underAttackUntil"] > 0);
 				game.Do("hold Point_2958 2", "tap Soldier_1", "hold Point_2962 2");
-				int left0 = int.Parse(Text(game, "Soldier_0/label_Count").TrimStart('x'));
-				int left1 = int.Parse(Text(game, "Soldier_1/label_Count").TrimStart('x'));
+				int left0 = int.Parse(game.Text("Soldier_0/label_Count").TrimStart('x'));
+				int left1 = int.Parse(game.Text("Soldier_1/label_Count").TrimStart('x'));
 				int down = 15 - left0 - left1;
 				// The cannon fires back and soldiers fall; buildings fall too.
 				Assert.True(game.WaitFor(() => Standing(game) < down && Percent(game) > 0), down + " down, " + Standing(game) + " standing, "
@@ -249,22 +199,22 @@ namespace Game.Tests
 				game.Do("click Button_Ok_QuitTips");
 				Assert.True(game.WaitFor(() => game.Show("panel_Score") != ""), game.Errors);
 				Assert.True(game.Show("label_DamggePercent2").Contains("%"), game.Show("label_DamggePercent2") + game.Show("panel_Score"));
-				int percent = int.Parse(Text(game, "label_DamggePercent2").TrimEnd('%'));
+				int percent = int.Parse(game.Text("label_DamggePercent2").TrimEnd('%'));
 				int stars = percent / 33;
 				string[] starSprites = { "jiesuan05", "jiesuan03", "jiesuan07" };
 				for (int i = 0; i < 3; i++)
 					Assert.Equal(i < stars, game.Show("star_Score_" + i).Contains(starSprites[i]));
-				int gold = int.Parse(Text(game, "label_Golds"));
+				int gold = int.Parse(game.Text("label_Golds"));
 				int cup = stars > 0 ? 30 : -30;
-				Assert.Equal((cup > 0 ? "+" : "") + cup, Text(game, "label_Trophys"));
+				Assert.Equal((cup > 0 ? "+" : "") + cup, game.Text("label_Trophys"));
 				// Every soldier put down is lost and leaves Chief's camp; the loot and trophies moved.
-				JsonData chief = Stored(game, "chief");
+				JsonObject chief = game.User("chief");
 				Assert.Equal(left0, (int)chief["soldiers"][0]["amount"]);
 				Assert.Equal(left1, (int)chief["soldiers"][1]["amount"]);
 				Assert.Equal(100 + cup, (int)chief["cup"]);
-				JsonData rival = Stored(game, "rival");
+				JsonObject rival = game.User("rival");
 				Assert.Equal(100 - cup, (int)rival["cup"]);
-				Assert.Equal(1, rival["attackLog"].Count);
+				Assert.Single(rival["attackLog"].AsArray());
 				// The attack's record: each soldier put down, its type, level, map point and time, then the length and count.
 				string record = (string)rival["attackLog"][0]["recordData"];
 				Assert.EndsWith(">" + down, record);
@@ -282,18 +232,12 @@ namespace Game.Tests
 		}
 
 		/// <summary>A hero standing in its own hero house (Army_04) at raw, column: in the line-up.</summary>
-		internal static void Hero(JsonData user, string house, int raw, int column, string heroID)
+		internal static void Hero(JsonObject user, string house, int raw, int column, string heroID)
 		{
-			user["buildings"].Add(Building(house, "Army_,Army_04", "Army_04_1", raw, column));
-			JsonData hero = new JsonData();
-			hero["uid"] = house + "_hero";
-			hero["heroID"] = heroID;
-			hero["lv"] = 1;
-			hero["starLv"] = 1;
-			hero["exp"] = 0;
-			hero["onFight"] = house;
-			if (!user.ContainsKey("heroes")) user["heroes"] = List();
-			user["heroes"].Add(hero);
+			user["buildings"].AsArray().Add(Fixtures.Building(house, "Army_,Army_04", "Army_04_1", raw, column));
+			if (!user.ContainsKey("heroes")) user["heroes"] = new JsonArray();
+			user["heroes"].AsArray().Add(new JsonObject { ["uid"] = house + "_hero", ["heroID"] = heroID, ["lv"] = 1, ["starLv"] = 1, ["exp"] = 0,
+				["onFight"] = house });
 		}
 
 		/// <summary>The skill names risen over the heroes who used them, still showing.</summary>
@@ -303,7 +247,7 @@ namespace Game.Tests
 			foreach (object go in (System.Collections.IEnumerable)game.Invoke("UnityEngine.Engine", "AllObjects"))
 			{
 				string shown = (string)game.Invoke("Player.Session", "Describe", go);
-				if (shown.StartsWith("DebugManager/DataText/TextItem(Clone)/label (active)")) titles += Text(shown) + ";";
+				if (shown.StartsWith("DebugManager/DataText/TextItem(Clone)/label (active)")) titles += System.Text.RegularExpressions.Regex.Match(shown, "text=\"([^\"]*)\"").Groups[1].Value + ";";
 			}
 			return titles;
 		}
@@ -311,7 +255,7 @@ namespace Game.Tests
 		[Fact]
 		public void HeroesPutDownFightWithTheirSkillsAndBuffsAndTheDefendersHeroFightsBack()
 		{
-			JsonData rival = Player("rival", "Rival", 800, 100, 0, 8);
+			JsonObject rival = Player("rival", "Rival", 800, 100, 0, 8);
 			Hero(rival, "army4", 55, 39, "Hero004");
 			using (Play game = SignedIn(change: u => { Hero(u, "army4", 55, 39, "Hero004"); Hero(u, "army5", 39, 55, "Hero009"); }, others: rival))
 			{
@@ -320,13 +264,13 @@ namespace Game.Tests
 				// A card for each hero of the line-up, before the troops; the defender's hero stands by its house.
 				Assert.Contains("spriteName=\"Icon_Hero004\"", game.Show("Soldier_0/mIcon/icon"));
 				Assert.Contains("spriteName=\"Icon_Hero009\"", game.Show("Soldier_1/mIcon/icon"));
-				Assert.Equal("x1", Text(game, "Soldier_1/label_Count"));
+				Assert.Equal("x1", game.Text("Soldier_1/label_Count"));
 				Assert.NotEqual("", game.Show("Hero004_Defense_0"));
 
 				game.Do("tap Soldier_0", "tap Point_2958", "tap Soldier_1", "tap Point_2962");
 				Assert.NotEqual("", game.Show("Hero004_0"));
 				Assert.NotEqual("", game.Show("Hero009_1"));
-				Assert.Equal("x0", Text(game, "Soldier_1/label_Count"));
+				Assert.Equal("x0", game.Text("Soldier_1/label_Count"));
 				// What shows while they fight, looked at each half second: the skill names risen over the heroes, the
 				// ranged hero's shots and thrown skill, its buffs, and the defender's hero coming out for them.
 				object guard = ((System.Collections.IList)game.Static("Map", "AllDefenseHero"))[0];
@@ -355,22 +299,11 @@ namespace Game.Tests
 		}
 
 		/// <summary>Rival attacked Chief an hour ago and took 300 gold and 40 trophies, with these troops and record.</summary>
-		static void Attacked(JsonData chief)
+		static void Attacked(JsonObject chief)
 		{
-			JsonData attack = new JsonData();
-			attack["id"] = 1;
-			attack["userName"] = "rival";
-			attack["nickname"] = "Rival";
-			attack["level"] = 1;
-			attack["gold"] = 300;
-			attack["elixir"] = 100;
-			attack["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 3600;
-			attack["data"] = "0_3.1|>1";
-			attack["warTotal"] = 2;
-			attack["cup"] = -40;
-			attack["recordData"] = "0_1_2861_0.000|0_1_2861_3.000|0_1_2861_6.000|<20.000>3";
-			attack["recordFlag"] = 1;
-			chief["attackLog"] = List(attack);
+			chief["attackLog"] = new JsonArray(new JsonObject { ["id"] = 1, ["userName"] = "rival", ["nickname"] = "Rival", ["level"] = 1, ["gold"] = 300,
+				["elixir"] = 100, ["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 3600, ["data"] = "0_3.1|>1", ["warTotal"] = 2, ["cup"] = -40,
+				["recordData"] = "0_1_2861_0.000|0_1_2861_3.000|0_1_2861_6.000|<20.000>3", ["recordFlag"] = 1 });
 		}
 
 		[Fact]
@@ -402,7 +335,7 @@ namespace Game.Tests
 				Attack(game, 5);
 				game.Do("click Button_End", "click Button_Ok_QuitTips");
 				Assert.True(game.WaitFor(() => game.Show("panel_Score") != ""), game.Errors);
-				Assert.Equal("chief", (string)Stored(game, "rival")["attackLog"][0]["userName"]);
+				Assert.Equal("chief", (string)game.User("rival")["attackLog"][0]["userName"]);
 				game.Do("click Button_End");
 				Assert.True(game.WaitFor(() => InVillage(game)), game.Errors);
 
@@ -429,7 +362,7 @@ namespace Game.Tests
 		[Fact]
 		public void OtherVillagesAreVisitedFromTheLogTheLeaderboardAndTheTestButtonAndLeftAgain()
 		{
-			JsonData demo = Player("demo_player", "Demo", 900, 5);
+			JsonObject demo = Player("demo_player", "Demo", 900, 5);
 			using (Play game = SignedIn(change: Attacked, others: demo))
 			{
 				game.Do("click AttackTipsPanel/Button_Exit", "click Button_Emall", "wait 1", "click Item_Emall_0/Button_Self", "click Button_Visit");
@@ -459,14 +392,6 @@ namespace Game.Tests
 			}
 		}
 
-		internal static string Text(Play game, string name) { return Text(game.Show(name)); }
-
-		static string Text(string shown)
-		{
-			int at = shown.IndexOf("text=\"") + 6;
-			return shown.Substring(at, shown.IndexOf('"', at) - at);
-		}
-
 		/// <summary>The attacking soldiers still standing.</summary>
 		static int Standing(Play game)
 		{
@@ -486,7 +411,7 @@ namespace Game.Tests
 			return fallen;
 		}
 
-		static int Percent(Play game) { return int.Parse(Text(game, "mDamageRoot/label_DamagePercent").TrimEnd('%')); }
+		static int Percent(Play game) { return int.Parse(game.Text("mDamageRoot/label_DamagePercent").TrimEnd('%')); }
 
 		/// <summary>"2m46s" as seconds.</summary>
 		static int SecondsLeft(string shown)

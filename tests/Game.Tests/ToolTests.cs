@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Xunit;
 
 namespace Game.Tests
@@ -10,27 +9,6 @@ namespace Game.Tests
 	/// scenes and the 2D Toolkit demos; and the rules they rest on.</summary>
 	public class ToolTests
 	{
-		/// <summary>A member of a game object (field or property, any visibility).</summary>
-		static object Member(object o, string name)
-		{
-			for (Type t = o.GetType(); t != null; t = t.BaseType)
-			{
-				PropertyInfo p = t.GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (p != null) return p.GetValue(o);
-				FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) return f.GetValue(o);
-			}
-			throw new ArgumentException("no member " + name);
-		}
-
-		/// <summary>The script of this class on the active object with this name or path.</summary>
-		static object Script(Play game, string obj, string type)
-		{
-			object go = game.Invoke("UnityEngine.GameObject", "Find", obj);
-			Assert.True(go != null, "no object " + obj);
-			return go.GetType().GetMethod("GetComponent", new[] { typeof(string) }).Invoke(go, new object[] { type });
-		}
-
 		/// <summary>The level editor opened on a new level (its start scene, Button_Enter).</summary>
 		static Play Editor()
 		{
@@ -103,16 +81,6 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>A player past the tutorial, kept by the server, with a camp of troops and the first stage open.</summary>
-		const string Chief = @"{""userName"":""chief"",""password"":""secret1"",""nickname"":""Chief"",""level"":1,""gold"":1500,""elixir"":600,
-""gems"":500,""cup"":100,""freshman"":0,""stageHp"":20,""researchId"":""None"",""soldiers"":[{""armyObjectId"":""army0"",""enumId"":0,""amount"":10}],
-""buildings"":[{""objectId"":""town0"",""name"":""Town_,Town"",""flag"":""Town_1"",""upgradeTime"":0,""startTime"":0,""collectTime"":0,
-""data"":""{\""Raw\"":\""48\"",\""Column\"":\""48\"",\""Level\"":\""1\"",\""IsFinish\"":true,\""IsUpgrade\"":false,\""IsConstructioning\"":false,\""GoldStorage\"":\""1500\"",\""ElixirStorage\"":\""600\""}""},
-{""objectId"":""army0"",""name"":""Army_,Army_03"",""flag"":""Army_03_1"",""upgradeTime"":0,""startTime"":0,""collectTime"":0,
-""data"":""{\""Raw\"":\""56\"",\""Column\"":\""56\"",\""Level\"":\""1\"",\""IsFinish\"":true,\""IsUpgrade\"":false,\""IsConstructioning\"":false}""}],
-""bigLevels"":[{""id"":""Level_Big_1_1"",""openLevelId"":""Level_Big_1_1_1"",""canOpen"":0,""award"":0}],
-""smallLevels"":[{""id"":""Level_Big_1_1_1"",""percent"":0,""isFirst"":0}]}";
-
 		[Fact]
 		public void APveBattleLoadsTheLevelTheEditorSaved()
 		{
@@ -125,16 +93,10 @@ namespace Game.Tests
 				editor.Do("tap Army_0/Army_04_image(Clone)/Army_0", "click Button_ShowHeroMenu", "type label_HeroId Hero004", "click Button_SaveHeroInfo");
 				editor.Do("click Button_ShowSavePanel", "click Button_SaveFile", "wait 1");
 			}
-			Directory.CreateDirectory(Path.Combine(save, "server"));
-			File.WriteAllText(Path.Combine(save, "server", "user_chief.json"), Chief);
-			using (Play game = new Play(online: true, saveFolder: save))
+			using (Play game = BattleTests.SignedIn(save: save))
 			{
-				Assert.True(game.WaitFor(() => game.Scene == "StartGame"), game.Errors);
-				game.Do("wait 1", "click Button_SignIn_FirstPanel", "type label_UserName chief", "type label_Password secret1", "click Button_SignIn_SecondPanel");
-				Assert.True(game.WaitFor(() => game.Scene == "MainLogic" && (bool)game.Static("Map", "IsLoadFinishMark")), game.Errors);
-				game.Do("wait 1", "click Button_Attack", "click Big_0", "click OnBigMapEnter", "click DifficultyLevel_0", "click OnEnterSmallMap",
-					"click ButtonBattle_0", "click OnBattleFight");
-				Assert.True(game.WaitFor(() => game.Scene == "Battle" && game.Show("LoadingMenu") == "" && game.Show("Soldier_0") != ""), game.Errors);
+				BattleTests.ChooseFirstStage(game);
+				Assert.True(game.WaitFor(() => BattleTests.InBattle(game)), game.Errors);
 				// The editor's level: its town and hero house with its hero; none of the game's own stage (its cannon and mine).
 				Assert.NotEqual("", game.Show("Town_0"));
 				Assert.NotEqual("", game.Show("Army_0"));
@@ -173,7 +135,7 @@ namespace Game.Tests
 				string[] lines = Level(game, "Level_Big_1_1_1").Split('\n', StringSplitOptions.RemoveEmptyEntries);
 				Assert.Equal(2, lines.Length);
 				Assert.StartsWith("Army_1{", lines[0]);
-				string house1 = (string)Member(Script(game, "Army_1", "Army_04"), "ObjectId");
+				string house1 = (string)Play.Member(game.Script("Army_1", "Army_04"), "ObjectId");
 				Assert.Contains("\"houseObjectId\":\"" + house1 + "\"", lines[1]);
 				Assert.Equal(lines, File.ReadAllText(Path.Combine(game.SaveFolder, "TempLevel.txt")).Split('\n', StringSplitOptions.RemoveEmptyEntries));
 			}
@@ -184,8 +146,8 @@ namespace Game.Tests
 		{
 			using (Play game = Editor())
 			{
-				object menu = Script(game, "LevelEditorMenu", "LevelEditorMenu");
-				Func<int> levels = () => ((System.Collections.IList)Member(Member(menu, "level_PopList"), "items")).Count;
+				object menu = game.Script("LevelEditorMenu", "LevelEditorMenu");
+				Func<int> levels = () => ((System.Collections.IList)Play.Member(Play.Member(menu, "level_PopList"), "items")).Count;
 				game.Do("type buildingType_PopList Town");
 				Assert.Equal(30, levels());
 				game.Do("type buildingType_PopList Defense");
@@ -213,7 +175,7 @@ namespace Game.Tests
 				Assert.Contains("text=\"30\"", game.Show("label_Level_Reset"));
 				game.Do("type label_Level_Reset 0", "click Button_OK_SetBuilding");
 				Assert.Contains("text=\"1\"", game.Show("label_Level_Reset"));
-				Assert.Equal((byte)1, Member(Script(game, "Defense_0", "Defense_01"), "Level"));
+				Assert.Equal((byte)1, Play.Member(game.Script("Defense_0", "Defense_01"), "Level"));
 			}
 		}
 
@@ -247,17 +209,17 @@ namespace Game.Tests
 				Assert.Contains("text=\"3\"", game.Show("Battle_SkillTest/Attack_0/label_Level"));
 				Assert.Equal("", game.Show("Battle_SkillTest/Attack_1"));
 				Assert.NotEqual("", game.Show("Town_0"));
-				object defender = Script(game, "Hero004_Defense_0", "Hero004");
-				Assert.Equal(30, Convert.ToInt32(Member(defender, "Raw")));
-				Assert.Equal(30, Convert.ToInt32(Member(defender, "Column")));
+				object defender = game.Script("Hero004_Defense_0", "Hero004");
+				Assert.Equal(30, Convert.ToInt32(Play.Member(defender, "Raw")));
+				Assert.Equal(30, Convert.ToInt32(Play.Member(defender, "Column")));
 
 				PutDown(game);
 				Assert.Equal("", game.Show("Battle_SkillTest/Attack_0"));
-				object attacker = Script(game, "Hero004_0", "Hero004");
-				Assert.Equal(2, Convert.ToInt32(Member(attacker, "StarLevel")));
+				object attacker = game.Script("Hero004_0", "Hero004");
+				Assert.Equal(2, Convert.ToInt32(Play.Member(attacker, "StarLevel")));
 				Assert.NotEqual("", game.Show("Sk1002<Hero004_0>"));
 				Assert.True(game.WaitFor(() => game.Show("Hero004_Defense_0") == "", 30), game.Errors);
-				Assert.True((int)Member(attacker, "Life") > 0);
+				Assert.True((int)Play.Member(attacker, "Life") > 0);
 
 				game.Do("click Button_PreviousScene");
 				Assert.True(game.WaitFor(() => game.Scene == "Start_SkillTest"), game.Errors);
@@ -275,10 +237,10 @@ namespace Game.Tests
 		{
 			using (Play game = SkillTest(skill))
 			{
-				object defender = Script(game, "Hero004_Defense_0", "Hero004");
+				object defender = game.Script("Hero004_Defense_0", "Hero004");
 				PutDown(game);
-				Assert.True(game.WaitFor(() => (int)Member(defender, "Life") < 400, 10), game.Errors);
-				Assert.Equal(400 - firstBlow, (int)Member(defender, "Life"));
+				Assert.True(game.WaitFor(() => (int)Play.Member(defender, "Life") < 400, 10), game.Errors);
+				Assert.Equal(400 - firstBlow, (int)Play.Member(defender, "Life"));
 				Assert.True(game.Errors == "", game.Errors);
 			}
 		}
@@ -333,7 +295,7 @@ namespace Game.Tests
 				Assert.Equal("", game.Show("BattleMenu_JALVALIN"));
 				game.Do("click OnClickBattle");
 				Assert.Contains("text=\"0/20\"", game.Show("EnergyNum"));
-				Assert.True((bool)Member(((System.Collections.IDictionary)Member(game.Invoke("PlayerInfoForUI", "GetSingleton"), "pveBattleMap"))["Level_Big_1_1"], "isOpen"));
+				Assert.True((bool)Play.Member(((System.Collections.IDictionary)Play.Member(game.Invoke("PlayerInfoForUI", "GetSingleton"), "pveBattleMap"))["Level_Big_1_1"], "isOpen"));
 				game.Do("click OnClickChests");
 				Assert.Contains("text=\"Free 1\"", game.Show("TreasureHunt/CountDowmLable"));
 				game.Do("click OnClickHero");
