@@ -12,12 +12,6 @@ namespace Game.Tests
 	/// <summary>The rules the jobs rest on, through the game's own classes in a fresh engine world.</summary>
 	public class RuleTests
 	{
-		static void NewWorld()
-		{
-			Engine.SaveFolder = Path.Combine(Path.GetTempPath(), "game-rules-" + Guid.NewGuid().ToString("N"));
-			Engine.Reset();
-		}
-
 		[Theory]
 		[InlineData("abcd", true)]
 		[InlineData("Ab12cd34EF56", true)]
@@ -40,7 +34,7 @@ namespace Game.Tests
 
 		static Connection AccountConnection()
 		{
-			NewWorld();
+			Fixtures.World();
 			Config.Clear();
 			Config.SetString("Text_UI10411", "{\"tReverseId\":\"UI10411\",\"tMessage\":\"taken\",\"tChineseMessage\":\"-\"}");
 			Config.SetString("Text_UI10412", "{\"tReverseId\":\"UI10412\",\"tMessage\":\"failed\",\"tChineseMessage\":\"-\"}");
@@ -103,7 +97,7 @@ namespace Game.Tests
 		[Fact]
 		public void ABuffLastsItsDurationAndScalesWithItsLevel()
 		{
-			NewWorld();
+			Fixtures.World();
 			Hero004 hero = new GameObject("Hero004").AddComponent<Hero004>();
 			BuffStruct rage = new BuffStruct();
 			rage.id = BuffType.Buff1002;
@@ -130,7 +124,7 @@ namespace Game.Tests
 		[Fact]
 		public void AThreePointTweenGoesFromToMidThenToTo()
 		{
-			NewWorld();
+			Fixtures.World();
 			TweenScaleEx tween = new GameObject("pop").AddComponent<TweenScaleEx>();
 			tween.from = Vector3.zero;
 			tween.mid = new Vector3(2, 2, 2);
