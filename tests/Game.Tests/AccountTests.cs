@@ -71,7 +71,7 @@ namespace Game.Tests
 				Assert.True(game.WaitFor(() => game.Scene == "MainLogic"), game.Errors);
 				Assert.Equal("guest1", game.Prefs("GuestUserName"));
 				Assert.Equal("guest1", game.Prefs("CurUserName"));
-				Assert.True(File.Exists(Path.Combine(game.SaveFolder, "server", "user_guest1.json")));
+				Assert.True(File.Exists(Play.UserFile(game.SaveFolder)));
 			}
 		}
 
@@ -156,8 +156,8 @@ namespace Game.Tests
 					"type label_Password_Again_threePanel secret1", "click Button_OK", "wait 1");
 				Assert.Contains("text=\"alice1\"", game.Show("label_UserName"));
 				Assert.Contains("BIND_FINISH", File.ReadAllText(Path.Combine(save, "server", "users.json")));
-				Assert.False(File.Exists(Path.Combine(save, "server", "user_guest1.json")));
-				Assert.True(File.Exists(Path.Combine(save, "server", "user_alice1.json")));
+				Assert.False(File.Exists(Play.UserFile(save)));
+				Assert.True(File.Exists(Play.UserFile(save, "alice1")));
 			}
 		}
 
