@@ -8,17 +8,18 @@ namespace Player
 	public static partial class Scenes
 	{
 		/// <summary>Prefab inspector values: the tool buttons of the barracks (Army_01), the laboratory
-		/// (Army_02) and the army camp (Army_03), before and while they are built or upgraded; the hero
+		/// (Army_02) and the army camp (Army_03), before and while they are built or upgraded; each hero
 		/// standing by its hero house is a collider tagged hero, which a tap selects.</summary>
 		static void ArmyPrefabs()
 		{
 			Engine.Prefabs["Army_01"] = delegate(GameObject go) { Tools(go.GetComponent<Army_01>(), ButtonName.Info, ButtonName.Upgrade, ButtonName.Train_Troops); };
 			Engine.Prefabs["Army_02"] = delegate(GameObject go) { Tools(go.GetComponent<Army_02>(), ButtonName.Info, ButtonName.Upgrade, ButtonName.Research); };
 			Engine.Prefabs["Army_03"] = delegate(GameObject go) { Tools(go.GetComponent<Army_03>(), ButtonName.Info, ButtonName.Upgrade); };
-			Engine.Prefabs["Hero004"] = delegate(GameObject go) {
-				go.tag = "hero";
-				go.AddComponent<BoxCollider>();
-			};
+			for (AllSoldierNames hero = AllSoldierNames.Hero001; hero <= AllSoldierNames.Hero024; hero++)
+				Engine.Prefabs[hero.ToString()] = delegate(GameObject go) {
+					go.tag = "hero";
+					go.AddComponent<BoxCollider>();
+				};
 		}
 
 		static void Tools(Building building, params ButtonName[] buttons)

@@ -146,7 +146,7 @@ namespace Player
 		}
 
 		/// <summary>What the battle's prefabs hold that their scripts read: a cannon's sixteen muzzles, one a
-		/// direction it turns to, the attack log's row, the ranged hero, how a skill reaches its target and its name shows.</summary>
+		/// direction it turns to, the attack log's row, how a skill reaches its target and its name shows.</summary>
 		static void BattlePrefabs()
 		{
 			Engine.Prefabs["Item_Emall"] = AttackRow;
@@ -155,13 +155,10 @@ namespace Player
 				for (int i = 0; i < points.Length; i++) points[i] = go.transform.Find("firePoint_" + i);
 				go.GetComponent<Rotate_DefenseBuilding>().firePoints = points;
 			};
-			// The ranged hero stands by its hero house as Hero004 does: a collider tagged hero, which a tap selects.
-			Engine.Prefabs["Hero009"] = delegate(GameObject go) {
-				go.tag = "hero";
-				go.AddComponent<BoxCollider>();
-			};
 			// A skill thrown at its target (its Sk10NN_Effect ball flies there) rather than used where the hero stands.
-			Engine.Prefabs["Sk1010"] = delegate(GameObject go) { go.GetComponent<Skill>().mSkillType = Skill.SkillType.Fly; };
+			for (AllSkillType skill = AllSkillType.Sk1001; skill <= AllSkillType.Sk1024; skill++)
+				if (typeof(Ball).IsAssignableFrom(Engine.FindComponentType(skill + "_Effect")))
+					Engine.Prefabs[skill.ToString()] = delegate(GameObject go) { go.GetComponent<Skill>().mSkillType = Skill.SkillType.Fly; };
 			// A skill's name rises over the hero who used it (Map.ShowSkillTitle) and goes back to DataText's pool.
 			Engine.Prefabs["TextItem"] = delegate(GameObject go) {
 				TextItem item = go.GetComponent<TextItem>();

@@ -7,9 +7,6 @@ namespace Player
 	/// button back to the village.</summary>
 	public static partial class Scenes
 	{
-		/// <summary>The heroes the book shows: those the game has rows for.</summary>
-		static readonly string[] BookHeroes = { "Hero004" };
-
 		static void HeroBookScene()
 		{
 			GameObject ui = UIRoot();
@@ -19,11 +16,12 @@ namespace Player
 			book.mGrid = Child(panel.gameObject, "mGrid");
 			book.mGrid.AddComponent<MyGrid>();
 			book.mGrid.AddComponent<MyCenterOnChild>();
-			for (int i = 0; i < BookHeroes.Length; i++)
+			// Every hero the tables hold (Hero001 to Hero024).
+			for (AllSoldierNames hero = AllSoldierNames.Hero001; hero <= AllSoldierNames.Hero024; hero++)
 			{
-				HeroBookItemScript item = Script<HeroBookItemScript>(book.mGrid, BookHeroes[i]);
-				item.SetItemInfo(BookHeroes[i]);
-				item.transform.localPosition = new Vector3(300f * i, 0f, 0f);
+				HeroBookItemScript item = Script<HeroBookItemScript>(book.mGrid, hero.ToString());
+				item.SetItemInfo(hero.ToString());
+				item.transform.localPosition = new Vector3(300f * (hero - AllSoldierNames.Hero001), 0f, 0f);
 			}
 			book.mLblName = Label(go, "mLblName");
 			book.mLblIntro = Label(go, "mLblIntro");

@@ -104,6 +104,7 @@ namespace Player
 			Script<PopupEffect>(ui, "PopupEffect");
 			Script<LineRange>("LineRange");
 			Script<BroadcastText>(ui, "BroadcastText");
+			Script<Idle_Label>(ui, "Idle_Label");
 			Script<ChineseNotes>("ChineseNotes");
 			Script<SkillParent>("SkillParent");
 			// The words a skill shows over its hero.

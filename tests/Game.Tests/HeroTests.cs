@@ -233,9 +233,10 @@ namespace Game.Tests
 			using (Play game = ArmyVillage.Start())
 			{
 				game.Do("click Button_HeroBook");
-				Assert.True(game.WaitFor(() => game.Show("mLblName").Contains("Hero 004")), game.Errors);
+				// Every hero is in the book; the first stands in the middle.
+				Assert.True(game.WaitFor(() => game.Show("mLblName").Contains("Hero 001")), game.Errors);
 				Assert.Equal("HeroBookScene", game.Scene);
-				Assert.Contains("text=\"Hero 004\"", game.Show("mLblName"));
+				Assert.NotEqual("", game.Show("mGrid/Hero024"));
 				Assert.Contains("text=\"A hero who fights up close.\"", game.Show("mLblIntro"));
 				game.Do("click mSkill_0", "wait 1");
 				Assert.Contains("text=\"Strike\"", game.Show("mSkillDetailPanel/mName"));

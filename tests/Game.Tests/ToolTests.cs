@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -213,6 +214,10 @@ namespace Game.Tests
 				Assert.Equal(30, Convert.ToInt32(Play.Member(defender, "Raw")));
 				Assert.Equal(30, Convert.ToInt32(Play.Member(defender, "Column")));
 
+				// Not on the Town (at 48,48): the refusal shows and the hero stays to be put down.
+				game.Do("click Attack_0 PutDownHero", "tap Point_" + (48 * 97 + 48), "wait 0.5");
+				Assert.Equal("Troops cannot be placed here", game.Text("label_Broadcast(Clone)"));
+				Assert.Equal("", game.Show("Hero004_0"));
 				PutDown(game);
 				Assert.Equal("", game.Show("Battle_SkillTest/Attack_0"));
 				object attacker = game.Script("Hero004_0", "Hero004");
@@ -223,6 +228,37 @@ namespace Game.Tests
 
 				game.Do("click Button_PreviousScene");
 				Assert.True(game.WaitFor(() => game.Scene == "Start_SkillTest"), game.Errors);
+				Assert.True(game.Errors == "", game.Errors);
+			}
+		}
+
+		/// <summary>Every hero the tables hold put down in the skill test, each at a star of 1 to 5 and with a skill of its own
+		/// (Hero001 with Sk1001, ...), against five strong defenders: each one fights and uses its skill, the one that
+		/// hits back when struck (Sk1014) and the one that raises a fallen hero (Sk1004) too.</summary>
+		[Fact]
+		public void EveryHeroAtEachStarFightsWithEachSkill()
+		{
+			using (Play game = new Play(scene: "First_SkillTest"))
+			{
+				Assert.True(game.WaitFor(() => game.Scene == "Start_SkillTest"), game.Errors);
+				for (int i = 0; i < 24; i++)
+					game.Do("click Attack_" + i + "/mCheckBox", "type Attack_" + i + "/label_StarLevel " + (i % 5 + 1),
+						"click Attack_" + i + "/Button_Skill", "click Sk1" + (i + 1).ToString("000"), "click Button_Close");
+				foreach (int i in new[] { 0, 3, 8, 10, 20 })
+					game.Do("click Defense_" + i + "/mCheckBox", "type Defense_" + i + "/label_StarLevel 5", "type Defense_" + i + "/label_Level 100");
+				game.Do("click Button_Next");
+				Assert.True(game.WaitFor(() => game.Scene == "Battle_SkillTest" && game.Show("loadingObj") == ""), game.Errors);
+				List<object> heroes = new List<object>();
+				for (int i = 0; i < 24; i++)
+				{
+					string hero = "Hero" + (i + 1).ToString("000");
+					game.Do("click Attack_" + i + " PutDownHero", "tap Point_" + ((36 + i / 6) * 97 + 26 + i % 6 * 3));
+					object put = game.Script(hero + "_" + i, hero);
+					Assert.Equal(i % 5 + 1, Convert.ToInt32(Play.Member(put, "StarLevel")));
+					heroes.Add(put);
+				}
+				Assert.True(game.WaitFor(() => heroes.TrueForAll(h => Play.Member(h, "curUseSkill") != null) || game.Errors != "", 30),
+					"no skill used by " + string.Join(", ", heroes.FindAll(h => Play.Member(h, "curUseSkill") == null)));
 				Assert.True(game.Errors == "", game.Errors);
 			}
 		}
