@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Player
 {
 	/// <summary>The village's building jobs: the shop's building items, the tool buttons' panels (info and upgrade,
-	/// stop construction, sell, remove obstacle), and what the building prefabs hold (their tool lists, the place /
+	/// stop construction, sell, remove obstacle), and what the building prefabs hold (their tool lists and ranges, the place /
 	/// cancel buttons, the collection bubbles, the name label).</summary>
 	public static partial class Scenes
 	{
@@ -159,6 +159,14 @@ namespace Player
 			BuildingTools("Resource_04", ButtonName.Info, ButtonName.Upgrade);
 			for (int i = 1; i <= 6; i++) BuildingTools("Decorate_0" + i, ButtonName.Info, ButtonName.Sell);
 			for (int i = 1; i <= 12; i++) BuildingTools("Hinder_" + i.ToString("00"), ButtonName.Info, ButtonName.Remove);
+			// The cells a building closes (Building.SetRange), beside which walkers stop: its footprint, at most 3x3, the
+			// most that the troops' attack cells take (ArmyMan.SetSoldierAttackPos) and that leaves the villagers' start
+			// (Dweller: the Town's column + 3) open.
+			foreach (AllBuildingName name in Enum.GetValues(typeof(AllBuildingName)))
+			{
+				BuildingRange range = (BuildingRange)Math.Min((int)LawnOf(name) + 1, (int)BuildingRange.Area_3_3);
+				PrefabValues(name.ToString(), delegate(GameObject go) { go.GetComponent<Building>().mBuildingRange = range; });
+			}
 
 			// What the collectors make, and the bubble a tap collects from.
 			PrefabValues("Resource_01", delegate(GameObject go) { go.GetComponent<ResourceBuilding>().mProductionType = ProductionType.Elixir; });

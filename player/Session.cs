@@ -230,8 +230,8 @@ namespace Player
 					if (v != null && !(v is string) && !v.GetType().IsPrimitive) v = v is UnityEngine.Object ? ((UnityEngine.Object)v).name : GetMember(v, "name");
 					if (v != null) state += " " + member + "=" + (v is string ? "\"" + v + "\"" : Convert.ToString(v, CultureInfo.InvariantCulture));
 				}
-				// Where a camera looks.
-				if (c is Camera) state += " position=" + c.transform.position;
+				// Where a camera looks, and where a walker stands.
+				if (c is Camera || c is Movement) state += " position=" + c.transform.position;
 				parts.Add(c.GetType().Name + state);
 			}
 			return string.Join(", ", parts);

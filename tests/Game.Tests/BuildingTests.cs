@@ -294,7 +294,7 @@ namespace Game.Tests
 			using (Play game = Village(user => user["shieldEndTime"] = Now() + 3600))
 			{
 				game.Do("wait 2");
-				Assert.NotEqual("", game.Show("Dweller_0"));
+				Assert.Matches(@"Movement position=\((?!-10000)", game.Show("Dweller_0"));
 				string shield = game.Text("ShieldTime/label");
 				Assert.StartsWith("59m", shield);
 				game.Do("wait 2");
