@@ -361,7 +361,12 @@ namespace Player
 			upgrade.transform.parent = go.transform;
 			form.subUpgradeForm = upgrade;
 			upgrade.mParentForm = go;
-			upgrade.mStars = new GameObject[0];
+			upgrade.mStars = new GameObject[5];
+			for (int i = 0; i < 5; i++)
+			{
+				upgrade.mStars[i] = Script<UISprite>(upgrade.gameObject, "mStar_" + i).gameObject;
+				upgrade.mStars[i].AddComponent<LightArrowScript>();
+			}
 			upgrade.labelName = Label(upgrade.gameObject, "labelName");
 			upgrade.labelCurLevel = Label(upgrade.gameObject, "labelCurLevel");
 			upgrade.labelBarValue = Label(upgrade.gameObject, "labelBarValue");

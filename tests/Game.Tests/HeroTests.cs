@@ -72,23 +72,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void FeedingHeroesToAHeroRaisesItsStarExpAndTheyGo()
+		public void FeedingHeroesToAHeroRaisesItsStarExpAndAStarAndTheyGo()
 		{
 			using (Play game = ArmyVillage.Start(user => {
 				user["heroes"].AsArray().Add(Hero("food1", 1));
 				user["heroes"].AsArray().Add(Hero("food2", 3));
+				user["heroes"].AsArray().Add(Hero("food3", 1));
 			}))
 			{
 				game.Do("click Button_Hero", "wait 1", "click FormHero/heroGrid/100", "click FormHero/OpenUpgradeForm", "wait 1");
 				string main = (string)First(game.User(), "heroes")["uid"];
 				Assert.Contains("text=\"Star level:3\"", game.Show("labelCurLevel"));
 				Assert.Contains("text=\"0/300\"", game.Show("labelBarValue"));
-				game.Do("click OnAddFoodClick", "click mParentGrid/100", "click mParentGrid/101", "click OnOKClick");
+				game.Do("click OnAddFoodClick", "click mParentGrid/100", "click mParentGrid/101", "click mParentGrid/102", "click OnOKClick");
 				// 50 and 150 for a 1-star and a 3-star Hero004, each a fifth more for the same hero, rounded up
-				// from the game's float: 61 and 180.
-				Assert.Contains("text=\"+ 241\"", game.Show("labelAddStarExp"));
-				game.Do("click OnEatFoodClick", "wait 3", "click mEffectForm", "wait 1");
-				Assert.Contains("text=\"241/300\"", game.Show("labelBarValue"));
+				// from the game's float: 61, 180 and 61, and the fourth star's light shows.
+				Assert.Contains("text=\"+ 302\"", game.Show("labelAddStarExp"));
+				Assert.NotEqual("", game.Show("FormHeroUpdate/mStar_3"));
+				game.Do("click OnEatFoodClick", "wait 3", "click mEffectForm", "wait 1", "click mEffectForm", "wait 1");
+				Assert.Contains("text=\"Star level:4\"", game.Show("labelCurLevel"));
+				Assert.Contains("text=\"2/400\"", game.Show("labelBarValue"));
 				Assert.Contains("text=\"Heroes 1/10\"", game.Show("FormHero/label_Title"));
 				game.Do("wait 1");
 				JsonArray heroes = game.User()["heroes"].AsArray();
