@@ -41,6 +41,7 @@ namespace Player
 				label.AddComponent<UILabel>();
 				label.AddComponent<TweenColorEx>().duration = 2f;
 				UIButtonTween tween = label.AddComponent<UIButtonTween>();
+				tween.resetOnPlay = true;
 				tween.eventReceiver = label;
 				tween.callWhenFinished = "Recycle";
 				label.AddComponent<Label_Broadcast>();

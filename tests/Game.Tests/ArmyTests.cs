@@ -122,6 +122,12 @@ namespace Game.Tests
 				game.Do("tap Item_Soldiers_4");
 				Assert.Contains("text=\"" + (500 - 25 * held) + "\"", game.Show("label_TotalElixirs"));
 				Assert.Contains("text=\"Not enough elixir\"", game.Show("label_Broadcast(Clone)"));
+				// Each later refusal shows as well, once the last has faded.
+				for (int i = 0; i < 2; i++)
+				{
+					game.Do("wait 3", "tap Item_Soldiers_4");
+					Assert.Contains("text=\"Not enough elixir\"", game.Show("label_Broadcast(Clone)"));
+				}
 				game.Do("wait 3");
 				JsonObject user = game.User();
 				Assert.Equal(500 - 25 * held, (int)user["elixir"]);
