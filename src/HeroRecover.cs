@@ -78,7 +78,7 @@ public class HeroRecover : MonoBehaviour
 		
 		// recoverTimeDic must already hold this hero, or the lookup throws before the timer is
 		// stored.
-		rt.Init(mSoldierName, (int)mArmyMan.Level, mArmyMan.LifeBar, GetHeroLeftTime(mSoldierName));
+		rt.Init(mSoldierName, mArmyMan.StarLevel, mArmyMan.LifeBar, GetHeroLeftTime(mSoldierName));
 		
 		recoverDictionary[mSoldierName] = rt;
 	}

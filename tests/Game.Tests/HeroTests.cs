@@ -197,6 +197,7 @@ namespace Game.Tests
 		{
 			using (Play game = ArmyVillage.Start(user => {
 				First(user, "heroes")["onFight"] = "army04";
+				First(user, "heroes")["lv"] = 7;
 				First(user, "heroes")["reviverEndTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 100;
 			}))
 			{
