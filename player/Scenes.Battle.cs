@@ -204,6 +204,55 @@ namespace Player
 			Button(tools.tween_ShowCancelShieldPanel.gameObject, tools, "Button_Ok_ShowCancelShieldPanel");
 			Button(tools.tween_ShowCancelShieldPanel.gameObject, tools, "HidePanel");
 
+			AttackMenu(ui);
+
+			EmallPanel log = Script<EmallPanel>(ui, "EmallPanel");
+			hidden.Add(log.gameObject);
+			log.dragPanel = Child(log.gameObject, "dragPanel").transform;
+			log.item_Emall = (GameObject)Resources.Load("ObjectPools/UI/Item_Emall");
+			log.button_Visit = Button(log.gameObject, log, "Button_Visit");
+			log.dontTouch_Label = Child(log.gameObject, "dontTouch_Label", false);
+			Button(log.gameObject, log, "Button_Exit");
+			Script<Idle_Emall>(ui, "Idle_Emall");
+			Script<Idle_Label>(ui, "Idle_Label");
+
+			AttackTipsPanel tips = Script<AttackTipsPanel>(ui, "AttackTipsPanel");
+			hidden.Add(tips.gameObject);
+			tips.label_Trophys = Label(tips.gameObject, "label_Trophys");
+			List<Item_Tips> items = new List<Item_Tips>();
+			for (int i = 0; i < 3; i++)
+			{
+				Item_Tips item = Script<Item_Tips>(tips.gameObject, "Item_Tips_" + i);
+				item.label_Name = Label(item.gameObject, "label_Name");
+				item.label_Level = Label(item.gameObject, "label_Level");
+				item.label_Time = Label(item.gameObject, "label_Time");
+				items.Add(item);
+			}
+			tips.item_TipsArray = items.ToArray();
+			Button(tips.gameObject, tips, "Button_Exit");
+
+			RankFormScript rank = Script<RankFormScript>(ui, "RankFormScript");
+			hidden.Add(rank.gameObject);
+			rank.rankItemPool = Script<YJ_ObjectPool>(rank.gameObject, "rankItemPool");
+			RankItem row = Script<RankItem>(rank.rankItemPool.gameObject, "RankItem");
+			row.gameObject.AddComponent<BoxCollider>();
+			row.mRankIcon = Script<UISprite>(row.gameObject, "mRankIcon");
+			row.mRankText = Label(row.gameObject, "mRankText");
+			row.mLevelText = Label(row.gameObject, "mLevelText");
+			row.mNickName = Label(row.gameObject, "mNickName");
+			row.mCupNum = Label(row.gameObject, "mCupNum");
+			row.mSelectBG = Script<UISlicedSprite>(row.gameObject, "mSelectBG");
+			rank.mRankPanel = Script<UIPanel>(rank.gameObject, "mRankPanel");
+			rank.Grid = Script<UIGrid>(rank.mRankPanel.gameObject, "Grid");
+			rank.visitItem = Child(rank.gameObject, "visitItem").transform;
+			Button(rank.visitItem.gameObject, rank, "GoVisit");
+			Button(rank.gameObject, rank, "Close");
+		}
+
+		/// <summary>The attack menu (PVE maps and PVP search), hidden until opened: its close and search, the big maps,
+		/// their difficulties and stages, and the panels for no energy and fallen heroes.</summary>
+		static BattleMenu_JALVALIN AttackMenu(GameObject ui)
+		{
 			BattleMenu_JALVALIN attack = Script<BattleMenu_JALVALIN>(ui, "BattleMenu_JALVALIN");
 			hidden.Add(attack.gameObject);
 			GameObject root = attack.gameObject;
@@ -298,48 +347,7 @@ namespace Player
 			Button(attack.HasHeroDiePanel, attack, "OnHasHeroBackOK");
 			Button(attack.HasHeroDiePanel, attack, "OnHasHeroBackCancel");
 			Button(attack.HasHeroDiePanel, attack, "OnHasHeroBackCloseClick");
-
-			EmallPanel log = Script<EmallPanel>(ui, "EmallPanel");
-			hidden.Add(log.gameObject);
-			log.dragPanel = Child(log.gameObject, "dragPanel").transform;
-			log.item_Emall = (GameObject)Resources.Load("ObjectPools/UI/Item_Emall");
-			log.button_Visit = Button(log.gameObject, log, "Button_Visit");
-			log.dontTouch_Label = Child(log.gameObject, "dontTouch_Label", false);
-			Button(log.gameObject, log, "Button_Exit");
-			Script<Idle_Emall>(ui, "Idle_Emall");
-			Script<Idle_Label>(ui, "Idle_Label");
-
-			AttackTipsPanel tips = Script<AttackTipsPanel>(ui, "AttackTipsPanel");
-			hidden.Add(tips.gameObject);
-			tips.label_Trophys = Label(tips.gameObject, "label_Trophys");
-			List<Item_Tips> items = new List<Item_Tips>();
-			for (int i = 0; i < 3; i++)
-			{
-				Item_Tips item = Script<Item_Tips>(tips.gameObject, "Item_Tips_" + i);
-				item.label_Name = Label(item.gameObject, "label_Name");
-				item.label_Level = Label(item.gameObject, "label_Level");
-				item.label_Time = Label(item.gameObject, "label_Time");
-				items.Add(item);
-			}
-			tips.item_TipsArray = items.ToArray();
-			Button(tips.gameObject, tips, "Button_Exit");
-
-			RankFormScript rank = Script<RankFormScript>(ui, "RankFormScript");
-			hidden.Add(rank.gameObject);
-			rank.rankItemPool = Script<YJ_ObjectPool>(rank.gameObject, "rankItemPool");
-			RankItem row = Script<RankItem>(rank.rankItemPool.gameObject, "RankItem");
-			row.gameObject.AddComponent<BoxCollider>();
-			row.mRankIcon = Script<UISprite>(row.gameObject, "mRankIcon");
-			row.mRankText = Label(row.gameObject, "mRankText");
-			row.mLevelText = Label(row.gameObject, "mLevelText");
-			row.mNickName = Label(row.gameObject, "mNickName");
-			row.mCupNum = Label(row.gameObject, "mCupNum");
-			row.mSelectBG = Script<UISlicedSprite>(row.gameObject, "mSelectBG");
-			rank.mRankPanel = Script<UIPanel>(rank.gameObject, "mRankPanel");
-			rank.Grid = Script<UIGrid>(rank.mRankPanel.gameObject, "Grid");
-			rank.visitItem = Child(rank.gameObject, "visitItem").transform;
-			Button(rank.visitItem.gameObject, rank, "GoVisit");
-			Button(rank.gameObject, rank, "Close");
+			return attack;
 		}
 
 		/// <summary>A row of the attack log (the prefab EmallPanel copies): who attacked, what they took and with

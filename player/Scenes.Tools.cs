@@ -384,7 +384,7 @@ namespace Player
 			HeroRecreation recreation = Script<HeroRecreation>(ui, "HeroRecreation");
 			Recruit(recreation);
 			test.m_HeroRecruited = recreation.gameObject;
-			test.m_BattleMenu = Script<BattleMenu_JALVALIN>(ui, "BattleMenu_JALVALIN").gameObject;
+			test.m_BattleMenu = AttackMenu(ui).gameObject;
 			Label(ui, "LabelNumTest").gameObject.AddComponent<NumberChange>();
 			foreach (string handler in new[] { "OnClickEquipment", "OnClickChests", "OnClickHero", "OnClickNumber", "OnClickBattle" })
 				Button(test.gameObject, test, handler);

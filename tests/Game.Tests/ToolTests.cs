@@ -295,7 +295,13 @@ namespace Game.Tests
 				Assert.Equal("", game.Show("BattleMenu_JALVALIN"));
 				game.Do("click OnClickBattle");
 				Assert.Contains("text=\"0/20\"", game.Show("EnergyNum"));
-				Assert.True((bool)Play.Member(((System.Collections.IDictionary)Play.Member(game.Invoke("PlayerInfoForUI", "GetSingleton"), "pveBattleMap"))["Level_Big_1_1"], "isOpen"));
+				// The test data's one open map is lit and picked, and its first stage stands under its first difficulty.
+				Assert.NotEqual("", game.Show("Big_0/LevelLight"));
+				Assert.Contains("text=\"Green Valley\"", game.Show("LevelName"));
+				game.Do("click OnBigMapEnter", "click DifficultyLevel_0", "click OnEnterSmallMap");
+				Assert.Contains("text=\"Stage 1\"", game.Show("ButtonBattle_0/LabelName"));
+				game.Do("click OnClose");
+				Assert.Equal("", game.Show("BattleMenu_JALVALIN"));
 				game.Do("click OnClickChests");
 				Assert.Contains("text=\"Free 1\"", game.Show("TreasureHunt/CountDowmLable"));
 				game.Do("click OnClickHero");
