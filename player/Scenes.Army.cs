@@ -42,6 +42,7 @@ namespace Player
 				label.AddComponent<UILabel>();
 				label.AddComponent<TweenColorEx>().duration = 2f;
 				UIButtonTween tween = label.AddComponent<UIButtonTween>();
+				tween.resetOnPlay = true;
 				tween.eventReceiver = label;
 				tween.callWhenFinished = "Recycle";
 				label.AddComponent<Label_Broadcast>();
@@ -362,7 +363,12 @@ namespace Player
 			upgrade.transform.parent = go.transform;
 			form.subUpgradeForm = upgrade;
 			upgrade.mParentForm = go;
-			upgrade.mStars = new GameObject[0];
+			upgrade.mStars = new GameObject[5];
+			for (int i = 0; i < 5; i++)
+			{
+				upgrade.mStars[i] = Script<UISprite>(upgrade.gameObject, "mStar_" + i).gameObject;
+				upgrade.mStars[i].AddComponent<LightArrowScript>();
+			}
 			upgrade.labelName = Label(upgrade.gameObject, "labelName");
 			upgrade.labelCurLevel = Label(upgrade.gameObject, "labelCurLevel");
 			upgrade.labelBarValue = Label(upgrade.gameObject, "labelBarValue");
