@@ -1,6 +1,7 @@
 // Part of the game server stand-in (see GameServer.cs): the village's building saves (Building.SubmitData and the
-// collectors, notes/network.md §3.3), one method a command, listed in AddBuildingCommands. Costs, refunds and
-// gem prices are the client's: the requests carry none, and the stand-in keeps no balance tables.
+// collectors, notes/network.md §3.3), listed in AddBuildingCommands, one method a command or one for commands that
+// do the same. Costs, refunds and gem prices are the client's: the requests carry none, and the stand-in keeps no
+// balance tables.
 using Sfs2X.Entities.Data;
 
 namespace GameServerStandIn
@@ -9,37 +10,25 @@ namespace GameServerStandIn
 	{
 		void AddBuildingCommands()
 		{
-			commands.Add("addContinuedReq", AddContinuedReq);
-			commands.Add("upgradeContinuedReq", UpgradeContinuedReq);
-			commands.Add("updateWorkerHouseDataReq", UpdateWorkerHouseDataReq);
+			// As addMapInfoReq: a wall or trap placed while more of them follow (Managers.ContinueBuyBuilding), a
+			// wall's upgrade (done at once, its upgradeTime is 0), a builder's hut with the building its builder now
+			// works on (TargetId in data).
+			commands.Add("addContinuedReq", AddMapInfoReq);
+			commands.Add("upgradeContinuedReq", AddMapInfoReq);
+			commands.Add("updateWorkerHouseDataReq", AddMapInfoReq);
 			commands.Add("upgradeMapInfoReq", UpgradeMapInfoReq);
 			commands.Add("upgradeDoneMapInfoReq", UpgradeDoneMapInfoReq);
-			commands.Add("timeToGemsReq", TimeToGemsReq);
+			// As upgradeDoneMapInfoReq: the work finished at once with gems (the client pays them).
+			commands.Add("timeToGemsReq", UpgradeDoneMapInfoReq);
 			commands.Add("updateMapInfoDataReq", UpdateMapInfoDataReq);
 			commands.Add("cancelStructureUpgradeReq", CancelStructureUpgradeReq);
-			commands.Add("cancelStructureAddReq", CancelStructureAddReq);
-			commands.Add("saleDecorateReq", SaleDecorateReq);
+			// userName, password, objectId, type, flag: a building still under construction is called off and goes
+			// (the client takes it away when this is answered); a decoration sold.
+			commands.Add("cancelStructureAddReq", RemoveBuilding);
+			commands.Add("saleDecorateReq", RemoveBuilding);
 			commands.Add("removeObstacleReq", RemoveObstacleReq);
 			commands.Add("collectionResourceReq", CollectionResourceReq);
 			commands.Add("addGoldReq", AddGoldReq);
-		}
-
-		// As addMapInfoReq: a wall or trap placed while more of them follow (Managers.ContinueBuyBuilding).
-		void AddContinuedReq(ISFSObject request, ISFSObject reply)
-		{
-			AddMapInfoReq(request, reply);
-		}
-
-		// As addMapInfoReq: a wall's upgrade, done at once (its upgradeTime is 0).
-		void UpgradeContinuedReq(ISFSObject request, ISFSObject reply)
-		{
-			AddMapInfoReq(request, reply);
-		}
-
-		// As addMapInfoReq: a builder's hut with the building its builder now works on (TargetId in data).
-		void UpdateWorkerHouseDataReq(ISFSObject request, ISFSObject reply)
-		{
-			AddMapInfoReq(request, reply);
 		}
 
 		// userName, password, uid, objectId, data, flag (the next level's), upgradeTime, townHallLevel, type: an
@@ -64,12 +53,6 @@ namespace GameServerStandIn
 			});
 		}
 
-		// As upgradeDoneMapInfoReq: the work finished at once with gems (the client pays them).
-		void TimeToGemsReq(ISFSObject request, ISFSObject reply)
-		{
-			UpgradeDoneMapInfoReq(request, reply);
-		}
-
 		// userName, password, objectId, uid, data, type, flag: the building moved (its new Raw and Column in data);
 		// work under way goes on.
 		void UpdateMapInfoDataReq(ISFSObject request, ISFSObject reply)
@@ -85,19 +68,6 @@ namespace GameServerStandIn
 			{
 				building.upgradeTime = 0;
 			});
-		}
-
-		// userName, password, objectId, type, flag: a building still under construction is called off and goes (the
-		// client takes it away when this is answered).
-		void CancelStructureAddReq(ISFSObject request, ISFSObject reply)
-		{
-			RemoveBuilding(request, reply);
-		}
-
-		// userName, password, objectId, flag: a decoration sold.
-		void SaleDecorateReq(ISFSObject request, ISFSObject reply)
-		{
-			RemoveBuilding(request, reply);
 		}
 
 		// userName, password, objectId, flag: an obstacle cleared. gems = gems found under it, which the client

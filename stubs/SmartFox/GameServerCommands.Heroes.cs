@@ -41,8 +41,8 @@ namespace GameServerStandIn
 			commands.Add("addEquipmentLevelReq", AddEquipmentLevelReq);
 			commands.Add("recruitHeroReq", RecruitHeroReq);
 			commands.Add("getNoticeReq", GetNoticeReq);
-			commands.Add("restoreHeroReq", RestoreHeroReq);
-			commands.Add("quicklyRestoreHeroReq", QuicklyRestoreHeroReq);
+			commands.Add("restoreHeroReq", RestoreHero);
+			commands.Add("quicklyRestoreHeroReq", RestoreHero);
 			commands.Add("hurtTreasureReq", HurtTreasureReq);
 		}
 
@@ -170,19 +170,8 @@ namespace GameServerStandIn
 			reply.PutInt("result", DONE);
 		}
 
-		// userName, flag (the hero's kind, AllSoldierNames): the hero of that kind is back on its feet after its
-		// time was up.
-		void RestoreHeroReq(ISFSObject request, ISFSObject reply)
-		{
-			RestoreHero(request, reply);
-		}
-
-		// userName, flag: the hero of that kind was revived at once with gems.
-		void QuicklyRestoreHeroReq(ISFSObject request, ISFSObject reply)
-		{
-			RestoreHero(request, reply);
-		}
-
+		// userName, flag (the hero's kind, AllSoldierNames): the hero of that kind is back on its feet, its time up
+		// (restoreHeroReq) or revived at once with gems (quicklyRestoreHeroReq).
 		void RestoreHero(ISFSObject request, ISFSObject reply)
 		{
 			UserState user = LoadUser(request.GetUtfString("userName"));
