@@ -449,7 +449,7 @@ namespace Game.Tests
 			JsonObject collector = Collector();
 			collector["data"] = ((string)collector["data"]).Replace("\"IsFinish\":true,\"IsUpgrade\":false,\"IsConstructioning\":false",
 				"\"IsFinish\":false,\"IsUpgrade\":false,\"IsConstructioning\":true");
-			collector["upgradeTime"] = 10;
+			collector["upgradeTime"] = 45;
 			using (Play game = Village(null, town, Hut(), collector))
 			{
 				Assert.Equal("2", (string)SavedData(game, "town")["Level"]);
