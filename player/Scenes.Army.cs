@@ -382,10 +382,34 @@ namespace Player
 			upgrade.upgradeEffect = effect;
 			effect.form_hero = go.transform;
 			effect.mGetExpText = Label(effect.gameObject, "mGetExpText");
+			// The devour animation: the food heroes fly in from their ring (each landing eats them), the star
+			// bar fills and each full bar lights a star; the result sets the stars and figures before and after.
+			effect.mEffect = Child(effect.gameObject, "mEffect");
+			effect.mStars = Sprites(effect.mEffect, "mStar_", 5);
+			effect.mExpBarText = Label(effect.mEffect, "mExpBarText");
+			effect.mProgressBar = Script<UISlider>(effect.mEffect, "mProgressBar");
+			effect.mProgressBar.eventReceiver = effect.gameObject;
+			effect.mEatHeroParent = Child(effect.mEffect, "mEatHeroParent");
+			effect.mEatHeros = new Transform[5];
+			Vector3[] ring = { new Vector3(0f, 180f, 0f), new Vector3(-170f, 70f, 0f), new Vector3(-120f, -140f, 0f), new Vector3(120f, -140f, 0f), new Vector3(170f, 70f, 0f) };
+			for (int i = 0; i < 5; i++)
+			{
+				TweenPosition fly = Script<TweenPosition>(effect.mEatHeroParent, "mEatHero_" + i);
+				fly.from = ring[i];
+				fly.duration = 0.5f;
+				fly.eventReceiver = effect.gameObject;
+				fly.callWhenFinished = "OnEatHero";
+				fly.enabled = false;
+				Script<ChooseHeroItemScript>(fly.gameObject, "ChooseHeroItem");
+				effect.mEatHeros[i] = fly.transform;
+			}
 			effect.mResult = Child(effect.gameObject, "mResult");
-			effect.mOldStars = new UISprite[0];
-			effect.mNewStars = new UISprite[0];
+			effect.mOldStars = Sprites(effect.mResult, "mOldStar_", 5);
+			effect.mNewStars = Sprites(effect.mResult, "mNewStar_", 5);
+			effect.mResultBar = Script<UISlider>(effect.mResult, "mResultBar");
 			effect.mResultBarText = Label(effect.mResult, "mResultBarText");
+			effect.mOldDPS = Label(effect.mResult, "mOldDPS");
+			effect.mOldHP = Label(effect.mResult, "mOldHP");
 			effect.mNewDPS = Label(effect.mResult, "mNewDPS");
 			effect.mNewHP = Label(effect.mResult, "mNewHP");
 			effect.gameObject.AddComponent<BoxCollider>();

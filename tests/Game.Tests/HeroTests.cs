@@ -89,7 +89,14 @@ namespace Game.Tests
 				// from the game's float: 61, 180 and 61, and the fourth star's light shows.
 				Assert.Contains("text=\"+ 302\"", game.Show("labelAddStarExp"));
 				Assert.NotEqual("", game.Show("FormHeroUpdate/mStar_3"));
-				game.Do("click OnEatFoodClick", "wait 3", "click mEffectForm", "wait 1", "click mEffectForm", "wait 1");
+				// The food heroes fly in and the filling bar lights the fourth star; the result sets 3 stars before 4.
+				game.Do("click OnEatFoodClick", "wait 6");
+				Assert.Equal("", game.Show("mEatHeroParent"));
+				Assert.NotEqual("", game.Show("mEffect/mStar_3"));
+				game.Do("click mEffectForm", "wait 1");
+				Assert.Equal("", game.Show("mOldStar_3"));
+				Assert.NotEqual("", game.Show("mNewStar_3"));
+				game.Do("click mEffectForm", "wait 1");
 				Assert.Contains("text=\"Star level:4\"", game.Show("labelCurLevel"));
 				Assert.Contains("text=\"2/400\"", game.Show("labelBarValue"));
 				Assert.Contains("text=\"Heroes 1/10\"", game.Show("FormHero/label_Title"));
