@@ -191,6 +191,10 @@ public class AccountInfo : MonoBehaviour {
 		{
 			PlayerPrefs.SetString("UserName", username);
 			PlayerPrefs.SetString("Password", password);
+			
+			threePanel.SetActiveRecursively(false);
+			
+			dontTouch.active = false;
 		}
 		else
 		{
