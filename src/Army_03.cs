@@ -124,12 +124,13 @@ public class Army_03 : ArmyBuilding
         {
             GameObject tempSoldiers = ObjectPools.self.GetNeedObject(((AllSoldierNames)((byte)(soldiersList[i]))).ToString());
             tempSoldiers.transform.parent = armyManParent;
-            tempSoldiers.transform.position = Map.MapsInfos[WJ_Math.CalculateIndex(CampRaw, CampColumn, Map.Columns)].Position;
+            int campIndex = WJ_Math.CalculateIndex(CampRaw, CampColumn, Map.Columns);
+            tempSoldiers.transform.position = Map.MapsInfos[campIndex].Position;
             ArmyMan armyMan = tempSoldiers.GetComponent(Type.GetType(((AllSoldierNames)((byte)(soldiersList[i]))).ToString())) as ArmyMan;
             armyMan.CampBuilding = this;
             armyMan.M_SoldierStatus = SoldierStatus.GoBack;
             armyMan.OpenJumpMode = true;
-            armyMan.SetBeginPos(Map.MapsInfos[WJ_Math.CalculateIndex(CampRaw, CampColumn, Map.Columns)].Raw, Map.MapsInfos[WJ_Math.CalculateIndex(CampRaw, CampColumn, Map.Columns)].Column);
+            armyMan.SetBeginPos(Map.MapsInfos[campIndex].Raw, Map.MapsInfos[campIndex].Column);
             armyMan.StartMovement();
 
             if (i % 2 == 0)
