@@ -15,10 +15,11 @@ public class AttackTipsPanel : MonoBehaviour {
 			return false;
 		}
 		
-		JsonData allJson = JsonMapper.ToObject<JsonData>(data);
-		JsonData dataJson = allJson["data"];
+		bool requestFailed = data == "REQUEST_FAILED";
+		JsonData allJson = requestFailed ? null : JsonMapper.ToObject<JsonData>(data);
+		JsonData dataJson = requestFailed ? null : allJson["data"];
 		
-		int dataCount = dataJson.Count;
+		int dataCount = requestFailed ? 0 : dataJson.Count;
 		
 		int tempCheckoutID = 0 ;
 		
