@@ -109,6 +109,7 @@ public class AttackWait : MonoBehaviour {
 		else
 		{
 			isTime_Wait = false;
+			isTime = false;
 			if (Map.IsFromStartGame)
 			{
 				Map.IsFromStartGame = false;
