@@ -565,7 +565,7 @@ public class Battle : MonoBehaviour
     private void Button_Next()
     {
         int attackCost = PlayerPrefs.GetInt("AttackCost");
-        int money = totalGolds + totalGetGolds;
+        int money = totalGolds - lostTotalGolds;
         if (attackCost > money)
         {
             BroadcastText.self.ShowBroadCast(ChineseNotes.self.Notes13, Color.red);
@@ -1426,7 +1426,8 @@ public class Battle : MonoBehaviour
         // The first entry is spawned here rather than in Update, so Update starts at index 1; an
         // empty list throws here.
         Managers.self.GenericSoldiers_Replay((AllSoldierNames)replayDataList[0].type, replayDataList[0].posIndex);
-        isReplay = true;
+        isReplay = replayDataLength > 1;
+        isReplay_End = !isReplay;
         curTime_Replay = 0f;
         // Update compares against replayDataList[curIndex_Replay], so this index must stay below
         // replayDataLength while isReplay is true.

@@ -167,6 +167,18 @@ namespace Game.Tests
 				Assert.True(game.WaitFor(() => InBattle(game) && game.Show("label_Golds_Panel").Contains("text=\"1450\"")), game.Errors);
 				Assert.Equal(first == "Rival" ? "Demo" : "Rival", game.Text("label_Name"));
 			}
+			// With 30 gold shown after a skip, the next one is refused however much gold the scouted village holds.
+			using (Play game = SignedIn(change: u => { u["gold"] = 80; u["buildings"][0]["data"] = ((string)u["buildings"][0]["data"]).Replace("\"GoldStorage\":\"1500\"", "\"GoldStorage\":\"80\""); }))
+			{
+				game.Do("click Button_Attack", "click OnBattleSearch");
+				Assert.True(game.WaitFor(() => InBattle(game)), game.Errors);
+				game.Do("click Button_Next");
+				Assert.True(game.WaitFor(() => InBattle(game) && game.Show("label_Golds_Panel").Contains("text=\"30\"")), game.Errors);
+				game.Do("click Button_Next");
+				Assert.NotEqual("", game.Show("label_Broadcast(Clone)"));
+				game.Do("wait 3");
+				Assert.True(InBattle(game) && game.Show("label_Golds_Panel").Contains("text=\"30\""), game.Show("label_Golds_Panel"));
+			}
 		}
 
 		[Fact]
