@@ -37,9 +37,10 @@ public class Config
             return;
         }
         
-        // An existing key keeps its first value, and later sets for it are ignored.
+        // An existing key is overwritten with the new value.
         if (stringList.TryGetValue(key , out tempStr))
         {
+            stringList[key] = value;
             return;
         }
         stringList.Add(key , value);
@@ -55,9 +56,10 @@ public class Config
             PlayerPrefs.SetInt(key , value);
             return;
         }
-        // Same first-write-wins rule as SetString.
+        // Same overwrite rule as SetString.
         if (intList.TryGetValue(key , out tempStr))
         {
+            intList[key] = value.ToString();
             return;
         }
         intList.Add(key , value.ToString());
