@@ -322,7 +322,6 @@ public class Connection : MonoBehaviour
             if (isLoginConnected)
             {
                 isWaitConnection = false;
-                isLoginConnected = false;
                 break;
             }
 
@@ -372,7 +371,6 @@ public class Connection : MonoBehaviour
             if (isLoginConnected)
             {
                 isWaitConnection = false;
-                isLoginConnected = false;
                 break;
             }
 
@@ -414,6 +412,7 @@ public class Connection : MonoBehaviour
 
     public void OnConnectionLost_Response(BaseEvent evt)
     {
+        isLoginConnected = false;
     }
     public void Login_Response(BaseEvent evt)
     {
