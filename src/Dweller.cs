@@ -177,9 +177,9 @@ public class Dweller : Human
         }
         else
         {
-            // Every third trip goes to the town; the other trips pick a random non-empty list of
-            // buildings, decorations or obstacles.
-            if (loopCount == 3)
+            // Every third trip goes to the town when there is one; the other trips pick a random
+            // non-empty list of buildings, decorations or obstacles.
+            if (loopCount >= 3 && Map.TownList.Count > 0)
             {
                 loopCount = 0;
                 tempBuildingList = Map.TownList;
@@ -273,6 +273,7 @@ public class Dweller : Human
         if(Map.TownList.Count == 0)
         {
             Debug.LogError("Line 166 ---< DwellerManager.cs >--- | Map.TownList.Count == 0 !");
+            yield break;
         }
 
         isStopCollection = true;
@@ -289,8 +290,7 @@ public class Dweller : Human
         speed = speed > 4 ? 4 : speed;
 
         SetBeginLocation(mWayFinding, Raw, Column);
-        // The trip home still reads TownList[0] even when the list is empty, which was only logged
-        // above.
+        // The trip home reads TownList[0], which is known to be non-empty here.
         SetEndLocation(mWayFinding, Map.TownList[0].Raw, (byte)(Map.TownList[0].Column + Map.TownList[0].M_BuildingRange));
         mWayFinding.IsSearchWayTarget = false;
         if (base.GenericPathing(mWayFinding))
