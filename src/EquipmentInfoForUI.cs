@@ -120,7 +120,7 @@ public class EquipmentInfoForUI
     /// <returns></returns>
     public int GetEquipmentTargetLevel(int coin, int to, bool factor)
     {
-        int tarLevel = this.level;
+        int tarLevel = Mathf.Max(this.level, to);
         int cost = 0;
         string contentTxt = Config.GetString(this.name);
         JsonData jsEquip = JsonMapper.ToObject<JsonData>(contentTxt);
@@ -133,7 +133,7 @@ public class EquipmentInfoForUI
             float factor_cccc = factor ? 100f / (int)jsEquCost["factor"] : 1;
             cost += (int)(factor_coin * (int)jsEquCost["count"] * factor_cccc);
             // Returns the first level whose cumulative cost exceeds the coins; if everything is
-            // affordable, the current level is returned, not to.
+            // affordable, to is returned.
             if (cost > coin)
             {
                 tarLevel = i;
