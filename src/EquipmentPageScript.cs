@@ -76,6 +76,7 @@ public class EquipmentPageScript : MonoBehaviour {
 
         foreach (GameObject item in childTransList)
         {
+            item.SetActiveRecursively(true);
             EquipmentItemScript script = item.GetComponent<EquipmentItemScript>();
             // With max 14 and cur 11, page 1 gives: 9-10 owned, 11-13 empty, 14 locked, 15-17
             // hidden.
@@ -93,7 +94,7 @@ public class EquipmentPageScript : MonoBehaviour {
                 script.SetItemInfo("Locked");
             }
             else {
-                // Cells hidden here are not reactivated by this method.
+                // Cells hidden here are reactivated when a later call shows them again.
                 item.SetActiveRecursively(false);
             }
             
