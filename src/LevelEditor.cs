@@ -1157,11 +1157,10 @@ public class LevelEditor : MonoBehaviour
 		{
 			//place build on the top of the old
 			case BuildMoveDirection.Top:
-				// The casts to byte wrap on underflow; for example 3 - 8 becomes 251, which the
-				// upper bound check then rejects. The lower bound test alone does not rely on
-				// that.
+				// The casts to byte wrap on underflow; for example 3 - 8 becomes 251, so the
+				// lower bound test is made on the int difference before the cast is used.
 				tempRaw = (byte)(raw - space);
-				if (tempRaw >= (Map.BorderWidth + offset)
+				if (raw - space >= (Map.BorderWidth + offset)
 				    && ((CellState)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState) == CellState.None)
 				{
 					raw = tempRaw;
@@ -1183,7 +1182,7 @@ public class LevelEditor : MonoBehaviour
 			//place build on the left of the old
 			case BuildMoveDirection.Left:
 				tempColumn = (byte)(column - space);
-				if (tempColumn >= Map.BorderWidth + offset
+				if (column - space >= Map.BorderWidth + offset
 				    && ((CellState)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState) == CellState.None)
 				{
 					raw = tempRaw;
@@ -1207,7 +1206,7 @@ public class LevelEditor : MonoBehaviour
 		//search the top, bottom, left and right of the old
 		tempColumn = column;
 		tempRaw = (byte)(raw - space);
-		if (tempRaw >= Map.BorderWidth + offset &&
+		if (raw - space >= Map.BorderWidth + offset &&
 			((CellState)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState) == CellState.None)
 		{
 			raw = tempRaw;
@@ -1226,7 +1225,7 @@ public class LevelEditor : MonoBehaviour
 		
 		tempRaw = raw;
 		tempColumn = (byte)(column - space);
-		if (tempColumn >= Map.BorderWidth + offset &&
+		if (column - space >= Map.BorderWidth + offset &&
 			((CellState)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState) == CellState.None)
 		{
 			raw = tempRaw;
