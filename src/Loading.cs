@@ -38,8 +38,8 @@ public class Loading : MonoBehaviour
 		
 		m_UIFilledSprite.fillDirection = direction;
 		
-		// Truncates, so a duration of 2.5 gives a 2-second countdown. Read in Awake, before any
-		// Play overload can change duration.
+		// Truncates, so a duration of 2.5 gives a 2-second countdown. The seven-argument Play
+		// takes it again from its own duration.
 		secondsCount = (int)duration;
 	}
 	// Use this for initialization
@@ -78,7 +78,7 @@ public class Loading : MonoBehaviour
 			if(curTime >= 0.999f)
 			{
 				curTime -= 0.999f;
-				if(myMethod == MyMethod.Asynchronous && isShowTime)
+				if(myMethod == MyMethod.Asynchronous)
 				{
 					// In asynchronous mode each one-second cycle counts one second off the label.
 					secondsAmount--;
@@ -142,6 +142,7 @@ public class Loading : MonoBehaviour
 		m_UIFilledSprite.fillDirection = direction;
 		m_PlayDirection = mPlayDirection;
 		this.duration = duration;
+		secondsCount = (int)duration;
 		this.isShowTime = isShowTime;
 		this.text = text;
 		this.myMethod = myMethod;
@@ -183,7 +184,7 @@ public class Loading : MonoBehaviour
 		if(myMethod == MyMethod.Asynchronous)
 		{
 			// Asynchronous mode always runs one-second cycles, overwriting duration; the seconds
-			// count was already taken in Awake.
+			// count was already taken beforehand.
 			duration = 1f;
 		}
 		
