@@ -3743,7 +3743,9 @@ public class Managers : MonoBehaviour
 			Map.StoneList[i].ObjectId = Map.getUUID();
 			obstacleData += Map.StoneList[i].Submit_Type + "#" + Map.StoneList[i].ObjectId + "#" + Map.StoneList[i].Submit_Data + "#" + Map.StoneList[i].Flag + "#" + Map.StoneList[i].Submit_Name + "!";
 		}
-		obstacleData = obstacleData.Substring(0, obstacleData.LastIndexOf('!'));
+		if (obstacleData.LastIndexOf('!') >= 0) {
+			obstacleData = obstacleData.Substring(0, obstacleData.LastIndexOf('!'));
+		}
 
 		keyList.Clear();
 		dataList.Clear();
