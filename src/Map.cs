@@ -671,7 +671,7 @@ public class Map
             int temp = 0;
             for (int i = 0; i != ResourceBuildingList.Count; ++i)
             {
-                if (ResourceBuildingList[i].MType == AllBuildingName.Resource_03)
+                if (ResourceBuildingList[i] != null && ResourceBuildingList[i].MType == AllBuildingName.Resource_03)
                 {
                     Resource_03 tempResource_03 = ResourceBuildingList[i] as Resource_03;
                     if (!tempResource_03.IsConstructionFinish && tempResource_03.Level == 1 && !tempResource_03.IsUpgrade)
@@ -692,7 +692,7 @@ public class Map
             int temp = 0;
             for (int i = 0; i != ResourceBuildingList.Count; ++i)
             {
-                if (ResourceBuildingList[i].MType == AllBuildingName.Resource_03)
+                if (ResourceBuildingList[i] != null && ResourceBuildingList[i].MType == AllBuildingName.Resource_03)
                 {
                     Resource_03 tempResource_03 = ResourceBuildingList[i] as Resource_03;
                     if (!tempResource_03.IsConstructionFinish && tempResource_03.Level == 1 && !tempResource_03.IsUpgrade)
@@ -713,7 +713,7 @@ public class Map
             int temp = 0;
             for (int i = 0; i != ResourceBuildingList.Count; ++i)
             {
-                if (ResourceBuildingList[i].MType == AllBuildingName.Resource_02)
+                if (ResourceBuildingList[i] != null && ResourceBuildingList[i].MType == AllBuildingName.Resource_02)
                 {
                     Resource_02 tempResource_02 = ResourceBuildingList[i] as Resource_02;
                     if (!tempResource_02.IsConstructionFinish && tempResource_02.Level == 1 && !tempResource_02.IsUpgrade)
@@ -733,7 +733,7 @@ public class Map
             int temp = 0;
             for (int i = 0; i != ResourceBuildingList.Count; ++i)
             {
-                if (ResourceBuildingList[i].MType == AllBuildingName.Resource_01)
+                if (ResourceBuildingList[i] != null && ResourceBuildingList[i].MType == AllBuildingName.Resource_01)
                 {
                     Resource_01 tempResource_01 = ResourceBuildingList[i] as Resource_01;
                     if (!tempResource_01.IsConstructionFinish && tempResource_01.Level == 1 && !tempResource_01.IsUpgrade)
@@ -779,7 +779,7 @@ public class Map
             int temp = 0;
             for (int i = 0; i != ResourceBuildingList.Count; ++i)
             {
-                if (ResourceBuildingList[i].MType == AllBuildingName.Resource_03)
+                if (ResourceBuildingList[i] != null && ResourceBuildingList[i].MType == AllBuildingName.Resource_03)
                 {
                     Resource_03 tempResource_03 = ResourceBuildingList[i] as Resource_03;
                     if (!tempResource_03.IsConstructionFinish && tempResource_03.Level == 1 && !tempResource_03.IsUpgrade)
@@ -1037,7 +1037,7 @@ public class Map
             List<Resource_04> goldStorageList = new List<Resource_04>();
             for (int i = 0; i != resourceBuildingList.Count; ++i)
             {
-                if (resourceBuildingList[i].MType == AllBuildingName.Resource_04)
+                if (resourceBuildingList[i] != null && resourceBuildingList[i].MType == AllBuildingName.Resource_04)
                 {
                     if (!resourceBuildingList[i].IsConstructionFinish && resourceBuildingList[i].Level == 1 && !resourceBuildingList[i].IsUpgrade)
                     {
@@ -1112,7 +1112,7 @@ public class Map
             List<Resource_03> elixirStorageList = new List<Resource_03>();
             for (int i = 0; i != resourceBuildingList.Count; ++i)
             {
-                if (resourceBuildingList[i].MType == AllBuildingName.Resource_03)
+                if (resourceBuildingList[i] != null && resourceBuildingList[i].MType == AllBuildingName.Resource_03)
                 {
                     if (!resourceBuildingList[i].IsConstructionFinish && resourceBuildingList[i].Level == 1 && !resourceBuildingList[i].IsUpgrade)
                     {
@@ -1435,7 +1435,7 @@ public class Map
         int tempReduceNum = 0;
         for (int i = 0; i != totalTrainQueue.Count; ++i)
         {
-            for (int j = 0; j < totalTrainQueue[i].MTrainInfos.Count; j++)
+            while (totalTrainQueue[i].MTrainInfos.Count > 0)
             {
                 tempReduceNum = int.Parse(Config.GetString((AllSoldierNames)totalTrainQueue[i].MTrainInfos[0] + "_Space"));
                 if (emptySpace >= tempReduceNum)
@@ -1568,7 +1568,7 @@ public class Map
         int tempValue = 0;
         for (int i = 0; i != tempBuildingList.Count; ++i)
         {
-			if (tempBuildingList[i].MType == mBuildingName && !tempBuildingList[i].IsDestroy)
+			if (tempBuildingList[i] != null && tempBuildingList[i].MType == mBuildingName && !tempBuildingList[i].IsDestroy)
             {
                 tempValue += 1;
             }
@@ -1578,7 +1578,7 @@ public class Map
             tempValue = 0;
             for (int i = 0; i != PitfallList.Count; ++i)
             {
-                if (PitfallList[i].MType == mBuildingName && !PitfallList[i].IsDestroy)
+                if (PitfallList[i] != null && PitfallList[i].MType == mBuildingName && !PitfallList[i].IsDestroy)
                 {
                     tempValue += 1;
                 }
