@@ -85,6 +85,7 @@ public class RankFormScript : MonoBehaviour {
 		{
 			rankItemPool.addChild(mRankItemList[count]);
 		}
+		mRankItemList.Clear();
 		gameObject.SetActiveRecursively(false);
 	}
 	
