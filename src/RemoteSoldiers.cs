@@ -29,7 +29,7 @@ public class RemoteSoldiers : ArmyMan {
         // Distance to a unit is Manhattan in cells, e.g. 3 rows and 2 columns apart gives 5.
         if (TargetIsHuman && targetEnemy != null) {
             distanceByHuman = Mathf.Abs(targetEnemy.Raw - Raw) + Mathf.Abs(targetEnemy.Column - Column);
-            if (preDistanceByHuman > distanceByHuman)
+            if (preDistanceByHuman < distanceByHuman)
                 enemyFarWayTimes++;
             preDistanceByHuman = distanceByHuman;
             // Three frames where the enemy moved further away force a fresh Movement() call so the
@@ -265,6 +265,7 @@ public class RemoteSoldiers : ArmyMan {
                     IsMovement = false;
                     IsAttackWall = true;
                     curTime_attack = BeginAttackEnemySpeed;
+                    targetWall = null;
                     for (int i = 0; i != Map.WallsList.Count; ++i) {
                         if (Map.MapsInfos[(int)mWayFinding.MyPath[preMoveIndex]].Raw == Map.WallsList[i].Raw &&
                             Map.MapsInfos[(int)mWayFinding.MyPath[preMoveIndex]].Column == Map.WallsList[i].Column) {
@@ -277,8 +278,8 @@ public class RemoteSoldiers : ArmyMan {
                     TargetIsHuman = false;
                     curTargetStruct = new TargetStruct();
                     curTargetStruct.target = targetWall;
-                    curTargetStruct.index = WJ_Math.CalculateIndex(targetWall.Raw, targetWall.Column, Map.Columns);
-                    mBuildingReceiveAttackDirection = CalculateBuildingReceiveAttackDirection(targetWall.Raw, targetWall.Column, Raw, Column);
+                    curTargetStruct.index = mWayFinding.MyPath[preMoveIndex];
+                    mBuildingReceiveAttackDirection = CalculateBuildingReceiveAttackDirection(Map.MapsInfos[(int)mWayFinding.MyPath[preMoveIndex]].Raw, Map.MapsInfos[(int)mWayFinding.MyPath[preMoveIndex]].Column, Raw, Column);
                     return;
                 }
 
