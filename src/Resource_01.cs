@@ -119,6 +119,8 @@ public class Resource_01 : ResourceBuilding
             Level++;
         
             InitData();
+            RefreshOutputPerHour();
+            CalculateShowNum();
             ReplaceBuildingImage();
         }
         LeftUpgradeTime = 0;

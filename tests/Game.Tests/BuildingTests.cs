@@ -215,6 +215,10 @@ namespace Game.Tests
 				Assert.Equal("499", game.Text("label_TotalGems"));
 				Assert.Equal("2", (string)SavedData(game, "collector")["Level"]);
 				Assert.True((bool)SavedData(game, "collector")["IsFinish"]);
+				// It makes level 2's 400 elixir an hour from then on.
+				object collector = game.Script("Resource_0", "Resource_01");
+				Play.Call(collector, "CalculateProductionStorage", 3600);
+				Assert.Equal(400, (int)Play.Member(collector, "Storage"));
 
 				game.Do("tap Town_image(Clone)/Town_0", "tap Upgrade", "click Button_Upgrade", "wait 1");
 				Assert.Equal("2600", game.Text("label_TotalGolds"));
