@@ -93,7 +93,7 @@ public class Resource_04 : ResourceBuilding
 		tempCount = Storage / perFactor;
 		tempCount = tempCount > 4 ? 4 : tempCount;
 		
-		if (tempCount > imageIndex)
+		if (tempCount != imageIndex)
 		{
 			imageIndex = tempCount;
 			mBuildingImageSprite.SwitchCollectionAndSprite(buildingImageCollectionData,
