@@ -393,7 +393,7 @@ public class Shop : MonoBehaviour {
 				temp_Shop_Item.mPrice_Icon.icon.spriteName = "Icon_Gems";
 			}else if(tempNameList[i] == AllBuildingName.Army_04){
 				string _content = Config.GetString(tempNameList[i].ToString() + "_1");
-				string _title = tempNameList[0].ToString()[0].ToString().ToLower();
+				string _title = tempNameList[i].ToString()[0].ToString().ToLower();
 				JsonData jd = JsonMapper.ToObject(_content);
 				temp_Shop_Item.label_Name.text = Map.CurLanguage == Language.English ? (string)jd[_title + "Name"] : (string)jd[_title + "ChineseName"];
 				temp_Shop_Item.label_Description.text = Map.CurLanguage == Language.English ? (string)jd[_title + "Describe"] : (string)jd[_title + "Chinese"];
@@ -421,7 +421,7 @@ public class Shop : MonoBehaviour {
 				temp_Shop_Item.mPrice_Icon.icon.spriteName = buildingsCanBuy[i].mCoinType == CoinType.Gold ? "icon_gold" : "icon_elixir";
 			}else{
 				string _content = Config.GetString(tempNameList[i].ToString() + "_1");
-				string _title = tempNameList[0].ToString()[0].ToString().ToLower();
+				string _title = tempNameList[i].ToString()[0].ToString().ToLower();
 				JsonData jd = JsonMapper.ToObject(_content);
 				temp_Shop_Item.label_Name.text = Map.CurLanguage == Language.English ? (string)jd[_title + "Name"] : (string)jd[_title + "ChineseName"];
 				temp_Shop_Item.label_Description.text = Map.CurLanguage == Language.English ? (string)jd[_title + "Describe"] : (string)jd[_title + "Chinese"];
