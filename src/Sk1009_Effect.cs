@@ -45,10 +45,10 @@ public class Sk1009_Effect : Ball
 			int minColumn = tempColumn - AttackRange;
 			int maxColumn = tempColumn + AttackRange;
 			
-			minRaw = Mathf.Clamp(minRaw, 0, (int)Map.Raws);
-			maxRaw = Mathf.Clamp(maxRaw, 0, (int)Map.Raws);
-			minColumn = Mathf.Clamp(minColumn, 0, (int)Map.Columns);
-			maxColumn = Mathf.Clamp(maxColumn, 0, (int)Map.Columns);
+			minRaw = Mathf.Clamp(minRaw, 0, (int)Map.Raws - 1);
+			maxRaw = Mathf.Clamp(maxRaw, 0, (int)Map.Raws - 1);
+			minColumn = Mathf.Clamp(minColumn, 0, (int)Map.Columns - 1);
+			maxColumn = Mathf.Clamp(maxColumn, 0, (int)Map.Columns - 1);
 			
 			List<int> tempRawList = new List<int>();
 			List<int> tempColumnList = new List<int>();
