@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using LitJson;
+using System.Globalization;
 
 /// <summary>
 /// Base skill component. Its configuration is keyed by the subclass name, and it owns up to two fc
@@ -170,11 +171,11 @@ public class Skill : MonoBehaviour {
 		fc1.id = (FcType)System.Enum.Parse(typeof(FcType), (string)mJsonData["fcId1"]);
 		fc1.distance = (int)mJsonData["fc_distance1"];
 		fc1.range = (int)mJsonData["fc_range1"];
-		// Fractional values are stored as strings and parsed with float.Parse, which uses the
-		// current culture.
-		fc1.damageFactor = float.Parse((string)mJsonData["fc_damageFactor1"]);
-		fc1.lvUp = float.Parse((string)mJsonData["fc_lvUp1"]);
-		fc1.duration = float.Parse((string)mJsonData["fc_duration1"]);
+		// Fractional values are stored as strings and parsed with float.Parse, using the
+		// invariant culture.
+		fc1.damageFactor = float.Parse((string)mJsonData["fc_damageFactor1"], CultureInfo.InvariantCulture);
+		fc1.lvUp = float.Parse((string)mJsonData["fc_lvUp1"], CultureInfo.InvariantCulture);
+		fc1.duration = float.Parse((string)mJsonData["fc_duration1"], CultureInfo.InvariantCulture);
 		// Id 0 means no function. Otherwise a component is added whose type name equals the FcType
 		// member name.
 		fc1.fuction = ((byte)fc1.id == 0) ? null : gameObject.AddComponent(System.Type.GetType(fc1.id.ToString())) as FcBase;
@@ -186,9 +187,9 @@ public class Skill : MonoBehaviour {
 		fc2.id = (FcType)System.Enum.Parse(typeof(FcType), (string)mJsonData["fcId2"]);
 		fc2.distance = (int)mJsonData["fc_distance2"];
 		fc2.range = (int)mJsonData["fc_range2"];
-		fc2.damageFactor = float.Parse((string)mJsonData["fc_damageFactor2"]);
-		fc2.lvUp = float.Parse((string)mJsonData["fc_lvUp2"]);
-		fc2.duration = float.Parse((string)mJsonData["fc_duration2"]);
+		fc2.damageFactor = float.Parse((string)mJsonData["fc_damageFactor2"], CultureInfo.InvariantCulture);
+		fc2.lvUp = float.Parse((string)mJsonData["fc_lvUp2"], CultureInfo.InvariantCulture);
+		fc2.duration = float.Parse((string)mJsonData["fc_duration2"], CultureInfo.InvariantCulture);
 		fc2.fuction = ((byte)fc2.id == 0) ? null : gameObject.AddComponent(System.Type.GetType(fc2.id.ToString())) as FcBase;
 		if (fc2.fuction != null)
 		{
@@ -196,14 +197,14 @@ public class Skill : MonoBehaviour {
 		}
 		
 		buff1.id = (BuffType)System.Enum.Parse(typeof(BuffType), (string)mJsonData["buffId1"]);
-		buff1.damageFactor = float.Parse((string)mJsonData["buff_damageFactor1"]);
-		buff1.lvUp = float.Parse((string)mJsonData["buff_lvUp1"]);
-		buff1.duration = float.Parse((string)mJsonData["buff_duration1"]);
+		buff1.damageFactor = float.Parse((string)mJsonData["buff_damageFactor1"], CultureInfo.InvariantCulture);
+		buff1.lvUp = float.Parse((string)mJsonData["buff_lvUp1"], CultureInfo.InvariantCulture);
+		buff1.duration = float.Parse((string)mJsonData["buff_duration1"], CultureInfo.InvariantCulture);
 		
 		buff2.id = (BuffType)System.Enum.Parse(typeof(BuffType), (string)mJsonData["buffId2"]);
-		buff2.damageFactor = float.Parse((string)mJsonData["buff_damageFactor2"]);
-		buff2.lvUp = float.Parse((string)mJsonData["buff_lvUp2"]);
-		buff2.duration = float.Parse((string)mJsonData["buff_duration2"]);
+		buff2.damageFactor = float.Parse((string)mJsonData["buff_damageFactor2"], CultureInfo.InvariantCulture);
+		buff2.lvUp = float.Parse((string)mJsonData["buff_lvUp2"], CultureInfo.InvariantCulture);
+		buff2.duration = float.Parse((string)mJsonData["buff_duration2"], CultureInfo.InvariantCulture);
 		
 		// Buffs go to fc1 when it exists, otherwise to fc2, never to both.
 		if ((byte)fc1.id != 0)
