@@ -1,6 +1,7 @@
 using UnityEngine;
 using LitJson;
 using System.Text.RegularExpressions;
+using System.Globalization;
 
 public class SkillDetail : MonoBehaviour {
 	
@@ -43,7 +44,7 @@ public class SkillDetail : MonoBehaviour {
                 if(tmpValue.Contains(":"))
                 {
                     tmpValue = tmpValue.Split(':')[0];
-                    tmpValue = (float.Parse((string)jd[tmpValue]) * 100f).ToString() + "%";
+                    tmpValue = (float.Parse((string)jd[tmpValue], CultureInfo.InvariantCulture) * 100f).ToString() + "%";
                 }
                 else
                 {

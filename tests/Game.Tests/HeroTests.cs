@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
@@ -252,6 +253,15 @@ namespace Game.Tests
 				game.Do("click mSkill_0", "wait 1");
 				Assert.Contains("text=\"Strike\"", game.Show("mSkillDetailPanel/mName"));
 				Assert.Contains("text=\"Hits for 150% of the damage.\"", game.Show("mSkillDetailPanel/mDesc"));
+				// On a device that writes decimals with a comma the table's fractions read the same.
+				CultureInfo culture = CultureInfo.CurrentCulture;
+				CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+				try
+				{
+					game.Do("click mSkill_0", "wait 1");
+					Assert.Contains("text=\"Hits for 150% of the damage.\"", game.Show("mSkillDetailPanel/mDesc"));
+				}
+				finally { CultureInfo.CurrentCulture = culture; }
 				game.Do("click OnBtnCloseClick");
 				Assert.True(game.WaitFor(() => game.Scene == "MainLogic" && game.Show("label_PlayerName").Contains("Chief")), game.Errors);
 				Assert.True(game.Errors == "", game.Errors);
