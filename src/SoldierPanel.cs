@@ -191,6 +191,9 @@ public class SoldierPanel : MonoBehaviour
 
 						// 如果是Boss 与 宝箱类型 需要注意士兵顺位对应问题
 						if (Map.M_BattleMode == BattleMode.Level && Map.M_LocalLevelWinMode == LocalLevelWinMode.Boss && (byte)soldiersList [i].id <= 6) {
+								// Hidden entries still take a slot so list positions match soldiersList.
+								curSoldiersCount.Add (soldiersCount [i]);
+								AllSoldiers.Add (Idle_SoldierPools.self.soldierObjPools [i].GetComponent<Soldier_Item> ());
 								continue;
 						}
 						// 将必要士兵挂载到 父对象 下
