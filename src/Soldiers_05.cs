@@ -215,9 +215,9 @@ public class Soldiers_05 : ArmyMan {
 			if(TargetIsHuman == true && targetEnemy != null){
 				distanceByHuman = Mathf.Abs(targetEnemy.Raw - Raw) + Mathf.Abs(targetEnemy.Column - Column);
 				
-				// Counts steps where the defender got closer. After three such steps the route is
+				// Counts steps where the defender moved farther away. After three such steps the route is
 				// rebuilt so the unit does not chase a stale path.
-				if(preDistanceByHuman > distanceByHuman){
+				if(preDistanceByHuman < distanceByHuman){
 					enemyFarWayTimes ++;
 				}
 				
