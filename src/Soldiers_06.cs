@@ -71,9 +71,9 @@ public class Soldiers_06 : ArmyMan
                 // Grid distance to the enemy is Manhattan distance, for example 3 rows and 2
                 // columns apart gives 5.
                 distanceByHuman = Mathf.Abs(targetEnemy.Raw - Raw) + Mathf.Abs(targetEnemy.Column - Column);
-                // The counter rises each step the distance shrinks; on the third such step the
+                // The counter rises each step the distance grows; on the third such step the
                 // path is recomputed from the current tile.
-                if (preDistanceByHuman > distanceByHuman)
+                if (preDistanceByHuman < distanceByHuman)
                 {
                     enemyFarWayTimes++;
                 }
