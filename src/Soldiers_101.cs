@@ -96,7 +96,7 @@ public class Soldiers_101 : ArmyMan
 	{
 		if(curDamage == Damage)
 		{
-			return enemy.ByEnemyAttack((int)(curDamage * AttackSpeed));
+			return enemy.ByEnemyAttack((int)(curDamage * AttackSpeed * GetAttackFactor()));
 		}
 		else
 		{
