@@ -196,7 +196,7 @@ public class StartGame : MonoBehaviour {
 				else
 					this.button_SignIn.transform.localPosition = this.originPos_Button_SignIn;
 			}
-			if(this.firstPanel.active)
+			if(!this.secondPanel.active && !this.threePanel.active)
 				this.firstPanel.SetActiveRecursively(true);
 			Map.IsAccountError = false;
 			if( !(this.firstPanel.active) ){

@@ -65,6 +65,7 @@ namespace Game.Tests
 		[Fact]
 		public void AGuestIsRegisteredAndSignedInOnTheServerAndKeepsTheName()
 		{
+			string save;
 			using (Play game = AtStartGame(online: true))
 			{
 				game.Do("click Button_GetGuestUserName");
@@ -72,6 +73,18 @@ namespace Game.Tests
 				Assert.Equal("guest1", game.Prefs("GuestUserName"));
 				Assert.Equal("guest1", game.Prefs("CurUserName"));
 				Assert.True(File.Exists(Play.UserFile(game.SaveFolder)));
+				save = game.SaveFolder;
+			}
+			// On the next start the guest leaves the sign-in panel for the title's and signs in; that times out:
+			// the title's panel comes back with the error.
+			using (Play game = AtStartGame(online: true, saveFolder: save))
+			{
+				game.Do("click Button_Cancel");
+				game.StopServer();
+				game.Do("click Button_GetGuestUserName");
+				Assert.Equal("", game.Show("Button_GetGuestUserName"));
+				Assert.True(game.WaitFor(() => game.Show("label_Warning_firstPanel").Contains("timed out"), 120f), game.Errors);
+				Assert.NotEqual("", game.Show("Button_GetGuestUserName"));
 			}
 		}
 
