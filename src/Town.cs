@@ -200,9 +200,9 @@ public class Town : Building
     private void ResourcesLost(int damage)
     {
         lostResource = Mathf.RoundToInt(MaxCanLostGoldStorage * damage * 1.0f / MaxLife);
-        // The lower bound of 1 wins when nothing is left, since Unity's Clamp checks min first, so
-        // a drained store still yields 1.
-        lostResource = Mathf.Clamp(lostResource, 1, CanLostLeftGoldStorage);
+        // The lower bound of 1 applies only while something is left, so a drained store yields
+        // 0.
+        lostResource = Mathf.Min(Mathf.Max(lostResource, 1), CanLostLeftGoldStorage);
 
         // When the building is destroyed, everything still lootable is handed over at once, so
         // rounding cannot leave a remainder.
@@ -233,7 +233,7 @@ public class Town : Building
 
         lostResource = Mathf.RoundToInt(MaxCanLostElixirStorage * damage * 1.0f / MaxLife);
 
-        lostResource = Mathf.Clamp(lostResource, 1, CanLostLeftElixirStorage);
+        lostResource = Mathf.Min(Mathf.Max(lostResource, 1), CanLostLeftElixirStorage);
 
         if(this.Life <= 0)
         {
