@@ -1409,6 +1409,8 @@ public class Tutorial : MonoBehaviour {
 		textAss=null;
 		
 		System.IO.StreamWriter trainQueueData=System.IO.File.CreateText(path+"/TrainQueue.txt");
+		trainQueueData.Close();
 		System.IO.StreamWriter barracks=System.IO.File.CreateText(path+"/Barracks.txt");
+		barracks.Close();
 	}
 }
