@@ -762,8 +762,10 @@ public class WayFinding : AI
 			}
 
 			// An open cell is re-parented only when going through the current parent is strictly
-			// cheaper; h never changes, so f moves by the same amount as g.
-			if (tempG < aStarInfoArray[tempIndex].g) 
+			// cheaper and, unless IsThroughTheCorner, the step cuts past no CLOSE corner; h never
+			// changes, so f moves by the same amount as g.
+			if (tempG < aStarInfoArray[tempIndex].g && 
+			    (IsThroughTheCorner || !AroundWallMove (tempIndex, pAnchor))) 
 			{
 				// 塞入父節點
 				aStarInfoArray[tempIndex].parent = parentIndex;
