@@ -275,8 +275,8 @@ public class DotaTutorial : MonoBehaviour {
 		
 		// Both queue files are recreated empty, which clears any training queue or barracks state
 		// left over from an earlier run.
-		File.CreateText(dataPath +  "/TrainQueue.txt");
-		File.CreateText(dataPath + "/Barracks.txt");
+		File.CreateText(dataPath +  "/TrainQueue.txt").Close();
+		File.CreateText(dataPath + "/Barracks.txt").Close();
 	}
 	
 	public void Init()
