@@ -1507,10 +1507,10 @@ public class ArmyMan : Human
                 if (TargetIsHuman && targetEnemy != null)
                 {
                     distanceByHuman = Mathf.Abs(targetEnemy.Raw - Raw) + Mathf.Abs(targetEnemy.Column - Column);
-                    // Counts the steps on which the Manhattan distance to the enemy dropped since
+                    // Counts the steps on which the Manhattan distance to the enemy grew since
                     // the last step. When the count reaches DefenseWaitMaxTimes, Movement() runs
                     // again, so the path is recomputed toward where the enemy is now.
-                    if (preDistanceByHuman > distanceByHuman)
+                    if (preDistanceByHuman < distanceByHuman)
                     {
                         enemyFarWayTimes += 1;
                     }

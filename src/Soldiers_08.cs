@@ -56,14 +56,14 @@ public class Soldiers_08 : ArmyMan
 
 		MovementByRawColumn(Map.MapsInfos[mWayFinding.MyPath[moveIndex]].Raw, Map.MapsInfos[mWayFinding.MyPath[moveIndex]].Column);
 
-		// Three steps that bring the distance down make the unit repath toward the enemy's current
+		// Three steps that take the distance up make the unit repath toward the enemy's current
 		// cell.
 		if(TargetIsHuman && targetEnemy != null)
 		{
 			// This is a Manhattan distance in cells. For example, enemy at (10,4) and self at
 			// (7,6) gives 3 + 2 = 5.
 			distanceByHuman = Mathf.Abs(targetEnemy.Raw - Raw) + Mathf.Abs(targetEnemy.Column - Column);
-			if(preDistanceByHuman > distanceByHuman)
+			if(preDistanceByHuman < distanceByHuman)
 			{
 				enemyFarWayTimes ++;
 			}
