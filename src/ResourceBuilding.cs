@@ -135,7 +135,7 @@ public class ResourceBuilding : Building
     private void ResourcesLost(int damage)
     {
         lostResource = Mathf.RoundToInt(MaxCanLostStorage * damage * 1f / MaxLife);
-        lostResource = Mathf.Clamp(lostResource, 1, CanLostLeftStorage);
+        lostResource = Mathf.Min(Mathf.Max(lostResource, 1), CanLostLeftStorage);
         if (Life <= 0)
         {
             lostResource = CanLostLeftStorage;
