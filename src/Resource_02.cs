@@ -115,6 +115,8 @@ public class Resource_02 : ResourceBuilding
 			IsConstructionFinish = true;
 			Level++;
 			InitData();
+			RefreshOutputPerHour();
+			CalculateShowNum();
 			ReplaceBuildingImage();
 		}
 
