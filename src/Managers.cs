@@ -1378,7 +1378,7 @@ public class Managers : MonoBehaviour
 		switch (mDir) {
 		case BuildMoveDirection.Top:
 			rawCrl = (byte)(raw - space);//改成 - 按照逆等轴方向生成（垂直方向）
-			if (rawCrl >= Map.BorderWidth + offset && (byte)Map.MapsInfos[(int)WJ_Math.CalculateIndex(rawCrl,columnCrl,Map.Columns)].M_CellState == 0) {
+			if (raw - space >= Map.BorderWidth + offset && (byte)Map.MapsInfos[(int)WJ_Math.CalculateIndex(rawCrl,columnCrl,Map.Columns)].M_CellState == 0) {
 				raw = rawCrl;
 				column = columnCrl;
 				return;
@@ -1394,7 +1394,7 @@ public class Managers : MonoBehaviour
 			break;
 		case BuildMoveDirection.Left:
 			columnCrl = (byte)(column - space);
-			if (columnCrl >= Map.BorderWidth + offset && (byte)Map.MapsInfos[(int)WJ_Math.CalculateIndex(rawCrl,columnCrl,Map.Columns)].M_CellState == 0) {
+			if (column - space >= Map.BorderWidth + offset && (byte)Map.MapsInfos[(int)WJ_Math.CalculateIndex(rawCrl,columnCrl,Map.Columns)].M_CellState == 0) {
 				raw = rawCrl;
 				column = columnCrl;
 				return;
@@ -1414,7 +1414,7 @@ public class Managers : MonoBehaviour
 		//再检测其他方向
 		columnCrl = column;
 		rawCrl = (byte)(raw - space);//改成 - 按照逆等轴方向生成（垂直方向）
-		if (rawCrl >= Map.BorderWidth + offset && (byte)Map.MapsInfos[(int)WJ_Math.CalculateIndex(rawCrl,columnCrl,Map.Columns)].M_CellState == 0) {
+		if (raw - space >= Map.BorderWidth + offset && (byte)Map.MapsInfos[(int)WJ_Math.CalculateIndex(rawCrl,columnCrl,Map.Columns)].M_CellState == 0) {
 			raw = rawCrl;
 			column = columnCrl;
 			return;
@@ -1427,7 +1427,7 @@ public class Managers : MonoBehaviour
 		}
 		rawCrl = raw;
 		columnCrl = (byte)(column - space);
-		if (columnCrl >= Map.BorderWidth + offset && (byte)Map.MapsInfos[(int)WJ_Math.CalculateIndex(rawCrl,columnCrl,Map.Columns)].M_CellState == 0) {
+		if (column - space >= Map.BorderWidth + offset && (byte)Map.MapsInfos[(int)WJ_Math.CalculateIndex(rawCrl,columnCrl,Map.Columns)].M_CellState == 0) {
 			raw = rawCrl;
 			column = columnCrl;
 			return;

@@ -1829,7 +1829,7 @@ public class SkillTest : MonoBehaviour
         {
             case BuildMoveDirection.Top:
                 tempRaw = (byte)(raw - space);
-                if (tempRaw >= Map.BorderWidth + offset && (byte)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState == (byte)CellState.Empty)
+                if (raw - space >= Map.BorderWidth + offset && (byte)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState == (byte)CellState.Empty)
                 {
                     raw = tempRaw;
                     column = tempColumn;
@@ -1849,7 +1849,7 @@ public class SkillTest : MonoBehaviour
                 break;
             case BuildMoveDirection.Left:
                 tempColumn = (byte)(column - space);
-                if (tempColumn >= Map.BorderWidth + offset && (byte)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState == (byte)CellState.Empty)
+                if (column - space >= Map.BorderWidth + offset && (byte)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState == (byte)CellState.Empty)
                 {
                     raw = tempRaw;
                     column = tempColumn;
@@ -1872,7 +1872,7 @@ public class SkillTest : MonoBehaviour
         //Top
         tempColumn = column;
         tempRaw = (byte)(raw - space);
-        if (tempRaw >= Map.BorderWidth + offset && (byte)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState == (byte)CellState.Empty)
+        if (raw - space >= Map.BorderWidth + offset && (byte)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState == (byte)CellState.Empty)
         {
             raw = tempRaw;
             column = tempColumn;
@@ -1891,7 +1891,7 @@ public class SkillTest : MonoBehaviour
         //Left
         tempRaw = raw;
         tempColumn = (byte)(column - space);
-        if (tempColumn >= Map.BorderWidth + offset && (byte)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState == (byte)CellState.Empty)
+        if (column - space >= Map.BorderWidth + offset && (byte)Map.MapsInfos[WJ_Math.CalculateIndex(tempRaw, tempColumn, Map.Columns)].M_CellState == (byte)CellState.Empty)
         {
             raw = tempRaw;
             column = tempColumn;
