@@ -2818,26 +2818,26 @@ public class ArmyMan : Human
 
         // Candidates are the four diagonal neighbours, clamped to the map.
         tempRaw = Raw - 1; tempColumn = Column - 1;
-        tempRaw = Mathf.Clamp(tempRaw, 0, Map.Raws);
-        tempColumn = Mathf.Clamp(tempColumn, 0, Map.Columns);
+        tempRaw = Mathf.Clamp(tempRaw, 0, Map.Raws - 1);
+        tempColumn = Mathf.Clamp(tempColumn, 0, Map.Columns - 1);
         tempSideRawList.Add(tempRaw);
         tempSideColumnList.Add(tempColumn);
 
         tempRaw = Raw - 1; tempColumn = Column + 1;
-        tempRaw = Mathf.Clamp(tempRaw, 0, Map.Raws);
-        tempColumn = Mathf.Clamp(tempColumn, 0, Map.Columns);
+        tempRaw = Mathf.Clamp(tempRaw, 0, Map.Raws - 1);
+        tempColumn = Mathf.Clamp(tempColumn, 0, Map.Columns - 1);
         tempSideRawList.Add(tempRaw);
         tempSideColumnList.Add(tempColumn);
 
         tempRaw = Raw + 1; tempColumn = Column + 1;
-        tempRaw = Mathf.Clamp(tempRaw, 0, Map.Raws);
-        tempColumn = Mathf.Clamp(tempColumn, 0, Map.Columns);
+        tempRaw = Mathf.Clamp(tempRaw, 0, Map.Raws - 1);
+        tempColumn = Mathf.Clamp(tempColumn, 0, Map.Columns - 1);
         tempSideRawList.Add(tempRaw);
         tempSideColumnList.Add(tempColumn);
 
         tempRaw = Raw + 1; tempColumn = Column - 1;
-        tempRaw = Mathf.Clamp(tempRaw, 0, Map.Raws);
-        tempColumn = Mathf.Clamp(tempColumn, 0, Map.Columns);
+        tempRaw = Mathf.Clamp(tempRaw, 0, Map.Raws - 1);
+        tempColumn = Mathf.Clamp(tempColumn, 0, Map.Columns - 1);
         tempSideRawList.Add(tempRaw);
         tempSideColumnList.Add(tempColumn);
 
