@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using LitJson;
+using System.Globalization;
 //人类(包括士兵和英雄)的基类
 
 public class ArmyMan : Human
@@ -328,15 +329,15 @@ public class ArmyMan : Human
         //攻击距离
         AttackDistance = (byte)(int)json["sAttackDistance"];
         //攻击速度
-        AttackSpeed = float.Parse(json["sInterval"].ToString());
+        AttackSpeed = float.Parse(json["sInterval"].ToString(), CultureInfo.InvariantCulture);
         //移动速度
-        movementSpeed = float.Parse(json["sMovementSpeed"].ToString());
+        movementSpeed = float.Parse(json["sMovementSpeed"].ToString(), CultureInfo.InvariantCulture);
         //每秒补充多少生命值
         CurePerSecond = (short)(int)json["sCurePerSecond"];
         //每秒伤害
         Damage = (short)(int)json["sDamagePerSecond"];
         //伤害系数
-        DamageFactor = float.Parse((string)json["sMultiple"]);
+        DamageFactor = float.Parse((string)json["sMultiple"], CultureInfo.InvariantCulture);
         //最高等级
         MaxLevel = (byte)(int)json["sTopLevel"];
         //训练价格

@@ -1,6 +1,7 @@
 using LitJson;
 using System.Collections;
 using UnityEngine;
+using System.Globalization;
 
 public class DefenseBuilding : Building
 {
@@ -101,7 +102,7 @@ public class DefenseBuilding : Building
         Damage = (short)(int)jd["dDamagePerSecond"];
         NeedTownLevel = (byte)(int)jd["dTownHallLevel"];
         M_DamageRange = (byte)(int)jd["dAreaSplashCount"];
-        AttackSpeed = float.Parse(jd["dDamageInterval"].ToString());
+        AttackSpeed = float.Parse(jd["dDamageInterval"].ToString(), CultureInfo.InvariantCulture);
 
         M_CoinType = (CoinType)System.Enum.Parse(typeof(CoinType), (string)jd["dCurrencies"]);
         M_TargetType = (TargetType)System.Enum.Parse(typeof(TargetType), (string)jd["dTargets"]);

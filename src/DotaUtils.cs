@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class PlayerInfoForUI
 {
@@ -152,7 +153,7 @@ public class PlayerInfoForUI
                 hiui.maxLevel = (int)heroConfigJD["topLevel"];
                 // Stats grow linearly from level 1. For example, perDamage 100 with lvupPerDamage
                 // "2.5" at level 5 gives 100 + (int)(2.5 × 4) = 110.
-                hiui.dps = (int)heroConfigJD["perDamage"] + (int)(float.Parse((string)heroConfigJD["lvupPerDamage"]) * (hiui.curLevel - 1));
+                hiui.dps = (int)heroConfigJD["perDamage"] + (int)(float.Parse((string)heroConfigJD["lvupPerDamage"], CultureInfo.InvariantCulture) * (hiui.curLevel - 1));
                 hiui.hp = (int)heroConfigJD["health"] + (int)heroConfigJD["lvupHealth"] * (hiui.curLevel - 1);
                 hiui.attackType = (int)heroConfigJD["attackType"];
                 hiui.favoriteHeroType = (int)heroConfigJD["favoriteHeroType"];
@@ -273,7 +274,7 @@ public class PlayerInfoForUI
                 
                 hiui.type = (int)heroConfigJD["type"];      // 1：近战 2：远程 3：超远程
                 hiui.maxLevel = (int)heroConfigJD["topLevel"];
-                hiui.dps = (int)heroConfigJD["perDamage"] + (int)(float.Parse((string)heroConfigJD["lvupPerDamage"]) * (hiui.curLevel - 1));
+                hiui.dps = (int)heroConfigJD["perDamage"] + (int)(float.Parse((string)heroConfigJD["lvupPerDamage"], CultureInfo.InvariantCulture) * (hiui.curLevel - 1));
                 hiui.hp = (int)heroConfigJD["health"] + (int)heroConfigJD["lvupHealth"] * (hiui.curLevel - 1);
                 hiui.attackType = (int)heroConfigJD["attackType"];
                 hiui.favoriteHeroType = (int)heroConfigJD["favoriteHeroType"];

@@ -1,5 +1,6 @@
 using UnityEngine;
 using LitJson;
+using System.Globalization;
 /// <summary>
 /// One owned equipment item; its bonuses come from the configuration entry named by name.
 /// </summary>
@@ -54,7 +55,7 @@ public class EquipmentInfoForUI
         // Level 1 gives the base values; each further level adds the per-level amount. damage_Lvp
         // is truncated before multiplying.
         this.addProp["hp"] = (int)jsEquip["health"] + (this.level - 1) * (int)jsEquip["health_Lvp"];
-        this.addProp["dps"] = (int)jsEquip["damage"] + (int)(this.level - 1) * (int)float.Parse((string)jsEquip["damage_Lvp"]);
+        this.addProp["dps"] = (int)jsEquip["damage"] + (int)(this.level - 1) * (int)float.Parse((string)jsEquip["damage_Lvp"], CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -66,7 +67,7 @@ public class EquipmentInfoForUI
         string contentTxt = Config.GetString(this.name);
         JsonData jsEquip = JsonMapper.ToObject<JsonData>(contentTxt);
         ret.Add("hp", (int)jsEquip["health"] + (lv - 1) * (int)jsEquip["health_Lvp"]);
-        ret.Add("dps", (int)jsEquip["damage"] + (lv - 1) * (int)float.Parse((string)jsEquip["damage_Lvp"]));
+        ret.Add("dps", (int)jsEquip["damage"] + (lv - 1) * (int)float.Parse((string)jsEquip["damage_Lvp"], CultureInfo.InvariantCulture));
         return ret;
 
     }
@@ -97,7 +98,7 @@ public class EquipmentInfoForUI
         string contentTxt = Config.GetString(this.name);
         JsonData jsEquip = JsonMapper.ToObject<JsonData>(contentTxt);
         string factorValue = (string)jsEquip["factor_coin"];
-        float factor_coin = float.Parse(factorValue);
+        float factor_coin = float.Parse(factorValue, CultureInfo.InvariantCulture);
         // Sums per-level costs for levels form up to to-1; e.g. form 2, to 4 adds entries EqCost_2
         // and EqCost_3.
         for (int i = form; i < to; i++)
@@ -125,7 +126,7 @@ public class EquipmentInfoForUI
         string contentTxt = Config.GetString(this.name);
         JsonData jsEquip = JsonMapper.ToObject<JsonData>(contentTxt);
         string factorValue = (string)jsEquip["factor_coin"];
-        float factor_coin = float.Parse(factorValue);
+        float factor_coin = float.Parse(factorValue, CultureInfo.InvariantCulture);
         for (int i = this.level; i < to; i++)
         {
             contentTxt = Config.GetString("EqCost_" + i);

@@ -1,5 +1,6 @@
 using UnityEngine;
 using LitJson;
+using System.Globalization;
 
 /// <summary>
 /// Client-side record of one owned hero; level, star, attack and health are driven by configuration
@@ -208,7 +209,7 @@ public class HeroInfoForUI
             jsonData = JsonMapper.ToObject<JsonData>(contentTxt);
             // lvupPerDamage is read as a string and parsed as float, truncated after multiplying,
             // e.g. 10 + (int)(2.5 * 3) = 17 at level 4.
-            this.dps = (int)jsonData["perDamage"] + (int)(float.Parse((string)jsonData["lvupPerDamage"]) * (this.curLevel - 1));
+            this.dps = (int)jsonData["perDamage"] + (int)(float.Parse((string)jsonData["lvupPerDamage"], CultureInfo.InvariantCulture) * (this.curLevel - 1));
             this.hp = (int)jsonData["health"] + (int)jsonData["lvupHealth"] * (this.curLevel - 1);
             this.upStarExp = (int)jsonData["star_exp_Lvp"];
         }

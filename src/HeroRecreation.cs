@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;using LitJson;
+using System.Globalization;
 
 public class HeroRecreation : MonoBehaviour {
 	//变量 -- start
@@ -526,7 +527,7 @@ public class HeroRecreation : MonoBehaviour {
 			JsonData herojson = JsonMapper.ToObject<JsonData>(content);
 			hi.type = (int)herojson["type"];
 			hi.maxLevel = (int)herojson["topLevel"];
-			hi.dps = (int)herojson["perDamage"] + (int)(float.Parse((string)herojson["lvupPerDamage"]))*(hi.curLevel - 1);
+			hi.dps = (int)herojson["perDamage"] + (int)(float.Parse((string)herojson["lvupPerDamage"], CultureInfo.InvariantCulture))*(hi.curLevel - 1);
 			hi.hp = (int)herojson["health"] + (int)herojson["lvupHealth"]*(hi.curLevel - 1);
 			hi.attackType = (int)herojson["attackType"];
 			hi.favoriteHeroType = (int)herojson["favoriteHeroType"];

@@ -1,5 +1,6 @@
 using UnityEngine;
 using LitJson;
+using System.Globalization;
 
 /// <summary>
 /// Fills one shared panel for whichever building is selected. Each branch turns its own info rows
@@ -332,7 +333,7 @@ public class InfosOrUpgradePanel : MonoBehaviour
                 int upgradeTime = (int)infoDB["dUpgradeTime"];
 
                 short newDamage = (short)( (int)infoDB["dDamagePerSecond"] );
-                float damageIntervel = float.Parse( infoDB["dDamageInterval"].ToString() );
+                float damageIntervel = float.Parse( infoDB["dDamageInterval"].ToString() , CultureInfo.InvariantCulture);
 
                 label_Life.text = db.MaxLife + "+" + ( newHealth - db.MaxLife ).ToString();
                 label_Damage.text = db.Damage + "+" + ( newDamage - db.Damage ).ToString();

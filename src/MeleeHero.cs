@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using LitJson;
+using System.Globalization;
 
 
 
@@ -98,10 +99,10 @@ public class MeleeHero : ArmyMan
         this.AttackDistance= (byte)(int)jsonData["attackDistance"];
 
         // 攻击动画间隔
-        this.AttackSpeed   = float.Parse(jsonData["interval"].ToString());
+        this.AttackSpeed   = float.Parse(jsonData["interval"].ToString(), CultureInfo.InvariantCulture);
 
         // 移动速度
-        this.movementSpeed = float.Parse(jsonData["movementSpeed"].ToString());
+        this.movementSpeed = float.Parse(jsonData["movementSpeed"].ToString(), CultureInfo.InvariantCulture);
         // The config stores speed in hundredths, so 150 becomes 1.5.
         this.movementSpeed = this.movementSpeed/100f;
 
@@ -109,7 +110,7 @@ public class MeleeHero : ArmyMan
         this.Damage        = (short)(int)jsonData["perDamage"];
 
         // 系数
-        this.DamageFactor  = float.Parse((string)jsonData["multiple"]);
+        this.DamageFactor  = float.Parse((string)jsonData["multiple"], CultureInfo.InvariantCulture);
 
         // 最大等级
         this.MaxLevel      = (byte)(int)jsonData["topLevel"];
@@ -146,7 +147,7 @@ public class MeleeHero : ArmyMan
         // The per-level damage is truncated after multiplying. For example, level 5 with
         // lvupPerDamage "2.5" adds (int)(4 × 2.5) = 10. Health adds whole steps: base 400 with
         // lvupHealth 30 at level 5 gives 520.
-        this.Damage = (short)(this.Damage+(int)(tempLevel*float.Parse((string)jsonData["lvupPerDamage"])));
+        this.Damage = (short)(this.Damage+(int)(tempLevel*float.Parse((string)jsonData["lvupPerDamage"], CultureInfo.InvariantCulture)));
 
         // Each equipment entry adds its base values plus a bonus for every level above 1.
         List<EquipInfo> tempEquipInfo = Map.DeserializationEquipInfo(equipInfo);
@@ -162,7 +163,7 @@ public class MeleeHero : ArmyMan
 
             // 伤害
             this.Damage = (short)(this.Damage + 
-                                        (int)((tempEquipInfo[i].level-1)*float.Parse((string)jsonData2["damage_Lvp"])) + 
+                                        (int)((tempEquipInfo[i].level-1)*float.Parse((string)jsonData2["damage_Lvp"], CultureInfo.InvariantCulture)) + 
                                         (int)jsonData2["damage"]);
         }
 
@@ -311,17 +312,17 @@ public class MeleeHero : ArmyMan
         this.AttackDistance = (byte)(int)jsonData["attackDistance"];
 
         // 攻击动画间隔
-        this.AttackSpeed    = float.Parse(jsonData["interval"].ToString());
+        this.AttackSpeed    = float.Parse(jsonData["interval"].ToString(), CultureInfo.InvariantCulture);
 
         // 移动速度
-        this.movementSpeed  = float.Parse(jsonData["movementSpeed"].ToString());
+        this.movementSpeed  = float.Parse(jsonData["movementSpeed"].ToString(), CultureInfo.InvariantCulture);
         this.movementSpeed  = this.movementSpeed/100f;
 
         // 攻击力
         this.Damage         = (short)(int)jsonData["perDamage"];
 
         // 系数
-        this.DamageFactor   = float.Parse((string)jsonData["multiple"]);
+        this.DamageFactor   = float.Parse((string)jsonData["multiple"], CultureInfo.InvariantCulture);
 
         // 最大等级
         this.MaxLevel       = (byte)(int)jsonData["topLevel"];
@@ -354,7 +355,7 @@ public class MeleeHero : ArmyMan
         // 设置生命值和伤害
         this.Life           = this.Life + tempLevel*(int)jsonData["lvupHealth"];
         // Same level bonus as the other overload. There are no equipment bonuses here.
-        this.Damage         = (short)(this.Damage+(int)(tempLevel*float.Parse((string)jsonData["lvupPerDamage"])));
+        this.Damage         = (short)(this.Damage+(int)(tempLevel*float.Parse((string)jsonData["lvupPerDamage"], CultureInfo.InvariantCulture)));
         
         this.CurePerSecond  = this.Damage;
         this.MaxLife        = this.Life;

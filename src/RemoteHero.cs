@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using LitJson;
+using System.Globalization;
 
 public class RemoteHero : RemoteSoldiers {
 
@@ -33,12 +34,12 @@ public class RemoteHero : RemoteSoldiers {
         M_AttackRange = (byte)range;
         Life = (int)data["health"];
         AttackDistance = (byte)(int)data["attackDistance"];
-        AttackSpeed = float.Parse(data["interval"].ToString());
-        movementSpeed = float.Parse(data["movementSpeed"].ToString());
+        AttackSpeed = float.Parse(data["interval"].ToString(), CultureInfo.InvariantCulture);
+        movementSpeed = float.Parse(data["movementSpeed"].ToString(), CultureInfo.InvariantCulture);
         // The config gives speed in hundredths. A value of 150 becomes 1.5.
         movementSpeed = movementSpeed / 100;
         Damage = (short)(int)data["perDamage"];
-        DamageFactor = float.Parse((string)data["multiple"]);
+        DamageFactor = float.Parse((string)data["multiple"], CultureInfo.InvariantCulture);
         MaxLevel = (byte)(int)data["topLevel"];
         M_ArmyTpye = (ArmyType)System.Enum.Parse(typeof(ArmyType), (string)data["soldierType"]);
         M_TargetType = (TargetType)System.Enum.Parse(typeof(TargetType), (string)data["targetType"]);
@@ -55,7 +56,7 @@ public class RemoteHero : RemoteSoldiers {
         Life = Life + upGradeLevel * (int)data["lvupHealth"];
         // Damage is a short, so the sum of the base and the bonuses must stay under 32767 or the
         // cast wraps.
-        Damage = (short)(Damage + (int)(upGradeLevel * float.Parse((string)data["lvupPerDamage"])));
+        Damage = (short)(Damage + (int)(upGradeLevel * float.Parse((string)data["lvupPerDamage"], CultureInfo.InvariantCulture)));
 
         List<EquipInfo> mEquipList = Map.DeserializationEquipInfo(equipInfo);
         for (int i = 0; i != mEquipList.Count; ++i)
@@ -65,7 +66,7 @@ public class RemoteHero : RemoteSoldiers {
             // Each equipment piece adds its base stats plus a per-level amount for each level
             // above 1. For example, health 50, health_Lvp 10 and level 4 add 80.
             Life = Life + (mEquipList[i].level - 1) * (int)equipData["health_Lvp"] + (int)equipData["health"];
-            Damage = (short)(Damage + (int)((mEquipList[i].level - 1) * float.Parse((string)equipData["damage_Lvp"])) + (int)equipData["damage"]);
+            Damage = (short)(Damage + (int)((mEquipList[i].level - 1) * float.Parse((string)equipData["damage_Lvp"], CultureInfo.InvariantCulture)) + (int)equipData["damage"]);
         }
 
         // The healing amount equals the final damage. It is set after the equipment bonuses so
@@ -175,11 +176,11 @@ public class RemoteHero : RemoteSoldiers {
         M_AttackRange = (byte)range;
         Life = (int)data["health"];
         AttackDistance = (byte)(int)data["attackDistance"];
-        AttackSpeed = float.Parse(data["interval"].ToString());
-        movementSpeed = float.Parse(data["movementSpeed"].ToString());
+        AttackSpeed = float.Parse(data["interval"].ToString(), CultureInfo.InvariantCulture);
+        movementSpeed = float.Parse(data["movementSpeed"].ToString(), CultureInfo.InvariantCulture);
         movementSpeed = movementSpeed / 100;
         Damage = (short)(int)data["perDamage"];
-        DamageFactor = float.Parse((string)data["multiple"]);
+        DamageFactor = float.Parse((string)data["multiple"], CultureInfo.InvariantCulture);
         MaxLevel = (byte)(int)data["topLevel"];
         M_ArmyTpye = (ArmyType)System.Enum.Parse(typeof(ArmyType), (string)data["soldierType"]);
         M_TargetType = (TargetType)System.Enum.Parse(typeof(TargetType), (string)data["targetType"]);
@@ -192,7 +193,7 @@ public class RemoteHero : RemoteSoldiers {
         int upGradeLevel = Level - 1;
         upGradeLevel = upGradeLevel < 0 ? 0 : upGradeLevel;
         Life = Life + upGradeLevel * (int)data["lvupHealth"];
-        Damage = (short)(Damage + (int)(upGradeLevel * float.Parse((string)data["lvupPerDamage"])));
+        Damage = (short)(Damage + (int)(upGradeLevel * float.Parse((string)data["lvupPerDamage"], CultureInfo.InvariantCulture)));
         CurePerSecond = Damage;
         MaxLife = Life;
         revengeLife = (int)(revengeFactor * MaxLife);

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using LitJson;
 using System;
+using System.Globalization;
 
 public class Shop : MonoBehaviour {
 	
@@ -487,7 +488,7 @@ public class Shop : MonoBehaviour {
 				temp_Treasure_Item.Count = GetMoney(tempNameList[i],tempCoinType);
 			}
 			temp_Treasure_Item.label_Count.text = temp_Treasure_Item.Count + "";
-			temp_Treasure_Item.Price = tempCoinType == CoinType.Gems ? (int)Map.GetSystemLanuage(Map.IsAutoGetLanuage) == 0 ? float.Parse((string)jd["tYuan"]) : float.Parse((string)jd["tDollar"]) : WJ_Math.CalculateResourceConvertGemsCount(temp_Treasure_Item.Count);
+			temp_Treasure_Item.Price = tempCoinType == CoinType.Gems ? (int)Map.GetSystemLanuage(Map.IsAutoGetLanuage) == 0 ? float.Parse((string)jd["tYuan"], CultureInfo.InvariantCulture) : float.Parse((string)jd["tDollar"], CultureInfo.InvariantCulture) : WJ_Math.CalculateResourceConvertGemsCount(temp_Treasure_Item.Count);
 			temp_Treasure_Item.label_Price.text = temp_Treasure_Item.Price + "";
 			temp_Treasure_Item.Title = ChineseNotes.self.GetCoinType(tempCoinType);
 			switch(tempNameList[i]){
