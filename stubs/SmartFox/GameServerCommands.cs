@@ -25,7 +25,7 @@ namespace GameServerStandIn
 		const string REQUEST_FAILED = "REQUEST_FAILED";
 		const string BIND_FINISH = "BIND_FINISH";
 
-		// Guests sign in with the client's fixed password (StartGame.cs.cs GUESTPASSWORD).
+		// Guests sign in with the client's fixed password (StartGame.cs GUESTPASSWORD).
 		const string GuestPassword = "guestpwd";
 
 		// PVE energy comes back one point every 1800 s up to 20, as the client counts it (BattleMenu_JALVALIN.cs).
