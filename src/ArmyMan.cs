@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using LitJson;
+using System.Globalization;
 //人类(包括士兵和英雄)的基类
 
 public class ArmyMan : Human
@@ -328,15 +329,15 @@ public class ArmyMan : Human
         //攻击距离
         AttackDistance = (byte)(int)json["sAttackDistance"];
         //攻击速度
-        AttackSpeed = float.Parse(json["sInterval"].ToString());
+        AttackSpeed = float.Parse(json["sInterval"].ToString(), CultureInfo.InvariantCulture);
         //移动速度
-        movementSpeed = float.Parse(json["sMovementSpeed"].ToString());
+        movementSpeed = float.Parse(json["sMovementSpeed"].ToString(), CultureInfo.InvariantCulture);
         //每秒补充多少生命值
         CurePerSecond = (short)(int)json["sCurePerSecond"];
         //每秒伤害
         Damage = (short)(int)json["sDamagePerSecond"];
         //伤害系数
-        DamageFactor = float.Parse((string)json["sMultiple"]);
+        DamageFactor = float.Parse((string)json["sMultiple"], CultureInfo.InvariantCulture);
         //最高等级
         MaxLevel = (byte)(int)json["sTopLevel"];
         //训练价格
@@ -1507,10 +1508,10 @@ public class ArmyMan : Human
                 if (TargetIsHuman && targetEnemy != null)
                 {
                     distanceByHuman = Mathf.Abs(targetEnemy.Raw - Raw) + Mathf.Abs(targetEnemy.Column - Column);
-                    // Counts the steps on which the Manhattan distance to the enemy dropped since
+                    // Counts the steps on which the Manhattan distance to the enemy grew since
                     // the last step. When the count reaches DefenseWaitMaxTimes, Movement() runs
                     // again, so the path is recomputed toward where the enemy is now.
-                    if (preDistanceByHuman > distanceByHuman)
+                    if (preDistanceByHuman < distanceByHuman)
                     {
                         enemyFarWayTimes += 1;
                     }
@@ -2818,26 +2819,26 @@ public class ArmyMan : Human
 
         // Candidates are the four diagonal neighbours, clamped to the map.
         tempRaw = Raw - 1; tempColumn = Column - 1;
-        tempRaw = Mathf.Clamp(tempRaw, 0, Map.Raws);
-        tempColumn = Mathf.Clamp(tempColumn, 0, Map.Columns);
+        tempRaw = Mathf.Clamp(tempRaw, 0, Map.Raws - 1);
+        tempColumn = Mathf.Clamp(tempColumn, 0, Map.Columns - 1);
         tempSideRawList.Add(tempRaw);
         tempSideColumnList.Add(tempColumn);
 
         tempRaw = Raw - 1; tempColumn = Column + 1;
-        tempRaw = Mathf.Clamp(tempRaw, 0, Map.Raws);
-        tempColumn = Mathf.Clamp(tempColumn, 0, Map.Columns);
+        tempRaw = Mathf.Clamp(tempRaw, 0, Map.Raws - 1);
+        tempColumn = Mathf.Clamp(tempColumn, 0, Map.Columns - 1);
         tempSideRawList.Add(tempRaw);
         tempSideColumnList.Add(tempColumn);
 
         tempRaw = Raw + 1; tempColumn = Column + 1;
-        tempRaw = Mathf.Clamp(tempRaw, 0, Map.Raws);
-        tempColumn = Mathf.Clamp(tempColumn, 0, Map.Columns);
+        tempRaw = Mathf.Clamp(tempRaw, 0, Map.Raws - 1);
+        tempColumn = Mathf.Clamp(tempColumn, 0, Map.Columns - 1);
         tempSideRawList.Add(tempRaw);
         tempSideColumnList.Add(tempColumn);
 
         tempRaw = Raw + 1; tempColumn = Column - 1;
-        tempRaw = Mathf.Clamp(tempRaw, 0, Map.Raws);
-        tempColumn = Mathf.Clamp(tempColumn, 0, Map.Columns);
+        tempRaw = Mathf.Clamp(tempRaw, 0, Map.Raws - 1);
+        tempColumn = Mathf.Clamp(tempColumn, 0, Map.Columns - 1);
         tempSideRawList.Add(tempRaw);
         tempSideColumnList.Add(tempColumn);
 

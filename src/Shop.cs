@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using LitJson;
 using System;
+using System.Globalization;
 
 public class Shop : MonoBehaviour {
 	
@@ -393,7 +394,7 @@ public class Shop : MonoBehaviour {
 				temp_Shop_Item.mPrice_Icon.icon.spriteName = "Icon_Gems";
 			}else if(tempNameList[i] == AllBuildingName.Army_04){
 				string _content = Config.GetString(tempNameList[i].ToString() + "_1");
-				string _title = tempNameList[0].ToString()[0].ToString().ToLower();
+				string _title = tempNameList[i].ToString()[0].ToString().ToLower();
 				JsonData jd = JsonMapper.ToObject(_content);
 				temp_Shop_Item.label_Name.text = Map.CurLanguage == Language.English ? (string)jd[_title + "Name"] : (string)jd[_title + "ChineseName"];
 				temp_Shop_Item.label_Description.text = Map.CurLanguage == Language.English ? (string)jd[_title + "Describe"] : (string)jd[_title + "Chinese"];
@@ -421,7 +422,7 @@ public class Shop : MonoBehaviour {
 				temp_Shop_Item.mPrice_Icon.icon.spriteName = buildingsCanBuy[i].mCoinType == CoinType.Gold ? "icon_gold" : "icon_elixir";
 			}else{
 				string _content = Config.GetString(tempNameList[i].ToString() + "_1");
-				string _title = tempNameList[0].ToString()[0].ToString().ToLower();
+				string _title = tempNameList[i].ToString()[0].ToString().ToLower();
 				JsonData jd = JsonMapper.ToObject(_content);
 				temp_Shop_Item.label_Name.text = Map.CurLanguage == Language.English ? (string)jd[_title + "Name"] : (string)jd[_title + "ChineseName"];
 				temp_Shop_Item.label_Description.text = Map.CurLanguage == Language.English ? (string)jd[_title + "Describe"] : (string)jd[_title + "Chinese"];
@@ -487,7 +488,7 @@ public class Shop : MonoBehaviour {
 				temp_Treasure_Item.Count = GetMoney(tempNameList[i],tempCoinType);
 			}
 			temp_Treasure_Item.label_Count.text = temp_Treasure_Item.Count + "";
-			temp_Treasure_Item.Price = tempCoinType == CoinType.Gems ? (int)Map.GetSystemLanuage(Map.IsAutoGetLanuage) == 0 ? float.Parse((string)jd["tYuan"]) : float.Parse((string)jd["tDollar"]) : WJ_Math.CalculateResourceConvertGemsCount(temp_Treasure_Item.Count);
+			temp_Treasure_Item.Price = tempCoinType == CoinType.Gems ? (int)Map.GetSystemLanuage(Map.IsAutoGetLanuage) == 0 ? float.Parse((string)jd["tYuan"], CultureInfo.InvariantCulture) : float.Parse((string)jd["tDollar"], CultureInfo.InvariantCulture) : WJ_Math.CalculateResourceConvertGemsCount(temp_Treasure_Item.Count);
 			temp_Treasure_Item.label_Price.text = temp_Treasure_Item.Price + "";
 			temp_Treasure_Item.Title = ChineseNotes.self.GetCoinType(tempCoinType);
 			switch(tempNameList[i]){
