@@ -286,8 +286,8 @@ namespace Player
 			Button(attack.BigMapLockedPanel, attack, "OnGemUnlockBattle");
 			Button(attack.BigMapLockedPanel, attack, "OnBigMapLockedBack");
 
-			// The difficulties of a map, its reward, and the way in; a cover stands over the way in and the
-			// reward while they are shut.
+			// The difficulties of a map, its reward, and the way in; the way in and the reward's button hide
+			// while they are shut.
 			attack.SelectDifficultyPanel = Child(root, "SelectDifficultyPanel");
 			GameObject difficulty = attack.SelectDifficultyPanel;
 			List<GameObject> levels = new List<GameObject>();
@@ -301,10 +301,8 @@ namespace Player
 			}
 			attack.DifficultyLevel = levels.ToArray();
 			attack.DifficultyTitel = Label(difficulty, "DifficultyTitel");
-			Button(difficulty, attack, "OnEnterSmallMap");
-			attack.DifficultyEnterBtn = Child(difficulty, "DifficultyEnterBtn");
-			Button(difficulty, attack, "OnDifficultyGetReward");
-			attack.DifficultyGetRewardBtn = Child(difficulty, "DifficultyGetRewardBtn");
+			attack.DifficultyEnterBtn = Button(difficulty, attack, "OnEnterSmallMap");
+			attack.DifficultyGetRewardBtn = Button(difficulty, attack, "OnDifficultyGetReward");
 			Button(difficulty, attack, "OnSelectDificultyBack");
 			List<UISprite> rewardSprites = new List<UISprite>();
 			List<UILabel> rewardLabels = new List<UILabel>();

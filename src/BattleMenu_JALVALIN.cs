@@ -390,9 +390,9 @@ public class BattleMenu_JALVALIN : MonoBehaviour {
 		string id = "Level_Big_" + curBigMap + "_" + curDifficulty;
 		PVEBattleInfoForUI battleInfo = GetBattleInfo(id);
 		
-		// openLevel "None" means the difficulty has no stage opened yet. In that case only the
-		// enter button is shown.
-		if (!battleInfo.openLevel.Equals("None"))
+		// openLevel "None" means the difficulty has no stage opened yet. In that case the enter
+		// button is hidden.
+		if (battleInfo.openLevel.Equals("None"))
 		{
 			DifficultyEnterBtn.active = false;
 		}
@@ -553,6 +553,9 @@ public class BattleMenu_JALVALIN : MonoBehaviour {
 	}
 	
 	void OnBattleButton(GameObject obj) {
+		// A locked stage has no record to show, so a tap on it is ignored.
+		if (obj.transform.FindChild("SpriteLock").gameObject.active) return;
+		
 		string btnOldName = "ButtonBattle_" + (curSmallMap-1);
 		Transform oldbtnTrans = SelectSmallMapPanel.transform.FindChild("SmallMap_1").FindChild(btnOldName);
 		oldbtnTrans.FindChild("SpriteLight").gameObject.active = false;
@@ -714,7 +717,7 @@ public class BattleMenu_JALVALIN : MonoBehaviour {
 		} else {
 			NoEnergyPanel.SetActiveRecursively(true);
 			PopupEffect.self.OpenPanel(NoEnergyPanel);
-			string buyHp = Config.GetString("BuyHp_" + buyEnerygCount);
+			string buyHp = Config.GetString("BuyHp_" + (buyEnerygCount + 1));
 			JsonData jdBuyHp = JsonMapper.ToObject<JsonData>(buyHp);
 			int gemsNum = (int)jdBuyHp["gems"];
 			NoEnergyTips.text = LanguageSetting.GetLanguageText(TextID.UI10830).Replace("<number>", gemsNum.ToString());
@@ -912,9 +915,9 @@ public class BattleMenu_JALVALIN : MonoBehaviour {
 		string id = "Level_Big_" + curBigMap + "_" + curDifficulty;
 		Map.UpdateBigInternalReq(id, GetRewardCallBack);
 		
-		DifficultyGetRewardBtn.active = true;
+		DifficultyGetRewardBtn.active = false;
 		// The local reward flag is changed before the server replies.
-		GetBattleInfo(id).getReward = false;
+		GetBattleInfo(id).getReward = true;
 		
 	}
 	

@@ -432,16 +432,14 @@ public class Connection : MonoBehaviour
 
     public void LoginError_Response(BaseEvent evt)
     {
+        // A refused login is not sent again at once: the connection is closed and the
+        // reconnection timer connects and logs in again after duration_Reconnection.
         if (mSmartFox.IsConnected)
         {
-            mSmartFox.Send(new LoginRequest(PlayerPrefs.GetString("CurUserName"),
-                string.Empty/*password*/, serverZone));
+            mSmartFox.Disconnect();
         }
-        else
-        {
-            isWaitReconnection = true;
-            curTime_Reconnection = 0;
-        }
+        isWaitReconnection = true;
+        curTime_Reconnection = 0;
     }
 
     public static string getUUID()

@@ -579,6 +579,7 @@ public class PlayerInfoForUI
         GetOffEquipment(heroUID, hiui.equipments[0]);
         GetOffEquipment(heroUID, hiui.equipments[1]);
         GetOffEquipment(heroUID, hiui.equipments[2]);
+        mFightHeroList.Remove(heroUID);     // 下阵
 
         return heroInfoMap.Remove(heroUID);
     }
@@ -647,6 +648,7 @@ public class PlayerInfoForUI
             totalExp += getDevourHeroExp(mainHeroUID, targetList[i]);       // 统计获得的星能点数
             clearHeroEquipment(targetList[i]);      // 清掉英雄装备
             heroInfoMap.Remove(targetList[i]);      // 移除英雄
+            mFightHeroList.Remove(targetList[i]);   // 下阵
             uidStr += targetList[i];                // 记录uid(用于发送数据)
             // Builds "uidA,uidB,uidC" for the server, with no separator after the last uid.
             if(i != targetNum - 1) uidStr += ",";   // 最后一个无需加分隔符

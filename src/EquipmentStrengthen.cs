@@ -38,6 +38,7 @@ public class EquipmentStrengthen : MonoBehaviour
     private int strengthenCostGem;
     private int strengthenTargetLevel;
     private int button1CostGem;
+    private GameObject strengthenEquipment;
 
     private bool couldClick = true;
 
@@ -368,6 +369,12 @@ public class EquipmentStrengthen : MonoBehaviour
         {
             if (ToolsManagers.self != null)
             {
+                // Too few gems are shown before any gold is paid; UseMoney only shows the shortfall then.
+                if (button1CostGem > Map.TotalGems)
+                {
+                    ToolsManagers.self.UseMoney(button1CostGem, CoinType.Gems);
+                    return;
+                }
                 ToolsManagers.self.SuccessCallBack += Button1CallBack1;
                 // Paying is done in two steps: gold first, then gems on the next frame from the
                 // success callback. Each handler removes itself before going on, so a later
@@ -425,7 +432,9 @@ public class EquipmentStrengthen : MonoBehaviour
             if (couldClick)
             {
                 couldClick = false;
-                // The level is raised only when EquipmentStrengthenResp receives "1" for type 1.
+                // The level is raised only when EquipmentStrengthenResp receives "1" for type 1, on
+                // the item the request was for, whichever is selected by then.
+                strengthenEquipment = mSelectedEquipmet;
                 EquipmentStrengthenInfoSubmit(1, info.level + 1);
             }
         }
@@ -629,10 +638,10 @@ public class EquipmentStrengthen : MonoBehaviour
             {
                 if (rsl.Equals("1"))//成功
                 {
-                    string equipmentID = mSelectedEquipmet.GetComponent<EquipmentItemScript>().mEquipmentID;
+                    string equipmentID = strengthenEquipment.GetComponent<EquipmentItemScript>().mEquipmentID;
                     EquipmentInfoForUI info = GetEquipmentInfo(equipmentID);
                     info.LevelUpEquipment(info.level + 1);
-                    mSelectedEquipmet.GetComponent<EquipmentItemScript>().SetItemInfo(equipmentID);
+                    strengthenEquipment.GetComponent<EquipmentItemScript>().SetItemInfo(equipmentID);
                     UpadateEquipmentInfo();
 
                     BroadcastText.self.ShowBroadCast(LanguageSetting.GetLanguageText(TextID.UI10849), Color.green);

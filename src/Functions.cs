@@ -723,11 +723,10 @@ public class Fc1015 : FcBase
                 {
                     TargetHumanList[i].ByEnemyAttack((int)(damage * buffFactor), targetSelf);
                     targetsList.Add(TargetHumanList[i]);
+                    // The caster pays 5% of the scaled damage for each enemy unit hit; 20 hit
+                    // with 100 damage cost 5 each, 100 in all.
+                    targetSelf.ByEnemyAttack((int)(damage * buffFactor * 0.05f), targetSelf);
                 }
-                // The self damage is inside the unit loop, so the caster pays 5% of the scaled
-                // damage once per enemy unit in the list, hit or not; 20 enemies and 100 damage
-                // cost 5 each, 100 in all.
-                targetSelf.ByEnemyAttack((int)(damage * buffFactor * 0.05f), targetSelf);
             }
 
             for (int i = 0; i != Map.BuildingList.Count; i++)
@@ -765,8 +764,8 @@ public class Fc1015 : FcBase
                 {
                     TargetHumanList[i].ByEnemyAttack((int)(damage * buffFactor), targetSelf);
                     targetsList.Add(TargetHumanList[i]);
+                    targetSelf.ByEnemyAttack((int)(damage * buffFactor * 0.05f), targetSelf);
                 }
-                targetSelf.ByEnemyAttack((int)(damage * buffFactor * 0.05f), targetSelf);
             }
         }
     }

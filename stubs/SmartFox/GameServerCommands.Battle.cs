@@ -87,18 +87,19 @@ namespace GameServerStandIn
 			reply.PutInt("result", DONE);
 		}
 
-		// userName, password, uid, parentId (Level_Big_<map>_<difficulty>): the difficulty's reward is taken once,
-		// when its last stage has been won (award 1). The equipment it gives is the real server's table: none here.
+		// userName, password, uid, parentId (Level_Big_<map>_<difficulty>): the difficulty's reward is taken once
+		// (award 1), when its last stage has been won. The equipment it gives is the real server's table: none here.
 		void UpdateBigInternalReq(ISFSObject request, ISFSObject reply)
 		{
 			UserState user = LoadUser(request.GetUtfString("userName"));
 			BigLevelState level = user != null ? BigLevel(user, request.GetUtfString("parentId")) : null;
-			if (level == null || level.award != 1)
+			if (level == null || level.award != 0 || level.openLevelId != level.id + "_" + StagesPerDifficulty
+				|| SmallLevel(user, level.openLevelId).isFirst != 1)
 			{
 				reply.PutInt("result", ERROR);
 				return;
 			}
-			level.award = 0;
+			level.award = 1;
 			SaveUser(user);
 			reply.PutInt("result", DONE);
 			reply.PutUtfString("equip1EntityId", string.Empty);
@@ -119,7 +120,7 @@ namespace GameServerStandIn
 
 		// userName, password, smallId (Level_Big_<map>_<difficulty>_<stage>), percent, finishedMessage, uid,
 		// heroesId, heroReduces. The stage keeps its best percent; a won stage is no longer a first clear and opens
-		// the next one, and the last stage of a difficulty makes its reward ready. The gold, elixir, experience
+		// the next one; the last stage of a difficulty, once won, makes its reward ready. The gold, elixir, experience
 		// and equipment a stage gives are the real server's table: none here.
 		void UpdatePVEReq(ISFSObject request, ISFSObject reply)
 		{
@@ -139,17 +140,10 @@ namespace GameServerStandIn
 				string parentId = smallId.Substring(0, smallId.LastIndexOf('_'));
 				int number = int.Parse(smallId.Substring(smallId.LastIndexOf('_') + 1));
 				BigLevelState level = BigLevel(user, parentId);
-				if (level != null && level.openLevelId == smallId)
+				if (level != null && level.openLevelId == smallId && number < StagesPerDifficulty)
 				{
-					if (number < StagesPerDifficulty)
-					{
-						level.openLevelId = parentId + "_" + (number + 1);
-						SmallLevel(user, level.openLevelId);
-					}
-					else
-					{
-						level.award = 1;
-					}
+					level.openLevelId = parentId + "_" + (number + 1);
+					SmallLevel(user, level.openLevelId);
 				}
 			}
 			SaveUser(user);

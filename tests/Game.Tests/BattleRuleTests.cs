@@ -70,6 +70,23 @@ namespace Game.Tests
 				Assert.Equal(350, Convert.ToInt32(Play.Member(Find(game, "BuildingList", "Resource_1 "), "Life")));
 				Assert.Equal(1000, Convert.ToInt32(Play.Member(Find(game, "BuildingList", "Town_0 "), "Life")));
 			}
+			// The defender's Hero018 casts Blood Blast with the attacking troops far off: it hits none of them, and
+			// its own life is paid only for those it hits.
+			JsonObject rival = BattleTests.Player("rival", "Rival", 800, 100, 0, 8);
+			BattleTests.Hero(rival, "army4", 55, 39, "Hero018");
+			using (Play game = BattleTests.SignedIn(others: rival))
+			{
+				game.Do("click Button_Attack", "click OnBattleSearch");
+				Assert.True(game.WaitFor(() => BattleTests.InBattle(game)), game.Errors);
+				game.Do("tap Soldier_0", "hold Point_2958 3");
+				object guard = Find(game, "AllDefenseHero", "Hero018");
+				object skill = null;
+				foreach (object s in (IEnumerable)Play.Member(guard, "mSkillList"))
+					if (s.ToString().StartsWith("Sk1018")) skill = s;
+				int life = Convert.ToInt32(Play.Member(guard, "Life"));
+				Play.Call(skill, "UseTheSkill", false, null, guard, null, null, 1f, "");
+				Assert.Equal(life, Convert.ToInt32(Play.Member(guard, "Life")));
+			}
 		}
 
 		[Fact]

@@ -81,7 +81,9 @@ namespace Game.Tests
 		{
 			using (Play game = SignedIn())
 			{
-				ChooseFirstStage(game);
+				// A locked stage's tap does nothing.
+				game.Do("click Button_Attack", "click Big_0", "click OnBigMapEnter", "click DifficultyLevel_0", "click OnEnterSmallMap",
+					"click ButtonBattle_1", "click ButtonBattle_0", "click OnBattleFight");
 				Assert.True(game.WaitFor(() => InBattle(game)), game.Errors);
 				// The stage's village (Resources/Level/Level_Big_1_1_1): its town, cannon, mine, collector and walls.
 				Assert.NotEqual("", game.Show("Defense_0"));
@@ -118,15 +120,30 @@ namespace Game.Tests
 				Assert.Equal(20, (int)chief["stageHp"]);
 				Assert.Equal(1, (int)chief["stageBuyCount"]);
 			}
+			// Bought once already, and the energy the menu shows is gone on the server: it refuses, and the
+			// dialog asks the second buy's price.
+			using (Play game = SignedIn(change: u => u["stageBuyCount"] = 1))
+			{
+				game.Do("click Button_Attack");
+				JsonObject chief = game.User("chief");
+				chief["stageHp"] = 0;
+				chief["stageHpTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+				File.WriteAllText(Play.UserFile(game.SaveFolder, "chief"), chief.ToJsonString());
+				game.Do("click Big_0", "click OnBigMapEnter", "click DifficultyLevel_0", "click OnEnterSmallMap", "click ButtonBattle_0",
+					"click OnBattleFight", "wait 1");
+				Assert.Contains("Buy energy for 20 gems?", game.Show("NoEnergyTips"));
+			}
 		}
 
 		[Fact]
 		public void ALockedMapIsOpenedWithGemsAndADifficultysRewardIsTaken()
 		{
 			using (Play game = SignedIn(change: u => {
-				u["bigLevels"][0]["award"] = 1;
+				u["bigLevels"][0]["openLevelId"] = "Level_Big_1_1_5";
+				u["smallLevels"].AsArray().Add(new JsonObject { ["id"] = "Level_Big_1_1_5", ["percent"] = 100, ["isFirst"] = 1 });
 				u["bigLevels"][1]["openLevelId"] = "Level_Big_2_1_1";
 				u["bigLevels"][1]["canOpen"] = 1;
+				u["bigLevels"].AsArray().Add(new JsonObject { ["id"] = "Level_Big_2_2", ["openLevelId"] = "None", ["canOpen"] = 0, ["award"] = 0 });
 			}))
 			{
 				game.Do("click Button_Attack", "click Big_1", "click OnBigMapEnter");
@@ -135,10 +152,18 @@ namespace Game.Tests
 				Assert.True(game.Show("label_TotalGems").Contains("text=\"300\""), game.Show("label_TotalGems"));
 				Assert.NotEqual("", game.Show("SelectDifficultyPanel"));
 				Assert.Equal(0, (int)game.User("chief")["bigLevels"][1]["canOpen"]);
+				// Its second difficulty has no stage open yet: no way in there.
+				Assert.NotEqual("", game.Show("OnEnterSmallMap"));
+				game.Do("click DifficultyLevel_1");
+				Assert.Equal("", game.Show("OnEnterSmallMap"));
 
 				game.Do("click OnSelectDificultyBack", "click Big_0", "click OnBigMapEnter", "click OnDifficultyGetReward", "wait 1");
 				Assert.True(game.Show("label_TotalGems").Contains("text=\"305\""), game.Show("label_TotalGems"));
-				Assert.Equal(0, (int)game.User("chief")["bigLevels"][0]["award"]);
+				Assert.Equal(1, (int)game.User("chief")["bigLevels"][0]["award"]);
+				// Taken: its button is gone, and stays gone when the difficulty is opened again.
+				Assert.Equal("", game.Show("OnDifficultyGetReward"));
+				game.Do("click OnSelectDificultyBack", "click Big_0", "click OnBigMapEnter");
+				Assert.Equal("", game.Show("OnDifficultyGetReward"));
 			}
 		}
 

@@ -140,13 +140,18 @@ namespace Game.Tests
 		{
 			using (Play game = ArmyVillage.Start(user => {
 				user["level"] = 4;
-				user["equipments"] = new JsonArray(Sword("sword1"));
+				user["equipments"] = new JsonArray(Sword("sword1"), Sword("sword2"));
 			}))
 			{
 				game.Do("click Button_Equip", "wait 1", "click EquipmentStrengthen/equipmentGrid/100/EquipmentItem(Clone)");
 				Assert.Contains("text=\"Iron Sword\"", game.Show("mEquipmentName"));
 				Assert.Contains("text=\"100\"", game.Show("mCostCoin"));
-				game.Do("click OnButton1", "wait 2");
+				// The other sword is picked while the upgrade waits for the server: it stays at level 1.
+				game.Do("click OnButton1");
+				Play.Call(Play.Member(game.Script("EquipmentStrengthen", "EquipmentStrengthen"), "mSelectedEquipmet"), "set_name", "Sword1");
+				game.Do("click EquipmentStrengthen/equipmentGrid/100/EquipmentItem(Clone)", "wait 2");
+				Assert.Contains("text=\"Level :  [FFFF00]1[-]  [55BE42]->  2[-]\"", game.Show("mCurLevel"));
+				game.Do("click EquipmentStrengthen/equipmentGrid/100/Sword1");
 				Assert.Contains("text=\"Level :  [FFFF00]2[-]  [55BE42]->  3[-]\"", game.Show("mCurLevel"));
 				Assert.Contains("text=\"1400\"", game.Show("label_TotalGolds"));
 				Assert.Equal(2, (int)First(game.User(), "equipments")["lv"]);
@@ -167,6 +172,19 @@ namespace Game.Tests
 				Assert.Contains("text=\"498\"", game.Show("label_TotalGems"));
 				Assert.Equal(4, (int)First(game.User(), "equipments")["lv"]);
 				Assert.True(game.Errors == "", game.Errors);
+			}
+			// With no gems, a gem upgrade says so before any gold is paid.
+			using (Play game = ArmyVillage.Start(user => {
+				user["level"] = 4;
+				user["gems"] = 0;
+				user["equipments"] = new JsonArray(Sword("sword1"));
+			}))
+			{
+				game.Do("click Button_Equip", "wait 1", "click EquipmentStrengthen/equipmentGrid/100/EquipmentItem(Clone)",
+					"click mCheckBox", "click OnButton1", "wait 2");
+				Assert.NotEqual("", game.Show("diamondTipPanel2"));
+				Assert.Contains("text=\"1500\"", game.Show("label_TotalGolds"));
+				Assert.Equal(1, (int)First(game.User(), "equipments")["lv"]);
 			}
 		}
 

@@ -222,7 +222,8 @@ namespace Game.Tests
 			using (Play game = Returning(u => {
 				u["freshman"] = 5;
 				u["smallLevels"].AsArray().Add(Stage("Level_Big_2_1_1"));
-				u["bigLevels"][0]["award"] = 1;
+				u["bigLevels"][0]["openLevelId"] = "Level_Big_1_1_5";
+				u["smallLevels"].AsArray().Add(new JsonObject { ["id"] = "Level_Big_1_1_5", ["percent"] = 100, ["isFirst"] = 1 });
 			}))
 			{
 				Assert.Equal("Collect the level's award.", game.Text("label_Tips"));
@@ -230,7 +231,7 @@ namespace Game.Tests
 					"click Button_Close_Award", "wait 1", "click Button_AwardDialog", "wait 1");
 				Assert.Equal("2000", game.Text("label_TotalGolds"));
 				JsonObject user = game.User();
-				Assert.Equal(0, (int)user["bigLevels"][0]["award"]);
+				Assert.Equal(1, (int)user["bigLevels"][0]["award"]);
 				Assert.Equal(0, (int)user["freshman"]);
 				Assert.Equal("", game.Show("dontTouch_Dialog"));
 				Assert.True(game.Errors == "", game.Errors);
